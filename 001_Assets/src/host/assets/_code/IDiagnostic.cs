@@ -1,0 +1,14 @@
+namespace qualenia.diag
+{
+    public enum DiagnosticReportType
+    {
+        Log,
+        CustomData,
+        File
+    }
+
+    public interface IDiagnostic
+    {
+        DiagnosticReport GetReport();
+    }
+}

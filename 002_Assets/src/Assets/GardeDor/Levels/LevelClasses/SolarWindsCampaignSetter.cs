@@ -1,0 +1,20 @@
+namespace Veltalio.StarRealms.Levels
+{
+    public class SolarWindsCampaignSetter : CampaignSetter
+    {
+        public SolarWindsCampaignSetter()
+            : base()
+        {
+        }
+
+        public override void EndTurn(GameState game)
+        {
+            game.DiscardPlayerCards(game.currentPlayer, 0, CardMovedReason.Cleanup);
+            for (int i = 0; i < 6; i++)
+            {
+                game.DrawCard(game.currentPlayer);
+            }
+            game.DiscardAtStart(game.currentPlayer, 1);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using System.Collections.Generic;
+using com.belvaro;
+
+public class DiffFactionInDeckTracker : ValueTracker
+{
+    override public int GetTrackedValue(GameState game)
+    {
+        HashSet<StarRealmsFaction> differentFactions = new HashSet<StarRealmsFaction>();
+        game.HumanPlayer.TotalDeck.ForEach(obj =>
+        {
+            foreach (StarRealmsFaction faction in obj.def.factions)
+            {
+                if (faction != StarRealmsFaction.Unaligned)
+                {
+                    differentFactions.Add(faction);
+                }
+            }
+        });
+        return differentFactions.Count;
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using com.belvaro;
+
+public class GambitUsedTracker : ValueTracker
+{
+    override public int GetTrackedValue(GameState game)
+    {
+        return game.Tracker.TurnThatPlayedGambit;
+    }
+}

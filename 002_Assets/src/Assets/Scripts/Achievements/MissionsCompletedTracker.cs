@@ -1,0 +1,10 @@
+using UnityEngine;
+using com.belvaro;
+
+public class MissionsCompletedTracker : ValueTracker
+{
+    override public int GetTrackedValue(GameState game)
+    {
+        return game.MissionsUsed(game.IsSinglePlayerGame ? game.players[0] : game.currentPlayer);
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using System.Collections.Generic;
+using com.belvaro;
+
+public class ScrapDifFactionsTracker : ValueTracker
+{
+    override public int GetTrackedValue(GameState game)
+    {
+        HashSet<StarRealmsFaction> factions = new HashSet<StarRealmsFaction>();
+        game.Tracker.ScrappedCards.ForEach(obj =>
+        {
+            foreach (StarRealmsFaction faction in obj.def.factions)
+            {
+                if (faction != StarRealmsFaction.Unaligned)
+                {
+                    factions.Add(faction);
+                }
+            }
+        });
+        return factions.Count;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GuiScreen
+{
+    public void OnGui(float animTime)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class PassAndPlayGameController : SaveGameController {
+
+    public UnityEvent PostEndTurnEvents;
+}

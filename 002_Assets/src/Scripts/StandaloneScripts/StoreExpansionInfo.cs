@@ -1,0 +1,6 @@
+[System.Serializable]
+public class StoreExpansionInfo
+{
+    public PackageNames expansionName;
+    public PackageNames lockType;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ControllerSpecificObject : MonoBehaviour
+{
+    private void Start()
+    {
+        Destroy(gameObject);
+    }
+}

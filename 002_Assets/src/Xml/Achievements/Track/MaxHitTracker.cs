@@ -1,0 +1,7 @@
+public class MaxHitTracker : ValueTracker
+{
+    public override int GetTrackedValue(GameState game)
+    {
+        return game.Tracker.LastHitDamage;
+    }
+}
