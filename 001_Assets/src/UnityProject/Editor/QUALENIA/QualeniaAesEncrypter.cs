@@ -52,11 +52,11 @@ public class QualeniaAesEncrypter : QualeniaEncrypter {
         using (var ms = new MemoryStream(cipherTextBytes)) {
             using (var decryptor = new CryptoStream(ms, aes, CryptoStreamMode.Read)) {
                 var lengthBytes = new byte[8];
-                decryptor.Read(lengthBytes, 0, 8); // read plain text length
+                decryptor.ReadExactly(lengthBytes, 0, 8); // read plain text length
                 var lengthStr = Encoding.ASCII.GetString(lengthBytes);
                 var plainTextLength = int.Parse(lengthStr, NumberStyles.HexNumber);
                 var plainBytes = new byte[plainTextLength];
-                decryptor.Read(plainBytes, 0, plainTextLength);
+                decryptor.ReadExactly(plainBytes, 0, plainTextLength);
                 return plainBytes;
             }
         }

@@ -6,9 +6,4 @@ namespace qualenia.diag
         CustomData,
         File
     }
-
-    public interface IDiagnostic
-    {
-        DiagnosticReport GetReport();
-    }
 }

@@ -1,5 +1,5 @@
 using System;
-using Veltalio.Qualenia.Xml;
+using Qualenia.Xml;
 
 namespace Veltalio.StarRealms
 {

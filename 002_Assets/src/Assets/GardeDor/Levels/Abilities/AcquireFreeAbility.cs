@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Veltalio.Qualenia.Xml;
+using Qualenia.Xml;
 
 namespace Veltalio.StarRealms
 {

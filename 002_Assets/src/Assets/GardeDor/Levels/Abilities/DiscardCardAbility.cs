@@ -1,4 +1,4 @@
-using Veltalio.Qualenia.Xml;
+using Qualenia.Xml;
 
 namespace Veltalio.StarRealms
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Veltalio.Qualenia.Xml;
+using Qualenia.Xml;
 
 namespace Veltalio.StarRealms
 {

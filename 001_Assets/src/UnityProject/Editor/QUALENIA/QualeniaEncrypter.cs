@@ -1,0 +1,4 @@
+public interface QualeniaEncrypter {
+    string Encrypt(string txt);
+    string Decrypt(string txt);
+}

@@ -1,0 +1,65 @@
+// The start: Unity's part and no more. It registers what the scenes and prefabs that the code loads
+// by name hold, loads the first scene and runs the frame loop until Application.Quit. The player's
+// input comes on standard input, a command a line; its end closes the game.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+
+namespace Host {
+    public static class Program {
+        // What each scene and prefab holds. The tests call this too, so they run the game as it is joined.
+        public static void Register() {
+        }
+
+        public static int Main(string[] args) {
+            Register();
+            if (Engine.SceneNames.Count > 0) {
+                Engine.LoadScene(Engine.SceneNames[0]);
+            }
+            var commands = new BlockingCollection<string>();
+            var reader = new Thread(() => {
+                string line;
+                while ((line = System.Console.In.ReadLine()) != null) {
+                    commands.Add(line);
+                }
+                commands.CompleteAdding();
+            }) { IsBackground = true };
+            reader.Start();
+            var clock = Stopwatch.StartNew();
+            Engine.Run(() => {
+                string command;
+                while (commands.TryTake(out command)) {
+                    Deliver(command);
+                }
+                if (commands.IsCompleted) {
+                    Application.Quit();
+                }
+                var wait = (int)(Time.frameCount * Engine.FrameStep * 1000 - clock.ElapsedMilliseconds);
+                if (wait > 0) {
+                    Thread.Sleep(wait);
+                }
+                return false;
+            });
+            return 0;
+        }
+
+        // "key <KeyCode>" presses a key for a frame; "quit" closes the game.
+        static void Deliver(string command) {
+            var words = command.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) {
+                return;
+            }
+            KeyCode key;
+            if (words[0] == "key" && words.Length == 2 && Enum.TryParse(words[1], true, out key)) {
+                Input.Press(key);
+                Input.Release(key);
+            } else if (words[0] == "quit") {
+                Application.Quit();
+            } else {
+                System.Console.Error.WriteLine("Unknown input: " + command);
+            }
+        }
+    }
+}

@@ -1,0 +1,42 @@
+// Stand-in for UnityEngine.Events: events with runtime listeners.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events {
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    [Serializable]
+    public abstract class UnityEventBase {
+        public abstract void RemoveAllListeners();
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase {
+        [NonSerialized]
+        List<UnityAction> listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+        public override void RemoveAllListeners() { listeners.Clear(); }
+
+        public void Invoke() {
+            foreach (var l in listeners.ToArray()) { l(); }
+        }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0> : UnityEventBase {
+        [NonSerialized]
+        List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
+        public override void RemoveAllListeners() { listeners.Clear(); }
+
+        public void Invoke(T0 arg0) {
+            foreach (var l in listeners.ToArray()) { l(arg0); }
+        }
+    }
+}

@@ -1,0 +1,131 @@
+// Stand-in for Unity's serializer: default values of serialized fields, the references a scene holds,
+// and the copy that Instantiate makes.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine {
+    internal static class Serialization {
+        const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        const int MaxDepth = 7;
+
+        static readonly Type[] engineBases = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(object) };
+
+        static bool IsStandIn(Type t) {
+            return t.Assembly == typeof(Object).Assembly;
+        }
+
+        // Unity's rule for the game's fields (public or [SerializeField]); a stand-in component's own state is all its fields
+        internal static IEnumerable<FieldInfo> SerializedFields(Type type) {
+            for (var t = type; t != null && Array.IndexOf(engineBases, t) < 0; t = t.BaseType) {
+                foreach (var f in t.GetFields(Flags)) {
+                    if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0) { continue; }
+                    if (!IsStandIn(t) && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) { continue; }
+                    if (!IsStandIn(t) && typeof(Delegate).IsAssignableFrom(f.FieldType)) { continue; }
+                    yield return f;
+                }
+            }
+        }
+
+        static bool IsSerializableClass(Type t) {
+            return t.IsClass && !t.IsAbstract && (t.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Object).IsAssignableFrom(t)
+                && t != typeof(string) && !t.IsArray && !t.IsGenericType && t.GetConstructor(Type.EmptyTypes) != null;
+        }
+
+        static object DefaultFor(Type t) {
+            if (t == typeof(string)) { return string.Empty; }
+            if (t.IsArray) { return Array.CreateInstance(t.GetElementType(), 0); }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) { return Activator.CreateInstance(t); }
+            if (typeof(Events.UnityEventBase).IsAssignableFrom(t) && !t.IsAbstract) { return Activator.CreateInstance(t); }
+            if (IsSerializableClass(t)) { return Activator.CreateInstance(t); }
+            return null;
+        }
+
+        // a null string, array, list, UnityEvent or [Serializable] class gets a value
+        internal static void FillDefaults(object target, int depth = 0) {
+            if (depth > MaxDepth) { return; }
+            foreach (var f in SerializedFields(target.GetType())) {
+                if (f.FieldType.IsValueType || f.GetValue(target) != null) { continue; }
+                var value = DefaultFor(f.FieldType);
+                if (value == null) { continue; }
+                f.SetValue(target, value);
+                if (!(value is string) && !(value is IList)) { FillDefaults(value, depth + 1); }
+            }
+        }
+
+        // A scene holds what its fields point at: a null GameObject or component field of an object
+        // that a scene or prefab built gets a blank child carrying that component.
+        internal static void FillSceneReferences(List<GameObject> built) {
+            foreach (var go in built.ToList()) {
+                foreach (var c in go.components.OfType<MonoBehaviour>().ToList()) {
+                    FillReferences(c, go, new List<Type> { c.GetType() });
+                }
+            }
+        }
+
+        static void FillReferences(Component c, GameObject owner, List<Type> chain) {
+            if (chain.Count > MaxDepth) { return; }
+            foreach (var f in SerializedFields(c.GetType())) {
+                if (IsStandIn(f.DeclaringType)) { continue; }
+                var t = f.FieldType;
+                var isGameObject = t == typeof(GameObject);
+                if (!isGameObject && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Component))) { continue; }
+                if (f.GetValue(c) as Object != null) { continue; }
+                if (!isGameObject && chain.Contains(t)) { continue; }
+                var child = new GameObject(f.Name);
+                child.transform.SetParent(owner.transform, false);
+                if (isGameObject) {
+                    f.SetValue(c, child);
+                    continue;
+                }
+                var added = child.AddComponent(t);
+                f.SetValue(c, added);
+                if (added is MonoBehaviour) {
+                    FillReferences(added, child, new List<Type>(chain) { t });
+                }
+            }
+        }
+
+        // ---- Instantiate ----
+
+        internal static object CopyValue(object value, Type type, Dictionary<Object, Object> map, int depth) {
+            if (value == null) { return null; }
+            var uo = value as Object;
+            if (!ReferenceEquals(uo, null)) {
+                Object mapped;
+                return map.TryGetValue(uo, out mapped) ? mapped : uo;
+            }
+            if (value is string || type.IsPrimitive || type.IsEnum || value.GetType().IsValueType) { return value; }
+            if (depth > MaxDepth) { return value; }
+            var arr = value as Array;
+            if (arr != null) {
+                var copy = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);
+                for (var i = 0; i < arr.Length; i++) {
+                    copy.SetValue(CopyValue(arr.GetValue(i), arr.GetType().GetElementType(), map, depth + 1), i);
+                }
+                return copy;
+            }
+            var vt = value.GetType();
+            if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>)) {
+                var list = (IList)Activator.CreateInstance(vt);
+                var et = vt.GetGenericArguments()[0];
+                foreach (var item in (IList)value) { list.Add(CopyValue(item, et, map, depth + 1)); }
+                return list;
+            }
+            if (IsSerializableClass(vt)) {
+                var copy = Activator.CreateInstance(vt);
+                CopyFields(value, copy, map, depth + 1);
+                return copy;
+            }
+            return value;
+        }
+
+        internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth) {
+            foreach (var f in SerializedFields(from.GetType())) {
+                f.SetValue(to, CopyValue(f.GetValue(from), f.FieldType, map, depth));
+            }
+        }
+    }
+}
