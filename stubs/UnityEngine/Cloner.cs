@@ -9,7 +9,7 @@ namespace UnityEngine {
             var go = original as GameObject ?? (original as Component)?.gameObject;
             if (go == null) {
                 var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                Serialization.CopyFields(original, copy, new Dictionary<Object, Object>(), 0);
+                Serializer.CopyFields(original, copy, new Dictionary<Object, Object>(), 0);
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -20,7 +20,7 @@ namespace UnityEngine {
                 root.name = go.name + "(Clone)";
                 foreach (var pair in map) {
                     if (pair.Key is Component && !(pair.Key is Transform)) {
-                        Serialization.CopyFields(pair.Key, pair.Value, map, 0);
+                        Serializer.CopyFields(pair.Key, pair.Value, map, 0);
                     }
                 }
                 if (parent != null) {

@@ -78,7 +78,7 @@ namespace UnityEngine {
             List<GameObject> made;
             try {
                 build();
-                if (fillReferences) { Serialization.FillSceneReferences(building); }
+                if (fillReferences) { Serializer.FillSceneReferences(building); }
             } finally {
                 made = building;
                 building = outer;

@@ -81,7 +81,7 @@ namespace UnityEngine {
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.Attach(this);
             components.Add(c);
-            Serialization.FillDefaults(c);
+            Serializer.FillDefaults(c);
             Engine.ComponentAdded(c);
             return c;
         }

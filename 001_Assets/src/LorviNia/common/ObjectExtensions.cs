@@ -34,7 +34,7 @@ namespace Qualenia.Object {
         }
 
 
-        public static T CreateFromString<T>(string typename) {
+        public static T CreateFromString<T>(this string typename) {
             return (T)CreateFromString(typename);
         }
 

@@ -14,4 +14,9 @@ public class CardAbilityInput
     {
         SelectedIndex = idx;
     }
+    public CardAbilityInput(int idx, GameCard gc)
+    {
+        SelectedIndex = idx;
+        SelectedCard = gc;
+    }
 }

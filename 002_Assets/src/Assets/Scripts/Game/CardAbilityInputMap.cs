@@ -74,6 +74,25 @@ public class CardAbilityInputMap
         return null;
     }
 
+    // no input for the ability: a record that says so
+    public CardAbilityInputMap AddInput(CardAbility ab)
+    {
+        return new CardAbilityInputMap(mInputRecs.Add(new CardAbilityInputRec { AbilityId = ab.AbilityInstanceId, SelectedIndex = -1, SelectedCardId = -1 }));
+    }
+
+    public CardAbilityInputMap AddInput(CardAbility ab, CardAbilityInput input)
+    {
+        var rec = new CardAbilityInputRec { AbilityId = ab.AbilityInstanceId, SelectedIndex = input.SelectedIndex, SelectedCardId = -1 };
+        if (input.SelectedCard != null)
+            rec.SelectedCardId = input.SelectedCard.CardId;
+        return new CardAbilityInputMap(mInputRecs.Add(rec));
+    }
+
+    public CardAbilityInputMap AddInput(CardAbility ab, CardAbilityInput[] inputs)
+    {
+        return inputs.Length == 0 ? AddInput(ab) : inputs.Aggregate(this, (m, i) => m.AddInput(ab, i));
+    }
+
     public IEnumerable<CardAbilityInputRec> Serialize()
     {
         return mInputRecs;

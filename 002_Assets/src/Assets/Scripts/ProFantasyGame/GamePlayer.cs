@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using System.Linq;
 using MoonSharp.Interpreter;
-using UnityEngine.Serialization;
 
 public class GamePlayer
 {
@@ -315,7 +314,8 @@ public class GamePlayer
 
     public bool FoilCardAvailable(string cardName)
     {
-        return specialEffects.Any(e => e.cardName.ToLower() == cardName.ToLower()
+        return specialEffects.Any(e => e._effectType == SpecialEffectType.FoilCard
+                                    && e.cardName.ToLower() == cardName.ToLower()
                                     && FoilCardAvailable(e));
     }
 

@@ -153,6 +153,11 @@ public class ViewActionTaker
         game.Actions.Add(new PlayerTurnChangedAction(turnPlayer));
     }
 
+    public void ShowMessage(string title)
+    {
+        ShowMessage(title, null);
+    }
+
     public void ShowMessage(string title, GameContext ctx, GameMessageType msgType = GameMessageType.Normal)
     {
         game.Actions.Add(new ShowMessageAction(title, ctx, msgType));

@@ -397,22 +397,22 @@ public class GameState : IGameState {
 		SetPlayerVar(pl, pv, v, true, ctx);
 	}
 
-	public void SetTrade(GamePlayer pl, int v, GameContext ctx)
+	public void SetTrade(GamePlayer pl, int v, GameContext ctx = null)
 	{
 		SetPlayerVar(pl, PlayerVar.Trade, v, ctx);
 	}
 
-	public void SetCombat(GamePlayer pl, int v, GameContext ctx)
+	public void SetCombat(GamePlayer pl, int v, GameContext ctx = null)
 	{
 		SetPlayerVar(pl, PlayerVar.Combat, v, ctx);
 	}
 
-	public void SetAuthority(GamePlayer pl, int v, GameContext ctx)
+	public void SetAuthority(GamePlayer pl, int v, GameContext ctx = null)
 	{
 		SetPlayerVar(pl, PlayerVar.Authority, v, ctx);
 	}
 
-	public void DiscardAtStart(GamePlayer pl, int delta, GameContext ctx)
+	public void DiscardAtStart(GamePlayer pl, int delta, GameContext ctx = null)
 	{
 		SetPlayerVar(pl, PlayerVar.DiscardAtStart, pl.discardAtStart + delta, ctx);
 	}
@@ -762,7 +762,7 @@ public class GameState : IGameState {
 		}
 	}
 
-	public GameCard RotateCenterRow(GamePlayer drawPlayer)
+	public GameCard RotateCenterRow(GamePlayer drawPlayer = null)
 	{
 		var destroyed = new List<GameCard>();
 		if (centerRow[0] != null)

@@ -1,8 +1,6 @@
 using System;
 using Qualenia.Xml;
 
-namespace Veltalio.StarRealms
-{
     public class AcquireExplorerAbility : CardAbility
     {
         [FromXmlAttribute]
@@ -24,4 +22,3 @@ namespace Veltalio.StarRealms
             }
         }
     }
-}

@@ -1,8 +1,6 @@
 using System;
 using Qualenia.Xml;
 
-namespace Veltalio.StarRealms
-{
     public class AcquireForLessAbility : CardAbility
     {
         [FromXmlAttribute]
@@ -22,4 +20,3 @@ namespace Veltalio.StarRealms
         }
     }
 
-}

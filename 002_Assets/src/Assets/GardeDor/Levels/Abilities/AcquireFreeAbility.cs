@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Qualenia.Xml;
 
-namespace Veltalio.StarRealms
-{
     public class AcquireFreeAbility : TargetedCardAbility
     {
         [FromXmlAttribute]
@@ -54,4 +52,3 @@ namespace Veltalio.StarRealms
             }
         }
     }
-}

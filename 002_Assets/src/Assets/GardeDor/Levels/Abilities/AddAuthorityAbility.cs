@@ -1,7 +1,5 @@
 using Qualenia.Xml;
 
-namespace Veltalio.StarRealms
-{
     public class AddAuthorityAbility : CardAbility
     {
         [FromXmlAttribute]
@@ -32,4 +30,3 @@ namespace Veltalio.StarRealms
             return "Add " + this.Value + " Authority";
         }
     }
-}

@@ -1,7 +1,5 @@
 using Qualenia.Xml;
 
-namespace Veltalio.StarRealms
-{
     public class AddCombatAbility : CardAbility
     {
         [FromXmlAttribute]
@@ -35,4 +33,3 @@ namespace Veltalio.StarRealms
             return "Add " + value + " Combat";
         }
     }
-}

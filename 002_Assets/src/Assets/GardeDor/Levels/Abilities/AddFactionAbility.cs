@@ -1,7 +1,5 @@
 using Qualenia.Xml;
 
-namespace Veltalio.StarRealms
-{
     public class AddFactionAbility : CardAbility
     {
         [FromXmlAttribute(IsRequired = true)]
@@ -14,4 +12,3 @@ namespace Veltalio.StarRealms
             gc.AddTempFaction(faction, true);
         }
     }
-}

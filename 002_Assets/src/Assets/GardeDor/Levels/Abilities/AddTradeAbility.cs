@@ -1,7 +1,5 @@
 using Qualenia.Xml;
 
-namespace Veltalio.StarRealms
-{
     public class AddTradeAbility : CardAbility
     {
         [FromXmlAttribute]
@@ -28,4 +26,3 @@ namespace Veltalio.StarRealms
             return (this.value >= 0 ? "Add " + this.value : "Remove " + -this.value) + " Trade";
         }
     }
-}

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Veltalio.StarRealms
-{
     public class BuyFromDiscardAbility : TargetedCardAbility
     {
         public override string GetDescription()
@@ -27,4 +25,3 @@ namespace Veltalio.StarRealms
             }
         }
     }
-}

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Qualenia.Xml;
 
-namespace Veltalio.StarRealms
-{
     public class CardAbility
     {
         [FromXmlAttribute]
@@ -73,7 +71,7 @@ namespace Veltalio.StarRealms
         {
         }
 
-        public ChoiceAbility(ChoiceItem[] items)
+        public ChoiceAbility(params ChoiceItem[] items)
             : base()
         {
             mItems = items;
@@ -127,4 +125,3 @@ namespace Veltalio.StarRealms
             ctx.game.ProcessAfterAction(true);
         }
     }
-}

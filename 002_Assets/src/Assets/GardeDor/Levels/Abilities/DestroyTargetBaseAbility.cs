@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Veltalio.StarRealms
-{
     public class DestroyTargetBaseAbility : TargetedCardAbility
     {
         public override TargetedCardSelection GetSelection(GameContext ctx)
@@ -39,4 +37,3 @@ namespace Veltalio.StarRealms
             return "Destroy Target Base";
         }
     }
-}

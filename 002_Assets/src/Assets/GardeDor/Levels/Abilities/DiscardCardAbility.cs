@@ -1,7 +1,5 @@
 using Qualenia.Xml;
 
-namespace Veltalio.StarRealms
-{
     public class DiscardCardAbility : CardAbility
     {
         [FromXmlAttribute]
@@ -33,4 +31,3 @@ namespace Veltalio.StarRealms
             return "Opponent Discards " + Value + " Cards";
         }
     }
-}

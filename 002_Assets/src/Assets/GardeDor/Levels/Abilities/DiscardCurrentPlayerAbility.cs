@@ -1,7 +1,5 @@
 using Qualenia.Xml;
 
-namespace Veltalio.StarRealms
-{
     public class DiscardCurrentPlayerAbility : CardAbility
     {
         [FromXmlAttribute(IsRequired = true)]
@@ -34,4 +32,3 @@ namespace Veltalio.StarRealms
             return "Discard " + Value + " Cards";
         }
     }
-}

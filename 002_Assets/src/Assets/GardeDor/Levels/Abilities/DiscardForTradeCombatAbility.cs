@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Qualenia.Xml;
 
-namespace Veltalio.StarRealms
-{
     public class DiscardForTradeCombatAbility : TargetedCardAbility
     {
         [FromXmlAttribute]
@@ -83,4 +81,3 @@ namespace Veltalio.StarRealms
             }
         }
     }
-}

@@ -1,7 +1,5 @@
 using Qualenia.Xml;
 
-namespace Veltalio.StarRealms
-{
     public class DrawCardAbility : CardAbility
     {
         [FromXmlAttribute]
@@ -36,4 +34,3 @@ namespace Veltalio.StarRealms
             return "Draw " + value + " Cards";
         }
     }
-}

@@ -1,5 +1,3 @@
-namespace Veltalio.StarRealms
-{
     public class DrawForEachBlobPlayedAbility : CardAbility
     {
         public DrawForEachBlobPlayedAbility()
@@ -22,4 +20,3 @@ namespace Veltalio.StarRealms
             return "Draw a card for every Blob card played this turn";
         }
     }
-}

@@ -29,7 +29,7 @@ public class GameContext
         game = c.game;
     }
 
-    public GameContext(GameCard c, string src, CardAbility obj)
+    public GameContext(GameCard c, string src, CardAbility obj = null)
     {
         card = c;
         source = src;

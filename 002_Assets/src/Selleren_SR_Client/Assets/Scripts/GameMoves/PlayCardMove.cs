@@ -1,4 +1,30 @@
+using System.Linq;
+
 using Card = GameCard;
+
+public class PlayCardMove : CardInputMove
+{
+    public PlayCardMove()
+    {
+    }
+
+    public PlayCardMove(Card gc, CardAbilityInputMap input)
+    {
+        GameCardId = gc.CardId;
+        InputRecs = input.Serialize().ToList();
+    }
+
+    public override void Execute(IGameState state)
+    {
+        base.Execute(state);
+        state.PlayCard2(GetCard(state), CardAbilityInputMap.Deserialize(InputRecs));
+    }
+
+    public override string GetDescription(IGameState state)
+    {
+        return "Playing " + GetCard(state).def.DisplayName;
+    }
+}
 
 public class PlayAllMove : GameMove
 {

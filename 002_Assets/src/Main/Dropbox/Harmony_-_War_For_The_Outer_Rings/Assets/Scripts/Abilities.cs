@@ -574,7 +574,7 @@ public class StealthShipAbility : TargetedCardAbility {
    }
 
    public override TargetedCardSelection GetSelection(GameContext ctx) {
-      List<GameCard> targets = ctx.game.currentPlayer.played.Where(c => c.def.cardType == CardType.Spaceship && c.def.name != ctx.card.def.name).ToList();
+      List<GameCard> targets = ctx.game.currentPlayer.played.Where(c => c.def.cardType == CardType.Ship && c.def.name != ctx.card.def.name).ToList();
       return new TargetedCardSelection(GetDescription(), 0, 1, targets, this, ctx.card);
    }
 

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine {
-    internal static class Serialization {
+    internal static class Serializer {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         const int MaxDepth = 7;
 

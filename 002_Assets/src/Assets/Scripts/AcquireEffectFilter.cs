@@ -1,0 +1,7 @@
+public enum AcquireEffectFilter
+{
+    Any,
+    Ship,
+    Base,
+    ShipOrBase
+}

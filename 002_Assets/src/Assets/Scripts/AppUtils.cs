@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public static class AppUtils
+{
+    // a text resource such as "levels/..." with its extension: loaded from Resources
+    public static string LoadTextResource(string name, string ext)
+    {
+        var asset = Resources.Load<TextAsset>(name);
+        if (asset == null)
+        {
+            throw new System.IO.FileNotFoundException("Missing resource " + name + "." + ext);
+        }
+        return asset.text;
+    }
+}

@@ -1,0 +1,25 @@
+public enum CardMovedReason
+{
+    Init,
+    Create,
+    Draw,
+    Shuffle,
+    Discard,
+    Cleanup,
+    PlayShip,
+    PlayBase,
+    Acquire,
+    AcquireToHand,
+    AcquireTopDeck,
+    AcquireToPlay,
+    Scrap,
+    Destroy,
+    ReturnToHand,
+    ReturnToTopDeck,
+    FillCenterRow,
+    RotateCenterRow,
+    CrisisEvent,
+    DealMissions,
+    RevealMission,
+    ReplaceCardsOnTable
+}

@@ -1,0 +1,10 @@
+public enum CardType
+{
+    None,
+    Ship,
+    Base,
+    Gambit,
+    Mission,
+    Hero,
+    SrEvent
+}

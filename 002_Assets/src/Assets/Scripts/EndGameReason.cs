@@ -1,0 +1,6 @@
+public enum EndGameReason
+{
+    AuthorityWin,
+    MissionsCompleted,
+    TimeOut
+}

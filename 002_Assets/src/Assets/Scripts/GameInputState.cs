@@ -1,0 +1,8 @@
+public enum GameInputState
+{
+    Default,
+    PlayerInput,
+    PlayerResolveEffect,
+    AiInput,
+    GameEnded
+}

@@ -1,0 +1,8 @@
+public enum GameMode
+{
+    SinglePlayer,
+    PassAndPlay,
+    MultiHost,
+    MultiClient,
+    AiVsAi
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+// What the build is: dev features only in a debug build.
+public static class PlatformSpecificObject
+{
+    public static bool IsDevBuild
+    {
+        get { return Debug.isDebugBuild; }
+    }
+
+    public static bool IsConsoleEnabled
+    {
+        get { return IsDevBuild; }
+    }
+}

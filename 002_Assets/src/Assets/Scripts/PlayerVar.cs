@@ -1,0 +1,7 @@
+public enum PlayerVar
+{
+    Trade,
+    Combat,
+    Authority,
+    DiscardAtStart
+}

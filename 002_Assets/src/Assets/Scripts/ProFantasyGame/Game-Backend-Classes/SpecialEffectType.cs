@@ -1,0 +1,5 @@
+public enum SpecialEffectType
+{
+    None,
+    FoilCard
+}

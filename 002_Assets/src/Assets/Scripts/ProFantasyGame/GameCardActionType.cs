@@ -1,0 +1,7 @@
+public enum GameCardActionType
+{
+    Play,
+    Acquire,
+    Attack,
+    Ability
+}

@@ -1,0 +1,18 @@
+public enum StarRealmsExpansion
+{
+    CoreSet,
+    Gambits,
+    GambitCardsOnly,
+    GambitShipsOnly,
+    CrisisBasesAndShips,
+    CrisisEvents,
+    CrisisFleets,
+    CrisisHeroes,
+    ColonyWars,
+    CosmicGambitsOnly,
+    CosmicShipsOnly,
+    UnitedAssault,
+    UnitedCommand,
+    UnitedHeroes,
+    UnitedMissions
+}

@@ -1,0 +1,7 @@
+// ordered: PlayAllLogic.calcMax takes the highest
+public enum PlayAllBehavior
+{
+    Play,
+    Stay,
+    Block
+}
