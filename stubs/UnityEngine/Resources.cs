@@ -45,6 +45,13 @@ namespace UnityEngine {
             return Directory.GetFiles(dir).FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase));
         }
 
+        // the text files in a folder under Resources
+        public static Object[] LoadAll(string path, Type systemTypeInstance) {
+            var dir = Path.Combine(Folder, path);
+            if (!Directory.Exists(dir) || !systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) { return new Object[0]; }
+            return Directory.GetFiles(dir).Select(f => (Object)new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) }).ToArray();
+        }
+
         public static Object Load(string path) {
             return Load(path, typeof(Object));
         }

@@ -35,8 +35,8 @@ namespace Game.Tests {
         public readonly RecordingView View = new RecordingView();
         public readonly List<GameMove> Moves = new List<GameMove>();
 
-        public GamePlay(int seed, GameMode mode = GameMode.PassAndPlay) {
-            Game.StartGame(mode, new[] { new InitGamePlayerInfo("First", "a"), new InitGamePlayerInfo("Second", "b") }, new SelectedExpansions(), seed);
+        public GamePlay(int seed, GameMode mode = GameMode.PassAndPlay, string aiType = null) {
+            Game.StartGame(mode, new[] { new InitGamePlayerInfo("First", "a", aiType), new InitGamePlayerInfo("Second", "b", aiType) }, new SelectedExpansions(), seed);
             Game.StartGameEvents();
             Drain();
         }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using starrealms.ai;
-using StarRealmsShared.Scripts;
 using UnityEngine;
 using QualeniaLogger = com.belvaro.QualeniaLogger;
 using qualenia;

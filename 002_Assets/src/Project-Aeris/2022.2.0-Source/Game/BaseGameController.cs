@@ -1,9 +1,7 @@
 using System.Linq;
 using Qualenia.Object;
 using com.belvaro;
-using StarRealmsShared.Scripts.Analytics;
 using UnityEngine;
-using UnityEngine.Assertions;
 using QualeniaLogger = com.belvaro.QualeniaLogger;
 using qualenia;
 

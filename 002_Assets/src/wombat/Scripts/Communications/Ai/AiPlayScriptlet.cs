@@ -194,7 +194,7 @@ namespace starrealms.ai
                 }
                 else
                 {
-                    return new UseAbilityMove(gc, ctx.FillInputs(gc, holder.effect), holder.CardAbilityHolderId);
+                    return null;
                 }
             }
 

@@ -41,7 +41,7 @@ namespace starrealms.ai
                 var move = ps.Execute(ctx);
                 if(move != null)
                 {
-                    return ps.Execute(ctx);
+                    return move;
                 }
             }
             return null;

@@ -1,0 +1,4 @@
+// What runs a game: BaseGameController and its subclasses.
+public interface IGameController
+{
+}

@@ -1,0 +1,8 @@
+namespace starrealms.ai
+{
+    public enum CardPlayer
+    {
+        Self,
+        Opponent
+    }
+}
