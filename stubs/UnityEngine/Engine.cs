@@ -64,7 +64,7 @@ namespace UnityEngine {
         // A prefab that no path names, for a field that holds it.
         public static GameObject Prefab(Func<GameObject> build) {
             GameObject root = null;
-            var made = Build(() => root = build());
+            var made = Build(() => root = build(), true, true);
             foreach (var go in made) {
                 go.isAsset = true;
                 go.dormant = false;
@@ -72,18 +72,18 @@ namespace UnityEngine {
             return root;
         }
 
-        static List<GameObject> Build(Action build, bool fillReferences = true) {
+        static List<GameObject> Build(Action build, bool fillReferences = true, bool prefab = false) {
             var outer = building;
             building = new List<GameObject>();
             List<GameObject> made;
             try {
                 build();
-                if (fillReferences) { Serializer.FillSceneReferences(building); }
+                if (fillReferences) { Serializer.FillSceneReferences(building, prefab); }
             } finally {
                 made = building;
                 building = outer;
             }
-            if (outer != null) { outer.AddRange(made); }
+            if (outer != null && !prefab) { outer.AddRange(made); }
             return made;
         }
 
@@ -229,7 +229,7 @@ namespace UnityEngine {
 
         // Brings a finished scene or instantiated tree to life: Awake and OnEnable in creation order.
         internal static void Awaken(IEnumerable<GameObject> made) {
-            var list = made.ToList();
+            var list = made.Where(go => !go.isAsset).ToList();
             foreach (var go in list) { go.dormant = false; }
             foreach (var go in list) {
                 if (go.isDestroyed || !go.activeInHierarchy) { continue; }

@@ -55,17 +55,18 @@ namespace UnityEngine {
             }
         }
 
-        // A scene holds what its fields point at: a null GameObject or component field of an object
-        // that a scene or prefab built gets a blank child carrying that component.
-        internal static void FillSceneReferences(List<GameObject> built) {
+        // A scene holds what its fields point at: a null GameObject or component field of an object that a
+        // scene or prefab built gets a blank child carrying that component. A field for one of the game's
+        // scripts points at that script elsewhere in the build; a prefab holds no other scene's scripts.
+        internal static void FillSceneReferences(List<GameObject> built, bool prefab) {
             foreach (var go in built.ToList()) {
                 foreach (var c in go.components.OfType<MonoBehaviour>().ToList()) {
-                    FillReferences(c, go, new List<Type> { c.GetType() });
+                    FillReferences(c, go, built, prefab, new List<Type> { c.GetType() });
                 }
             }
         }
 
-        static void FillReferences(Component c, GameObject owner, List<Type> chain) {
+        static void FillReferences(Component c, GameObject owner, List<GameObject> built, bool prefab, List<Type> chain) {
             if (chain.Count > MaxDepth) { return; }
             foreach (var f in SerializedFields(c.GetType())) {
                 if (IsStandIn(f.DeclaringType)) { continue; }
@@ -73,7 +74,14 @@ namespace UnityEngine {
                 var isGameObject = t == typeof(GameObject);
                 if (!isGameObject && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Component))) { continue; }
                 if (f.GetValue(c) as Object != null) { continue; }
-                if (!isGameObject && chain.Contains(t)) { continue; }
+                if (!isGameObject && !IsStandIn(t)) {
+                    var existing = built.SelectMany(b => b.components).FirstOrDefault(t.IsInstanceOfType);
+                    if (existing != null) {
+                        f.SetValue(c, existing);
+                        continue;
+                    }
+                    if (chain.Contains(t) || prefab) { continue; }
+                }
                 var child = new GameObject(f.Name);
                 child.transform.SetParent(owner.transform, false);
                 if (isGameObject) {
@@ -83,7 +91,7 @@ namespace UnityEngine {
                 var added = child.AddComponent(t);
                 f.SetValue(c, added);
                 if (added is MonoBehaviour) {
-                    FillReferences(added, child, new List<Type>(chain) { t });
+                    FillReferences(added, child, built, prefab, new List<Type>(chain) { t });
                 }
             }
         }

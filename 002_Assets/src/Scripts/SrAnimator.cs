@@ -36,7 +36,7 @@ public class SrAnimator : MonoBehaviour
     public PrefabTypes[] prefabs;
     public int finisherThreshhold = 20;
 
-    public QualeniaAnimHelper animController;
+    public QualeniaAnimController animController;
 	
 	public void ShowText(GameObject target, string text)
 	{

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using com.belvaro;
 
 // What the game reports about itself.
@@ -10,5 +12,10 @@ public class SrTelemetry
     {
         QualeniaLogger.LogError(where + ": " + ex.Message);
         QualeniaLogger.LogException(ex);
+    }
+
+    public void SaveEventOnServer(string name, Dictionary<string, string> tags, Dictionary<string, double> metrics)
+    {
+        QualeniaLogger.Log("[Telemetry] " + name + " " + string.Join(",", tags.Select(t => t.Key + "=" + t.Value)) + " " + string.Join(",", metrics.Select(m => m.Key + "=" + m.Value)));
     }
 }

@@ -56,6 +56,7 @@ namespace qualenia.gui
 		/// Refresh the current mode with the new `mainFn`.
 		/// </summary>
 		public void Refresh(Func<IDisposable> m) {
+			disposeTop ();
 			InputMode top = mInputModeStack.Peek ();
 			top.mainFn = m;
 			top.disposable = m ();

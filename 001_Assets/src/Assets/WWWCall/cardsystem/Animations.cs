@@ -8,12 +8,12 @@ using qualenia.Functional;
 using com.belvaro;
 
 namespace qualenia.cardsystem {
-    public static class Animations {
+    public static class AnimationExtensions {
         private static QualeniaLog mLog = QualeniaLogger.GetLog("Animations");
 
         public static IQualeniaAnim Empty = Action(() => { });
 
-        public static IQualeniaAnim Action(Action act) {
+        public static IQualeniaAnim Action(this Action act) {
             return new DelegateAnim(delegate () { act(); });
         }
         /// <param name="animTime">Time in seconds</param>
@@ -46,7 +46,7 @@ namespace qualenia.cardsystem {
             return Parallel(anims as IEnumerable<IQualeniaAnim>);
         }
 
-        public static IQualeniaAnim Sequential(IEnumerable<IQualeniaAnim> anims) {
+        public static IQualeniaAnim Sequential(this IEnumerable<IQualeniaAnim> anims) {
             return new SequentialAnim(anims);
         }
 

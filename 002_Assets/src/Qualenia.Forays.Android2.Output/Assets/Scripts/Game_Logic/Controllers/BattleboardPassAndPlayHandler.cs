@@ -124,7 +124,7 @@ public class BattleboardPassAndPlayHandler : BattleBoardEventHandler
                 ui.ResetUi(true);
 
                 var pp = ui.GetComponent<PassAndPlayGameController>();
-                pp.PostEndTurnEvents();
+                pp.PostEndTurnEvents.Invoke();
                 ui.game.UpdateCardMaterials();
 
                 var viewActions = ui.game.RetrieveViewActions();

@@ -1,0 +1,7 @@
+// whose place a scroller shows: the player at this device, the other one, or nobody's (the trade row)
+public enum SrScrollerPlayer
+{
+    Any,
+    Local,
+    Remote
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+// The player's online account and what comes with it.
+public class OnlineInfoManager : MonoBehaviour
+{
+    static OnlineInfoManager sInstance;
+
+    public static OnlineInfoManager Instance
+    {
+        get
+        {
+            if (sInstance == null)
+            {
+                var go = new GameObject("OnlineInfoManager");
+                DontDestroyOnLoad(go);
+                sInstance = go.AddComponent<OnlineInfoManager>();
+            }
+            return sInstance;
+        }
+    }
+
+    // the cosmetics the player owns: none without an account
+    public SpecialEffect[] GetCosmetics()
+    {
+        return new SpecialEffect[0];
+    }
+}
