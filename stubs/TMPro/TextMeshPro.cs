@@ -11,4 +11,8 @@ namespace TMPro {
 
     public class TextMeshProUGUI : TMP_Text {
     }
+
+    public class TMP_InputField : UnityEngine.UI.Selectable {
+        public string text { get; set; } = string.Empty;
+    }
 }

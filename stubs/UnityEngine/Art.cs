@@ -22,6 +22,10 @@ namespace UnityEngine {
     }
 
     public class AudioClip : Object {
+        // a placeholder: no samples, no length
+        public float length {
+            get { return 0f; }
+        }
     }
 
     internal static class Placeholders {

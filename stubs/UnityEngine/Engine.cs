@@ -103,6 +103,7 @@ namespace UnityEngine {
             ActiveScene = new Scene();
             Time.Reset();
             Input.Reset();
+            GUI.EndFrame();
         }
 
         // ---- the frame loop ----
@@ -130,6 +131,7 @@ namespace UnityEngine {
             foreach (var c in Behaviours()) {
                 if (c.started && c.enabled && Alive(c)) { Messages.Invoke(c, "OnGUI"); }
             }
+            GUI.EndFrame();
             endOfFrame = true;
             StepCoroutines();
             ProcessDestroys();

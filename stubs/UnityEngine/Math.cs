@@ -371,3 +371,19 @@ namespace UnityEngine {
         }
     }
 }
+
+namespace UnityEngine {
+    // Stand-in for AnimationCurve: a straight line between two keys.
+    [System.Serializable]
+    public class AnimationCurve {
+        float t0, v0, t1 = 1f, v1 = 1f;
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) {
+            return new AnimationCurve { t0 = timeStart, v0 = valueStart, t1 = timeEnd, v1 = valueEnd };
+        }
+
+        public float Evaluate(float time) {
+            return Mathf.Lerp(v0, v1, Mathf.InverseLerp(t0, t1, time));
+        }
+    }
+}

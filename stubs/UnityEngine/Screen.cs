@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Screen and Canvas: a fixed 1920x1080 screen, the whole of it safe.
+// Stand-in for UnityEngine.Screen: a fixed 1920x1080 screen, the whole of it safe.
 namespace UnityEngine {
     public static class Screen {
         public static int width {
@@ -12,9 +12,5 @@ namespace UnityEngine {
         public static Rect safeArea {
             get { return new Rect(0, 0, width, height); }
         }
-    }
-
-    public class Canvas : Behaviour {
-        public float scaleFactor { get; set; } = 1f;
     }
 }

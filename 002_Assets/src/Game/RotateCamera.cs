@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using qualenia;
-using qualenia.Animation;
 using com.belvaro;
 using DG.Tweening;
 using DG.Tweening.Core;

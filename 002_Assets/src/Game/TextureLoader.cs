@@ -3,7 +3,6 @@ using Object = System.Object;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using com.belvaro;
-using Space.Utils;
 
 public class TextureLoader
 {

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
-using JsonFx.Json;
 using TMPro;
 using qualenia;
-using qualenia.online;
 using com.belvaro;
 
 public partial class MainMenuScreen : ScreenHelper

@@ -1,4 +1,3 @@
-using Battleboards;
 using UnityEngine;
 
 public class PassAndPlayScreen : StartMenuScreen

@@ -1,4 +1,3 @@
-using Battleboards;
 using com.belvaro;
 using qualenia.Functional;
 using System;

@@ -1,0 +1,199 @@
+// Stand-in for Unity's immediate-mode GUI: nothing is drawn; a control acts on input that a caller
+// (the start delivering input, or a test) queues: a click on the button or toggle with a text, text typed
+// into the field with a control name.
+using System.Collections.Generic;
+
+namespace UnityEngine {
+    public enum ScaleMode {
+        StretchToFill,
+        ScaleAndCrop,
+        ScaleToFit
+    }
+
+    public enum TextAnchor {
+        UpperLeft,
+        UpperCenter,
+        UpperRight,
+        MiddleLeft,
+        MiddleCenter,
+        MiddleRight,
+        LowerLeft,
+        LowerCenter,
+        LowerRight
+    }
+
+    public struct Matrix4x4 {
+        public Vector3 translation;
+        public Quaternion rotation;
+        public Vector3 scale;
+
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) {
+            return new Matrix4x4 { translation = pos, rotation = q, scale = s };
+        }
+    }
+
+    public class GUIStyleState {
+        public Texture2D background;
+        public Color textColor = Color.black;
+    }
+
+    public class GUIStyle {
+        public GUIStyle() {
+        }
+
+        public GUIStyle(GUIStyle other) {
+            normal = new GUIStyleState { background = other.normal.background, textColor = other.normal.textColor };
+            fontSize = other.fontSize;
+            alignment = other.alignment;
+            name = other.name;
+        }
+
+        public static GUIStyle none {
+            get { return new GUIStyle(); }
+        }
+
+        public string name { get; set; } = string.Empty;
+        public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public int fontSize { get; set; }
+        public TextAnchor alignment { get; set; }
+    }
+
+    public class GUISkin : Object {
+        public GUIStyle box = new GUIStyle();
+        public GUIStyle button = new GUIStyle();
+        public GUIStyle label = new GUIStyle();
+        public GUIStyle textField = new GUIStyle();
+        public GUIStyle toggle = new GUIStyle();
+        public GUIStyle scrollView = new GUIStyle();
+        public GUIStyle horizontalScrollbar = new GUIStyle();
+        public GUIStyle verticalScrollbar = new GUIStyle();
+
+        public GUIStyle GetStyle(string styleName) {
+            return new GUIStyle { name = styleName };
+        }
+    }
+
+    public class GUIContent {
+        public string text;
+        public Texture image;
+
+        public GUIContent(string text) {
+            this.text = text;
+        }
+
+        public GUIContent(Texture image) {
+            this.image = image;
+        }
+    }
+
+    public sealed class GUILayoutOption {
+    }
+
+    public class Event {
+        public static Event current { get; } = new Event();
+
+        public Vector2 mousePosition { get; set; }
+    }
+
+    public static class GUIUtility {
+        public static void RotateAroundPivot(float angle, Vector2 pivotPoint) {
+        }
+    }
+
+    public static class GUI {
+        static readonly List<string> clicks = new List<string>();
+        static readonly Dictionary<string, string> typed = new Dictionary<string, string>();
+        static string nextControlName;
+
+        public static int depth { get; set; }
+        public static Matrix4x4 matrix { get; set; }
+        public static Color color { get; set; } = Color.white;
+        public static GUISkin skin { get; set; } = new GUISkin();
+
+        // The next frame, the button or toggle with this text is clicked.
+        public static void QueueClick(string text) {
+            clicks.Add(text);
+        }
+
+        // The next frame, the field with this control name holds this text.
+        public static void QueueText(string controlName, string text) {
+            typed[controlName] = text;
+        }
+
+        internal static void EndFrame() {
+            clicks.Clear();
+        }
+
+        static bool Clicked(string text) {
+            return text != null && clicks.Remove(text);
+        }
+
+        static string Typed(string text) {
+            var controlName = nextControlName;
+            nextControlName = null;
+            string value;
+            if (controlName != null && typed.TryGetValue(controlName, out value)) {
+                typed.Remove(controlName);
+                return value;
+            }
+            return text;
+        }
+
+        public static bool Button(Rect position, string text) { return Clicked(text); }
+        public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(text); }
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Clicked(content.text ?? (content.image == null ? null : content.image.name)); }
+        public static bool Button(Rect position, Texture image, GUIStyle style) { return Clicked(image == null ? null : image.name); }
+
+        public static bool Toggle(Rect position, bool value, string text) { return Clicked(text) ? !value : value; }
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Clicked(text) ? !value : value; }
+        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return Clicked(content.text) ? !value : value; }
+
+        public static void Label(Rect position, string text) { }
+        public static void Label(Rect position, string text, GUIStyle style) { }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { }
+        public static void Label(Rect position, Texture image) { }
+        public static void Box(Rect position, string text) { }
+        public static void Box(Rect position, string text, GUIStyle style) { }
+        public static void DrawTexture(Rect position, Texture image) { }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
+        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { }
+        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend) { }
+
+        public static string TextField(Rect position, string text) { return Typed(text); }
+        public static string TextField(Rect position, string text, GUIStyle style) { return Typed(text); }
+        public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return Typed(text); }
+        public static string PasswordField(Rect position, string password, char maskChar) { return Typed(password); }
+        public static string PasswordField(Rect position, string password, char maskChar, GUIStyle style) { return Typed(password); }
+        public static string PasswordField(Rect position, string password, char maskChar, int maxLength, GUIStyle style) { return Typed(password); }
+
+        public static void SetNextControlName(string name) { nextControlName = name; }
+        public static void FocusControl(string name) { }
+
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
+        public static void EndScrollView() { }
+    }
+
+    public static class GUILayout {
+        public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
+        public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
+
+        public static void BeginArea(Rect screenRect) { }
+        public static void EndArea() { }
+        public static void BeginHorizontal(params GUILayoutOption[] options) { }
+        public static void EndHorizontal() { }
+        public static void BeginVertical(params GUILayoutOption[] options) { }
+        public static void EndVertical() { }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle horizontal, GUIStyle vertical, params GUILayoutOption[] options) { return scrollPosition; }
+        public static void EndScrollView() { }
+        public static void Space(float pixels) { }
+        public static void FlexibleSpace() { }
+
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(new Rect(), text); }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Button(new Rect(), text); }
+        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Toggle(new Rect(), value, text); }
+        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+    }
+}
