@@ -40,6 +40,11 @@ namespace UnityEngine {
 
         public static int targetFrameRate { get; set; } = -1;
 
+        // whether a scene of this name is in the build (the start registered it)
+        public static bool CanStreamedLevelBeLoaded(string levelName) {
+            return Engine.SceneNames.Contains(levelName);
+        }
+
         public static void Quit() {
             Engine.QuitRequested = true;
         }

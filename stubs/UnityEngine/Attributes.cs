@@ -20,3 +20,9 @@ namespace UnityEngine {
     public sealed class ExecuteInEditMode : Attribute {
     }
 }
+
+namespace UnityEngine {
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class CreateAssetMenuAttribute : Attribute {
+    }
+}

@@ -158,6 +158,10 @@ namespace UnityEngine {
             if (routine != null) { StartCoroutine(c, routine, "Start"); }
         }
 
+        internal static IEnumerable<GameObject> AllLiveObjects() {
+            return objects.Where(go => !go.isAsset && !go.isDestroyed).ToList();
+        }
+
         internal static IEnumerable<GameObject> LiveObjects() {
             return objects.Where(go => !go.isAsset && !go.dormant && !go.isDestroyed).ToList();
         }

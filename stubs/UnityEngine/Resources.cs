@@ -45,6 +45,11 @@ namespace UnityEngine {
             return Directory.GetFiles(dir).FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase));
         }
 
+        // every live object of the type, active or not
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object {
+            return Engine.AllLiveObjects().SelectMany(go => go.components.OfType<T>().Concat(go is T ? new[] { go as T } : new T[0])).ToArray();
+        }
+
         // the text files in a folder under Resources
         public static Object[] LoadAll(string path, Type systemTypeInstance) {
             var dir = Path.Combine(Folder, path);

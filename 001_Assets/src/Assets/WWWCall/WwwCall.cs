@@ -246,7 +246,7 @@ public class WwwCall : MonoBehaviour {
         return url;
     }
 
-    public UniRx.IObservable<string> PostJson(System.Object jsonobj, Dictionary<string, string> addheaders = null) {
+    public IObservable<string> PostJson(System.Object jsonobj, Dictionary<string, string> addheaders = null) {
         var originalheaders = new Dictionary<string, string>();
         var postjson = JsonConvert.SerializeObject(jsonobj);
         var url = SetupCallUrl(originalheaders, postjson, addheaders);
@@ -258,7 +258,7 @@ public class WwwCall : MonoBehaviour {
 
     }
 
-    public UniRx.IObservable<string> GetRequest(Dictionary<string, string> getparams, Dictionary<string, string> addheaders = null) {
+    public IObservable<string> GetRequest(Dictionary<string, string> getparams, Dictionary<string, string> addheaders = null) {
         var originalheaders = new Dictionary<string, string>();
         var url = SetupCallUrl(originalheaders, "GET", addheaders, getparams);
         var result = ObservableWWW.Get(url, originalheaders);

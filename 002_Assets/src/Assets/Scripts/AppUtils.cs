@@ -2,6 +2,11 @@ using UnityEngine;
 
 public static class AppUtils
 {
+    public static bool IsMobile
+    {
+        get { return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer; }
+    }
+
     // a text resource such as "levels/..." with its extension: loaded from Resources
     public static string LoadTextResource(string name, string ext)
     {

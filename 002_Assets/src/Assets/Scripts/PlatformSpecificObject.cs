@@ -12,4 +12,9 @@ public static class PlatformSpecificObject
     {
         get { return IsDevBuild; }
     }
+
+    public static bool IsSteamBuild
+    {
+        get { return SteamInterface.IsSteamBuild; }
+    }
 }

@@ -1,0 +1,5 @@
+public enum MessageBoxInputPopupAnchor
+{
+    CenterAnchor,
+    RightAnchor
+}

@@ -1,0 +1,6 @@
+public enum SoundEffectName
+{
+    NONE,
+    Click,
+    ElevatorDing
+}

@@ -1,0 +1,6 @@
+public enum GuiFixedTextAlignEnum
+{
+    Left,
+    Center,
+    Right
+}

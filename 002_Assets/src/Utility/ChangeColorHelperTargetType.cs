@@ -1,0 +1,6 @@
+public enum ChangeColorHelperTargetType
+{
+    Light,
+    Material,
+    TextMeshPro
+}
