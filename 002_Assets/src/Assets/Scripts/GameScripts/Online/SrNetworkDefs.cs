@@ -172,7 +172,7 @@ class SrNetworkEncryptedResult
 {
     [JsonProperty(Required = Required.Always)]
     [JsonConverter(typeof(StringEnumConverter))]
-    public SrNetworkEncryptedResultEnum result;
+    public NetworkEncryptedResultEnum result;
     public string data;
     public string message;
 }

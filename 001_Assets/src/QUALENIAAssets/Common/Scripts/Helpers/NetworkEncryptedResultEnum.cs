@@ -1,0 +1,8 @@
+namespace com.belvaro.rtnetwork
+{
+    public enum NetworkEncryptedResultEnum
+    {
+        ok,
+        err
+    }
+}

@@ -1,0 +1,7 @@
+namespace com.belvaro.rtnetwork
+{
+    public interface INetworkMessage
+    {
+        NetworkMessageType NetworkMessageType { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+// a game in real time, or one turn a day
+public enum SrNetworkTimingEnum
+{
+    rt,
+    async
+}

@@ -1,0 +1,5 @@
+public enum ServerResponseStatus
+{
+    Ok,
+    SteamError
+}

@@ -1,0 +1,15 @@
+public enum LobbyButtonMode
+{
+    Challenge,
+    ChallengeInactive,
+    YourTurn,
+    YourTurnLeague,
+    TheirTurn,
+    TheirTurnLeague,
+    YouWon,
+    YouWonLeague,
+    YouLost,
+    YouLostLeague,
+    PleaseWaitMatching,
+    PleaseWaitMatchingLeague
+}

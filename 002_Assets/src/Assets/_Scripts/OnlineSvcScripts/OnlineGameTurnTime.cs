@@ -1,0 +1,5 @@
+public enum OnlineGameTurnTime
+{
+    Realtime,
+    Long
+}

@@ -1,0 +1,6 @@
+public enum ListActivityChallengeStatus
+{
+    pending,
+    cancelled,
+    expired
+}

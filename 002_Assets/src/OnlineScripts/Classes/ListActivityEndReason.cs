@@ -1,0 +1,7 @@
+public enum ListActivityEndReason
+{
+    progress,
+    defeat,
+    timeout,
+    concede
+}

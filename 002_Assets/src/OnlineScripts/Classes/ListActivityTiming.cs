@@ -1,0 +1,5 @@
+public enum ListActivityTiming
+{
+    rt,
+    async
+}
