@@ -1,0 +1,155 @@
+// Stand-in for Steamworks.NET: no Steam client runs, no user is logged on, no DLC is owned, no micro-transaction is authorized, and the overlay opens nothing.
+using System;
+using System.Collections.Generic;
+
+namespace Steamworks {
+    [AttributeUsage(AttributeTargets.Struct, AllowMultiple = false)]
+    public class CallbackIdentityAttribute : Attribute {
+        public int Identity { get; set; }
+
+        public CallbackIdentityAttribute(int callbackNum) {
+            Identity = callbackNum;
+        }
+    }
+
+    public enum EResult {
+        k_EResultOK = 1,
+        k_EResultFail = 2,
+        k_EResultNotLoggedOn = 21
+    }
+
+    public enum EOverlayToStoreFlag {
+        k_EOverlayToStoreFlag_None = 0
+    }
+
+    public struct AppId_t {
+        public uint m_AppId;
+
+        public AppId_t(uint value) {
+            m_AppId = value;
+        }
+
+        public override string ToString() {
+            return m_AppId.ToString();
+        }
+    }
+
+    public struct CSteamID {
+        public ulong m_SteamID;
+
+        public CSteamID(ulong id) {
+            m_SteamID = id;
+        }
+
+        public override string ToString() {
+            return m_SteamID.ToString();
+        }
+    }
+
+    public struct HAuthTicket {
+        public static readonly HAuthTicket Invalid = new HAuthTicket(0);
+
+        public uint m_HAuthTicket;
+
+        public HAuthTicket(uint value) {
+            m_HAuthTicket = value;
+        }
+    }
+
+    [CallbackIdentity(152)]
+    public struct MicroTxnAuthorizationResponse_t {
+        public uint m_unAppID;
+        public ulong m_ulOrderID;
+        public byte m_bAuthorized;
+    }
+
+    [CallbackIdentity(163)]
+    public struct GetAuthSessionTicketResponse_t {
+        public HAuthTicket m_hAuthTicket;
+        public EResult m_eResult;
+    }
+
+    // A registration for one kind of Steam callback; what Steam posts reaches every registration alive when it is handed on.
+    public sealed class Callback<T> : IDisposable where T : struct {
+        public delegate void DispatchDelegate(T param);
+
+        static readonly List<Callback<T>> registered = new List<Callback<T>>();
+
+        readonly DispatchDelegate func;
+
+        public Callback(DispatchDelegate func) {
+            this.func = func;
+            registered.Add(this);
+        }
+
+        public static Callback<T> Create(DispatchDelegate func) {
+            return new Callback<T>(func);
+        }
+
+        public void Dispose() {
+            registered.Remove(this);
+        }
+
+        // Steam posts a callback; SteamManager hands it on in the next frame.
+        internal static void Post(T param) {
+            SteamManager.Post(() => {
+                foreach (var callback in registered.ToArray()) {
+                    callback.func(param);
+                }
+            });
+        }
+    }
+
+    public static class SteamUser {
+        // No user is logged on: the nil id.
+        public static CSteamID GetSteamID() {
+            return new CSteamID(0);
+        }
+
+        // The game asks SteamUser (Steamworks.NET has it on SteamFriends); no nickname is set.
+        public static string GetPlayerNickname(CSteamID steamIDPlayer) {
+            return null;
+        }
+
+        // No user is logged on: no ticket, and the answer that follows says so.
+        public static HAuthTicket GetAuthSessionTicket(byte[] pTicket, int cbMaxTicket, out uint pcbTicket) {
+            pcbTicket = 0;
+            Callback<GetAuthSessionTicketResponse_t>.Post(new GetAuthSessionTicketResponse_t {
+                m_hAuthTicket = HAuthTicket.Invalid,
+                m_eResult = EResult.k_EResultNotLoggedOn
+            });
+            return HAuthTicket.Invalid;
+        }
+    }
+
+    public static class SteamApps {
+        // No DLC is owned, so none is installed.
+        public static bool BIsDlcInstalled(AppId_t appID) {
+            return false;
+        }
+    }
+
+    public static class SteamUtils {
+        public static bool IsOverlayEnabled() {
+            return false;
+        }
+    }
+
+    public static class SteamFriends {
+        // There is no overlay: nothing opens.
+        public static void ActivateGameOverlayToStore(AppId_t nAppID, EOverlayToStoreFlag eFlag) {
+        }
+    }
+
+    // Steam's side of a micro-transaction: a game server's InitTxn asks Steam to show the order to the user in the
+    // overlay. The overlay opens nothing, so the order is never approved: the game hears it was not authorized.
+    public static class SteamMicroTxn {
+        public static void InitTxn(AppId_t appID, ulong orderID) {
+            Callback<MicroTxnAuthorizationResponse_t>.Post(new MicroTxnAuthorizationResponse_t {
+                m_unAppID = appID.m_AppId,
+                m_ulOrderID = orderID,
+                m_bAuthorized = 0
+            });
+        }
+    }
+}
