@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using WebSocket4Net;
 
 namespace qualenia.websockets {
     public class RtWebSocket {

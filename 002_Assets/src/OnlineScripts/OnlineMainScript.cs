@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using uxf;
 using qualenia.Functional;
 
 public class OnlineMainScript : StartMenuScreen {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using qualenia.Collections;
 
 [Serializable]
 public class TutorialInputMode : QualeniaInputMode

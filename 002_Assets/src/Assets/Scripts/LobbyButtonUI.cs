@@ -3,7 +3,6 @@ using TMPro;
 using UnityEngine.UI;
 using System;
 using com.belvaro;
-using qualenia.online;
 
 [Serializable]
 public class LobbyButtonThemeUI

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using qualenia.sys;
+using qualenia.diag;
 
 public class Console : MonoBehaviour
 {

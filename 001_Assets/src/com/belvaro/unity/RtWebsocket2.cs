@@ -5,7 +5,7 @@ using WebSocketSharp;
 using UniRx;
 using System.Threading;
 
-public class RtWebsocket2 : MonoBehaviour, UniRx.IObservable<string>
+public class RtWebsocket2 : MonoBehaviour, IObservable<string>
 {
     [NonSerialized]
     public string url = null;
@@ -17,7 +17,7 @@ public class RtWebsocket2 : MonoBehaviour, UniRx.IObservable<string>
     private float mLastPingSecs = 0;
     private bool mConnected = false;
 
-    private List<UniRx.IObserver<string>> mObserverList = new List<UniRx.IObserver<string>> ();
+    private List<IObserver<string>> mObserverList = new List<IObserver<string>> ();
 
     private Queue<System.Action> mMessageQueue = new Queue<Action> ();
 
@@ -83,7 +83,7 @@ public class RtWebsocket2 : MonoBehaviour, UniRx.IObservable<string>
         }
     }
 
-    public IDisposable Subscribe(UniRx.IObserver<string> observer)
+    public IDisposable Subscribe(IObserver<string> observer)
     {
         mObserverList.Add(observer);
         return new EmptyDisposable(() => 
@@ -125,7 +125,7 @@ public class RtWebsocket2 : MonoBehaviour, UniRx.IObservable<string>
     {
         new Thread(() =>
         {
-            for(;;)
+            while (socket.ReadyState == WebSocketState.Open)
             {
                 Thread.Sleep(sleepTime);
                 var timeBefore = DateTime.Now;
@@ -135,7 +135,7 @@ public class RtWebsocket2 : MonoBehaviour, UniRx.IObservable<string>
                     mLastPingSecs = (float)(timeAfter - timeBefore).TotalSeconds;
                 }
             }
-        }).Start();
+        }) { IsBackground = true }.Start();
     }
 
     void IgnoreExceptions(System.Action act)

@@ -6,11 +6,9 @@ using System.Collections.Generic;
 using TMPro;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using qualenia.ErrorHandling;
 using qualenia.Functional;
 using com.belvaro;
 using com.belvaro.rtnetwork;
-using com.belvaro.netreturns;
 
 public class OnlineMainScriptUI : ScreenHelper
 {

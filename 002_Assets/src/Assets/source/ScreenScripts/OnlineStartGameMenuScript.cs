@@ -1,4 +1,3 @@
-using packageData;
 using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json.Linq;

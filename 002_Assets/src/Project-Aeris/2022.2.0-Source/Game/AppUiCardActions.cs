@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.belvaro;
-using OldEngine.Interfaces;
-using StarRealmsShared.Scripts.Analytics;
 using UnityEngine;
 using Logger = com.belvaro.QualeniaLogger;
 

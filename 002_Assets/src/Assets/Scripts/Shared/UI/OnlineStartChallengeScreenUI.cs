@@ -5,7 +5,6 @@ using System.Linq;
 using com.belvaro;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Rotorz.ReorderableList.Examples;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Rotorz.ReorderableList.Examples;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,13 +1,10 @@
 using System;
-using P2T;
 using UnityEngine;
 using UnityEngine.Networking;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
-using com.belvaro.data;
 using com.belvaro.rtnetwork;
-using com.belvaro.rtnetwork.jsonprotocol;
 using com.belvaro;
 using qualenia.rtnet2;
 
