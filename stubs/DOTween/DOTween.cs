@@ -1,5 +1,6 @@
-// Stand-in for DOTween: a tween moves a value from where its getter finds it to an end value over its
-// duration, stepped by the frame loop.
+// Stand-in for DOTween: a tween moves a value from where its getter finds it when the tween starts to an
+// end value over its duration, stepped by the frame loop. A sequence plays the tweens and callbacks put in
+// it at their places on its own timeline.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,11 +10,13 @@ using DG.Tweening.Plugins.Options;
 namespace DG.Tweening {
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
+    public delegate void TweenCallback();
 
     public class Tween {
         internal float duration;
         internal float elapsed;
-        internal Action<float> apply;
+        Action<float> apply;
+        readonly Func<Action<float>> begin;
 
         internal Tween(float duration, Action<float> apply) {
             this.duration = duration;
@@ -21,9 +24,22 @@ namespace DG.Tweening {
             TweenRunner.Add(this);
         }
 
+        // begin is called when the tween starts: it reads the start value and returns the step
+        internal Tween(float duration, Func<Action<float>> begin) {
+            this.duration = duration;
+            this.begin = begin;
+            TweenRunner.Add(this);
+        }
+
         // steps the tween; true when it has ended
         internal bool Step(float dt) {
-            elapsed += dt;
+            return Goto(elapsed + dt);
+        }
+
+        // moves the tween to this time from its start; true when it has ended
+        internal virtual bool Goto(float time) {
+            elapsed = time;
+            if (apply == null) { apply = begin(); }
             var t = duration <= 0f ? 1f : Mathf.Clamp01(elapsed / duration);
             apply(t);
             return t >= 1f;
@@ -33,12 +49,81 @@ namespace DG.Tweening {
     public class Tweener : Tween {
         internal Tweener(float duration, Action<float> apply) : base(duration, apply) {
         }
+
+        internal Tweener(float duration, Func<Action<float>> begin) : base(duration, begin) {
+        }
+    }
+
+    public sealed class Sequence : Tween {
+        class Item {
+            public float at;
+            public Tween tween;
+            public TweenCallback callback;
+            public bool done;
+        }
+
+        readonly List<Item> items = new List<Item>();
+
+        internal Sequence() : base(0f, (Action<float>)(t => { })) {
+        }
+
+        // the tween plays after everything in the sequence so far
+        public Sequence Append(Tween t) {
+            return Insert(duration, t);
+        }
+
+        // the tween plays from this time of the sequence; it leaves the runner and plays as part of the sequence
+        public Sequence Insert(float atPosition, Tween t) {
+            TweenRunner.Remove(t);
+            items.Add(new Item { at = atPosition, tween = t });
+            duration = Mathf.Max(duration, atPosition + t.duration);
+            return this;
+        }
+
+        public Sequence AppendCallback(TweenCallback callback) {
+            items.Add(new Item { at = duration, callback = callback });
+            return this;
+        }
+
+        internal override bool Goto(float time) {
+            elapsed = time;
+            foreach (var item in items.ToArray()) {
+                if (item.done || time < item.at) { continue; }
+                if (item.callback != null) {
+                    item.done = true;
+                    item.callback();
+                } else {
+                    item.done = item.tween.Goto(time - item.at);
+                }
+            }
+            return time >= duration && items.TrueForAll(i => i.done);
+        }
     }
 
     public static class DOTween {
         public static TweenerCore<Color, Color, ColorOptions> To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration) {
-            var start = getter();
-            return new TweenerCore<Color, Color, ColorOptions>(duration, t => setter(Color.Lerp(start, endValue, t)));
+            return new TweenerCore<Color, Color, ColorOptions>(duration, () => {
+                var start = getter();
+                return t => setter(Color.Lerp(start, endValue, t));
+            });
+        }
+
+        public static Sequence Sequence() {
+            return new Sequence();
+        }
+    }
+
+    // the shortcuts on components
+    public static class ShortcutExtensions {
+        public static TweenerCore<Color, Color, ColorOptions> DOColor(this UnityEngine.UI.Graphic target, Color endValue, float duration) {
+            return DOTween.To(() => target.color, c => target.color = c, endValue, duration);
+        }
+
+        public static TweenerCore<float, float, FloatOptions> DOFade(this CanvasGroup target, float endValue, float duration) {
+            return new TweenerCore<float, float, FloatOptions>(duration, () => {
+                var start = target.alpha;
+                return t => target.alpha = Mathf.Lerp(start, endValue, t);
+            });
         }
     }
 
@@ -62,8 +147,15 @@ namespace DG.Tweening {
             sInstance.mTweens.Add(t);
         }
 
+        internal static void Remove(Tween t) {
+            if (sInstance != null) { sInstance.mTweens.Remove(t); }
+        }
+
+        // a tween that a callback starts is stepped from the next frame
         void Update() {
-            mTweens.RemoveAll(t => t.Step(Time.deltaTime));
+            foreach (var t in mTweens.ToArray()) {
+                if (t.Step(Time.deltaTime)) { mTweens.Remove(t); }
+            }
         }
     }
 }
@@ -72,10 +164,16 @@ namespace DG.Tweening.Core {
     public class TweenerCore<T1, T2, TPlugOptions> : Tweener where TPlugOptions : struct {
         internal TweenerCore(float duration, Action<float> apply) : base(duration, apply) {
         }
+
+        internal TweenerCore(float duration, Func<Action<float>> begin) : base(duration, begin) {
+        }
     }
 }
 
 namespace DG.Tweening.Plugins.Options {
     public struct ColorOptions {
+    }
+
+    public struct FloatOptions {
     }
 }

@@ -24,5 +24,6 @@ namespace UnityEngine {
 namespace UnityEngine {
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute {
+        public string menuName { get; set; }
     }
 }

@@ -102,6 +102,8 @@ namespace UnityEngine {
             QuitRequested = false;
             ActiveScene = new Scene();
             Time.Reset();
+            Screen.Reset();
+            QualitySettings.Reset();
             Input.Reset();
             GUI.EndFrame();
         }

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Events: events with runtime listeners.
+// Stand-in for UnityEngine.Events: events with runtime listeners. There is no inspector wiring apart: the
+// listeners that the start adds stand in for it, so every listener counts as a persistent one.
 using System;
 using System.Collections.Generic;
 
@@ -10,6 +11,12 @@ namespace UnityEngine.Events {
     [Serializable]
     public abstract class UnityEventBase {
         public abstract void RemoveAllListeners();
+
+        internal abstract int ListenerCount { get; }
+
+        public int GetPersistentEventCount() {
+            return ListenerCount;
+        }
     }
 
     [Serializable]
@@ -20,6 +27,7 @@ namespace UnityEngine.Events {
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public override void RemoveAllListeners() { listeners.Clear(); }
+        internal override int ListenerCount { get { return listeners.Count; } }
 
         public void Invoke() {
             foreach (var l in listeners.ToArray()) { l(); }
@@ -34,6 +42,7 @@ namespace UnityEngine.Events {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public override void RemoveAllListeners() { listeners.Clear(); }
+        internal override int ListenerCount { get { return listeners.Count; } }
 
         public void Invoke(T0 arg0) {
             foreach (var l in listeners.ToArray()) { l(arg0); }

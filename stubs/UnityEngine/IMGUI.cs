@@ -43,6 +43,7 @@ namespace UnityEngine {
 
         public GUIStyle(GUIStyle other) {
             normal = new GUIStyleState { background = other.normal.background, textColor = other.normal.textColor };
+            hover = new GUIStyleState { background = other.hover.background, textColor = other.hover.textColor };
             fontSize = other.fontSize;
             alignment = other.alignment;
             name = other.name;
@@ -54,8 +55,46 @@ namespace UnityEngine {
 
         public string name { get; set; } = string.Empty;
         public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public GUIStyleState hover { get; set; } = new GUIStyleState();
         public int fontSize { get; set; }
         public TextAnchor alignment { get; set; }
+
+        // A plain font metric: a character is half the font size wide, a line 1.2 times it high;
+        // 0 is the default size, 13.
+        float Size {
+            get { return fontSize > 0 ? fontSize : 13f; }
+        }
+
+        float LineHeight {
+            get { return Mathf.Ceil(Size * 1.2f); }
+        }
+
+        static string[] Lines(GUIContent content) {
+            return (content.text ?? string.Empty).Split('\n');
+        }
+
+        // the size of the content on one line per line of text, or of its image
+        public Vector2 CalcSize(GUIContent content) {
+            if (string.IsNullOrEmpty(content.text) && content.image != null) {
+                return new Vector2(content.image.width, content.image.height);
+            }
+            var longest = 0;
+            var lines = Lines(content);
+            foreach (var line in lines) { longest = Mathf.Max(longest, line.Length); }
+            return new Vector2(longest * Size / 2f, lines.Length * LineHeight);
+        }
+
+        // the height of the text wrapped at this width
+        public float CalcHeight(GUIContent content, float width) {
+            if (string.IsNullOrEmpty(content.text) && content.image != null) {
+                return content.image.height;
+            }
+            var rows = 0;
+            foreach (var line in Lines(content)) {
+                rows += width <= 0f ? 1 : Mathf.Max(1, Mathf.CeilToInt(line.Length * Size / 2f / width));
+            }
+            return rows * LineHeight;
+        }
     }
 
     public class GUISkin : Object {
@@ -171,6 +210,8 @@ namespace UnityEngine {
         public static void FocusControl(string name) { }
 
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical,
+            GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) { return scrollPosition; }
         public static void EndScrollView() { }
     }
 
@@ -183,9 +224,14 @@ namespace UnityEngine {
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
         public static void BeginVertical(params GUILayoutOption[] options) { }
+        public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle horizontal, GUIStyle vertical, params GUILayoutOption[] options) { return scrollPosition; }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical,
+            GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, params GUILayoutOption[] options) { return scrollPosition; }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical,
+            GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, GUIStyle background, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
         public static void Space(float pixels) { }
         public static void FlexibleSpace() { }
@@ -193,6 +239,7 @@ namespace UnityEngine {
         public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(new Rect(), text); }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Button(new Rect(), text); }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Toggle(new Rect(), value, text); }
+        public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Toggle(new Rect(), value, text); }
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
     }

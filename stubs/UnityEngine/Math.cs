@@ -204,6 +204,7 @@ namespace UnityEngine {
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
         public static Color grey { get { return gray; } }
         public static Color clear { get { return new Color(0, 0, 0, 0); } }
+        public static Color cyan { get { return new Color(0, 1, 1, 1); } }
 
         public static Color Lerp(Color a, Color b, float t) {
             t = Mathf.Clamp01(t);
@@ -211,6 +212,7 @@ namespace UnityEngine {
         }
 
         public static Color operator *(Color a, float d) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
+        public static Color operator *(float d, Color a) { return a * d; }
         public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
         public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
         public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
@@ -260,6 +262,9 @@ namespace UnityEngine {
         }
 
         public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) {
+        }
+
+        public Rect(Rect source) : this(source.x, source.y, source.width, source.height) {
         }
 
         public float xMin { get { return x; } }

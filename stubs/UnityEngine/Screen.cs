@@ -1,16 +1,50 @@
-// Stand-in for UnityEngine.Screen: a fixed 1920x1080 screen, the whole of it safe.
+// Stand-in for UnityEngine.Screen: a 1920x1080 full screen at first, the whole of it safe; SetResolution
+// changes it at once.
 namespace UnityEngine {
+    public struct Resolution {
+        public int width { get; set; }
+        public int height { get; set; }
+    }
+
     public static class Screen {
-        public static int width {
-            get { return 1920; }
+        const int DefaultWidth = 1920;
+        const int DefaultHeight = 1080;
+
+        static readonly Resolution[] modes = {
+            new Resolution { width = 1280, height = 720 },
+            new Resolution { width = 1280, height = 800 },
+            new Resolution { width = 1600, height = 900 },
+            new Resolution { width = 1920, height = 1080 }
+        };
+
+        public static int width { get; private set; } = DefaultWidth;
+        public static int height { get; private set; } = DefaultHeight;
+        public static bool fullScreen { get; set; } = true;
+
+        // a desktop monitor's
+        public static float dpi {
+            get { return 96f; }
         }
 
-        public static int height {
-            get { return 1080; }
+        // the modes the display offers, smallest first
+        public static Resolution[] resolutions {
+            get { return (Resolution[])modes.Clone(); }
         }
 
         public static Rect safeArea {
             get { return new Rect(0, 0, width, height); }
+        }
+
+        public static void SetResolution(int width, int height, bool fullscreen) {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+
+        internal static void Reset() {
+            width = DefaultWidth;
+            height = DefaultHeight;
+            fullScreen = true;
         }
     }
 }

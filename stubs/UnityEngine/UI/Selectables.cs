@@ -2,12 +2,32 @@
 // or of its event; setting a value raises the control's change event, as Unity does.
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI {
-    public class Selectable : MonoBehaviour {
-        public bool interactable { get; set; } = true;
+    // the sprites a control shows in its states
+    public struct SpriteState {
+        public Sprite highlightedSprite { get; set; }
+        public Sprite pressedSprite { get; set; }
+        public Sprite disabledSprite { get; set; }
+    }
 
+    public class Selectable : MonoBehaviour {
+        Image mImage;
+
+        public bool interactable { get; set; } = true;
+        public SpriteState spriteState { get; set; }
+
+        // the image the control shows: the one set, else the Image on its GameObject, as a scene wires it
+        public Image image {
+            get { return mImage != null ? mImage : GetComponent<Image>(); }
+            set { mImage = value; }
+        }
+
+        // the control becomes the event system's selected object
         public virtual void Select() {
+            if (EventSystem.current == null) { return; }
+            EventSystem.current.SetSelectedGameObject(gameObject);
         }
     }
 
@@ -67,7 +87,23 @@ namespace UnityEngine.UI {
     }
 
     public class InputField : Selectable {
-        public string text { get; set; } = string.Empty;
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string> {
+        }
+
+        string mText = string.Empty;
+
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+
+        public string text {
+            get { return mText; }
+            set {
+                var v = value ?? string.Empty;
+                if (mText == v) { return; }
+                mText = v;
+                onValueChanged.Invoke(v);
+            }
+        }
     }
 
     public class ScrollRect : MonoBehaviour {
