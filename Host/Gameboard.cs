@@ -1,5 +1,10 @@
-// The "gameboard2" scene: the battleboard, its controllers, the scrollers of each place and the card prefab.
+// The "gameboard2" scene: the battleboard, its controllers, the scrollers of each place and the card prefab,
+// the input modes with what a click on a card does in each state, the popups and the zoom panels.
+using com.belvaro;
+using qualenia.cardsystem;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Host {
     public static class Gameboard {
@@ -32,6 +37,69 @@ namespace Host {
             return go;
         }
 
+        static Button Button(GameObject parent, string name, UnityAction onClick, bool active = true) {
+            var button = Child(parent, name, active).AddComponent<Button>();
+            button.onClick.AddListener(onClick);
+            return button;
+        }
+
+        static Text Label(GameObject parent, string name) {
+            return Child(parent, name).AddComponent<Text>();
+        }
+
+        // a state of an input mode: a click on a card in that state calls left, a right click calls right;
+        // the cards the player acts on in their turn glow
+        static T State<T>(QualeniaInputMode mode, string state, UnityAction<GameObject> left, UnityAction<GameObject> right = null) where T : ClickHandler {
+            var holder = Child(mode.gameObject, state);
+            if (typeof(T) == typeof(SrClickHandler)) {
+                holder.AddComponent<SRInputAssignment>();
+            } else {
+                holder.AddComponent<QualeniaInputAssignment>();
+            }
+            var click = holder.AddComponent<T>();
+            if (left != null) {
+                click.leftClick.AddListener(left);
+            }
+            if (right != null) {
+                click.rightClick.AddListener(right);
+                click.handlesRightClick = true;
+            }
+            return click;
+        }
+
+        static GameObject Card(string name) {
+            var card = new GameObject(name);
+            var cs = card.AddComponent<CardScript>();
+            cs.cardRenderer = card.AddComponent<MeshRenderer>();
+            card.AddComponent<Collider>();
+            card.AddComponent<FlexEventTrigger>();
+            cs.GlowHolder = Child(card, "GlowHolder").AddComponent<PrefabManager>();
+            return card;
+        }
+
+        static ZoomPanelManager ZoomPanel(GameObject parent, string name, GameObject buttonPrefab, UnityAction close) {
+            var panel = Child(parent, name, false).AddComponent<ZoomPanelManager>();
+            panel.cardImage = Child(panel.gameObject, "CardImage").AddComponent<RawImage>();
+            panel.buttonPrefab = Child(panel.gameObject, "Buttons").AddComponent<PrefabManager>();
+            panel.buttonPrefab.prefab = buttonPrefab;
+            Button(panel.gameObject, "Close", close);
+            return panel;
+        }
+
+        // a menu over a card, with the card zoomed and the action its button names
+        static T Menu<T>(GameObject modes, string name, ZoomCardHandler zoom, string action) where T : CardMenuInput {
+            var menu = Child(modes, name, false).AddComponent<T>();
+            menu.menu = Child(menu.gameObject, "Menu");
+            menu.zoomHandler = zoom;
+            menu.textPrefix = action;
+            menu.fadeColor = Color.gray;
+            menu.text = Child(menu.menu, "Text").AddComponent<TextSetter>();
+            menu.text.unityText = menu.text.gameObject.AddComponent<Text>();
+            Button(menu.menu, "Zoom", menu.ZoomTarget);
+            Button(menu.menu, "Close", menu.PopInputMode);
+            return menu;
+        }
+
         static void Build() {
             var root = new GameObject("AppUi");
             var ui = root.AddComponent<AppUi>();
@@ -39,6 +107,16 @@ namespace Host {
             root.AddComponent<AiGameController>();
             root.AddComponent<PassAndPlayGameController>();
             root.AddComponent<BattleboardUIController>();
+            root.AddComponent<SoundEffectsController>();
+            var actions = root.AddComponent<AppUiCardActions>();
+
+            ui.cardPrefab = Engine.Prefab(() => Card("Card"));
+            var buttonPrefab = Engine.Prefab(() => {
+                var b = new GameObject("Button");
+                b.AddComponent<Button>();
+                b.AddComponent<TextSetter>().unityText = b.AddComponent<Text>();
+                return b;
+            });
 
             var cards = Child(root, "CardSystem");
             ui.cardSystem = cards.AddComponent<QualeniaCardSystem>();
@@ -51,20 +129,117 @@ namespace Host {
             ui.remoteMissions = ui.cardSystem.GetScroller("OppMissionsScroller").gameObject;
 
             // popups and end screens wait hidden
-            Child(root, "CardsListZoomer", false).AddComponent<CardsListZoomer>();
+            var zoomer = Child(root, "CardsListZoomer", false).AddComponent<CardsListZoomer>();
+            zoomer.gridScroller = Child(zoomer.gameObject, "Grid").AddComponent<QualeniaBaseScroller>();
+            zoomer.clonePrefab = ui.cardPrefab;
+            Button(zoomer.gameObject, "Close", zoomer.CloseClick);
             ui.wonScreen = Child(root, "WonScreen", false);
             ui.lostScreen = Child(root, "LostScreen", false);
             ui.achievementButton = Child(root, "AchievementButton", false);
 
-            ui.cardPrefab = Engine.Prefab(() => {
-                var card = new GameObject("Card");
-                var cs = card.AddComponent<CardScript>();
-                cs.cardRenderer = card.AddComponent<MeshRenderer>();
-                card.AddComponent<Collider>();
-                card.AddComponent<qualenia.cardsystem.FlexEventTrigger>();
-                cs.GlowHolder = Child(card, "GlowHolder").AddComponent<PrefabManager>();
-                return card;
-            });
+            var viewOnly = Child(root, "ZoomCardViewOnly", false).AddComponent<ZoomCardViewOnly>();
+            viewOnly.cardImage = Child(viewOnly.gameObject, "CardImage").AddComponent<MeshRenderer>();
+            Button(viewOnly.gameObject, "Close", () => viewOnly.gameObject.SetActive(false));
+
+            // the input modes wait inactive; each shows what it holds while it is the board's mode
+            var modes = Child(root, "InputModes");
+            var zoom = Child(modes, "ZoomCardHandler", false).AddComponent<ZoomCardHandler>();
+            zoom.shipZoomPanelManager = ZoomPanel(root, "ShipZoomPanel", buttonPrefab, zoom.OnPanelClose);
+            zoom.baseZoomPanelManager = ZoomPanel(root, "BaseZoomPanel", buttonPrefab, zoom.OnPanelClose);
+
+            // a card's menu: play a card of the hand, acquire one of the trade row
+            var playMenu = Menu<CardMenuInput>(modes, "CardMenuInput", zoom, "Play");
+            Button(playMenu.menu, "Play", playMenu.PlayTarget);
+            var acquireMenu = Menu<CardMenuInputAcquire>(modes, "CardMenuInputAcquire", zoom, "Acquire");
+            Button(acquireMenu.menu, "Acquire", acquireMenu.AcquireTarget);
+            acquireMenu.cost = Child(acquireMenu.menu, "Cost").AddComponent<TextSetter>();
+            acquireMenu.cost.unityText = acquireMenu.cost.gameObject.AddComponent<Text>();
+
+            // the human's turn: play, use, acquire, attack; the buttons of the turn
+            var standard = ui.standardInputMode = Child(modes, "StandardInputMode", false).AddComponent<StandardInputMode>();
+            standard.playAllBtn = Button(root, "PlayAll", actions.PlayAll, false).gameObject;
+            standard.endTurnBtn = Button(root, "EndTurn", ui.EndTurn, false).gameObject;
+            standard.attackOpponent = Button(root, "AttackOpponent", actions.AttackOpponent, false).gameObject;
+            State<SrClickHandler>(standard, "Attackable", actions.AttackCard, zoom.ZoomCard);
+            State<SrClickHandler>(standard, "Actions", actions.UseCardAbility, zoom.ZoomCard);
+            State<SrClickHandler>(standard, "Actions.Scrap", actions.UseCardAbility, zoom.ZoomCard);
+            State<SrClickHandler>(standard, "HandScroller.Actions", playMenu.Show, zoom.ZoomCard);
+            State<SrClickHandler>(standard, "HandScroller.Actions.Base", playMenu.Show, zoom.ZoomCard);
+            State<SrClickHandler>(standard, "CenterRow.Actions", acquireMenu.Show, zoom.ZoomCard);
+            State<SrClickHandler>(standard, "CenterRow.Actions.Special", acquireMenu.Show, zoom.ZoomCard);
+            State<SrClickHandler>(standard, "Viewable", zoom.ZoomCardViewOnly, zoom.ZoomCard);
+
+            // the other player's turn: the piles and the cards can be looked at
+            var wait = ui.nullInputMode = Child(modes, "NullInputMode", false).AddComponent<NullInputMode>();
+            State<ClickHandler>(wait, "ShowOppDeck", go => wait.ShowOppDeck());
+            State<ClickHandler>(wait, "ShowMyDiscardPile", go => wait.ShowMyDiscardPile());
+            State<ClickHandler>(wait, "ShowOppDiscardPile", go => wait.ShowOppDiscardPile());
+            State<ClickHandler>(wait, "ShowMyDeck", go => wait.ShowMyDeck());
+            State<ClickHandler>(wait, "Viewable", viewOnly.ZoomCard);
+            var network = Child(modes, "NetworkWaitInputMode", false).AddComponent<NetworkWaitInputMode>();
+            network.localMissionScroller = ui.cardSystem.GetScroller("MissionsScroller");
+            network.remoteMissionScroller = ui.cardSystem.GetScroller("OppMissionsScroller");
+            State<ClickHandler>(network, "ShowOppDeck", go => network.ShowOppDeck());
+            State<ClickHandler>(network, "ShowMyDiscardPile", go => network.ShowMyDiscardPile());
+            State<ClickHandler>(network, "ShowOppDiscardPile", go => network.ShowOppDiscardPile());
+            State<ClickHandler>(network, "ShowMyDeck", go => network.ShowMyDeck());
+            State<ClickHandler>(network, "Viewable", viewOnly.ZoomCard);
+
+            // picking the targets of an ability; a discard pile opens to pick from it
+            var select = actions.selectInputMode = Child(modes, "SelectCardPreInputMode", false).AddComponent<SelectCardPreInputMode>();
+            var selectPopup = select.popup = Child(select.gameObject, "Popup").AddComponent<SelectCardPreInputPopup>();
+            selectPopup.anchorScript = selectPopup.gameObject.AddComponent<AnchorScript>();
+            selectPopup.description = Label(selectPopup.gameObject, "Description");
+            selectPopup.okButton = Button(selectPopup.gameObject, "Ok", select.SelectionIsDone).gameObject;
+            selectPopup.okButtonText = Label(selectPopup.okButton, "Text");
+            Button(selectPopup.gameObject, "Cancel", select.Cancel);
+            foreach (var state in new[] { "Selectable", "Selected" }) {
+                var click = State<SrClickHandler>(select, state, select.SelectCard);
+                click.allowSingleDiscardSelect = true;
+                click.DiscardOpened.AddListener(go => select.SetAnchors(true));
+            }
+
+            // the discards the other player made this player make
+            var discard = actions.discardInputMode = Child(root, "DiscardCardInputMode").AddComponent<DiscardCardInputMode>();
+            discard.inputMode = Child(discard.gameObject, "DiscardInput", false).AddComponent<QualeniaInputMode>();
+            var panel = discard.inputMode.gameObject;
+            discard.anchor = panel.AddComponent<AnchorScript>();
+            discard.descriptionText = Label(panel, "Description");
+            discard.okButton = Button(panel, "Ok", discard.Done).gameObject;
+            discard.okText = Label(discard.okButton, "Text");
+            discard.discardScroller = ui.cardSystem.GetScroller("Player.Discard");
+            State<ClickHandler>(discard.inputMode, "Selectable", discard.SelectCard);
+            State<ClickHandler>(discard.inputMode, "Selected", discard.SelectCard);
+
+            // the choices of a card: as cards to pick, or as buttons under the zoomed card
+            var images = Child(modes, "ChoiceHandlerImages", false).AddComponent<ChoiceHandlerImages>();
+            actions.imagesChoiceInputMode = images;
+            images.homeScroller = Child(images.gameObject, "Home").AddComponent<QualeniaBaseScroller>();
+            images.ShipsScroller = Child(images.gameObject, "Ships").AddComponent<QualeniaBaseScroller>();
+            images.BasesScroller = Child(images.gameObject, "Bases").AddComponent<QualeniaBaseScroller>();
+            images.choices = new GameObject[3];
+            for (var i = 0; i < images.choices.Length; i++) {
+                var choice = images.choices[i] = Card("Choice" + i);
+                choice.transform.SetParent(images.homeScroller.transform, false);
+                var idx = i;
+                choice.AddComponent<Button>().onClick.AddListener(() => images.OnButtonClick(idx));
+            }
+            Button(images.gameObject, "Cancel", images.Cancel);
+            var buttons = Child(modes, "ChoiceHandlerButtons", false).AddComponent<ChoiceHandlerButtons>();
+            actions.buttonsChoiceInputMode = buttons;
+            buttons.shipZoomPanelManager = ZoomPanel(root, "ShipChoicePanel", buttonPrefab, buttons.OnPanelClose);
+            buttons.baseZoomPanelManager = ZoomPanel(root, "BaseChoicePanel", buttonPrefab, buttons.OnPanelClose);
+            var choiceEffect = actions.choiceEffectInputMode = Child(modes, "ChoiceEffectInputMode", false).AddComponent<ChoiceEffectInputMode>();
+            choiceEffect.layout = Child(choiceEffect.gameObject, "Buttons");
+            choiceEffect.buttonPrefab = Child(choiceEffect.gameObject, "ButtonPrefab").AddComponent<PrefabManager>();
+            choiceEffect.buttonPrefab.prefab = buttonPrefab;
+            choiceEffect.buttonPrefab.target = choiceEffect.layout;
+
+            // a question over the board
+            var prompt = ui.messageBoxInputMode = Child(modes, "MessageBoxInputMode", false).AddComponent<MessageBoxInputMode>();
+            var popup = prompt.popup = Child(prompt.gameObject, "Popup").AddComponent<MessageBoxInputPopup>();
+            Button(popup.gameObject, "Yes", prompt.YesClicked);
+            popup.noButton = Button(popup.gameObject, "No", prompt.NoClicked).gameObject;
         }
     }
 }

@@ -2,8 +2,11 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using qualenia.cardsystem;
 using starrealms.ai;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Game.Tests {
     // Runs the program's scenes as the start registers them, with the frame loop ticking in real time.
@@ -48,6 +51,58 @@ namespace Game.Tests {
             } else {
                 Ui.gameController.ExecuteMove(move);
             }
+        }
+
+        // the board waits: no animation runs
+        public static void Settle() {
+            if (!Tick(() => !Ui.IsAnimating)) {
+                throw new TimeoutException("the board is still animating");
+            }
+        }
+
+        // a change to the game made outside a move; the board shows it as the game tells it, and takes input anew
+        public static void Arrange(Action<GameState> change) {
+            change(Ui.game);
+            foreach (var action in Ui.game.RetrieveViewActions()) {
+                action.TakeAction(Ui);
+            }
+            Ui.gameController.HandleInputMode();
+            Settle();
+        }
+
+        public static GameCard Give(string name, CardLoc loc, GamePlayer owner = null) {
+            GameCard card = null;
+            owner = owner ?? Ui.LocalPlayer;
+            Arrange(g => card = g.CreateCardIntoGame(name, owner, owner.GetCards(loc), loc));
+            return card;
+        }
+
+        // a click on a card, as the pointer gives it to the card's trigger; then the board settles
+        public static void Click(GameCard card, bool right = false) {
+            Click(card.gameObject, right);
+        }
+
+        public static void Click(GameObject go, bool right = false) {
+            var e = new PointerEventData { pointerPress = go, button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
+            var trigger = go.GetComponent<FlexEventTrigger>();
+            trigger.OnPointerDown(e);
+            trigger.OnPointerUp(e);
+            Settle();
+        }
+
+        // the shown button at that path under the board, or the shown button with that text
+        public static Button Button(string path) {
+            var t = Ui.transform.Find(path);
+            var button = t != null ? t.GetComponent<Button>() : Ui.GetComponentsInChildren<Button>().FirstOrDefault(b => {
+                var text = b.GetComponent<Text>();
+                return b.gameObject.activeInHierarchy && text != null && text.text == path;
+            });
+            return button != null && button.gameObject.activeInHierarchy ? button : null;
+        }
+
+        public static void Press(string path) {
+            Button(path).onClick.Invoke();
+            Settle();
         }
 
         // each card's object in the scroller of its place

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -20,6 +21,7 @@ public class AppUi : MonoBehaviour, IAppUi
     public GameObject cardPrefab;
     public StandardInputMode standardInputMode;
     public NullInputMode nullInputMode;
+    public MessageBoxInputMode messageBoxInputMode;
 
     public GameObject wonScreen;
     public GameObject lostScreen;
@@ -364,9 +366,13 @@ public class AppUi : MonoBehaviour, IAppUi
             NullInput();
     }
 
+    // the player at this device answers the first of its pending effects
     public void ResolveEffects()
     {
-        NullInput();
+        if (game.CurrentPlayer == LocalPlayer)
+            AppUiCardActions.Instance.ResolveEffect(game.CurrentPlayer.abilityEffects[0]);
+        else
+            NullInput();
     }
 
     // ---- the board's own controls ----
@@ -389,6 +395,29 @@ public class AppUi : MonoBehaviour, IAppUi
     public QualeniaInputMode GetInputMode(string modeName)
     {
         return GetComponentsInChildren<QualeniaInputMode>(true).FirstOrDefault(m => m.GetType().Name == modeName);
+    }
+
+    // a question over the board; the answer's handler runs once the question is gone
+    public void Prompt(string title, string yes, string no, Action yesHandler)
+    {
+        messageBoxInputMode.Setup(title, yes, no, yesHandler);
+        messageBoxInputMode.PushInputMode();
+    }
+
+    public void Prompt(string title, string yes, string no, Action yesHandler, Action noHandler)
+    {
+        messageBoxInputMode.Setup(title, yes, no, yesHandler, noHandler);
+        messageBoxInputMode.PushInputMode();
+    }
+
+    public void ShowMessage(string message)
+    {
+        messageLabel.text = message;
+    }
+
+    public void ShowLocalMissionCards(bool showBackdrop)
+    {
+        ShowLocalMissions(showBackdrop);
     }
 
     // the End Turn button

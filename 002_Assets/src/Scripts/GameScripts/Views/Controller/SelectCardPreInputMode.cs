@@ -22,7 +22,7 @@ public class SelectCardPreInputMode : QualeniaInputMode
     private Action<CardAbilityInput[]> mCallback;
     private Action mCancelCallback;
 
-    public void PushInput(TargetedCardSelection tcs, Action<CardAbilityInput[]> onSelect, Action onCancel)
+    public void PushInput(TargetedCardSelection tcs, Action<CardAbilityInput[]> onSelect, Action onCancel = null)
     {
         if (tcs == null)
             throw new NullReferenceException("TargetedCardSelection is null");
@@ -33,7 +33,7 @@ public class SelectCardPreInputMode : QualeniaInputMode
 
         selectCardTcs = tcs;
 
-        controllerInput.ResetSelection(() => tcs.ValidTargets.FirstOrDefault().gameObject);
+        controllerInput.ResetSelection(() => tcs.ValidTargets.Select(c => c.gameObject).FirstOrDefault());
 
         AppUi.Instance.cardSystem.PushInputMode(() =>
         {
@@ -98,6 +98,8 @@ public class SelectCardPreInputMode : QualeniaInputMode
 
     public void Cancel()
     {
+        if (mCancelCallback == null)
+            return; // a pick the game requires stays
         PopInputMode();
         mCancelCallback();
     }

@@ -11,6 +11,7 @@ public class MoveCardAnim : IQualeniaAnim
         public QualeniaBaseScroller scroller;
         public int idx;
         public IQualeniaAnim after;
+        public QualeniaCardSystem cardSystem;
         public bool started;
         public float startTime;
         public TransformStruct from;
@@ -25,9 +26,10 @@ public class MoveCardAnim : IQualeniaAnim
         mMoves.Add(new Move { card = card, scroller = scroller, idx = idx, after = after });
     }
 
+    // the card takes its state in the card system's input mode when it comes into the scroller
     public void AddMove(GameObject card, QualeniaBaseScroller scroller, int idx, QualeniaCardSystem cardSystem)
     {
-        AddMove(card, scroller, idx, (IQualeniaAnim)null);
+        mMoves.Add(new Move { card = card, scroller = scroller, idx = idx, cardSystem = cardSystem });
     }
 
     void StartMove(Move m)
@@ -45,6 +47,8 @@ public class MoveCardAnim : IQualeniaAnim
         var elements = m.scroller.elements;
         elements.Insert(m.idx < 0 || m.idx > elements.Count ? elements.Count : m.idx, m.card);
         m.scroller.Refresh();
+        if (m.cardSystem != null)
+            m.cardSystem.ApplyInputMode(m.card);
         m.to = new TransformStruct(t);
         m.from.SetTransform(t);
     }

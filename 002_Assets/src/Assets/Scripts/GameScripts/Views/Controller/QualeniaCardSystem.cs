@@ -11,6 +11,9 @@ public class QualeniaCardSystem : MonoBehaviour
 
     readonly InputModeManager mInputModes = new InputModeManager();
 
+    // the mode the cards last took their states from
+    QualeniaInputMode mActiveMode;
+
     IEnumerable<QualeniaBaseScroller> Scrollers
     {
         get { return GetComponentsInChildren<QualeniaBaseScroller>(true); }
@@ -31,6 +34,21 @@ public class QualeniaCardSystem : MonoBehaviour
         foreach (var go in AllGameObjects)
         {
             act(go);
+        }
+    }
+
+    public void ApplyInputMode(QualeniaInputMode mode)
+    {
+        mActiveMode = mode;
+        EachCard(mode.Apply);
+    }
+
+    // a card that comes into a scroller takes its state in the active mode
+    public void ApplyInputMode(GameObject card)
+    {
+        if (mActiveMode != null)
+        {
+            mActiveMode.Apply(card);
         }
     }
 

@@ -1,9 +1,11 @@
 using System;
+using qualenia.cardsystem;
 using UnityEngine;
 
 // A way the board takes input. Each card gets a state by name; the child object of the mode with that
-// name says what the card does in it.
-public abstract class QualeniaInputMode : MonoBehaviour
+// name says what the card does in it. The mode's object, with what it shows, is active while the mode is;
+// disposing the mode deactivates it.
+public class QualeniaInputMode : MonoBehaviour, IDisposable
 {
     Func<GameObject, string> mState;
 
@@ -18,12 +20,19 @@ public abstract class QualeniaInputMode : MonoBehaviour
 
     public void Activate(QualeniaCardSystem cardSystem, Func<GameObject, string> state)
     {
+        gameObject.SetActive(true);
         mState = state;
-        cardSystem.EachCard(Apply);
+        cardSystem.ApplyInputMode(this);
     }
 
     public virtual void Deactivate()
     {
+        gameObject.SetActive(false);
+    }
+
+    public void Dispose()
+    {
+        Deactivate();
     }
 
     public virtual string EvaluateState(GameObject o)
@@ -31,14 +40,22 @@ public abstract class QualeniaInputMode : MonoBehaviour
         return "NullInputAssignment";
     }
 
+    // a card in no state, or in one the mode holds nothing for, takes no input
     public void Apply(GameObject card)
     {
-        var holder = transform.Find(mState(card));
+        var state = mState(card);
+        var holder = state == null ? null : transform.Find(state);
         var assignment = holder == null ? null : holder.GetComponent<QualeniaInputAssignment>();
         if (assignment != null)
         {
             assignment.target = card;
             assignment.Assign();
+            return;
+        }
+        var trigger = card.GetComponent<FlexEventTrigger>();
+        if (trigger != null)
+        {
+            trigger.SetHandlers(new IFlexHandler[0]);
         }
     }
 

@@ -21,6 +21,7 @@ public class MessageBoxInputMode : QualeniaInputMode
     {
         popup.InitUI(title, yes, Option.Some(no), anchor);
         YesHandler = yesHandler;
+        NoHandler = () => { };
     }
     
     public void Setup(string title, string yes, Action yesHandler, MessageBoxInputPopupAnchor anchor = MessageBoxInputPopupAnchor.CenterAnchor)

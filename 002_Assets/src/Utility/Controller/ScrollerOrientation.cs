@@ -1,0 +1,6 @@
+// the way a scroller lays out its cards
+public enum ScrollerOrientation
+{
+    Horizontal,
+    Vertical
+}
