@@ -7,6 +7,11 @@ public static class AppUtils
         get { return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer; }
     }
 
+    public static string DeviceInfo
+    {
+        get { return SystemInfo.deviceModel + ";" + SystemInfo.operatingSystem + ";" + SystemInfo.deviceUniqueIdentifier; }
+    }
+
     // a text resource such as "levels/..." with its extension: loaded from Resources
     public static string LoadTextResource(string name, string ext)
     {

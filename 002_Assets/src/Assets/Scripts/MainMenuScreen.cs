@@ -72,7 +72,7 @@ public partial class MainMenuScreen : ScreenHelper
     {
         if (OnlineInfoManager.Instance.IsLoggedIn)
         {
-            var getPurchasesRun = new WwwRun(getPurchasesCall.Generate(null, null));
+            var getPurchasesRun = new WwwRun(getPurchasesCall.Generate((byte[])null, null));
 
             // call the script and begin
             PerformNetworkScript.Init("User profile", "Restoring purchases...", getPurchasesRun, getPurchasesCall, OnRestoreCompleted, true);

@@ -24,4 +24,20 @@ public class Registration
     {
         ObscuredPrefs.SetInt(Key(package), purchased ? 1 : 0);
     }
+
+    // the packages the server has on record for this account
+    public void SyncPurchases(string[] purchases)
+    {
+        foreach (var p in purchases)
+        {
+            try
+            {
+                SetPurchased((PackageNames)System.Enum.Parse(typeof(PackageNames), p, true), true);
+            }
+            catch (System.ArgumentException)
+            {
+                com.belvaro.QualeniaLogger.LogWarning("Unknown purchase " + p);
+            }
+        }
+    }
 }

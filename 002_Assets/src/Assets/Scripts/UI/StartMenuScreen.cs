@@ -64,6 +64,14 @@ public class StartMenuScreen : GuiElement {
 		}
 	}
 
+	// a login reply from the account server: keep the session and go on to the screen asked for
+	public string ConnectionComplete(PerformNetworkScript script, string wtext) {
+		if (!OnlineInfoManager.Instance.ReadLogin(wtext)) {
+			return "m:Login information was not accepted...";
+		}
+		return "pall:" + SteamLoginScript.pushScreen;
+	}
+
 	public void FadeOut() {
 		GuiElementFader.FadeOutAndDestroy(this.gameObject, fadeTime);
 	}

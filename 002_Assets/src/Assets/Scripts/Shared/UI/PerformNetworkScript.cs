@@ -23,24 +23,30 @@ public class PerformNetworkScript : StartMenuScreen
     public static NetworkCompletionHandler CompletionHandler;
     public static NetworkJsonCompletionHandler JsonCompletionHandler;
     public static bool mStandardHandler = false;
+    public static bool mErrorMessageOnly = false;
+    public const string NETWORK_SUCCESS = "b:1";
 
-    public static void Init(string header, string txt, WWW w, NetworkCompletionHandler h, bool standardHandling)
+    public static void Init(string header, string txt, WWW w, NetworkCompletionHandler h, bool standardHandling = false)
     {
         Header = header;
         Text = txt;
         Www = w;
+        WwwRun = null;
         CompletionHandler = h;
+        JsonCompletionHandler = null;
         mStandardHandler = standardHandling;
     }
 
-    public static void Init(string header, string txt, WwwRun w, WwwCall call, NetworkJsonCompletionHandler h, bool standardHandling)
+    public static void Init(string header, string txt, WwwRun w, WwwCall call, NetworkJsonCompletionHandler h, bool standardHandling = false, bool errorMessageOnly = false, bool doCacheMiss = false)
     {
         Header = header;
         Text = txt;
         WwwRun = w;
+        Www = null;
         WwwCall = call;
         JsonCompletionHandler = h;
         mStandardHandler = standardHandling;
+        mErrorMessageOnly = errorMessageOnly;
     }
 
     void Start()
@@ -59,7 +65,7 @@ public class PerformNetworkScript : StartMenuScreen
     {
         yield return WwwCall.RunWww(WwwRun);
 
-        string errorMessage = "Error: ";
+        string errorMessage = mErrorMessageOnly ? string.Empty : "Error: ";
         if (WwwRun.IsGood)
         {
             JObject wtext = JsonConvert.DeserializeObject<JObject>(WwwRun.Text);

@@ -1,0 +1,5 @@
+// The account this device last logged in with.
+public static class CalamariRules
+{
+    public static string deviceId;
+}
