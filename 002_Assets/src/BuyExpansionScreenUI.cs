@@ -4,7 +4,6 @@ using System.Collections;
 using System.Globalization;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using com.belvaro;

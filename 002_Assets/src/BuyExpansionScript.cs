@@ -3,7 +3,6 @@ using System.Text.RegularExpressions;
 using System.Collections;
 using System.Globalization;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using com.belvaro;
