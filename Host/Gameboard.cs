@@ -1,5 +1,6 @@
 // The "gameboard2" scene: the battleboard, its controllers, the scrollers of each place and the card prefab.
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host {
     public static class Gameboard {
@@ -55,6 +56,23 @@ namespace Host {
             ui.wonScreen = Child(root, "WonScreen", false);
             ui.lostScreen = Child(root, "LostScreen", false);
             ui.achievementButton = Child(root, "AchievementButton", false);
+
+            // the stars of a campaign mission won: a star and a dimmed star with the challenge's text, each
+            var achievements = Child(root, "AchievementPanel").AddComponent<AchievementPanel>();
+            achievements.panel = Child(achievements.gameObject, "Panel", false);
+            achievements.backdrop = Child(achievements.gameObject, "Backdrop", false).AddComponent<Image>();
+            achievements.nostars = new GameObject[3];
+            achievements.stars = new GameObject[3];
+            achievements.text = new Text[3];
+            achievements.sounds = new AudioSource[3];
+            for (var i = 0; i < 3; i++) {
+                achievements.nostars[i] = Child(achievements.panel, "NoStar" + i);
+                achievements.nostars[i].AddComponent<RawImage>();
+                achievements.stars[i] = Child(achievements.panel, "Star" + i);
+                achievements.stars[i].AddComponent<RawImage>();
+                achievements.text[i] = Child(achievements.panel, "Text" + i).AddComponent<Text>();
+                achievements.sounds[i] = achievements.stars[i].AddComponent<AudioSource>();
+            }
 
             ui.cardPrefab = Engine.Prefab(() => {
                 var card = new GameObject("Card");

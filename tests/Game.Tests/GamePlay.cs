@@ -41,6 +41,13 @@ namespace Game.Tests {
             Drain();
         }
 
+        // a campaign level, dealt as its mission deals it
+        public GamePlay(string level, int seed) {
+            Game.StartSinglePlayerLevel(level, new SinglePlayerNewGameInfo(), seed);
+            Game.StartGameEvents();
+            Drain();
+        }
+
         public GamePlayer Current { get { return Game.CurrentPlayer; } }
 
         public void Execute(GameMove move) {

@@ -19,6 +19,11 @@ public class OnlineInfoManager : MonoBehaviour
         }
     }
 
+    // the server awards the avatars the player's record has earned: none without an account
+    public void AwardAvatars()
+    {
+    }
+
     // the cosmetics the player owns: none without an account
     public SpecialEffect[] GetCosmetics()
     {

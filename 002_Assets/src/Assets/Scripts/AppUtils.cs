@@ -17,4 +17,10 @@ public static class AppUtils
         }
         return asset.text;
     }
+
+    // goes to another scene; the fade is the screen's and shows nothing here
+    public static void LoadLevelFade(string level)
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene(level);
+    }
 }

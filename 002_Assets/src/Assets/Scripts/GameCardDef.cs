@@ -58,6 +58,14 @@ public class GameCardDef {
         this.health = health;
     }
 
+    public GameCardDef(string name, CardType type, StarRealmsFaction faction, int cost, int health) {
+        this.name = name;
+        this.cardType = type;
+        this.factions = new StarRealmsFaction[] { faction };
+        this.tradeCost = cost;
+        this.health = health;
+    }
+
     public string DisplayName {
         get { return string.IsNullOrEmpty(display) ? name : display; }
     }

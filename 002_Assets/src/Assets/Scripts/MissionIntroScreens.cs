@@ -479,6 +479,10 @@ public class MissionIntroScreen2 : StartMenuScreen
                 missionButton.GetComponent<MissionButtonScript>().SetStars(0);
             }
             mMissionButtons[i] = missionButton;
+            if (IsLevelAccessible(i))
+            {
+                highestAvailable = i;
+            }
 
             var b = GetBtnInfo(mLevels[i].buttonName);
         }

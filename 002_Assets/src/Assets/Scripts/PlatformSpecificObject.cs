@@ -13,6 +13,16 @@ public static class PlatformSpecificObject
         get { return IsDevBuild; }
     }
 
+    public static bool IsAndroidPlatform
+    {
+        get { return Application.platform == RuntimePlatform.Android; }
+    }
+
+    public static bool IsIosPlatform
+    {
+        get { return Application.platform == RuntimePlatform.IPhonePlayer; }
+    }
+
     public static bool IsSteamBuild
     {
         get { return SteamInterface.IsSteamBuild; }

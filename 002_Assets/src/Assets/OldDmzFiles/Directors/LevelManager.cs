@@ -89,7 +89,7 @@ public class LevelManager
         foreach (var k in gambits)
         {
             var v = DataManager.Instance.GetData<int> (k);
-            DataManager.Instance.SetData (k, v);
+            DataManager.Instance.SetData (k, v - 1);
         }
     }
 

@@ -101,7 +101,7 @@ public class Achievements
             });
             achievements.Add(isAchieved);
         }
-        Debug.LogFormat("{0},{1},{2}", achievements[0], achievements[1], achievements[2]);
+        Debug.Log(string.Join(",", achievements));
         int stars = AchievementData.GetStarIntFromBools(achievements);
         Debug.Log(stars);
         return stars;

@@ -5,6 +5,6 @@ public class MissionsCompletedTracker : ValueTracker
 {
     override public int GetTrackedValue(GameState game)
     {
-        return game.MissionsUsed(game.IsSinglePlayerGame ? game.players[0] : game.currentPlayer);
+        return game.MissionsUsed(game.IsSinglePlayerGame ? game.HumanPlayer : game.currentPlayer);
     }
 }

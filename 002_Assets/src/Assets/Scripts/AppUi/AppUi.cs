@@ -38,6 +38,8 @@ public class AppUi : MonoBehaviour, IAppUi
     public Text missionStars;
     public Text turnLabel;
     public Text messageLabel;
+    public Text localLoyalty;
+    public Text remoteLoyalty;
 
     public BattleBoardEventHandler mEventHandler;
     public BaseGameController gameController;
@@ -68,6 +70,16 @@ public class AppUi : MonoBehaviour, IAppUi
     public static void LoadPassPlay()
     {
         SetStartup(new BattleboardPassAndPlayHandler(SaveGameManager.PassPlay));
+    }
+
+    public static void StartNewSinglePlayerLevel(string level, string chapter)
+    {
+        SetStartup(new BattleboardCampaignHandler(level, chapter, new SinglePlayerNewGameInfo(), SaveGameManager.Campaign));
+    }
+
+    public static void LoadCampaign()
+    {
+        SetStartup(new BattleboardCampaignHandler(SaveGameManager.Campaign));
     }
 
     void Awake()
@@ -403,6 +415,13 @@ public class AppUi : MonoBehaviour, IAppUi
     public void SetMissionStars()
     {
         missionStars.text = LocalPlayer.mMissions.Count(m => m.Abilities[0].IsUsed) + " / " + RemotePlayer.mMissions.Count(m => m.Abilities[0].IsUsed);
+    }
+
+    // the faction each player is loyal to, where the level gave them one
+    public void SetLoyaltyImages()
+    {
+        localLoyalty.text = LocalPlayer.loyalty == null ? string.Empty : LocalPlayer.loyalty.ToString();
+        remoteLoyalty.text = RemotePlayer.loyalty == null ? string.Empty : RemotePlayer.loyalty.ToString();
     }
 
     public void BackToMainMenu()

@@ -35,7 +35,7 @@ public class Level3CampaignSetter : CampaignSetter
 	{
 		if (game.Tracker.Turn >= SurviveTurn)
 		{
-			game.NextPlayer.authority = 0;
+			game.AiPlayer.authority = 0;
 			game.ActionTaker.EndGame(game.HumanPlayer, EndGameReason.AuthorityWin);
 		}
 		else if (game.currentPlayer.IsAi)

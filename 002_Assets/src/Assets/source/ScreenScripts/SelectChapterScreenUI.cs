@@ -108,7 +108,7 @@ public class SelectChapterScreenUI : ScreenHelper
 
             return;
         }
-        MissionIntroScreenUI.ChapterName = chapter.name;
+        MissionIntroScreen2.ChapterName = chapter.name;
         LoadMenu("MissionIntroScreenUI");
     }
 

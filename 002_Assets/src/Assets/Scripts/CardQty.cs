@@ -1,0 +1,6 @@
+// So many copies of a card.
+public class CardQty
+{
+    public int qty;
+    public string card;
+}

@@ -1,0 +1,153 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+    public class CampaignTests {
+        static ChapterInfo Chapter(string name) {
+            return new ChapterInfo(Resources.Load<TextAsset>("chapters/" + name).text);
+        }
+
+        [Fact]
+        public void AMissionWonRecordsItsStarsCompletesTheLevelAndOpensTheNext() {
+            var chapter = Chapter("chapterone");
+            var mission = chapter.NormalLevels[0];
+            var next = chapter.NormalLevels[1];
+            Assert.Null(mission.prereq);
+            Assert.Equal(mission.level, next.prereq);
+            Assert.False(LevelManager.IsLevelComplete(next.prereq));
+
+            Board.Start(() => AppUi.StartNewSinglePlayerLevel(mission.level, chapter.title));
+            Assert.True(SaveGameManager.Campaign.Exists);
+            var panel = Object.FindObjectOfType<AchievementPanel>();
+            Assert.True(Board.Tick(() => {
+                if (Board.HumanToMove) {
+                    Board.HumanMove();
+                }
+                return panel.IsShowing;
+            }, 180));
+
+            Assert.Same(Board.Ui.LocalPlayer, Board.Ui.game.Winner);
+            Assert.False(SaveGameManager.Campaign.Exists);
+            Assert.True(LevelManager.IsLevelComplete(next.prereq));
+            Assert.Equal(1, LevelManager.Instance.GetOwnedGambitCount("Political Maneuver"));
+            var stars = DataManager.Instance.GetData<int>(mission.level + "_achievement");
+            Assert.True(AchievementData.star1(stars));
+            Assert.Equal(Board.Ui.game.HumanPlayer.authority >= 30, AchievementData.star2(stars));
+            Assert.Equal(Board.Ui.game.Tracker.Turn <= 12, AchievementData.star3(stars));
+            var shown = new[] { AchievementData.star1(stars), AchievementData.star2(stars), AchievementData.star3(stars) };
+            Assert.Equal(shown, panel.stars.Select(s => s.activeSelf));
+            Assert.Equal(shown, panel.nostars.Select(s => !s.activeSelf));
+            Assert.Equal("Win the mission", panel.text[0].text);
+
+            // the mission list shows the stars kept for the level
+            var button = new GameObject("MissionButton").AddComponent<MissionButtonScript>();
+            button.activeStar = new Sprite();
+            button.disabledStar = new Sprite();
+            button.stars = Enumerable.Range(0, 3).Select(i => new GameObject("Star" + i).AddComponent<UnityEngine.UI.Image>()).ToArray();
+            button.SetStars(stars);
+            Assert.Equal(shown, button.stars.Select(s => s.sprite == button.activeStar));
+        }
+
+        [Fact]
+        public void ASavedMissionResumesAtTheSameState() {
+            var chapter = Chapter("chapterone");
+            Board.Start(() => AppUi.StartNewSinglePlayerLevel(chapter.NormalLevels[1].level, chapter.title));
+            for (var i = 0; i < 15; i++) {
+                Assert.True(Board.Tick(() => Board.HumanToMove));
+                Board.HumanMove();
+            }
+            Assert.True(Board.Tick(() => Board.HumanToMove));
+            var state = Board.Ui.game.Serialize();
+
+            Board.Start(AppUi.LoadCampaign);
+            Assert.True(Board.Tick(() => !Board.Ui.IsAnimating));
+            Assert.Equal(state, Board.Ui.game.Serialize());
+            Assert.Equal(chapter.NormalLevels[1].level, Board.Ui.game.LevelStr);
+            Assert.True(Board.CardsInTheirScrollers());
+        }
+
+        // Level33: the first Machine Cult card of the human's turn is free, and the first Blob card of the computer's
+        [Fact]
+        public void AMissionRuleChangesTheCost() {
+            var play = new GamePlay("levels/chapterthree/mission3", 3);
+            var cards = play.Game.mainDeck.Concat(play.Game.CenterRowCardList).ToList();
+            var bot = cards.First(c => c.def.IsFaction(StarRealmsFaction.Machine_Cult) && c.def.tradeCost > 0);
+            var blob = cards.First(c => c.def.IsFaction(StarRealmsFaction.Blob) && c.def.tradeCost > 0);
+            Assert.Same(play.Game.HumanPlayer, play.Current);
+            Assert.Equal(0, play.Game.GetAcquireCost(bot));
+            Assert.Equal(blob.def.tradeCost, play.Game.GetAcquireCost(blob));
+
+            play.Game.SetTrade(play.Current, 2);
+            play.Execute(new AcquireCardMove(play.Game.explorerRow[0]));
+            Assert.Equal(bot.def.tradeCost, play.Game.GetAcquireCost(bot));
+
+            play.Execute(new EndTurnMove());
+            Assert.Equal(0, play.Game.GetAcquireCost(blob));
+            Assert.Equal(bot.def.tradeCost, play.Game.GetAcquireCost(bot));
+        }
+
+        // Level26: what is acquired goes to the hand, but an Explorer
+        [Fact]
+        public void AMissionRuleChangesWhereAnAcquiredCardGoes() {
+            var play = new GamePlay("levels/chapterthree/mission1", 5);
+            play.Game.SetTrade(play.Current, 20);
+            var card = play.Game.CenterRowCardList.First();
+            play.Execute(new AcquireCardMove(card));
+            Assert.Equal(CardLoc.Hand, card.loc);
+            Assert.Contains(card, play.Current.hand);
+
+            var explorer = play.Game.explorerRow[0];
+            play.Execute(new AcquireCardMove(explorer));
+            Assert.Equal(CardLoc.Discard, explorer.loc);
+        }
+
+        // CWChapter1Mission1: the human gains 2 authority at the end of each of its turns
+        [Fact]
+        public void AMissionRuleActsAtTheEndOfATurn() {
+            var play = new GamePlay("levels/chapternine/mission1", 1);
+            var human = play.Current;
+            var before = human.authority;
+            play.Execute(new EndTurnMove());
+            Assert.Equal(before + 2, human.authority);
+            Assert.Equal(5, human.hand.Count);
+
+            var ai = play.Current;
+            var aiBefore = ai.authority;
+            play.Execute(new EndTurnMove());
+            Assert.Equal(aiBefore, ai.authority);
+            Assert.Equal(before + 2, human.authority);
+        }
+
+        // Level32: the computer cannot heal, and only a lethal attack harms it
+        [Fact]
+        public void AMissionRuleVetoesAnAuthorityChange() {
+            var play = new GamePlay("levels/chapterthree/mission4", 2);
+            var ai = play.Game.AiPlayer;
+            var start = ai.authority;
+            play.Game.SetAuthority(ai, start + 5);
+            Assert.Equal(start, ai.authority);
+
+            play.Game.SetCombat(play.Current, start - 1);
+            play.Execute(new AttackCardMove(null));
+            Assert.Equal(start, ai.authority);
+            Assert.False(play.Game.IsEnded);
+
+            play.Game.SetCombat(play.Current, start);
+            play.Execute(new AttackCardMove(null));
+            Assert.Same(play.Game.HumanPlayer, play.Game.Winner);
+        }
+
+        // CWChapter2Mission3: each player gains 2 combat at the start of its turn
+        [Fact]
+        public void AMissionRuleActsAtTheStartOfATurn() {
+            var play = new GamePlay("levels/chaptertwo/mission3", 4);
+            Assert.Equal(2, play.Current.combat);
+            play.Execute(new EndTurnMove());
+            Assert.Same(play.Game.AiPlayer, play.Current);
+            Assert.Equal(2, play.Current.combat);
+            play.Execute(new EndTurnMove());
+            Assert.Equal(2, play.Current.combat);
+        }
+    }
+}
