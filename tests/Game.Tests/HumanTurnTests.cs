@@ -260,7 +260,7 @@ namespace Game.Tests {
             var wheel = Board.Give("Blob Wheel", CardLoc.Base, Computer);
             Board.Click(wheel);
             Assert.True(Find("BaseZoomPanel").activeSelf);
-            Assert.Empty(Find("BaseZoomPanel").GetComponentsInChildren<Button>().Where(b => b.name != "Close"));
+            Assert.DoesNotContain(Find("BaseZoomPanel").GetComponentsInChildren<Button>(), b => b.name != "Close");
             Board.Press("BaseZoomPanel/Close");
             Assert.False(Find("BaseZoomPanel").activeSelf);
 
