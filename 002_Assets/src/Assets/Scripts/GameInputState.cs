@@ -1,7 +1,8 @@
 public enum GameInputState
 {
-    Default,
     PlayerInput,
+    // the player is to act
+    Default = PlayerInput,
     PlayerResolveEffect,
     AiInput,
     GameEnded

@@ -7,6 +7,7 @@ using UnityEngine;
 public class MessageBoxInputPopup : MonoBehaviour
 {
     public TextMeshProUGUI titleText;
+    public TextMeshProUGUI descriptionLabel;
     public TextMeshProUGUI buttonYesText;
     public TextMeshProUGUI buttonNoText;
     public GameObject noButton;
@@ -23,6 +24,11 @@ public class MessageBoxInputPopup : MonoBehaviour
         no.MatchAction(s => buttonNoText.text = s);
         anchor = popupAnchor;
         gameObject.SetActive(true);
+    }
+
+    public void SetAnchor(MessageBoxInputPopupAnchor popupAnchor)
+    {
+        anchor = popupAnchor;
     }
 
     public void YesClick()
