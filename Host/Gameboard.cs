@@ -1,5 +1,5 @@
 // The "gameboard2" scene: the battleboard, its controllers, the scrollers of each place and the card prefab,
-// the input modes with what a click on a card does in each state, the popups and the zoom panels.
+// the input modes with what a click on a card does in each state, the popups and the zoom panels, the tutorial.
 using com.belvaro;
 using qualenia.cardsystem;
 using UnityEngine;
@@ -257,6 +257,34 @@ namespace Host {
             var popup = prompt.popup = Child(prompt.gameObject, "Popup").AddComponent<MessageBoxInputPopup>();
             Button(popup.gameObject, "Yes", prompt.YesClicked);
             popup.noButton = Button(popup.gameObject, "No", prompt.NoClicked).gameObject;
+
+            // the tutorial: its script's messages and highlights, and the one move at a time it lets the player make
+            var tutorial = Child(root, "Tutorial").AddComponent<TutorialGameController>();
+            tutorial.selectInputMode = select;
+            tutorial.narrationAudioSource = tutorial.gameObject.AddComponent<AudioSource>();
+            var highlights = new[] { "HandHighlight", "TradeRowHighlight", "OpponentHighlight" };
+            tutorial.highlights = new GameObject[highlights.Length];
+            for (var i = 0; i < highlights.Length; i++) {
+                tutorial.highlights[i] = Child(tutorial.gameObject, highlights[i]);
+            }
+            tutorial.zoomCanvas = Child(tutorial.gameObject, "Zoom");
+            tutorial.zoomImage = Child(tutorial.zoomCanvas, "CardImage").AddComponent<RawImage>();
+            tutorial.zoomCardTransform = tutorial.zoomImage.transform;
+            Button(tutorial.zoomCanvas, "Close", tutorial.Unzoom);
+            var message = tutorial.msgBoxInput = Child(modes, "TutorialMessage", false).AddComponent<MessageBoxInputMode>();
+            message.popup = Child(message.gameObject, "Popup").AddComponent<MessageBoxInputPopup>();
+            Button(message.popup.gameObject, "Yes", message.YesClicked);
+            var lesson = tutorial.inputMode = Child(modes, "TutorialInputMode", false).AddComponent<TutorialInputMode>();
+            lesson.popup = Child(lesson.gameObject, "Popup").AddComponent<MessageBoxInputPopup>();
+            lesson.activer = Child(lesson.gameObject, "Conditions").AddComponent<ConditionActiver>();
+            Button(lesson.activer.gameObject, "EndTurn", ui.EndTurn, false);
+            Button(lesson.activer.gameObject, "AttackOpponent", actions.AttackOpponent, false);
+            State<SrClickHandler>(lesson, "HandScroller.Actions", playMenu.Show, zoom.ZoomCard);
+            State<SrClickHandler>(lesson, "CenterRow.Actions", acquireMenu.Show, zoom.ZoomCard);
+            State<SrClickHandler>(lesson, "Actions", actions.UseCardAbility, zoom.ZoomCard);
+            State<SrClickHandler>(lesson, "Attackable", actions.AttackCard, zoom.ZoomCard);
+            State<ClickHandler>(lesson, "Zoom", tutorial.ZoomCard);
+            State<ClickHandler>(lesson, "DragToPlayOverride", tutorial.PlayCardTargetOverride);
         }
     }
 }

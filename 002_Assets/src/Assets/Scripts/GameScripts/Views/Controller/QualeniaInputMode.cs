@@ -9,6 +9,8 @@ public class QualeniaInputMode : MonoBehaviour, IDisposable
 {
     Func<GameObject, string> mState;
 
+    public ConditionActiver activer;
+
     public virtual void Awake()
     {
     }
