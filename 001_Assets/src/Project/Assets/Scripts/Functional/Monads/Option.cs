@@ -33,6 +33,14 @@ namespace qualenia.Functional {
             }
         }
 
+        public void MatchAction(Action<T> some, Action none) {
+            if (mIsSome) {
+                some(mValue);
+            } else {
+                none();
+            }
+        }
+
         public T MatchNone(Func<T> none) {
             return mIsSome ? mValue : none();
         }

@@ -1,0 +1,6 @@
+// the way a scroller's cards run
+public enum ScrollerOrientation
+{
+    Horizontal,
+    Vertical
+}
