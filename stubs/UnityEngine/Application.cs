@@ -53,9 +53,18 @@ namespace UnityEngine {
             System.Console.Out.WriteLine("OpenURL: " + url);
         }
 
+        [ThreadStatic] static bool raisingLog;
+
+        // as Unity's, a handler that logs is not called again for its own message
         internal static void RaiseLog(string message, string stackTrace, LogType type) {
-            logMessageReceived?.Invoke(message, stackTrace, type);
-            logMessageReceivedThreaded?.Invoke(message, stackTrace, type);
+            if (raisingLog) { return; }
+            raisingLog = true;
+            try {
+                logMessageReceived?.Invoke(message, stackTrace, type);
+                logMessageReceivedThreaded?.Invoke(message, stackTrace, type);
+            } finally {
+                raisingLog = false;
+            }
         }
     }
 }
