@@ -40,6 +40,8 @@ namespace Host {
             root.AddComponent<PassAndPlayGameController>();
             root.AddComponent<BattleboardUIController>();
 
+            Settings.AddStarfield(root);
+
             var cards = Child(root, "CardSystem");
             ui.cardSystem = cards.AddComponent<QualeniaCardSystem>();
             ui.scrollerInfos = new SrScrollerInfo[Places.Length];

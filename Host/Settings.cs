@@ -33,6 +33,21 @@ namespace Host {
             }
         }
 
+        // The backdrop's starfield: its camera turns unless the settings keep it still, and the dynamic
+        // starfield shows when the settings ask for it.
+        public static void AddStarfield(GameObject parent) {
+            var starfield = Child(parent, "Starfield");
+            var rotate = starfield.AddComponent<RotateCamera>();
+            rotate.speed = 0.1f;
+            var still = starfield.AddComponent<PrefEnabler>();
+            still.pref = "starfield.norotate";
+            still.enableIfPrefSet = false;
+            still.targetBehavior = rotate;
+            var dynamic = starfield.AddComponent<PrefEnabler>();
+            dynamic.pref = "starfield.dynamic";
+            dynamic.target = Child(starfield, "DynamicStarfield");
+        }
+
         static GameObject Child(GameObject parent, string name, bool active = true) {
             var go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);

@@ -8,14 +8,16 @@ namespace UnityEngine {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static int frameCount { get; private set; }
+        // how fast game time runs against the frames: 1 is normal
+        public static float timeScale { get; set; } = 1f;
 
         public static float realtimeSinceStartup {
             get { return (float)clock.Elapsed.TotalSeconds; }
         }
 
         internal static void Advance(float step) {
-            deltaTime = step;
-            time += step;
+            deltaTime = step * timeScale;
+            time += deltaTime;
             frameCount++;
         }
 
@@ -23,6 +25,7 @@ namespace UnityEngine {
             time = 0f;
             deltaTime = 0f;
             frameCount = 0;
+            timeScale = 1f;
         }
     }
 }

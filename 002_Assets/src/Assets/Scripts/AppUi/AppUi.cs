@@ -254,6 +254,9 @@ public class AppUi : MonoBehaviour, IAppUi
     public void PlayerTurnChanged(GamePlayer turnPlayer)
     {
         animController.Add(() => turnLabel.text = turnPlayer == LocalPlayer ? "Your turn" : turnPlayer.name + "'s turn");
+        // the settings' faster animations for the side whose turn it is; unset is the normal speed
+        var speed = new PrefFloat(turnPlayer == LocalPlayer ? "appui.fasteranimation.my" : "appui.fasteranimation.opp", false, 0f).Value;
+        animController.Add(() => Time.timeScale = speed > 0 ? speed : 1f);
     }
 
     public void PlayerVarChanged(GamePlayer player, PlayerVar playerVar, int newVal, int old, GameContext ctx)
@@ -403,6 +406,11 @@ public class AppUi : MonoBehaviour, IAppUi
     public void SetMissionStars()
     {
         missionStars.text = LocalPlayer.mMissions.Count(m => m.Abilities[0].IsUsed) + " / " + RemotePlayer.mMissions.Count(m => m.Abilities[0].IsUsed);
+    }
+
+    void OnDestroy()
+    {
+        Time.timeScale = 1f;
     }
 
     public void BackToMainMenu()
