@@ -1,4 +1,4 @@
-// which cards of a scroller the controller selects: any, or only the top one (a pile)
+// which cards of a scroller the controller may select: any, or only the top one (a pile)
 public enum ScrollerNavigationSelection
 {
     Any,
