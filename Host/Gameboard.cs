@@ -118,6 +118,8 @@ namespace Host {
                 return b;
             });
 
+            Settings.AddStarfield(root);
+
             var cards = Child(root, "CardSystem");
             ui.cardSystem = cards.AddComponent<QualeniaCardSystem>();
             ui.scrollerInfos = new SrScrollerInfo[Places.Length];

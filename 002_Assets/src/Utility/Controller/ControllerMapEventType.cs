@@ -1,4 +1,4 @@
-// what a button of the game controller means on the screen
+// what a controller button stands for: the four directions, the buttons beside the one that submits, the right trigger
 public enum ControllerMapEventType
 {
     Up,

@@ -1,4 +1,4 @@
-// the side of a scroller the controller moves the selection to
+// the side of a scroller the controller moves to
 public enum ScrollerNavigationDirection
 {
     Top,

@@ -1,4 +1,4 @@
-// the way a scroller lays out its cards
+// the way a scroller's cards run
 public enum ScrollerOrientation
 {
     Horizontal,
