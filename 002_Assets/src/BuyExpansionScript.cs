@@ -279,6 +279,7 @@ public class BuyExpansionScript : StartMenuScreen, IStoreListener
             if (item.definition.id != railsPurchase)
             {
                 QualeniaLogger.Log("Skipping purchase of " + item.definition.id);
+                return;
             }
 
             string recipt = item.receipt;

@@ -45,6 +45,7 @@ public class BuyNowScript : StartMenuScreen, IStoreListener
 			{
 				Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
 				Analytics.Transaction("mainexpansion", 4.99m, "USD");
+				completer();
 				return "b:3";
 			}, true);
 			base.LoadMenu("PerformNetworkScreen");

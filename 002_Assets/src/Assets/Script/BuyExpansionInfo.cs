@@ -85,6 +85,7 @@ public class BuyExpansionInfo
 		this.androidSku = XmlUtils.GetXmlAttr (stuff, "androidSku", string.Empty);
 		this.paypalUrl = XmlUtils.GetXmlAttr (stuff, "paypalUrl", string.Empty);
 		this.steamAppId = XmlUtils.GetXmlAttr (stuff, "steamAppId", string.Empty);
+		this.steamUrl = XmlUtils.GetXmlAttr (stuff, "steamUrl", string.Empty);
 		this.paypalPrice = XmlUtils.GetXmlAttr (stuff, "paypalPrice", string.Empty);
 
 		List<BuyExpansionInfoAd> v = new List<BuyExpansionInfoAd>();

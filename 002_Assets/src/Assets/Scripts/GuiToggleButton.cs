@@ -138,7 +138,7 @@ public class GuiToggleButton : GuiButton
         {
             StoreScreenUI.prevScreen = UnityEngine.Object.FindObjectOfType<UiScreen>().ToString().Split('(').First();
             StoreScreenUI.RecordPrevScreen(lockType, false);
-            if (lockType == PackageNames.Monster)
+            if (lockType == PackageNames.MainPackage)
             {
                 screen.LoadMenu("BuyMainPackageScreen");
             }

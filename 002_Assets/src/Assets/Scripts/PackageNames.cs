@@ -1,7 +1,6 @@
 public enum PackageNames
 {
     None,
-    Main,
     MainPackage,
     GambitsExpansion,
     CrisisBasesAndShips,
@@ -13,6 +12,5 @@ public enum PackageNames
     UnitedAssault,
     UnitedCommand,
     UnitedHeroes,
-    UnitedMissions,
-    Monster
+    UnitedMissions
 }

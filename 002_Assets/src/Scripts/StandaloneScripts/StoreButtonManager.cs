@@ -71,7 +71,7 @@ public class StoreButtonManager : MonoBehaviour
         
         if (!IsPurchased)
         {
-            if (expansionInfo.expansionName != PackageNames.None && !Registration.Instance.IsPurchase(PackageNames.MainPackage))
+            if (expansionInfo.expansionName != PackageNames.MainPackage && !Registration.Instance.IsPurchase(PackageNames.MainPackage))
             {
                 storeScreenUI.messagePopup.InitUI("You need to purchase the full version before you can purchase expansions.", "OK", qualenia.Functional.Option.None<string>());
                 storeScreenUI.messagePopup.onYesClick = new EventHandler((o, e) =>
@@ -84,7 +84,7 @@ public class StoreButtonManager : MonoBehaviour
 
             StoreScreenUI.prevScreen = "store";
             StoreScreenUI.RecordPrevScreen(expansionInfo.expansionName, false);
-            if (expansionInfo.expansionName == PackageNames.None)
+            if (expansionInfo.expansionName == PackageNames.MainPackage)
             {
                 storeScreenUI.LoadMenu("BuyMainPackageScreen");
             }

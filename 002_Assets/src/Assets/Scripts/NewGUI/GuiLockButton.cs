@@ -24,7 +24,7 @@ public class GuiLockButton : GuiButton {
             QualeniaLogger.Log("IsLocked");
             StoreScreenUI.prevScreen = FindObjectOfType<UiScreen>().ToString().Split('(').First();
             StoreScreenUI.RecordPrevScreen(Package, false);
-            if(Package == PackageNames.Main)
+            if(Package == PackageNames.MainPackage)
             {
                 screen.LoadMenu("BuyMainPackageScreen");
             }
