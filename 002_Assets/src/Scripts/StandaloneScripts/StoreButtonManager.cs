@@ -67,7 +67,7 @@ public class StoreButtonManager : MonoBehaviour
 
     public void Clicked()
     {
-        com.belvaro.SoundEffectsController.Instance.PlayEffect(com.belvaro.SoundEffectName.Click);
+        com.belvaro.SoundEffectsController.Instance.PlayEffect(SoundEffectName.Click);
         
         if (!IsPurchased)
         {
