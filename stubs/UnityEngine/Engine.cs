@@ -89,7 +89,10 @@ namespace UnityEngine {
 
         // Removes every object, scene, prefab and pending call: a fresh player.
         public static void Reset() {
-            foreach (var go in objects.ToList()) { go.isDestroyed = true; }
+            foreach (var go in objects.ToList()) {
+                go.isDestroyed = true;
+                foreach (var c in go.components) { c.isDestroyed = true; }
+            }
             objects.Clear();
             coroutines.Clear();
             invokes.Clear();
