@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -20,6 +21,7 @@ public class AppUi : MonoBehaviour, IAppUi
     public GameObject cardPrefab;
     public StandardInputMode standardInputMode;
     public NullInputMode nullInputMode;
+    public MessageBoxInputMode messageBoxInputMode;
 
     public GameObject wonScreen;
     public GameObject lostScreen;
@@ -38,6 +40,8 @@ public class AppUi : MonoBehaviour, IAppUi
     public Text missionStars;
     public Text turnLabel;
     public Text messageLabel;
+    public Text localLoyalty;
+    public Text remoteLoyalty;
 
     public BattleBoardEventHandler mEventHandler;
     public BaseGameController gameController;
@@ -68,6 +72,16 @@ public class AppUi : MonoBehaviour, IAppUi
     public static void LoadPassPlay()
     {
         SetStartup(new BattleboardPassAndPlayHandler(SaveGameManager.PassPlay));
+    }
+
+    public static void StartNewSinglePlayerLevel(string level, string chapter)
+    {
+        SetStartup(new BattleboardCampaignHandler(level, chapter, new SinglePlayerNewGameInfo(), SaveGameManager.Campaign));
+    }
+
+    public static void LoadCampaign()
+    {
+        SetStartup(new BattleboardCampaignHandler(SaveGameManager.Campaign));
     }
 
     void Awake()
@@ -254,6 +268,9 @@ public class AppUi : MonoBehaviour, IAppUi
     public void PlayerTurnChanged(GamePlayer turnPlayer)
     {
         animController.Add(() => turnLabel.text = turnPlayer == LocalPlayer ? "Your turn" : turnPlayer.name + "'s turn");
+        // the settings' faster animations for the side whose turn it is; unset is the normal speed
+        var speed = new PrefFloat(turnPlayer == LocalPlayer ? "appui.fasteranimation.my" : "appui.fasteranimation.opp", false, 0f).Value;
+        animController.Add(() => Time.timeScale = speed > 0 ? speed : 1f);
     }
 
     public void PlayerVarChanged(GamePlayer player, PlayerVar playerVar, int newVal, int old, GameContext ctx)
@@ -364,9 +381,13 @@ public class AppUi : MonoBehaviour, IAppUi
             NullInput();
     }
 
+    // the player at this device answers the first of its pending effects
     public void ResolveEffects()
     {
-        NullInput();
+        if (game.CurrentPlayer == LocalPlayer)
+            AppUiCardActions.Instance.ResolveEffect(game.CurrentPlayer.abilityEffects[0]);
+        else
+            NullInput();
     }
 
     // ---- the board's own controls ----
@@ -391,6 +412,29 @@ public class AppUi : MonoBehaviour, IAppUi
         return GetComponentsInChildren<QualeniaInputMode>(true).FirstOrDefault(m => m.GetType().Name == modeName);
     }
 
+    // a question over the board; the answer's handler runs once the question is gone
+    public void Prompt(string title, string yes, string no, Action yesHandler)
+    {
+        messageBoxInputMode.Setup(title, yes, no, yesHandler);
+        messageBoxInputMode.PushInputMode();
+    }
+
+    public void Prompt(string title, string yes, string no, Action yesHandler, Action noHandler)
+    {
+        messageBoxInputMode.Setup(title, yes, no, yesHandler, noHandler);
+        messageBoxInputMode.PushInputMode();
+    }
+
+    public void ShowMessage(string message)
+    {
+        messageLabel.text = message;
+    }
+
+    public void ShowLocalMissionCards(bool showBackdrop)
+    {
+        ShowLocalMissions(showBackdrop);
+    }
+
     // the End Turn button
     public void EndTurn()
     {
@@ -403,6 +447,18 @@ public class AppUi : MonoBehaviour, IAppUi
     public void SetMissionStars()
     {
         missionStars.text = LocalPlayer.mMissions.Count(m => m.Abilities[0].IsUsed) + " / " + RemotePlayer.mMissions.Count(m => m.Abilities[0].IsUsed);
+    }
+
+    void OnDestroy()
+    {
+        Time.timeScale = 1f;
+    }
+
+    // the faction each player is loyal to, where the level gave them one
+    public void SetLoyaltyImages()
+    {
+        localLoyalty.text = LocalPlayer.loyalty == null ? string.Empty : LocalPlayer.loyalty.ToString();
+        remoteLoyalty.text = RemotePlayer.loyalty == null ? string.Empty : RemotePlayer.loyalty.ToString();
     }
 
     public void BackToMainMenu()
