@@ -10,6 +10,11 @@ namespace StubServer {
         public byte[] PasswordSalt;
         public byte[] PasswordHash;
         public string Avatar = "Scout";
+        // the avatars acquired: the free ones, then those awarded
+        public readonly HashSet<string> Avatars = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "Scout", "Viper" };
+        public int TrophyStars;
+        // the game data the client syncs (a JSON object), as it last pushed it
+        public string SyncData;
         public bool AcceptedTerms;
         public string SteamId;
         public readonly HashSet<int> Friends = new HashSet<int>();

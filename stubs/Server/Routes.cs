@@ -28,13 +28,8 @@ namespace StubServer {
             }
 
             // ---------------------------------------------------------------- accounts
-            Open("/account/register", c => {
-                if (!string.IsNullOrEmpty(c.First("receipt", "code"))) {
-                    return Reply.Error(PurchaseRefused);
-                }
-                var p = store.Register(c.First("name", "username", "login"), c.First("password", "pwd"), c["email"], out var error);
-                return p == null ? Reply.Error(error) : Reply.Text("OK");
-            });
+            // registers a purchase with a new account: refused like every purchase (accounts: /Steam/CreateAccount)
+            Open("/account/register", c => Reply.Error(PurchaseRefused));
             Open("/account/login", c => {
                 var p = store.CheckPassword(c.First("name", "username", "login"), c.First("password", "pwd"));
                 if (p == null) {
@@ -64,7 +59,7 @@ namespace StubServer {
             });
             Player("/account/acceptterms", c => {
                 store.AcceptTerms(c.Player);
-                return Reply.Text("OK");
+                return Reply.Json(new JsonObject { ["result"] = "ok", ["acceptedterms"] = true });
             });
             Player("/account/profile", c => {
                 var name = c.First("user_name", "username", "name");
@@ -77,6 +72,27 @@ namespace StubServer {
             Player("/account/avatars", c => Reply.Json(store.Avatars(c.Player)));
             Player("/account/setavatar", c =>
                 store.SetAvatar(c.Player, c.First("avatarname", "avatar")) ? Reply.Ok() : Reply.Error("That avatar is locked."));
+            Player("/account/awardavatars", c => {
+                store.AwardAvatars(c.Player);
+                return Reply.Json(store.Avatars(c.Player));
+            });
+            Player("/account/unacquireavatar", c => {
+                store.UnacquireAvatar(c.Player, c.First("avatarname", "avatar"));
+                return Reply.Json(store.Avatars(c.Player));
+            });
+            Player("/account/syncdata", c => Reply.Text(store.SyncData(c.Player)));
+            Player("/account/syncdata/push", c => {
+                var data = c["data"];
+                if (Json.Object(data ?? string.Empty) == null) {
+                    return Reply.Error("The data could not be read.");
+                }
+                store.SetSyncData(c.Player, data);
+                return Reply.Text("OK");
+            });
+            Open("/account/resetpassword", c => Page("Reset your password",
+                "This server sends no mail, so a password cannot be reset from here. Log in and change it from the game, or make a new account."));
+            Open("/account/manage", c => Page("Manage your account",
+                "Your name, password and avatar are managed in the game: log in from Play Online, then open your profile."));
 
             // ---------------------------------------------------------------- Steam accounts
             Open("/Steam/Authenticate", c => {
@@ -122,6 +138,7 @@ namespace StubServer {
             Open("/purchase/register", c => Reply.Error(PurchaseRefused));
             Open("/purchase/activatedevice", c => Reply.Json(new JsonArray()));
             Open("/Steam/InitTxn", c => Reply.Error("Purchases are not available."));
+            Open("/Steam/SyncDlc", c => Reply.Error("No DLC purchase was found."));
             Open("/Steam/FinalizeTxn", c => Reply.Json(new JsonObject { ["Result"] = "SteamError", ["SteamError"] = "The transaction was not authorized." }));
 
             // ---------------------------------------------------------------- lobby
@@ -244,6 +261,11 @@ namespace StubServer {
                 ["token2"] = s.Token2,
                 ["purchases"] = new JsonArray(),
             };
+        }
+
+        static IResult Page(string title, string text) {
+            var html = "<!DOCTYPE html><html><head><title>" + title + "</title></head><body><h1>" + title + "</h1><p>" + text + "</p></body></html>";
+            return Results.Text(html, "text/html", System.Text.Encoding.UTF8);
         }
 
         static IResult LoginFailed(string why) {

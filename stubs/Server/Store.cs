@@ -13,7 +13,6 @@ namespace StubServer {
         static readonly TimeSpan ClosedChallengeShown = TimeSpan.FromDays(1);
         const int FinishedGamesShown = 20;
 
-        static readonly string[] FreeAvatars = { "Scout", "Viper" };
         static readonly (string name, int level)[] LevelAvatars = {
             ("Explorer", 2), ("Imperial Fighter", 4), ("Battle Pod", 6), ("Missile Bot", 8), ("Corvette", 10),
             ("Ram", 12), ("Battle Station", 14), ("Trading Post", 16), ("Imperial Frigate", 18), ("Blob Wheel", 20),
@@ -24,6 +23,9 @@ namespace StubServer {
         static readonly (string name, int games)[] GamesAvatars = {
             ("Federation Shuttle", 50), ("Trade Bot", 100), ("Trade Pod", 200), ("Trade Escort", 500),
             ("Battle Mech", 1000), ("War World", 2500), ("Defense Center", 5000), ("Stealth Tower", 10000),
+        };
+        static readonly (string name, int stars)[] TrophyAvatars = {
+            ("Star Barge", 3), ("Convoy Bot", 10), ("Bioformer", 20), ("Central Station", 35), ("Mech Cruiser", 60), ("Imperial Palace", 100),
         };
 
         readonly object mLock = new object();
@@ -173,6 +175,18 @@ namespace StubServer {
             }
         }
 
+        public string SyncData(Player p) {
+            lock (mLock) {
+                return p.SyncData ?? "{}";
+            }
+        }
+
+        public void SetSyncData(Player p, string data) {
+            lock (mLock) {
+                p.SyncData = data;
+            }
+        }
+
         public void AcceptTerms(Player p) {
             lock (mLock) {
                 p.AcceptedTerms = true;
@@ -213,14 +227,33 @@ namespace StubServer {
         static int Level(int wins) => 1 + wins / WinsPerLevel;
         static int Stars(int wins) => wins % WinsPerLevel;
 
-        List<string> AvatarsOf(Player p) {
+        // the avatars the player's record earns: levels, games played, trophy stars (the avatar screen's texts)
+        IEnumerable<string> EarnedAvatars(Player p) {
             var (wins, losses) = Stats(p.Id, DateTime.MinValue);
             var level = Level(wins);
             var games = wins + losses;
-            var list = new List<string>(FreeAvatars);
-            list.AddRange(LevelAvatars.Where(a => level >= a.level).Select(a => a.name));
-            list.AddRange(GamesAvatars.Where(a => games >= a.games).Select(a => a.name));
-            return list;
+            return LevelAvatars.Where(a => level >= a.level).Select(a => a.name)
+                .Concat(GamesAvatars.Where(a => games >= a.games).Select(a => a.name))
+                .Concat(TrophyAvatars.Where(a => p.TrophyStars >= a.stars).Select(a => a.name));
+        }
+
+        void Award(Player p) {
+            p.Avatars.UnionWith(EarnedAvatars(p));
+        }
+
+        public void AwardAvatars(Player p) {
+            lock (mLock) {
+                Award(p);
+            }
+        }
+
+        public void UnacquireAvatar(Player p, string avatar) {
+            lock (mLock) {
+                p.Avatars.Remove(avatar?.Trim() ?? string.Empty);
+                if (!p.Avatars.Contains(p.Avatar)) {
+                    p.Avatar = "Scout";
+                }
+            }
         }
 
         public JsonObject Profile(Player p) {
@@ -233,7 +266,7 @@ namespace StubServer {
                     ["level"] = Level(wins),
                     ["rankstars"] = Stars(wins),
                     ["ranktotalstars"] = WinsPerLevel,
-                    ["arenatrophystars"] = 0,
+                    ["arenatrophystars"] = p.TrophyStars,
                     ["wins"] = wins,
                     ["losses"] = losses,
                     ["totalgames"] = games,
@@ -246,7 +279,7 @@ namespace StubServer {
             lock (mLock) {
                 return new JsonObject {
                     ["result"] = "ok",
-                    ["avatars"] = Json.Array(AvatarsOf(p)),
+                    ["avatars"] = Json.Array(p.Avatars),
                     ["selectedavatar"] = p.Avatar,
                 };
             }
@@ -254,7 +287,7 @@ namespace StubServer {
 
         public bool SetAvatar(Player p, string avatar) {
             lock (mLock) {
-                var have = AvatarsOf(p).FirstOrDefault(a => string.Equals(a, avatar?.Trim(), StringComparison.OrdinalIgnoreCase));
+                var have = p.Avatars.FirstOrDefault(a => string.Equals(a, avatar?.Trim(), StringComparison.OrdinalIgnoreCase));
                 if (have == null) {
                     return false;
                 }
@@ -464,7 +497,7 @@ namespace StubServer {
                     ["level"] = Level(wins),
                     ["rankstars"] = Stars(wins),
                     ["ranktotalstars"] = WinsPerLevel,
-                    ["arenatrophystars"] = 0,
+                    ["arenatrophystars"] = p.TrophyStars,
                     ["hasfreearena"] = false,
                     ["queues"] = queues,
                     ["challenges"] = challenges,
@@ -766,6 +799,8 @@ namespace StubServer {
                     g.WinnerIdx = moveType == "GameCompleteP1Wins" || moveType == "2" ? 1 : 2;
                     g.EndReason = move.IsConcede ? "concede" : "defeat";
                     g.Ended = now;
+                    Award(ById(g.Player1));
+                    Award(ById(g.Player2));
                 } else if (typeName == "EndTurnMove") {
                     g.CurrentPlayerIdx = 3 - g.CurrentPlayerIdx;
                 }

@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.NET's SteamManager: Steam is never initialized; it hands on the callbacks the Steam stand-in posts, in the frame after.
+// Stand-in for Steamworks.NET's SteamManager: Steam is initialized (the stand-in's client runs); it hands on the callbacks the Steam stand-in posts, in the frame after.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -37,8 +37,8 @@ public class SteamManager : MonoBehaviour {
         }
         s_instance = this;
         DontDestroyOnLoad(gameObject);
-        // SteamAPI.Init fails: there is no Steam client.
-        m_bInitialized = false;
+        // SteamAPI.Init succeeds: the stand-in's client runs with its user logged on.
+        m_bInitialized = true;
     }
 
     void OnDestroy() {

@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.NET: no Steam client runs, no user is logged on, no DLC is owned, no micro-transaction is authorized, and the overlay opens nothing.
+// Stand-in for Steamworks.NET: the Steam client runs with one user logged on (an id, a nickname, an auth ticket); no DLC is owned, no micro-transaction is authorized, and the overlay opens nothing.
 using System;
 using System.Collections.Generic;
 
@@ -101,25 +101,33 @@ namespace Steamworks {
     }
 
     public static class SteamUser {
-        // No user is logged on: the nil id.
+        public const ulong UserId = 76561190000000001;
+        public const string Nickname = "Player";
+
         public static CSteamID GetSteamID() {
-            return new CSteamID(0);
+            return new CSteamID(UserId);
         }
 
-        // The game asks SteamUser (Steamworks.NET has it on SteamFriends); no nickname is set.
+        // The game asks SteamUser (Steamworks.NET has it on SteamFriends).
         public static string GetPlayerNickname(CSteamID steamIDPlayer) {
-            return null;
+            return steamIDPlayer.m_SteamID == UserId ? Nickname : null;
         }
 
-        // No user is logged on: no ticket, and the answer that follows says so.
+        // A ticket of the user's id and the time; the answer that follows says it is good.
         public static HAuthTicket GetAuthSessionTicket(byte[] pTicket, int cbMaxTicket, out uint pcbTicket) {
-            pcbTicket = 0;
+            var ticket = new List<byte>(BitConverter.GetBytes(UserId));
+            ticket.AddRange(BitConverter.GetBytes(DateTime.UtcNow.Ticks));
+            pcbTicket = (uint)Math.Min(ticket.Count, Math.Min(cbMaxTicket, pTicket.Length));
+            ticket.CopyTo(0, pTicket, 0, (int)pcbTicket);
+            var handle = new HAuthTicket(++sLastTicket);
             Callback<GetAuthSessionTicketResponse_t>.Post(new GetAuthSessionTicketResponse_t {
-                m_hAuthTicket = HAuthTicket.Invalid,
-                m_eResult = EResult.k_EResultNotLoggedOn
+                m_hAuthTicket = handle,
+                m_eResult = EResult.k_EResultOK
             });
-            return HAuthTicket.Invalid;
+            return handle;
         }
+
+        static uint sLastTicket;
     }
 
     public static class SteamApps {

@@ -13,6 +13,11 @@ public static class PlatformSpecificObject
         get { return IsDevBuild; }
     }
 
+    public static bool IsMobilePlatform
+    {
+        get { return AppUtils.IsMobile; }
+    }
+
     public static bool IsSteamBuild
     {
         get { return SteamInterface.IsSteamBuild; }

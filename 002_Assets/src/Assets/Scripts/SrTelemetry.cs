@@ -14,6 +14,13 @@ public class SrTelemetry
         QualeniaLogger.LogException(ex);
     }
 
+    // the exception and where it came from also go to the server's traces
+    public void SaveExceptionWithTrace(Exception ex, string where)
+    {
+        SaveException(ex, where);
+        TelemetrySaver.SaveTraceOnServer(ex.Message, ex.StackTrace, where, false);
+    }
+
     public void SaveEventOnServer(string name, Dictionary<string, string> tags, Dictionary<string, double> metrics)
     {
         QualeniaLogger.Log("[Telemetry] " + name + " " + string.Join(",", tags.Select(t => t.Key + "=" + t.Value)) + " " + string.Join(",", metrics.Select(m => m.Key + "=" + m.Value)));

@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using UnityEngine;
+using qualenia.notifications;
 
 public class AndroidClient : PushClient
 {

@@ -6,6 +6,7 @@ using UnityEngine.Events;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using qualenia.notifications;
 
 public class DesktopClient : PushClient
 {

@@ -1,5 +1,6 @@
 using TMPro;
 using UnityEngine;
+using qualenia.notifications;
 
 /// <summary>
 /// Simple notification alert handler.

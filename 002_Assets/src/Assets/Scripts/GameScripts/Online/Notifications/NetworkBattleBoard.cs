@@ -61,9 +61,9 @@ public class NetworkBattleBoard : MonoBehaviour
 
     public void StartNetwork()
     {
-        networkManager.StartNetwork(_gameItem.RowVersion, _gameItem.LastMoveOrder);
         if (_gameItem.TurnTime == OnlineGameTurnTime.Long)
             networkManager.SetTimers(30f, 50f, 5f);
+        networkManager.StartNetwork(_gameItem.RowVersion, _gameItem.LastMoveOrder);
 
         ((SrReceiver)networkManager.receiver).OpenConnection(_gameItem.WebsocketGameUrl);
     }
@@ -127,7 +127,7 @@ public class NetworkBattleBoard : MonoBehaviour
         if (mAborted || board.game.IsEnded) return; // ignore any message if game is aborted or ended.
         if (message.GameInfo.endreason == "concede")
         {
-            mOnReceiveMove(new ConcedeMove(message.GameInfo.winneridx == 1 ? 2 : 1));
+            mOnReceiveMove(new ConcedeMove(message.GameInfo.winneridx == 1 ? 1 : 0));
         }
         else if (message.NetworkMessageType == NetworkMessageType.MoveLog)
         {
