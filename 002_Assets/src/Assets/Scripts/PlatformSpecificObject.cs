@@ -18,6 +18,16 @@ public static class PlatformSpecificObject
         get { return AppUtils.IsMobile; }
     }
 
+    public static bool IsAndroidPlatform
+    {
+        get { return Application.platform == RuntimePlatform.Android; }
+    }
+
+    public static bool IsIosPlatform
+    {
+        get { return Application.platform == RuntimePlatform.IPhonePlayer; }
+    }
+
     public static bool IsSteamBuild
     {
         get { return SteamInterface.IsSteamBuild; }
