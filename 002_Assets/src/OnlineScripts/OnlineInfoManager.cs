@@ -199,9 +199,16 @@ public class OnlineInfoManager : MonoBehaviour
         }
     }
 
-    // the cosmetics the player owns: none without an account
+    SpecialEffect[] mCosmetics = new SpecialEffect[0];
+
+    // the cosmetics the player owns, as the last online game listed them: none before
     public SpecialEffect[] GetCosmetics()
     {
-        return new SpecialEffect[0];
+        return mCosmetics;
+    }
+
+    public void CacheCosmetics(SpecialEffect[] cosmetics)
+    {
+        mCosmetics = cosmetics ?? new SpecialEffect[0];
     }
 }

@@ -1,11 +1,21 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using com.belvaro;
 
 // The game log: what the moves and the view actions say, for the log panel.
 public class GameLogScript : MonoBehaviour
 {
     static readonly List<string> Entries = new List<string>();
+
+    public Text logText;
+
+    // the log panel opens on what the game has said so far
+    public void Show()
+    {
+        logText.text = string.Join("\n", Entries.ToArray());
+        gameObject.SetActive(true);
+    }
 
     public static void LogEntry(string entry)
     {

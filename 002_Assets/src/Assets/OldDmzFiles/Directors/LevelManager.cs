@@ -15,6 +15,11 @@ public class InitArgs
         GlobalArgs [typ] = args;
     }
 
+    public static Hashtable Get(Type typ)
+    {
+        return Get(typ, false, null);
+    }
+
     public static Hashtable Get(Type typ, bool reset, Hashtable def)
     {
         if (GlobalArgs.ContainsKey (typ))

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -82,6 +83,11 @@ public class AppUi : MonoBehaviour, IAppUi
     public static void LoadCampaign()
     {
         SetStartup(new BattleboardCampaignHandler(SaveGameManager.Campaign));
+    }
+
+    public static void StartTutorial(string tutorial)
+    {
+        SetStartup(new BattleboardTutorialHandler(tutorial));
     }
 
     void Awake()
@@ -464,5 +470,31 @@ public class AppUi : MonoBehaviour, IAppUi
     public void BackToMainMenu()
     {
         SceneManager.LoadScene("MainMenu");
+    }
+
+    // a message over the board with one button
+    public void Prompt(string title, string button, Action handler)
+    {
+        messageBoxInputMode.Setup(title, button, handler);
+        messageBoxInputMode.PushInputMode();
+    }
+
+    // leaves an online game for the lobby, which opens the next game waiting for the player
+    public void GoNextGame(int gameId)
+    {
+        Debug.Log("Leaving game " + gameId + " for the next");
+        OnlineInfoManager.Instance.StartCoroutine(OpenOnlineLobby());
+        BackToMainMenu();
+    }
+
+    static IEnumerator OpenOnlineLobby()
+    {
+        UiNavManager navManager = null;
+        while (navManager == null)
+        {
+            yield return null;
+            navManager = FindObjectOfType<UiNavManager>();
+        }
+        navManager.PushScreen("OnlineMainMenuUI");
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class BattleboardPanels : MonoBehaviour
 {
     public GameObject screenButtons;
-    public GameObject gameMenu;
+    public GameMenuUI gameMenu;
     public GameObject timers;
 
     // a list of cards covers the board: the timers step aside
