@@ -256,7 +256,7 @@ public class RaidWaitScreenUI : ScreenHelper
 		{
 			yield return new WaitForEndOfFrame();
 		}
-		var run = new WwwRun(listActivityCall.Generate(null, null));
+		var run = new WwwRun(listActivityCall.Generate((byte[])null, null));
 		yield return StartCoroutine(listActivityCall.RunWww(run));
 		if (r.IsCancelled)
             yield break;
@@ -338,7 +338,7 @@ public class RaidWaitScreenUI : ScreenHelper
 		QualeniaLogger.Log("FindQueue");
 		this.mGameList = gameList;
 		var queueGameExists = this.mGameList.GetList().Where(g => g.IsQueue);
-		var leagueGameExists = this.mGameList.GetList().Where(g => g.IsLeagueGame && !g.IsQueue);
+		var leagueGameExists = this.mGameList.GetList().Where(g => g.IsLeagueGame && !g.IsQueue && !g.IsEnded);
 		if (mQueueId == -1 && mLoadGameId == -1)
 		{
 			ShowError("Error Entering Queue");
@@ -366,6 +366,7 @@ public class RaidWaitScreenUI : ScreenHelper
 				if (this.mGameList[i].GameId == mLoadGameId)
 				{
 					ShowGameFound(false);
+					mLoadGameId = -1;
 					SoundEffectsController.Instance.PlayEffect(SoundEffectName.ElevatorDing, true);
 					UnityGameStateInitializer.StartOnlineGame(this.mGameList[i], this.gameMovesCall, false, true);
 					return true;

@@ -35,6 +35,8 @@ namespace StubServer {
         // server expansion name -> "yes", "no" or "any"
         public Dictionary<string, string> Flags = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public DateTime Created;
+        // the arena (league) queue, paired only with itself
+        public bool League;
     }
 
     public class Challenge {
@@ -64,6 +66,7 @@ namespace StubServer {
         public string Timing;
         // "mm" (matchmaking) or "Challenge"
         public string Source;
+        public bool League;
         public string[] Expansions;
         public int P1Auth = 50;
         public int P2Auth = 50;

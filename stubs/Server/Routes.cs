@@ -164,6 +164,13 @@ namespace StubServer {
                 var (queueId, gameId) = store.JoinQueue(c.Player, timing, flags);
                 return Reply.Json(new JsonObject { ["result"] = "ok", ["queueid"] = queueId, ["gameid"] = gameId });
             });
+            // the arena: a page (UXML) that enters the league queue and sends the client to its wait screen
+            Player("/arena/join", c => {
+                var (queueId, _) = store.JoinQueue(c.Player, "async", new Dictionary<string, string>(), league: true);
+                c.Http.Response.Headers["navigatetoscreen"] = "RaidWaitScreenUI";
+                c.Http.Response.Headers["navigatetoscreenparameters"] = queueId.ToString();
+                return Results.Text("<page><label text=\"Finding an arena game...\"/></page>", "text/xml", System.Text.Encoding.UTF8);
+            });
             Player("/queue/leave", c => {
                 var gameId = store.LeaveQueue(c.Player, c.Int("queueid", -1), out var error);
                 return error != null ? Reply.Error(error) : Reply.Json(new JsonObject { ["result"] = "ok", ["gameId"] = gameId });

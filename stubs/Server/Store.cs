@@ -440,6 +440,7 @@ namespace StubServer {
                         ["queueid"] = q.Id,
                         ["timing"] = q.Timing,
                         ["mmdata"] = MmData(q.Flags.Where(f => f.Value == "yes").Select(f => f.Key)),
+                        ["isleaguegame"] = q.League,
                     });
                 }
 
@@ -471,7 +472,7 @@ namespace StubServer {
                         ["mmdata"] = MmData(g.Expansions),
                         ["clientdata"] = ClientData(g),
                         ["actionneeded"] = g.CurrentPlayerIdx == g.IndexOf(p.Id),
-                        ["isleaguegame"] = false,
+                        ["isleaguegame"] = g.League,
                     });
                 }
 
@@ -485,7 +486,7 @@ namespace StubServer {
                         ["clientdata"] = ClientData(g),
                         ["endreason"] = g.EndReason,
                         ["won"] = g.WinnerIdx == g.IndexOf(p.Id),
-                        ["isleaguegame"] = false,
+                        ["isleaguegame"] = g.League,
                     });
                 }
 
@@ -510,7 +511,7 @@ namespace StubServer {
         // ---------------------------------------------------------------- queues
 
         static bool Compatible(QueueEntry a, QueueEntry b) {
-            if (a.PlayerId == b.PlayerId || a.Timing != b.Timing) {
+            if (a.PlayerId == b.PlayerId || a.Timing != b.Timing || a.League != b.League) {
                 return false;
             }
             foreach (var name in a.Flags.Keys.Union(b.Flags.Keys, StringComparer.OrdinalIgnoreCase)) {
@@ -537,9 +538,9 @@ namespace StubServer {
         }
 
         // Puts the player in the queue, or pairs them with the oldest compatible waiting player.
-        public (int queueId, int gameId) JoinQueue(Player p, string timing, Dictionary<string, string> flags) {
+        public (int queueId, int gameId) JoinQueue(Player p, string timing, Dictionary<string, string> flags, bool league = false) {
             lock (mLock) {
-                var entry = new QueueEntry { Id = mNextQueueId++, PlayerId = p.Id, Timing = timing, Flags = flags, Created = DateTime.Now };
+                var entry = new QueueEntry { Id = mNextQueueId++, PlayerId = p.Id, Timing = timing, Flags = flags, Created = DateTime.Now, League = league };
                 var other = mQueue.OrderBy(q => q.Created).FirstOrDefault(q => Compatible(q, entry));
                 if (other == null) {
                     mQueue.Add(entry);
@@ -547,6 +548,7 @@ namespace StubServer {
                 }
                 mQueue.Remove(other);
                 var g = NewGame(other.PlayerId, p.Id, timing, "mm", AgreedExpansions(other, entry));
+                g.League = league;
                 mMatchedQueues[other.Id] = g.Id;
                 mMatchedQueues[entry.Id] = g.Id;
                 NotifyGame(other.PlayerId, g, "Game found against " + p.Name + "!");
@@ -723,7 +725,7 @@ namespace StubServer {
                     ["player2cosmetics"] = new JsonArray(),
                     ["clientdata"] = new JsonObject { ["p1auth"] = g.P1Auth, ["p2auth"] = g.P2Auth },
                     ["mmdata"] = new JsonObject { ["expansions"] = Json.Array(g.Expansions) },
-                    ["isleaguegame"] = false,
+                    ["isleaguegame"] = g.League,
                     ["player1secondsleft"] = info["player1secondsleft"].DeepClone(),
                     ["player2secondsleft"] = info["player2secondsleft"].DeepClone(),
                 };

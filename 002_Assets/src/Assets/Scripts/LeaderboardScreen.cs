@@ -189,7 +189,7 @@ public class LeaderboardScreen : StartMenuScreen
         {
             mBoard = m;
             FetchUserInfo(true);
-            Array.Find(toggles, t => t.name.Contains(m.ToLower())).Toggled = true;
         }
+        Array.Find(toggles, t => t.name.Contains(m.ToLower())).Toggled = true;
     }
 }

@@ -151,7 +151,7 @@ public class OnlineMainScriptUI : ScreenHelper
 
                 SetupGameList(new GameList(JObject.Parse(m.text)));
 
-            }, ex => { SetWaitLabel(run.Text.Substring(0, 2).ToLower() == "ex" ? run.TextOrError : "Servers are currently down. Don't worry, they'll be back up soon!"); SrTelemetry.Instance.SaveException(ex, "OnlineMainScriptUI.DoRefreshCall"); });
+            }, ex => { SetWaitLabel(run.Text != null && run.Text.Length >= 2 && run.Text.Substring(0, 2).ToLower() == "ex" ? run.TextOrError : "Servers are currently down. Don't worry, they'll be back up soon!"); SrTelemetry.Instance.SaveException(ex, "OnlineMainScriptUI.DoRefreshCall"); });
     }
 
     void SetWaitLabel(string text)
@@ -238,7 +238,7 @@ public class OnlineMainScriptUI : ScreenHelper
         LoadMenu("OnlineChangePasswordScreen");
     }
 
-    private string performStartGame(int gameId, bool replayAll, JObject encObj, GameState startState)
+    internal static string performStartGame(int gameId, bool replayAll, JObject encObj, GameState startState)
     {
             var decryptheader = NetworkHelpers.GetResultMessage((encObj).ToString());
             var decrypt = decryptheader.SelectMany(enc => NetworkHelpers.DecryptAes(enc, SrConfig.networkKey.Salt(gameId)));

@@ -483,6 +483,7 @@ public class AppUi : MonoBehaviour, IAppUi
     public void GoNextGame(int gameId)
     {
         Debug.Log("Leaving game " + gameId + " for the next");
+        OnlineMainScriptUI.InitNextGame();
         OnlineInfoManager.Instance.StartCoroutine(OpenOnlineLobby());
         BackToMainMenu();
     }

@@ -115,7 +115,7 @@ public class UserProfileScreen : StartMenuScreen
         var www = new WwwRun (getPurchasesCall.Generate ());
         PerformNetworkScript.Init ("User profile", "Restoring purchases...", www, this.getPurchasesCall, (result, response) =>
         {
-            return;
+            return PerformNetworkScript.NETWORK_SUCCESS;
         }, true);
         LoadMenu ("PerformNetworkScreen");
     }

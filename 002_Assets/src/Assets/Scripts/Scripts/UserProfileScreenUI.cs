@@ -118,7 +118,7 @@ public class UserProfileScreenUI : ScreenHelper
         var www = new WwwRun (getPurchasesCall.Generate ());
         PerformNetworkScript.Init ("User profile", "Restoring purchases...", www, this.getPurchasesCall, (result, response) =>
         {
-            return;
+            return PerformNetworkScript.NETWORK_SUCCESS;
         }, true);
         LoadMenu ("PerformNetworkScreen");
     }

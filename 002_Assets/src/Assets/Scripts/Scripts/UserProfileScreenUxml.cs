@@ -23,7 +23,7 @@ public class UserProfileScreenUxml : ScreenHelper
         var www = new WwwRun (getPurchasesCall.Generate ());
         PerformNetworkScript.Init ("User profile", "Restoring purchases...", www, this.getPurchasesCall, (result, response) =>
         {
-            return;
+            return PerformNetworkScript.NETWORK_SUCCESS;
         }, true);
         LoadMenu ("PerformNetworkScreen");
     }

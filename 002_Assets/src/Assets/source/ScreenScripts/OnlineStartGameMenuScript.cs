@@ -79,7 +79,7 @@ public class OnlineStartGameMenuScript : StartMenuScreen
 		
 		var playerData = new Dictionary<string, object>
 		{
-			{"avatar", OnlineInfoManager.Instance.PlayerAvatar}				
+			{"avatar", OnlineInfoManager.Instance.PlayerAvatar.Value}				
 		};
 		
 		string metaJson = metaData.SerializeJson();

@@ -142,6 +142,7 @@ public class PerformNetworkScript : StartMenuScreen
 
         if (Www.isDone)
         {
+            var www = Www;
             //check Fails
             string errorMessage = Www.error;
             if ((errorMessage != null) && (Www.text != null) && Www.text.StartsWith("EX "))
@@ -192,7 +193,7 @@ public class PerformNetworkScript : StartMenuScreen
                         }
 
 
-                        if (!Www.isDone)
+                        if (Www != www)
                         {
                             return;
                         }

@@ -111,6 +111,18 @@ public class OnlineStartGameMenuScriptUI : ScreenHelper
         }
     }
 
+    // the queue's answer: with an opponent waiting the game is made at once, and the lobby opens it;
+    // else the lobby shows the wait in the queue
+    string StartGameRequestComplete(PerformNetworkScript script, Newtonsoft.Json.Linq.JObject resp)
+    {
+        var gameId = resp["gameid"] == null ? -1 : (int)resp["gameid"];
+        if (gameId > 0)
+        {
+            OnlineMainScriptUI.InitLoadGame(gameId);
+        }
+        return "b:2";
+    }
+
     public void StartQuick()
     {
         if (IsQuickMatchDialogHidden)
