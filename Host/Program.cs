@@ -11,6 +11,7 @@ namespace Host {
     public static class Program {
         // What each scene and prefab holds. The tests call this too, so they run the game as it is joined.
         public static void Register() {
+            MainMenu.Register();
             Gameboard.Register();
         }
 

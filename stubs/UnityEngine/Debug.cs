@@ -9,6 +9,9 @@ namespace UnityEngine {
         static void Write(LogType type, object message, string stackTrace) {
             var text = message == null ? "Null" : message.ToString();
             System.Console.Out.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            if (type == LogType.Exception && !string.IsNullOrEmpty(stackTrace)) {
+                System.Console.Out.WriteLine(stackTrace);
+            }
             Application.RaiseLog(text, stackTrace ?? Environment.StackTrace, type);
         }
 
