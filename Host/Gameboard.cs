@@ -287,6 +287,48 @@ namespace Host {
             State<SrClickHandler>(lesson, "Attackable", actions.AttackCard, zoom.ZoomCard);
             State<ClickHandler>(lesson, "Zoom", tutorial.ZoomCard);
             State<ClickHandler>(lesson, "DragToPlayOverride", tutorial.PlayCardTargetOverride);
+
+            AddOnline(root, ui, network);
+        }
+
+        // An online game: the controller that sends the local player's moves, and the network board with its
+        // channel to the server (the poller, the sender and the game's websocket), the clocks of a realtime game,
+        // the Next Game and Leave buttons, and the handler that takes the notifications about this game.
+        static void AddOnline(GameObject root, AppUi ui, NetworkWaitInputMode waitMode) {
+            var online = Object.FindObjectOfType<OnlineInfoManager>();
+            var settings = online == null ? null : online.settings;
+            root.AddComponent<NetworkGameController>().networkWaitMode = waitMode;
+
+            var board = Child(root, "NetworkBattleBoard").AddComponent<NetworkBattleBoard>();
+            board.board = ui;
+            board.networkWaitMode = waitMode;
+            var network = board.networkManager = Child(board.gameObject, "Network").AddComponent<com.belvaro.rtnetwork.RTNetworkManager>();
+            network.onOutOfSyncError.AddListener(board.OnAbnormalSituation);
+            Child(network.gameObject, "Poller").AddComponent<SrPoller>().wwwCall = Call(network.gameObject, "/game/poll", settings);
+            Child(network.gameObject, "Sender").AddComponent<SrSender>().wwwCall = Call(network.gameObject, "/game/send", settings);
+            var receiver = Child(network.gameObject, "Receiver").AddComponent<SrReceiver>();
+            receiver.wsUnity = receiver.gameObject.AddComponent<com.belvaro.rtnetwork.WebSocketUnity>();
+            receiver.websocketsProblemIndicator = Child(root, "WebsocketsProblem", false);
+
+            var timers = board.Timer = Child(root, "Timers").AddComponent<RealtimeTimerManager>();
+            timers.PlayerTimer = Child(timers.gameObject, "PlayerTimer", false).AddComponent<BattleboardClock>();
+            timers.OpponentTimer = Child(timers.gameObject, "OpponentTimer", false).AddComponent<BattleboardClock>();
+
+            var next = Child(root, "NextGame", false).AddComponent<NextGameButtonScript>();
+            next.networkManager = network;
+            next.actualButton = Button(next.gameObject, "Next", () => ui.GoNextGame(board.GameItem.GameId)).gameObject;
+            next.waitObject = Child(next.gameObject, "Wait");
+            board.nextGameButton = next.gameObject;
+            board.leaveButton = Button(root, "Leave", ui.BackToMainMenu, false).gameObject;
+
+            Child(root, "Notifications").AddComponent<BattleboardNotificationsHandler>().priority = 10;
+        }
+
+        static WwwCall Call(GameObject parent, string endpoint, WwwCallSettings settings) {
+            var call = Child(parent, endpoint).AddComponent<WwwCall>();
+            call.endpoint = endpoint;
+            call.settings = settings;
+            return call;
         }
     }
 }

@@ -15,7 +15,9 @@ namespace Host {
             Engine.RegisterScene("MainMenu", Build);
             Engine.RegisterPrefab("prefabs/MsgBox", () => {
                 var box = new GameObject("MsgBox");
-                box.AddComponent<MsgBoxScript>();
+                var label = new GameObject("Label");
+                label.transform.SetParent(box.transform, false);
+                box.AddComponent<MsgBoxScript>().label = label.AddComponent<GuiLabel>();
                 return box;
             });
             Engine.RegisterPrefab("prefabs/LegacyGuiDisableButon", () => new GameObject("LegacyGuiDisableButon"));
@@ -85,9 +87,10 @@ namespace Host {
             Screen<SelectAiDifficultyScreen>(screens, "SelectAiDifficultyScreen");
             Screen<PassAndPlayScreen>(screens, "PassAndPlayScreen");
             // the screens the code pushes whose class is nowhere: blank, left with Back
-            foreach (var name in new[] { "LeaguesScreen", "BuyCreditsScreen", "VaultRewardScreen" }) {
+            foreach (var name in new[] { "BuyCreditsScreen", "VaultRewardScreen" }) {
                 Screen<ScreenHelper>(screens, name);
             }
+            Online.AddScreens(screens, OnlineInfoManager.Instance.settings);
         }
 
         // the package that unlocks an expansion, as the expansion buttons hold it

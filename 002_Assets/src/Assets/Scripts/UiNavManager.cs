@@ -5,12 +5,14 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 // The stack of a menu scene's screens: one shows at a time. A name that is a scene ("gameboard2")
-// loads that scene.
+// loads that scene. A screen comes up as the scene holds it, as its prefab would: one that showed before
+// is made anew, so it starts again.
 public class UiNavManager : MonoBehaviour
 {
     readonly Stack<UiScreen> mStack = new Stack<UiScreen>();
     UiScreen mBase;
     bool mLocked;
+    readonly Dictionary<string, GameObject> mTemplates = new Dictionary<string, GameObject>();
 
     public int ScreensInStack
     {
@@ -34,7 +36,24 @@ public class UiNavManager : MonoBehaviour
 
     UiScreen Find(string screenName)
     {
-        return Resources.FindObjectsOfTypeAll<UiScreen>().FirstOrDefault(s => s.name == screenName);
+        return Resources.FindObjectsOfTypeAll<UiScreen>().FirstOrDefault(s => s.name == screenName && !mTemplates.ContainsValue(s.gameObject));
+    }
+
+    // the screen as the scene first held it: the first time the screen itself, of which a copy is kept
+    UiScreen Fresh(UiScreen screen)
+    {
+        GameObject template;
+        if (!mTemplates.TryGetValue(screen.name, out template))
+        {
+            template = (GameObject)Instantiate(screen.gameObject, screen.transform.parent);
+            template.name = screen.name;
+            mTemplates[screen.name] = template;
+            return screen;
+        }
+        var copy = (GameObject)Instantiate(template, screen.transform.parent);
+        copy.name = screen.name;
+        Destroy(screen.gameObject);
+        return copy.GetComponent<UiScreen>();
     }
 
     public void PushScreen(string screenName)
@@ -79,7 +98,9 @@ public class UiNavManager : MonoBehaviour
         for (int i = 0; i < pop && mStack.Count > 0; i++)
             mStack.Pop();
         if (next != null)
-            mStack.Push(next);
+            mStack.Push(Fresh(next));
+        else if (mStack.Count > 0)
+            mStack.Push(Fresh(mStack.Pop()));
         Current.gameObject.SetActive(true);
     }
 }
