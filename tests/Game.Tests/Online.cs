@@ -12,6 +12,13 @@ namespace Game.Tests {
             return Menu.Start();
         }
 
+        // the screen shows and has started
+        public static bool To(string name) {
+            var shown = Menu.To(name);
+            Engine.Step();
+            return shown;
+        }
+
         public static OnlineInfoManager Session {
             get { return OnlineInfoManager.Instance; }
         }
