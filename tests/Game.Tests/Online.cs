@@ -12,6 +12,11 @@ namespace Game.Tests {
             return Menu.Start();
         }
 
+        public static void End() {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable(Host.MainMenu.ServerSetting, null);
+        }
+
         // the screen shows and has started
         public static bool To(string name) {
             var shown = Menu.To(name);

@@ -4,7 +4,12 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-    public class OnlineAccountTests {
+    public class OnlineAccountTests : System.IDisposable {
+        // the next test starts from a program without this one's session and sockets
+        public void Dispose() {
+            Online.End();
+        }
+
         [Fact]
         public void ANewPlayerCreatesAnAccountAcceptsTheTermsChangesThePasswordLogsOutAndBackIn() {
             using var server = GameServer.Start(0);

@@ -5,7 +5,12 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-    public class OnlinePlayTests {
+    public class OnlinePlayTests : System.IDisposable {
+        // the next test starts from a program without this one's session and sockets
+        public void Dispose() {
+            Online.End();
+        }
+
         static void LogIn(MainMenuScreen main, string name) {
             main.StartOnline();
             Assert.True(Online.To("OnlineLoginScreen"));
