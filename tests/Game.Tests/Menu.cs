@@ -29,8 +29,11 @@ namespace Game.Tests {
             return Object.FindObjectOfType<T>();
         }
 
+        // waits for the screen, and for its first frame
         public static bool To(string name) {
-            return Board.Tick(() => Showing(name), 10);
+            var shown = Board.Tick(() => Showing(name), 10);
+            Engine.Step();
+            return shown;
         }
     }
 }
