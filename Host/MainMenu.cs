@@ -53,6 +53,12 @@ namespace Host {
             return screen;
         }
 
+        public static GameObject Child(GameObject parent, string name) {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
         static MessageBoxInputPopup Popup(GameObject parent) {
             var go = new GameObject("Popup");
             go.transform.SetParent(parent.transform, false);
@@ -66,6 +72,7 @@ namespace Host {
             new GameObject("Music").AddComponent<MusicController>().mixer = new UnityEngine.Audio.AudioMixer();
             var screens = new GameObject("Screens");
             Settings.AddScreens(screens);
+            Campaign.AddScreens(screens);
 
             var main = Screen<MainMenuScreen>(screens, "MainMenu");
             main.gameObject.SetActive(true);

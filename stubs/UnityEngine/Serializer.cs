@@ -57,7 +57,8 @@ namespace UnityEngine {
 
         // A scene holds what its fields point at: a null GameObject or component field of an object that a
         // scene or prefab built gets a blank child carrying that component. A field for one of the game's
-        // scripts points at that script elsewhere in the build; a prefab holds no other scene's scripts.
+        // scripts points at that script on the object, above it or on a root object of the build; a prefab
+        // holds no other scene's scripts.
         internal static void FillSceneReferences(List<GameObject> built, bool prefab) {
             foreach (var go in built.ToList()) {
                 foreach (var c in go.components.OfType<MonoBehaviour>().ToList()) {
@@ -71,11 +72,16 @@ namespace UnityEngine {
             foreach (var f in SerializedFields(c.GetType())) {
                 if (IsStandIn(f.DeclaringType)) { continue; }
                 var t = f.FieldType;
+                if (t == typeof(GUISkin)) {
+                    // the scene's skin asset: the default one
+                    if (f.GetValue(c) as Object == null) { f.SetValue(c, GUI.skin); }
+                    continue;
+                }
                 var isGameObject = t == typeof(GameObject);
                 if (!isGameObject && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Component))) { continue; }
                 if (f.GetValue(c) as Object != null) { continue; }
                 if (!isGameObject && !IsStandIn(t)) {
-                    var existing = built.SelectMany(b => b.components).FirstOrDefault(t.IsInstanceOfType);
+                    var existing = built.SelectMany(b => b.components).FirstOrDefault(x => t.IsInstanceOfType(x) && Reachable(owner, x.gameObject));
                     if (existing != null) {
                         f.SetValue(c, existing);
                         continue;
@@ -94,6 +100,15 @@ namespace UnityEngine {
                     FillReferences(added, child, built, prefab, new List<Type>(chain) { t });
                 }
             }
+        }
+
+        // a script a field reaches on its own: on the object or above it, or on a root object (a manager)
+        static bool Reachable(GameObject owner, GameObject target) {
+            if (target.transform.parent == null) { return true; }
+            for (var t = owner.transform; t != null; t = t.parent) {
+                if (t.gameObject == target) { return true; }
+            }
+            return false;
         }
 
         // ---- Instantiate ----
