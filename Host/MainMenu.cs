@@ -82,6 +82,7 @@ namespace Host {
             passPlay.expansions = Expansions(passPlay.gameObject, SelectedExpansionsScriptUI.prefPrefixPassPlay);
             passPlay.warningBox = Popup(passPlay.gameObject);
             Screen<PerformNetworkScript>(screens, "PerformNetworkScreen");
+            Store.AddScreens(screens, OnlineInfoManager.Instance.settings);
             Screen<SelectAiDifficultyScreen>(screens, "SelectAiDifficultyScreen");
             Screen<PassAndPlayScreen>(screens, "PassAndPlayScreen");
             // the screens the code pushes whose class is nowhere: blank, left with Back

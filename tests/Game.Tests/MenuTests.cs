@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +19,7 @@ namespace Game.Tests {
         [Fact]
         public void AgainstTheComputerGoesThroughTheDifficultyScreenToTheBoard() {
             PlayerPrefs.DeleteAll();
+            File.Delete(SaveGameManager.VsAi.Filename);
             var main = Menu.Start();
             main.StartVsAi();
             Assert.True(Menu.To("SelectAIDifficultyUI"));

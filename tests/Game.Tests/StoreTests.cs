@@ -7,43 +7,192 @@ using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests {
-    public class StoreTests {
-        static WwwCallSettings Settings(StubServer.GameServer server) {
-            var settings = ScriptableObject.CreateInstance<WwwCallSettings>();
-            settings.ServerUrl = server.BaseUrl;
-            return settings;
+    // The store from the main menu, against the server stand-in; nothing is owned unless a test says so.
+    public class StoreTests : IDisposable {
+        readonly StubServer.GameServer server = StubServer.GameServer.Start(0);
+        readonly MainMenuScreen main;
+
+        public StoreTests() {
+            PlayerPrefs.DeleteAll();
+            Environment.SetEnvironmentVariable(Host.MainMenu.ServerSetting, server.BaseUrl);
+            main = Menu.Start();
+        }
+
+        public void Dispose() {
+            PlayerPrefs.DeleteAll();
+            Environment.SetEnvironmentVariable(Host.MainMenu.ServerSetting, null);
+            server.Dispose();
+        }
+
+        // the screen shows and has started
+        static bool At(string name) {
+            var shown = Menu.To(name);
+            Engine.Step();
+            return shown;
+        }
+
+        static T Named<T>(string name) where T : Component {
+            return Resources.FindObjectsOfTypeAll<T>().First(c => c.name == name);
         }
 
         static bool OwnsAnything() {
             return Enum.GetValues(typeof(PackageNames)).Cast<PackageNames>().Any(p => p != PackageNames.None && Registration.Instance.IsPurchase(p));
         }
 
+        void LogIn(string name) {
+            string error;
+            server.Store.Register(name, "secret", string.Empty, out error);
+            OnlineInfoManager.Instance.getLoginWww(name, "secret");
+            Assert.True(Board.Tick(() => OnlineInfoManager.Instance.IsLoggedIn, 10));
+        }
+
+        [Fact]
+        public void TheStoreListsEachPackageWithItsPriceAndTheMainPackageComesFirst() {
+            main.OpenStorePage();
+            Assert.True(At("StoreScreenUI"));
+            var store = Menu.Screen<StoreScreenUI>();
+            var tiles = store.GetComponentsInChildren<StoreButtonManager>();
+            Assert.Equal(12, tiles.Length);
+            foreach (var tile in tiles) {
+                var isMain = tile.expansionInfo.expansionName == PackageNames.MainPackage;
+                Assert.True(tile.borderBuy.activeSelf);
+                Assert.False(tile.checkmark.activeSelf);
+                Assert.Equal(isMain ? "4.99 USD" : "3.99 USD", tile.priceLabel.text);
+                Assert.Equal(isMain, tile.priceLabel.gameObject.activeSelf);
+                Assert.Equal(!isMain, tile.packLockedMessage.gameObject.activeSelf);
+            }
+            Assert.True(store.creditsLockDescription.activeSelf);
+            Assert.False(store.buyCreditsButton.interactable);
+
+            Named<StoreButtonManager>("ColonyWars").Clicked();
+            Assert.True(store.messagePopup.gameObject.activeSelf);
+            Assert.Equal("You need to purchase the full version before you can purchase expansions.", store.messagePopup.titleText.text);
+            store.messagePopup.YesClick();
+            Assert.False(store.messagePopup.gameObject.activeSelf);
+            Assert.True(Menu.Showing("StoreScreenUI"));
+
+            Named<StoreButtonManager>("MainPackage").Clicked();
+            Assert.True(At("BuyMainPackageScreen"));
+        }
+
+        [Fact]
+        public void BuyingTheMainPackageEndsUnpaidAndOwnsNothing() {
+            main.StartPassPlay();
+            Assert.True(At("BuyMainPackageScreen"));
+            var buy = Menu.Screen<BuyNowScript>();
+            Assert.True(Board.Tick(() => buy.buyButton.ControlEnabled, 10));
+
+            buy.BuyNow();
+            Assert.True(Board.Tick(() => buy.buyButton.text == "Buy failed", 10));
+            Assert.Equal("PaymentDeclined", buy.statusText.text);
+            Assert.False(OwnsAnything());
+        }
+
+        [Fact]
+        public void BuyingAnExpansionAsksToLogInFirstThenEndsUnpaid() {
+            main.OpenStorePage();
+            Assert.True(At("StoreScreenUI"));
+            Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
+            Named<StoreButtonManager>("CrisisEvents").Clicked();
+            Assert.True(At("BuyExpansionScreenUI"));
+            var buy = Menu.Screen<BuyExpansionScreenUI>();
+            Assert.Equal("Buy Events", buy.title.text);
+            Assert.Equal("Please Login To Buy", buy.buyButtonLabel.text);
+            Assert.False(buy.buyButton.interactable);
+
+            Menu.Start().OpenStorePage();
+            LogIn("buyer");
+            Assert.True(At("StoreScreenUI"));
+            Named<StoreButtonManager>("CrisisEvents").Clicked();
+            Assert.True(At("BuyExpansionScreenUI"));
+            buy = Menu.Screen<BuyExpansionScreenUI>();
+            Assert.True(Board.Tick(() => buy.buyButton.interactable, 10));
+            Assert.StartsWith("Buy for buyer", buy.buyButtonLabel.text);
+
+            buy.BuyNow();
+            Assert.True(Board.Tick(() => buy.buyButtonLabel.text == "Buy failed", 10));
+            Assert.Equal("PaymentDeclined", buy.statusText.text);
+            Assert.False(Registration.Instance.IsPurchase(PackageNames.CrisisEvents));
+        }
+
+        [Fact]
+        public void RestoringPurchasesWithNothingOnRecordOwnsNothing() {
+            LogIn("restorer");
+            main.OpenStorePage();
+            Assert.True(At("StoreScreenUI"));
+            Menu.Screen<StoreScreenUI>().RestorePurchases();
+            Assert.True(At("PerformNetworkScreen"));
+            Assert.True(Menu.To("MainMenu"));
+            Assert.False(OwnsAnything());
+        }
+
+        [Fact]
+        public void LocksAndTheAdLeadToTheBuyScreens_OwnedByATestsCallTheLocksOpenAndTheAdGoes() {
+            main.StartVsAiNoSave();
+            Assert.True(At("SelectAIDifficultyUI"));
+            var difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
+            difficulty.HardClick();
+            Assert.True(At("BuyMainPackageScreen"));
+            Menu.Screen<BuyNowScript>().GoBack();
+            Assert.True(At("SelectAIDifficultyUI"));
+            var eventsLock = difficulty.GetComponentsInChildren<ExpansionToggleButtonUI>().First(b => b.bi.expansion == StarRealmsExpansion.CrisisEvents);
+            Assert.True(eventsLock.lockObject.activeSelf);
+            eventsLock.Toggle();
+            Assert.True(At("BuyExpansionScreenUI"));
+            Assert.Equal("Buy Events", Menu.Screen<BuyExpansionScreenUI>().title.text);
+            Menu.Screen<BuyExpansionScreenUI>().GoBack();
+            Assert.True(At("SelectAIDifficultyUI"));
+            difficulty.GoBack();
+            Assert.True(At("MainMenu"));
+
+            main.OpenStorePage();
+            Assert.True(At("StoreScreenUI"));
+            var ad = Menu.Screen<AdScriptHandlerUI>();
+            Assert.True(Board.Tick(() => ad.adGroup.alpha == 1, 10));
+            Assert.Equal("Full Version", ad.title.text);
+            ad.GetComponent<AdManager>().AdClicked();
+            Assert.True(At("BuyMainPackageScreen"));
+            Menu.Screen<BuyNowScript>().GoBack();
+            Assert.True(At("StoreScreenUI"));
+
+            Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
+            Registration.Instance.SetPurchased(PackageNames.CrisisEvents, true);
+            Assert.True(Board.Tick(() => ad.title.text != "Full Version", 30));
+            Assert.NotEqual("Events", ad.title.text);
+            foreach (PackageNames p in Enum.GetValues(typeof(PackageNames))) {
+                Registration.Instance.SetPurchased(p, true);
+            }
+            Assert.True(Board.Tick(() => ad.adGroup.alpha == 0, 30));
+
+            eventsLock.Toggle();
+            Assert.False(eventsLock.lockObject.activeSelf);
+            Assert.Equal(1, eventsLock.Status);
+            difficulty.HardClick();
+            Engine.Step();
+            Assert.True(Menu.Showing("StoreScreenUI"));
+        }
+
         [Fact]
         public void TheSteamPurchaseIsRefusedAndTheScreenComesBack() {
-            using (var server = StubServer.GameServer.Start(0)) {
-                Engine.Reset();
-                Host.Program.Register();
-                var events = new GameObject("EventSystem").AddComponent<EventSystem>();
-                var go = new GameObject("SteamIapButton");
-                var button = go.AddComponent<SteamIapButton>();
-                button.callSettings = Settings(server);
-                button.InitTxnUrl = server.BaseUrl + "/Steam/InitTxn";
-                button.UiBlocker = new GameObject("UiBlocker");
-                button.UiBlocker.SetActive(false);
-                button.SteamMessage = new GameObject("SteamMessage").AddComponent<TextMeshProUGUI>();
-                button.OkButton = new GameObject("OkButton").AddComponent<Button>();
-                Engine.Step();
+            var events = Menu.Screen<EventSystem>();
+            var button = new GameObject("SteamIapButton").AddComponent<SteamIapButton>();
+            button.callSettings = OnlineInfoManager.Instance.settings;
+            button.InitTxnUrl = server.BaseUrl + "/Steam/InitTxn";
+            button.UiBlocker = new GameObject("UiBlocker");
+            button.UiBlocker.SetActive(false);
+            button.SteamMessage = new GameObject("SteamMessage").AddComponent<TextMeshProUGUI>();
+            button.OkButton = new GameObject("OkButton").AddComponent<Button>();
+            Engine.Step();
 
-                button.StartPurchase();
-                Assert.True(button.UiBlocker.activeSelf);
-                Assert.False(events.enabled);
-                Assert.False(button.OkButton.gameObject.activeSelf);
-                Assert.True(Board.Tick(() => button.OkButton.gameObject.activeSelf, 20));
+            button.StartPurchase();
+            Assert.True(button.UiBlocker.activeSelf);
+            Assert.False(events.enabled);
+            Assert.False(button.OkButton.gameObject.activeSelf);
+            Assert.True(Board.Tick(() => button.OkButton.gameObject.activeSelf, 20));
 
-                Assert.Equal("400 Bad Request", button.SteamMessage.text);
-                Assert.True(events.enabled);
-                Assert.False(OwnsAnything());
-            }
+            Assert.Equal("400 Bad Request", button.SteamMessage.text);
+            Assert.True(events.enabled);
+            Assert.False(OwnsAnything());
         }
     }
 }
