@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -23,6 +24,7 @@ namespace Game.Tests {
         [Fact]
         public void AgainstTheComputerGoesThroughTheDifficultyScreenToTheBoardHardOnlyWithTheMainPackage() {
             PlayerPrefs.DeleteAll();
+            File.Delete(SaveGameManager.VsAi.Filename);
             var main = Menu.Start();
             main.StartVsAi();
             Assert.True(Menu.To("SelectAIDifficultyUI"));
