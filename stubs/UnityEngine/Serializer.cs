@@ -57,8 +57,9 @@ namespace UnityEngine {
 
         // A scene holds what its fields point at: a null GameObject or component field of an object that a
         // scene or prefab built gets a blank child carrying that component. A field for one of the game's
-        // scripts points at that script on the object, above it or on a root object of the build; a prefab
-        // holds no other scene's scripts.
+        // scripts points at that script on the object, above it or on a root object of the build, or at the
+        // one of its kind elsewhere unless another field of the object has it; a prefab holds no other
+        // scene's scripts.
         internal static void FillSceneReferences(List<GameObject> built, bool prefab) {
             foreach (var go in built.ToList()) {
                 foreach (var c in go.components.OfType<MonoBehaviour>().ToList()) {
@@ -69,6 +70,7 @@ namespace UnityEngine {
 
         static void FillReferences(Component c, GameObject owner, List<GameObject> built, bool prefab, List<Type> chain) {
             if (chain.Count > MaxDepth) { return; }
+            var madeHere = new List<Component>();
             foreach (var f in SerializedFields(c.GetType())) {
                 if (IsStandIn(f.DeclaringType)) { continue; }
                 var t = f.FieldType;
@@ -81,7 +83,11 @@ namespace UnityEngine {
                 if (!isGameObject && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Component))) { continue; }
                 if (f.GetValue(c) as Object != null) { continue; }
                 if (!isGameObject && !IsStandIn(t)) {
-                    var existing = built.SelectMany(b => b.components).FirstOrDefault(x => t.IsInstanceOfType(x) && Reachable(owner, x.gameObject));
+                    var all = built.SelectMany(b => b.components).Where(t.IsInstanceOfType).ToList();
+                    var existing = all.FirstOrDefault(x => Reachable(owner, x.gameObject));
+                    if (existing == null && all.Count == 1 && !madeHere.Contains(all[0])) {
+                        existing = all[0];
+                    }
                     if (existing != null) {
                         f.SetValue(c, existing);
                         continue;
@@ -95,6 +101,7 @@ namespace UnityEngine {
                     continue;
                 }
                 var added = child.AddComponent(t);
+                madeHere.Add(added);
                 f.SetValue(c, added);
                 if (added is MonoBehaviour) {
                     FillReferences(added, child, built, prefab, new List<Type>(chain) { t });

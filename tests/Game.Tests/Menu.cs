@@ -4,6 +4,15 @@ using UnityEngine;
 namespace Game.Tests {
     // Runs the program from its first scene, as the start registers it, to the main menu.
     public static class Menu {
+        // a player with nothing kept: no prefs, no saved game
+        public static MainMenuScreen StartFresh() {
+            PlayerPrefs.DeleteAll();
+            foreach (var save in new[] { SaveGameManager.VsAi, SaveGameManager.PassPlay, SaveGameManager.Campaign }) {
+                System.IO.File.Delete(save.Filename);
+            }
+            return Start();
+        }
+
         public static MainMenuScreen Start() {
             Engine.Reset();
             Host.Program.Register();

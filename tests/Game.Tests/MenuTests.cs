@@ -11,8 +11,7 @@ namespace Game.Tests {
 
         [Fact]
         public void TheStartComesUpInTheMainMenuWithItsVersionAndTheFirstRunFlashOnlyOnce() {
-            PlayerPrefs.DeleteAll();
-            var main = Menu.Start();
+            var main = Menu.StartFresh();
             Assert.True(Menu.Showing("MainMenu"));
             Assert.StartsWith("v", main.versionLabel.text);
             Assert.True(main.firstTimeFlash.enabled);
@@ -23,9 +22,7 @@ namespace Game.Tests {
 
         [Fact]
         public void AgainstTheComputerGoesThroughTheDifficultyScreenToTheBoardHardOnlyWithTheMainPackage() {
-            PlayerPrefs.DeleteAll();
-            File.Delete(SaveGameManager.VsAi.Filename);
-            var main = Menu.Start();
+            var main = Menu.StartFresh();
             main.StartVsAi();
             Assert.True(Menu.To("SelectAIDifficultyUI"));
             var difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
@@ -48,8 +45,7 @@ namespace Game.Tests {
 
         [Fact]
         public void WithVHeldTheComputerPlaysAgainstItself() {
-            PlayerPrefs.DeleteAll();
-            var main = Menu.Start();
+            var main = Menu.StartFresh();
             main.StartVsAi();
             Assert.True(Menu.To("SelectAIDifficultyUI"));
             Input.Press(KeyCode.V);
@@ -61,8 +57,7 @@ namespace Game.Tests {
 
         [Fact]
         public void PassAndPlayIsSoldUntilTheMainPackageIsOwnedThenStartsWithTwoNames() {
-            PlayerPrefs.DeleteAll();
-            var main = Menu.Start();
+            var main = Menu.StartFresh();
             main.StartPassPlay();
             Assert.True(Menu.To("BuyMainPackageScreen"));
 
@@ -83,8 +78,7 @@ namespace Game.Tests {
 
         [Fact]
         public void ASavedGameIsOfferedYesResumesItNoStartsAnew() {
-            PlayerPrefs.DeleteAll();
-            var main = Menu.Start();
+            var main = Menu.StartFresh();
             main.StartVsAi();
             Assert.True(Menu.To("SelectAIDifficultyUI"));
             Menu.Screen<SelectAiDifficultyScreenUI>().StartGame();
@@ -110,8 +104,7 @@ namespace Game.Tests {
 
         [Fact]
         public void TheTutorialAndACampaignMissionStartFromTheMenu() {
-            PlayerPrefs.DeleteAll();
-            var main = Menu.Start();
+            var main = Menu.StartFresh();
             main.LoadTutorial("1");
             Assert.True(OnTheBoard);
             Assert.IsType<BattleboardTutorialHandler>(Board.Ui.mEventHandler);
@@ -130,8 +123,7 @@ namespace Game.Tests {
 
         [Fact]
         public void BackLeavesAScreenAndExitAsksBeforeItQuits() {
-            PlayerPrefs.DeleteAll();
-            var main = Menu.Start();
+            var main = Menu.StartFresh();
             main.StartVsAi();
             Assert.True(Menu.To("SelectAIDifficultyUI"));
             Input.Press(KeyCode.Escape);
@@ -151,8 +143,7 @@ namespace Game.Tests {
 
         [Fact]
         public void TheOldImguiScreensStartTheirGamesTheSameWay() {
-            PlayerPrefs.DeleteAll();
-            var main = Menu.Start();
+            var main = Menu.StartFresh();
             main.LoadMenu("SelectAiDifficultyScreen");
             Assert.True(Menu.To("SelectAiDifficultyScreen"));
             Menu.Screen<SelectAiDifficultyScreen>().StartGame();

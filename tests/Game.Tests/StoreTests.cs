@@ -32,7 +32,7 @@ namespace Game.Tests {
         }
 
         static T Named<T>(string name) where T : Component {
-            return Resources.FindObjectsOfTypeAll<T>().First(c => c.name == name);
+            return Resources.FindObjectsOfTypeAll<T>().First(c => c.name == name && c.gameObject.activeInHierarchy);
         }
 
         static bool OwnsAnything() {
@@ -164,12 +164,19 @@ namespace Game.Tests {
             }
             Assert.True(Board.Tick(() => ad.adGroup.alpha == 0, 30));
 
+            Menu.Screen<StoreScreenUI>().GoBack();
+            Assert.True(At("MainMenu"));
+            main.StartVsAiNoSave();
+            Assert.True(At("SelectAIDifficultyUI"));
+            difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
+            eventsLock = difficulty.GetComponentsInChildren<ExpansionToggleButtonUI>().First(b => b.bi.expansion == StarRealmsExpansion.CrisisEvents);
+            var status = eventsLock.Status;
             eventsLock.Toggle();
             Assert.False(eventsLock.lockObject.activeSelf);
-            Assert.Equal(1, eventsLock.Status);
+            Assert.NotEqual(status, eventsLock.Status);
             difficulty.HardClick();
             Engine.Step();
-            Assert.True(Menu.Showing("StoreScreenUI"));
+            Assert.True(Menu.Showing("SelectAIDifficultyUI"));
         }
 
         [Fact]

@@ -32,9 +32,15 @@ public class UiNavManager : MonoBehaviour
         }
     }
 
-    UiScreen Find(string screenName)
+    // a pushed screen is a fresh copy of the scene's screen of that name, gone when popped
+    UiScreen Open(string screenName)
     {
-        return Resources.FindObjectsOfTypeAll<UiScreen>().FirstOrDefault(s => s.name == screenName);
+        var template = Resources.FindObjectsOfTypeAll<UiScreen>().FirstOrDefault(s => s.name == screenName && !s.gameObject.activeSelf && !mStack.Contains(s));
+        if (template == null)
+            return null;
+        var copy = (GameObject)Instantiate(template.gameObject, template.transform.parent);
+        copy.name = screenName;
+        return copy.GetComponent<UiScreen>();
     }
 
     public void PushScreen(string screenName)
@@ -68,7 +74,7 @@ public class UiNavManager : MonoBehaviour
             SceneManager.LoadScene(push);
             yield break;
         }
-        var next = push == null ? null : Find(push);
+        var next = push == null ? null : Open(push);
         if (push != null && next == null)
         {
             Debug.LogError("No screen named " + push);
@@ -77,7 +83,7 @@ public class UiNavManager : MonoBehaviour
         if (current != null)
             current.gameObject.SetActive(false);
         for (int i = 0; i < pop && mStack.Count > 0; i++)
-            mStack.Pop();
+            Destroy(mStack.Pop().gameObject);
         if (next != null)
             mStack.Push(next);
         Current.gameObject.SetActive(true);
