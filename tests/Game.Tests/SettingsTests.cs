@@ -37,7 +37,9 @@ namespace Game.Tests {
                 Assert.True(Engine.QuitRequested);
                 Assert.False(console.canvasRoot.activeSelf);
 
-                StartMenu(false);
+                Debug.isDebugBuild = false;
+                Engine.LoadScene("Menu");
+                Engine.Step();
                 PressKey(KeyCode.BackQuote);
                 Assert.Null(Object.FindObjectOfType<Console>());
             } finally {

@@ -32,6 +32,11 @@ public class Console : MonoBehaviour
 		
 	}
 
+	void OnDestroy() {
+		Application.logMessageReceived -= logcallback;
+		com.belvaro.QualeniaLogger.LogEntryAdded -= logcallback;
+	}
+
 	public string LastNRecords(int n) {
 		return string.Join(Environment.NewLine, _allText.Skip(Math.Max(0, _allText.Count() - n)).ToArray());
 	}
