@@ -46,7 +46,7 @@ namespace Host {
             return 0;
         }
 
-        // "key <KeyCode>" presses a key for a frame; "quit" closes the game.
+        // "key <KeyCode>" presses a key for a frame, "button <action>" a game controller's button; "quit" closes the game.
         static void Deliver(string command) {
             var words = command.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) {
@@ -56,6 +56,10 @@ namespace Host {
             if (words[0] == "key" && words.Length == 2 && Enum.TryParse(words[1], true, out key)) {
                 Input.Press(key);
                 Input.Release(key);
+            } else if (words[0] == "button" && words.Length == 2) {
+                var player = Rewired.ReInput.players.GetPlayer(0);
+                player.Press(words[1]);
+                player.Release(words[1]);
             } else if (words[0] == "quit") {
                 Application.Quit();
             } else {

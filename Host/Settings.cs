@@ -25,6 +25,7 @@ namespace Host {
             var events = Child(parent, "EventSystem");
             events.AddComponent<EventSystem>();
             events.AddComponent<PlatformAdjustScript>();
+            events.AddComponent<Rewired.Integration.UnityUI.RewiredStandaloneInputModule>();
             AddController(parent);
             // the console and the frame counter are parts of a dev build only
             if (PlatformSpecificObject.IsConsoleEnabled) {

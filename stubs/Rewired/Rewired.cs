@@ -1,4 +1,4 @@
-// Stand-in for Rewired: no controller is attached; a player's buttons and axes move only when a caller (the start delivering input, or a test) presses or sets them.
+// Stand-in for Rewired: no controller is attached; a player's buttons and axes move only when a caller (the start delivering input, or a test) presses or sets them. Its UI input module clicks the selected button when player 0 presses submit.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -83,6 +83,24 @@ namespace Rewired {
         public float GetAxis(string actionName) {
             float value;
             return axes.TryGetValue(actionName, out value) ? value : 0f;
+        }
+    }
+}
+
+namespace Rewired.Integration.UnityUI {
+    // Rewired's input module for the event system: the player's submit button clicks the selected button.
+    public class RewiredStandaloneInputModule : MonoBehaviour {
+        public string submitButton = "UISubmit";
+
+        void Update() {
+            var events = UnityEngine.EventSystems.EventSystem.current;
+            if (events == null || events.currentSelectedGameObject == null || !ReInput.players.GetPlayer(0).GetButtonDown(submitButton)) {
+                return;
+            }
+            var button = events.currentSelectedGameObject.GetComponent<UnityEngine.UI.Button>();
+            if (button != null && button.interactable) {
+                button.onClick.Invoke();
+            }
         }
     }
 }
