@@ -1,9 +1,11 @@
 // What a menu scene holds for the settings, the game controller and the diagnostics: the event system,
-// the controller's input manager and button map, and in a dev build the console with its commands and the
-// FPS counter. The menu scene calls AddScreens.
+// the controller's input manager and button map, the starfield, the settings screen, and in a dev build
+// the console with its commands and the FPS counter. The menu scene calls AddScreens.
 using com.belvaro;
 using qualenia.diag;
+using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -27,9 +29,11 @@ namespace Host {
             events.AddComponent<PlatformAdjustScript>();
             events.AddComponent<Rewired.Integration.UnityUI.RewiredStandaloneInputModule>();
             AddController(parent);
+            AddStarfield(parent);
+            var settings = AddSettingsScreen(parent);
             // the console and the frame counter are parts of a dev build only
             if (PlatformSpecificObject.IsConsoleEnabled) {
-                AddConsole(parent);
+                AddConsole(parent, settings);
                 Child(parent, "FpsCounter").AddComponent<FpsCounter>().text = Child(parent, "FpsText").AddComponent<Text>();
             }
         }
@@ -71,7 +75,86 @@ namespace Host {
             display.imageTransform = (RectTransform)display.transform;
         }
 
-        static void AddConsole(GameObject parent) {
+        // The settings screen: the volumes, the faster animations, the starfield, the resolutions and quality
+        // levels, the contact, store and back buttons, the version; inside the safe area. A game controller
+        // moves between its buttons.
+        static SettingsScreen AddSettingsScreen(GameObject parent) {
+            var screen = MainMenu.Screen<SettingsScreen>(parent, "SettingsScreen");
+            var go = screen.gameObject;
+            go.AddComponent<Canvas>();
+            var area = Child(go, "SafeArea");
+            area.AddComponent<SafeAreaHelper>();
+
+            screen.soundSlider = AddSlider(area, "SoundVolume", -80f, 0f, screen.OnSoundSliderUpdate);
+            screen.musicSlider = AddSlider(area, "MusicVolume", -80f, 0f, screen.OnMusicSliderUpdate);
+            screen.myAnimSlider = AddSlider(area, "MyAnimationSpeed", 1f, 4f, screen.OnMyAnimSliderUpdate);
+            screen.oppAnimSlider = AddSlider(area, "OppAnimationSpeed", 1f, 4f, screen.OnOppAnimSliderUpdate);
+            screen.staticCamera = AddToggle(area, "StaticCamera", false, screen.OnStaticCameraClick);
+            screen.dynamicStarfield = AddToggle(area, "DynamicStarfield", false, screen.OnDynamicStarfieldClick);
+
+            var resolutions = Child(area, "Resolutions").AddComponent<SettingsResolutionScroller>();
+            resolutions.baseColor = Color.white;
+            resolutions.selectedColor = Color.yellow;
+            resolutions.scrollerElement = ListItem(resolutions.gameObject);
+            resolutions.elementsHolder = Child(resolutions.gameObject, "List").transform;
+            resolutions.fullScreenCheckbox = AddToggle(resolutions.gameObject, "FullScreen", true, resolutions.OnFullScreenCheckboxClick);
+
+            var quality = Child(area, "Quality").AddComponent<SettingsQualityScroller>();
+            quality.baseColor = Color.white;
+            quality.selectedColor = Color.yellow;
+            quality.scrollerElement = ListItem(quality.gameObject);
+            quality.elementsHolder = Child(quality.gameObject, "List").transform;
+            var dialog = Child(area, "ApplyQualityDialog", false).AddComponent<MessageBoxInputPopup>();
+            AddButton(dialog.gameObject, "Yes", dialog.YesClick);
+            dialog.noButton = AddButton(dialog.gameObject, "No", dialog.NoClick);
+            quality.applyQualityDialog = dialog;
+
+            var buttons = Child(area, "Buttons").AddComponent<QualeniaBaseScroller>();
+            buttons.elements.Add(AddButton(buttons.gameObject, "ContactUs", screen.ContactUs));
+            buttons.elements.Add(AddButton(buttons.gameObject, "Store", screen.GoStore));
+            buttons.elements.Add(AddButton(buttons.gameObject, "Back", screen.GoBack));
+
+            var version = Child(area, "Version").AddComponent<QualeniaVersionNumberDisplay>();
+            version.text = version.gameObject.AddComponent<Text>();
+
+            var navInfo = go.AddComponent<ControllerNavInfo>();
+            navInfo.navInfo = new[] { new ScrollerNavigationItem { scroller = buttons, orientation = ScrollerOrientation.Vertical } };
+            go.AddComponent<ControllerStandardBehavior>().navInfo = navInfo;
+            go.AddComponent<ControllerInputHandler>().OnCancel.AddListener(screen.GoBack);
+            return screen;
+        }
+
+        static Slider AddSlider(GameObject parent, string name, float min, float max, UnityAction<float> onChange) {
+            var slider = Child(parent, name).AddComponent<Slider>();
+            slider.minValue = min;
+            slider.maxValue = max;
+            slider.onValueChanged.AddListener(onChange);
+            return slider;
+        }
+
+        static Toggle AddToggle(GameObject parent, string name, bool isOn, UnityAction<bool> onChange) {
+            var toggle = Child(parent, name).AddComponent<Toggle>();
+            toggle.isOn = isOn;
+            toggle.onValueChanged.AddListener(onChange);
+            return toggle;
+        }
+
+        static GameObject AddButton(GameObject parent, string name, UnityAction onClick) {
+            var button = Child(parent, name).AddComponent<Button>();
+            button.onClick.AddListener(onClick);
+            return button.gameObject;
+        }
+
+        // an entry of a list that a scroller fills: a label to tap
+        static GameObject ListItem(GameObject parent) {
+            var item = Child(parent, "Item");
+            item.AddComponent<TextMeshProUGUI>();
+            item.AddComponent<Button>();
+            return item;
+        }
+
+        // the console; what is typed goes to the commands and to the cheats of a screen
+        static void AddConsole(GameObject parent, ScreenHelper screen) {
             var go = Child(parent, "Console");
             var console = go.AddComponent<Console>();
             console.inputKey = KeyCode.BackQuote;
@@ -86,6 +169,7 @@ namespace Host {
             var quit = new ConsoleCommand { Command = "quit", OnCommand = new ConsoleCommand.ConsoleInputEvent() };
             quit.OnCommand.AddListener(arg => Application.Quit());
             input.commands = new[] { quit };
+            input.onInput.AddListener(screen.ConsoleInput);
         }
     }
 }

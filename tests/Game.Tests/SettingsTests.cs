@@ -1,49 +1,176 @@
+using System;
+using System.IO;
 using System.Linq;
+using com.belvaro;
+using qualenia.diag;
+using Rewired;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests {
     public class SettingsTests {
-        // a menu scene holding what the settings add to it, in a release or a dev build
-        static void StartMenu(bool dev) {
-            Engine.Reset();
-            Debug.isDebugBuild = dev;
-            Engine.RegisterScene("Menu", () => {
-                var root = new GameObject("Menu");
-                root.AddComponent<UiNavManager>();
-                Host.Settings.AddScreens(root);
-            });
-            Engine.LoadScene("Menu");
-            Engine.Step();
+        static readonly InitGamePlayerInfo HardAi = new InitGamePlayerInfo("Hard AI", "Brain World", "Hard");
+
+        static SettingsScreen OpenSettings(MainMenuScreen main) {
+            main.LoadMenu("SettingsScreen");
+            Assert.True(Menu.To("SettingsScreen"));
+            return Menu.Screen<SettingsScreen>();
         }
 
-        static void PressKey(KeyCode key) {
-            Input.Press(key);
+        // the entry of a scroller's list that shows this text
+        static TextMeshProUGUI Item(Component scroller, string text) {
+            return scroller.GetComponentsInChildren<TextMeshProUGUI>().First(t => t.text == text);
+        }
+
+        static float Mixer(string name) {
+            float value;
+            Assert.True(MusicController.Instance.mixer.GetFloat(name, out value));
+            return value;
+        }
+
+        // a game controller's button, down for a frame
+        static void Press(string button) {
+            var player = ReInput.players.GetPlayer(0);
+            player.Press(button);
             Engine.Step();
-            Input.Release(key);
+            player.Release(button);
+        }
+
+        static string Output(Action act) {
+            var output = new StringWriter();
+            var old = System.Console.Out;
+            System.Console.SetOut(output);
+            try {
+                act();
+            } finally {
+                System.Console.SetOut(old);
+            }
+            return output.ToString();
         }
 
         [Fact]
-        public void TheDevConsoleShowsTheLogAndDispatchesCommandsAndStaysClosedInRelease() {
+        public void TheSettingsAreAppliedKeptAcrossARestartAndReadByTheBoard() {
+            PlayerPrefs.DeleteAll();
             try {
-                StartMenu(true);
-                var console = Object.FindObjectOfType<Console>();
-                PressKey(KeyCode.BackQuote);
+                var settings = OpenSettings(Menu.Start());
+                settings.soundSlider.value = -30f;
+                settings.musicSlider.value = -65f;
+                settings.myAnimSlider.value = 3f;
+                settings.oppAnimSlider.value = 2f;
+                settings.staticCamera.isOn = true;
+                settings.dynamicStarfield.isOn = true;
+                Assert.Equal(-30f, Mixer("sfxVolume"));
+                Assert.Equal(-80f, Mixer("musicVolume"));
+
+                var resolutions = settings.GetComponentInChildren<SettingsResolutionScroller>();
+                Assert.Equal(Screen.resolutions.Length, resolutions.elementsHolder.childCount);
+                Item(resolutions, "1280 x 720").GetComponent<Button>().onClick.Invoke();
+                Assert.Equal(1280, Screen.width);
+                Assert.Equal(720, Screen.height);
+
+                var quality = settings.GetComponentInChildren<SettingsQualityScroller>();
+                Assert.Equal(QualitySettings.names.Length, quality.elementsHolder.childCount);
+                Item(quality, "Low").GetComponent<Button>().onClick.Invoke();
+                Assert.True(quality.applyQualityDialog.gameObject.activeSelf);
+                quality.applyQualityDialog.YesClick();
+                Assert.Equal(1, QualitySettings.GetQualityLevel());
+                Assert.True(Engine.QuitRequested);
+
+                settings = OpenSettings(Menu.Start());
+                Assert.Equal(-30f, Mixer("sfxVolume"));
+                Assert.Equal(-80f, Mixer("musicVolume"));
+                Assert.Equal(-30f, settings.soundSlider.value);
+                Assert.Equal(3f, settings.myAnimSlider.value);
+                Assert.Equal(2f, settings.oppAnimSlider.value);
+                Assert.True(settings.staticCamera.isOn);
+                Assert.True(settings.dynamicStarfield.isOn);
+                Assert.Equal(1280, Screen.width);
+                Assert.Equal(1, QualitySettings.GetQualityLevel());
+                Assert.Equal(Color.yellow, Item(settings.GetComponentInChildren<SettingsResolutionScroller>(), "1280 x 720").color);
+                Assert.Equal(Color.yellow, Item(settings.GetComponentInChildren<SettingsQualityScroller>(), "Low").color);
+
+                Board.Start(() => AppUi.StartNewVsAi(HardAi, new SelectedExpansions()));
+                var starfield = UnityEngine.Object.FindObjectOfType<RotateCamera>();
+                Assert.False(starfield.enabled);
+                Assert.True(starfield.transform.Find("DynamicStarfield").gameObject.activeSelf);
+                Assert.True(Board.Tick(() => Board.HumanToMove));
+                Assert.Equal(3f, Time.timeScale);
+            } finally {
+                PlayerPrefs.DeleteAll();
+                Engine.Reset();
+                File.Delete(SaveGameManager.VsAi.Filename);
+            }
+        }
+
+        [Fact]
+        public void AControllerMovesBetweenTheSettingsButtonsAndPressesTheContactLink() {
+            PlayerPrefs.DeleteAll();
+            OpenSettings(Menu.Start());
+            Func<string> selected = () => EventSystem.current.currentSelectedGameObject.name;
+            Assert.Equal("ContactUs", selected());
+            Press("Down");
+            Assert.Equal("Store", selected());
+            Press("Down");
+            Press("Down");
+            Assert.Equal("Back", selected());
+            Press("Up");
+            Press("Up");
+            Assert.Equal("ContactUs", selected());
+
+            Assert.Contains("OpenURL: http://game.example/contact-us/", Output(() => Press("UISubmit")));
+            Press("Cancel");
+            Assert.True(Menu.To("MainMenu"));
+        }
+
+        [Fact]
+        public void TheDevConsoleShowsTheLogAndRunsCommandsAndCheatsAndIsNoPartOfARelease() {
+            try {
+                Debug.isDebugBuild = true;
+                Menu.Start();
+                var console = UnityEngine.Object.FindObjectOfType<Console>();
+                Input.Press(KeyCode.BackQuote);
+                Engine.Step();
+                Input.Release(KeyCode.BackQuote);
                 Assert.True(console.canvasRoot.activeSelf);
-                Debug.Log("a line for the console");
+                QualeniaLogger.Log("a line for the console");
                 Assert.Contains("a line for the console", console.text.text);
 
+                console.ConsoleInput("exp CosmicExpansion");
+                Assert.True(Registration.Instance.IsPurchase(PackageNames.CosmicExpansion));
+                Assert.False(console.canvasRoot.activeSelf);
                 console.ConsoleInput("QUIT now");
                 Assert.True(Engine.QuitRequested);
-                Assert.False(console.canvasRoot.activeSelf);
 
                 Debug.isDebugBuild = false;
-                Engine.LoadScene("Menu");
-                Engine.Step();
-                PressKey(KeyCode.BackQuote);
-                Assert.Null(Object.FindObjectOfType<Console>());
+                Engine.LoadScene("MainMenu");
+                Assert.Null(UnityEngine.Object.FindObjectOfType<Console>());
             } finally {
                 Debug.isDebugBuild = false;
+                Registration.Instance.SetPurchased(PackageNames.CosmicExpansion, false);
+            }
+        }
+
+        [Fact]
+        public void TheFpsCounterVersionAndSafeAreaSetTheirValues() {
+            try {
+                Debug.isDebugBuild = true;
+                OpenSettings(Menu.Start());
+                var fps = UnityEngine.Object.FindObjectOfType<FpsCounter>();
+                for (var i = 0; i < fps.printEvery; i++) {
+                    Engine.Step();
+                }
+                Assert.Equal((int)(1 / Engine.FrameStep) + " fps", fps.text.text);
+                Assert.Equal("Ver. " + QualeniaVersionNumber.Instance, Menu.Screen<QualeniaVersionNumberDisplay>().text.text);
+                var area = (RectTransform)Menu.Screen<SafeAreaHelper>().transform;
+                Assert.Equal(Vector2.zero, area.offsetMin);
+                Assert.Equal(Vector2.zero, area.offsetMax);
+            } finally {
+                // the dev console goes with its scene
+                Debug.isDebugBuild = false;
+                Engine.LoadScene("MainMenu");
             }
         }
     }
