@@ -105,8 +105,9 @@ namespace Host {
             quality.scrollerElement = ListItem(quality.gameObject);
             quality.elementsHolder = Child(quality.gameObject, "List").transform;
             var dialog = Child(area, "ApplyQualityDialog", false).AddComponent<MessageBoxInputPopup>();
-            AddButton(dialog.gameObject, "Yes", dialog.YesClick);
+            var yes = AddButton(dialog.gameObject, "Yes", dialog.YesClick);
             dialog.noButton = AddButton(dialog.gameObject, "No", dialog.NoClick);
+            dialog.gameObject.AddComponent<ControllerGuiBehavior>().toActivate = new[] { yes, dialog.noButton };
             quality.applyQualityDialog = dialog;
 
             var buttons = Child(area, "Buttons").AddComponent<QualeniaBaseScroller>();

@@ -4,6 +4,10 @@ namespace UnityEngine {
     public struct Resolution {
         public int width { get; set; }
         public int height { get; set; }
+
+        public override string ToString() {
+            return width + " x " + height;
+        }
     }
 
     public static class Screen {
