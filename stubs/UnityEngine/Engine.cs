@@ -125,15 +125,17 @@ namespace UnityEngine {
             foreach (var c in Behaviours()) {
                 if (!c.started && c.enabled && Alive(c)) { CallStart(c); }
             }
-            foreach (var c in Behaviours()) {
+            // the scripts of this frame: one added later starts in the next
+            var behaviours = Behaviours();
+            foreach (var c in behaviours) {
                 if (c.started && c.enabled && Alive(c)) { Messages.Invoke(c, "Update"); }
             }
             StepCoroutines();
             StepInvokes();
-            foreach (var c in Behaviours()) {
+            foreach (var c in behaviours) {
                 if (c.started && c.enabled && Alive(c)) { Messages.Invoke(c, "LateUpdate"); }
             }
-            foreach (var c in Behaviours()) {
+            foreach (var c in behaviours) {
                 if (c.started && c.enabled && Alive(c)) { Messages.Invoke(c, "OnGUI"); }
             }
             GUI.EndFrame();

@@ -6,10 +6,10 @@ using System.Reflection;
 namespace UnityEngine {
     internal static class Messages {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        static readonly Dictionary<string, MethodInfo> cache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, bool), MethodInfo> cache = new Dictionary<(Type, string, bool), MethodInfo>();
 
         static MethodInfo Find(Type type, string name, bool withArgument) {
-            var key = type.FullName + ":" + name + ":" + withArgument;
+            var key = (type, name, withArgument);
             MethodInfo found;
             if (cache.TryGetValue(key, out found)) { return found; }
             for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType) {

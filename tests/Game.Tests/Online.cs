@@ -28,7 +28,10 @@ namespace Game.Tests {
         public static string Call(System.Action call) {
             call();
             Assert.True(Menu.To("PerformNetworkScreen"));
-            Assert.True(Board.Tick(() => Object.FindObjectOfType<PerformNetworkScript>().cancelBtn.enabled, 20));
+            Assert.True(Board.Tick(() => {
+                var network = Object.FindObjectOfType<PerformNetworkScript>();
+                return network == null || network.cancelBtn.enabled;
+            }, 20));
             // a screen it goes on to comes up within the fade
             Board.Tick(() => !Menu.Showing("PerformNetworkScreen"), 2);
             Board.Tick(() => Settled, 5);

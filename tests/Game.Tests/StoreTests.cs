@@ -135,6 +135,7 @@ namespace Game.Tests {
             Assert.True(At("BuyMainPackageScreen"));
             Menu.Screen<BuyNowScript>().GoBack();
             Assert.True(At("SelectAIDifficultyUI"));
+            difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
             var eventsLock = difficulty.GetComponentsInChildren<ExpansionToggleButtonUI>().First(b => b.bi.expansion == StarRealmsExpansion.CrisisEvents);
             Assert.True(eventsLock.lockObject.activeSelf);
             eventsLock.Toggle();
@@ -142,7 +143,7 @@ namespace Game.Tests {
             Assert.Equal("Buy Events", Menu.Screen<BuyExpansionScreenUI>().title.text);
             Menu.Screen<BuyExpansionScreenUI>().GoBack();
             Assert.True(At("SelectAIDifficultyUI"));
-            difficulty.GoBack();
+            Menu.Screen<SelectAiDifficultyScreenUI>().GoBack();
             Assert.True(At("MainMenu"));
 
             main.OpenStorePage();
@@ -154,6 +155,7 @@ namespace Game.Tests {
             Assert.True(At("BuyMainPackageScreen"));
             Menu.Screen<BuyNowScript>().GoBack();
             Assert.True(At("StoreScreenUI"));
+            ad = Menu.Screen<AdScriptHandlerUI>();
 
             Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
             Registration.Instance.SetPurchased(PackageNames.CrisisEvents, true);
