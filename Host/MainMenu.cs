@@ -55,6 +55,12 @@ namespace Host {
             return screen;
         }
 
+        public static GameObject Child(GameObject parent, string name) {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
         static MessageBoxInputPopup Popup(GameObject parent) {
             var go = new GameObject("Popup");
             go.transform.SetParent(parent.transform, false);
@@ -68,6 +74,7 @@ namespace Host {
             new GameObject("Music").AddComponent<MusicController>().mixer = new UnityEngine.Audio.AudioMixer();
             var screens = new GameObject("Screens");
             Settings.AddScreens(screens);
+            Campaign.AddScreens(screens);
 
             var main = Screen<MainMenuScreen>(screens, "MainMenu");
             main.gameObject.SetActive(true);
@@ -84,6 +91,7 @@ namespace Host {
             passPlay.expansions = Expansions(passPlay.gameObject, SelectedExpansionsScriptUI.prefPrefixPassPlay);
             passPlay.warningBox = Popup(passPlay.gameObject);
             Screen<PerformNetworkScript>(screens, "PerformNetworkScreen");
+            Store.AddScreens(screens, OnlineInfoManager.Instance.settings);
             Screen<SelectAiDifficultyScreen>(screens, "SelectAiDifficultyScreen");
             Screen<PassAndPlayScreen>(screens, "PassAndPlayScreen");
             // the screens the code pushes whose class is nowhere: blank, left with Back
