@@ -51,7 +51,14 @@ namespace Host {
             leaderboard.getLeaderBoardCall = Call(leaderboard.gameObject, "/leaderboard", settings);
             leaderboard.rowsRoot = Child(leaderboard.gameObject, "Rows");
             leaderboard.rows = Enumerable.Range(0, LeaderboardRows).Select(i => Child(leaderboard.rowsRoot, "Row" + i).AddComponent<LeaderboardRowScript>()).ToArray();
-            leaderboard.toggles = new[] { "weekly", "monthly", "lifetime" }.Select(b => Child(leaderboard.gameObject, b + "Toggle").AddComponent<GuiToggleButton>()).ToArray();
+            // each board's toggle asks the screen for its board
+            leaderboard.toggles = new[] { "weekly", "monthly", "lifetime" }.Select(b => {
+                var toggle = Child(leaderboard.gameObject, b + "Toggle").AddComponent<GuiToggleButton>();
+                toggle.text = toggle.targetParam = b;
+                toggle.target = leaderboard.gameObject;
+                toggle.targetMessage = "SetMode";
+                return toggle;
+            }).ToArray();
 
             // the lobby: a row for each game, queue and challenge; the popups wait hidden
             var lobby = Screen<OnlineMainScriptUI>(parent, "OnlineMainMenuUI");

@@ -154,6 +154,9 @@ namespace UnityEngine {
 
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth) {
             foreach (var f in SerializedFields(from.GetType())) {
+                // Unity serializes no system collection but a list: the copy keeps what its initializer made
+                var t = f.FieldType;
+                if (!IsStandIn(f.DeclaringType) && t.IsGenericType && t.Namespace == "System.Collections.Generic" && t.GetGenericTypeDefinition() != typeof(List<>)) { continue; }
                 f.SetValue(to, CopyValue(f.GetValue(from), f.FieldType, map, depth));
             }
         }

@@ -58,6 +58,23 @@ namespace Game.Tests {
             }
         }
 
+        // from the main menu's Online to the lobby
+        public static void LogIn(MainMenuScreen main, string name) {
+            main.StartOnline();
+            Assert.True(To("OnlineLoginScreen"));
+            Assert.Null(Call(() => Menu.Screen<OnlineLoginScript>().Login(name, "secret")));
+            Menu.Screen<MainMenuScreen>().StartOnline();
+            Assert.True(To("OnlineMainMenuUI"));
+        }
+
+        // the lobby with its list in
+        public static OnlineMainScriptUI Lobby() {
+            Assert.True(To("OnlineMainMenuUI"));
+            var lobby = Menu.Screen<OnlineMainScriptUI>();
+            Assert.True(Board.Tick(() => !lobby.waitLabel.enabled, 10));
+            return lobby;
+        }
+
         public static void Player(GameServer server, string name, string password = "secret", bool acceptedTerms = true) {
             var p = server.Store.Register(name, password, name + "@example.com", out var error);
             if (acceptedTerms) {

@@ -11,20 +11,6 @@ namespace Game.Tests {
             Online.End();
         }
 
-        static void LogIn(MainMenuScreen main, string name) {
-            main.StartOnline();
-            Assert.True(Online.To("OnlineLoginScreen"));
-            Assert.Null(Online.Call(() => Menu.Screen<OnlineLoginScript>().Login(name, "secret")));
-            Menu.Screen<MainMenuScreen>().StartOnline();
-            Assert.True(Online.To("OnlineMainMenuUI"));
-        }
-
-        static OnlineMainScriptUI Lobby() {
-            var lobby = Menu.Screen<OnlineMainScriptUI>();
-            Assert.True(Board.Tick(() => !lobby.waitLabel.enabled, 10));
-            return lobby;
-        }
-
         static Dictionary<string, string> Queue(string timing) {
             return new Dictionary<string, string> { { "mmdata", "{\"expansions\":[],\"matchtype\":\"quickmatch\"}" }, { "timing", timing } };
         }
@@ -35,14 +21,14 @@ namespace Game.Tests {
             Online.Player(server, "Alice");
             Online.Player(server, "Bob");
             PlayerPrefs.DeleteAll();
-            LogIn(Online.Start(server), "Alice");
+            Online.LogIn(Online.Start(server), "Alice");
 
             // Alice joins the queue for a long game and waits
-            Lobby().StartGame();
+            Online.Lobby().StartGame();
             Assert.True(Online.To("OnlineStartGameMenuUI"));
             Assert.Null(Online.Call(() => Menu.Screen<OnlineStartGameMenuScriptUI>().StartGame(false)));
             Assert.True(Online.To("OnlineMainMenuUI"));
-            Assert.Equal(LobbyButtonMode.PleaseWaitMatching, Lobby().rows[0].mode);
+            Assert.Equal(LobbyButtonMode.PleaseWaitMatching, Online.Lobby().rows[0].mode);
 
             // Bob joins from his device: they are paired, and Alice hears of it in the menu
             var bob = new Opponent(server.BaseUrl, "Bob", "secret");
@@ -51,7 +37,7 @@ namespace Game.Tests {
             Assert.True(Board.Tick(() => Object.FindObjectsOfType<GuiAnimatedText>().Any(t => t.Text.Contains("Game found against Bob")), 10));
             bob.Join(gameId);
 
-            var lobby = Lobby();
+            var lobby = Online.Lobby();
             lobby.RefreshList();
             Assert.True(Board.Tick(() => lobby.rows[0].mode == LobbyButtonMode.YourTurn, 10));
             lobby.rows[0].OnClick();

@@ -97,6 +97,17 @@ namespace Game.Tests {
             return Send(move);
         }
 
+        // the two are paired from the queue into a new long game: the first, who waited, moves first
+        public static int Pair(Opponent first, Opponent second) {
+            var queue = new Dictionary<string, string> { { "mmdata", "{\"expansions\":[]}" }, { "timing", "async" } };
+            first.Call("/queue/join", queue);
+            return (int)second.Json("/queue/join", queue)["gameid"];
+        }
+
+        public HttpStatusCode Concede() {
+            return Send(new ConcedeMove(Me.PlayerId));
+        }
+
         // makes a move on this copy and sends it as the board does (NetworkBattleBoard.SendMove, SrSender);
         // a refused move leaves this copy behind the server's: Join again
         public HttpStatusCode Send(GameMove move, string rowVersion = null) {
@@ -105,7 +116,8 @@ namespace Game.Tests {
             var message = new SrSendNetworkMessage {
                 GameId = GameId,
                 MoveData = move,
-                MoveType = Game.IsEnded
+                MoveType = move is ConcedeMove ? (Me.PlayerId == 0 ? SrNetworkMessageMoveType.GameCompleteP2Wins : SrNetworkMessageMoveType.GameCompleteP1Wins)
+                    : Game.IsEnded
                     ? (Game.CurrentPlayer.PlayerId == 0 ? SrNetworkMessageMoveType.GameCompleteP1Wins : SrNetworkMessageMoveType.GameCompleteP2Wins)
                     : (Game.CurrentPlayer.PlayerId == 0 ? SrNetworkMessageMoveType.Player1 : SrNetworkMessageMoveType.Player2),
                 RowVersion = rowVersion ?? RowVersion,

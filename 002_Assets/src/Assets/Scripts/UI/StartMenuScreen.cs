@@ -64,10 +64,11 @@ public class StartMenuScreen : GuiElement {
 		}
 	}
 
-	// a login reply from the account server: keep the session and go on to the screen asked for
+	// a login reply from the account server: keep the session and go on to the screen asked for; a Steam
+	// user whose Steam account is linked to none goes to link one
 	public string ConnectionComplete(PerformNetworkScript script, string wtext) {
 		if (!OnlineInfoManager.Instance.ReadLogin(wtext)) {
-			return "m:Login information was not accepted...";
+			return wtext.Contains("\"linked\":false") ? "p:SteamLinkScreen" : "m:Login information was not accepted...";
 		}
 		return "pall:" + SteamLoginScript.pushScreen;
 	}
