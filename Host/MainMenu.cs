@@ -29,18 +29,25 @@ namespace Host {
             return settings;
         }
 
+        // the session, kept across scenes, with the server's address
+        public static OnlineInfoManager Session() {
+            var session = OnlineInfoManager.Instance;
+            if (session.settings == null) {
+                session.settings = ServerSettings();
+            }
+            return session;
+        }
+
         static void BuildStart() {
             new GameObject("StartGame").AddComponent<StartGameScript>().StartLevel = "MainMenu";
-            if (UnityEngine.Object.FindObjectOfType<OnlineInfoManager>() == null) {
-                new GameObject("OnlineInfoManager").AddComponent<OnlineInfoManager>().settings = ServerSettings();
-            }
+            Session();
         }
 
         public static WwwCall Call(GameObject parent, string endpoint) {
             var go = new GameObject(endpoint);
             go.transform.SetParent(parent.transform, false);
             var call = go.AddComponent<WwwCall>();
-            call.settings = OnlineInfoManager.Instance.settings;
+            call.settings = Session().settings;
             call.endpoint = endpoint;
             return call;
         }
@@ -91,14 +98,14 @@ namespace Host {
             passPlay.expansions = Expansions(passPlay.gameObject, SelectedExpansionsScriptUI.prefPrefixPassPlay);
             passPlay.warningBox = Popup(passPlay.gameObject);
             Screen<PerformNetworkScript>(screens, "PerformNetworkScreen");
-            Store.AddScreens(screens, OnlineInfoManager.Instance.settings);
+            Store.AddScreens(screens, Session().settings);
             Screen<SelectAiDifficultyScreen>(screens, "SelectAiDifficultyScreen");
             Screen<PassAndPlayScreen>(screens, "PassAndPlayScreen");
             // the screens the code pushes whose class is nowhere: blank, left with Back
             foreach (var name in new[] { "BuyCreditsScreen", "VaultRewardScreen" }) {
                 Screen<ScreenHelper>(screens, name);
             }
-            Online.AddScreens(screens, OnlineInfoManager.Instance.settings);
+            Online.AddScreens(screens, Session().settings);
         }
 
         // the package that unlocks an expansion, as the expansion buttons hold it

@@ -50,6 +50,27 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void TheGameMenuShowsTheBattleAndItsLogAndLeavesForTheMainMenu() {
+            Board.Start(() => AppUi.StartNewVsAi(HardAi, new SelectedExpansions()));
+            Assert.True(Board.Tick(() => Board.HumanToMove));
+            Board.HumanMove();
+            var menu = GameMenuUI.Find();
+            menu.ShowMenu();
+            Assert.True(menu.ui.activeSelf);
+            var battle = Board.Ui.mEventHandler.GetBattleInfo(Board.Ui);
+            Assert.Equal(battle.MainLabel, menu.MainLabel.text);
+            Assert.False(menu.OnlineLabel.gameObject.activeSelf);
+
+            menu.ShowGameLog();
+            Assert.False(menu.ui.activeSelf);
+            Assert.True(menu.LogScript.gameObject.activeSelf);
+            Assert.NotEmpty(menu.LogScript.logText.text);
+
+            menu.LeaveGame();
+            Assert.True(Board.Tick(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainMenu"));
+        }
+
+        [Fact]
         public void ComputerAgainstComputerPlaysAWholeGameAndStartsTheNext() {
             Board.Start(() => AppUi.StartAiVsAi("Hard", new SelectedExpansions()));
             var first = Board.Ui.game;
