@@ -21,6 +21,13 @@ namespace Host {
                 return box;
             });
             Engine.RegisterPrefab("prefabs/LegacyGuiDisableButon", () => new GameObject("LegacyGuiDisableButon"));
+            // what sends the traces of failed calls to the server
+            Engine.RegisterPrefab("WwwJsonSaverPrefab", () => {
+                var saver = new GameObject("WwwJsonSaver").AddComponent<WwwJsonSaver>();
+                saver.wwwEventSaveCall = Call(saver.gameObject, "/telemetry/event");
+                saver.wwwTraceSaveCall = Call(saver.gameObject, "/telemetry/trace");
+                return saver.gameObject;
+            });
         }
 
         public static WwwCallSettings ServerSettings() {
