@@ -21,7 +21,7 @@ namespace Game.Tests {
             var clock = System.Diagnostics.Stopwatch.StartNew();
             while (clock.Elapsed.TotalSeconds < seconds && !play.Game.IsEnded) {
                 Engine.Step();
-                System.Threading.Thread.Sleep(1);
+                System.Threading.Thread.Yield();
             }
             return (play.Game, play.View);
         }

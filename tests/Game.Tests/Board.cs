@@ -28,7 +28,7 @@ namespace Game.Tests {
                     return false;
                 }
                 Engine.Step();
-                Thread.Sleep(1);
+                Thread.Yield();
             }
             return true;
         }
