@@ -21,6 +21,13 @@ namespace Host {
                 return box;
             });
             Engine.RegisterPrefab("prefabs/LegacyGuiDisableButon", () => new GameObject("LegacyGuiDisableButon"));
+            // what sends the traces of failed calls to the server
+            Engine.RegisterPrefab("WwwJsonSaverPrefab", () => {
+                var saver = new GameObject("WwwJsonSaver").AddComponent<WwwJsonSaver>();
+                saver.wwwEventSaveCall = Call(saver.gameObject, "/telemetry/event");
+                saver.wwwTraceSaveCall = Call(saver.gameObject, "/telemetry/trace");
+                return saver.gameObject;
+            });
         }
 
         public static WwwCallSettings ServerSettings() {
@@ -29,18 +36,25 @@ namespace Host {
             return settings;
         }
 
+        // the session, kept across scenes, with the server's address
+        public static OnlineInfoManager Session() {
+            var session = OnlineInfoManager.Instance;
+            if (session.settings == null) {
+                session.settings = ServerSettings();
+            }
+            return session;
+        }
+
         static void BuildStart() {
             new GameObject("StartGame").AddComponent<StartGameScript>().StartLevel = "MainMenu";
-            if (UnityEngine.Object.FindObjectOfType<OnlineInfoManager>() == null) {
-                new GameObject("OnlineInfoManager").AddComponent<OnlineInfoManager>().settings = ServerSettings();
-            }
+            Session();
         }
 
         public static WwwCall Call(GameObject parent, string endpoint) {
             var go = new GameObject(endpoint);
             go.transform.SetParent(parent.transform, false);
             var call = go.AddComponent<WwwCall>();
-            call.settings = OnlineInfoManager.Instance.settings;
+            call.settings = Session().settings;
             call.endpoint = endpoint;
             return call;
         }
@@ -91,14 +105,14 @@ namespace Host {
             passPlay.expansions = Expansions(passPlay.gameObject, SelectedExpansionsScriptUI.prefPrefixPassPlay);
             passPlay.warningBox = Popup(passPlay.gameObject);
             Screen<PerformNetworkScript>(screens, "PerformNetworkScreen");
-            Store.AddScreens(screens, OnlineInfoManager.Instance.settings);
+            Store.AddScreens(screens, Session().settings);
             Screen<SelectAiDifficultyScreen>(screens, "SelectAiDifficultyScreen");
             Screen<PassAndPlayScreen>(screens, "PassAndPlayScreen");
             // the screens the code pushes whose class is nowhere: blank, left with Back
             foreach (var name in new[] { "BuyCreditsScreen", "VaultRewardScreen" }) {
                 Screen<ScreenHelper>(screens, name);
             }
-            Online.AddScreens(screens, OnlineInfoManager.Instance.settings);
+            Online.AddScreens(screens, Session().settings);
         }
 
         // the package that unlocks an expansion, as the expansion buttons hold it
