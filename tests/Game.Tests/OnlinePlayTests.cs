@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using StubServer;
 using UnityEngine;
 using Xunit;
@@ -66,6 +67,192 @@ namespace Game.Tests {
             Assert.True(game.IsEnded);
             Assert.Equal(game.WinnerIdx == 1 ? "Alice" : "Bob", Board.Ui.game.players.First(p => p.authority > 0).name);
             Assert.Equal(Board.Ui.game.players.Select(p => p.authority), bob.Game.players.Select(p => p.authority));
+        }
+
+        static LobbyButtonUI Row(string label) {
+            return Online.Lobby().rows.First(r => r.middleLabel.text == label);
+        }
+
+        // the lobby's row of the game against that player opens the game on the board
+        static AppUi Open(string opponent) {
+            Row("vs " + opponent).OnClick();
+            Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null && Board.Ui.RemotePlayer.name == opponent && !Board.Ui.IsAnimating, 30));
+            return Board.Ui;
+        }
+
+        static Dictionary<string, string> Challenge(string opponent) {
+            return new Dictionary<string, string> { { "opponent", opponent }, { "mmdata", "{\"expansions\":[]}" } };
+        }
+
+        [Fact]
+        public void AChallengeIsStartedAndCancelledOneRejectedAndOneAccepted() {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            Online.Player(server, "Bob");
+            Online.Player(server, "Carol");
+            var bob = new Opponent(server.BaseUrl, "Bob", "secret");
+            var carol = new Opponent(server.BaseUrl, "Carol", "secret");
+            PlayerPrefs.DeleteAll();
+            Online.LogIn(Online.Start(server), "Alice");
+
+            // Alice challenges Bob, then cancels it from the lobby; Bob sees it cancelled
+            Online.Lobby().LoadMenu("OnlineStartChallengeScreenUI");
+            Assert.True(Online.To("OnlineStartChallengeScreenUI"));
+            var start = Menu.Screen<OnlineStartChallengeScreenUI>();
+            start.playerField.text = "Bob";
+            Assert.Null(Online.Call(() => start.StartChallenge(false)));
+            Assert.Equal(LobbyButtonMode.ChallengeInactive, Row("To Bob").mode);
+            Row("To Bob").OnClick();
+            Assert.Null(Online.Call(Online.Lobby().CancelButton.onClick.Invoke));
+            Assert.Equal("cancelled", (string)bob.Json("/lobby/listactivity")["challenges"][0]["status"]);
+
+            // Carol's challenge is rejected, Bob's accepted: the game shows, the challenger to move
+            carol.Json("/challenge/start", Challenge("Alice"));
+            bob.Json("/challenge/start", Challenge("Alice"));
+            Online.Lobby().RefreshList();
+            Row("From Carol").OnClick();
+            Assert.True(Online.To("OnlineAcceptChallengeScreenUI"));
+            Assert.Equal("Carol", Menu.Screen<OnlineAcceptChallengeScreenUI>().challengerLabel.text);
+            Assert.Null(Online.Call(Menu.Screen<OnlineAcceptChallengeScreenUI>().RejectChallenge));
+            Assert.Equal("rejected", (string)carol.Json("/lobby/listactivity")["challenges"][0]["status"]);
+            Row("From Bob").OnClick();
+            Assert.True(Online.To("OnlineAcceptChallengeScreenUI"));
+            Assert.Null(Online.Call(Menu.Screen<OnlineAcceptChallengeScreenUI>().AcceptChallenge));
+            Assert.Equal(LobbyButtonMode.TheirTurn, Row("vs Bob").mode);
+            Assert.Equal(1, Online.Lobby().rows.Count(r => r.buttonUI.activeSelf));
+        }
+
+        [Fact]
+        public void AFriendIsAddedListedAndRemovedOnTheChallengeScreen() {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            Online.Player(server, "Bob");
+            PlayerPrefs.DeleteAll();
+            Online.LogIn(Online.Start(server), "Alice");
+            Online.Lobby().LoadMenu("OnlineStartChallengeScreenUI");
+            Assert.True(Online.To("OnlineStartChallengeScreenUI"));
+            var screen = Menu.Screen<OnlineStartChallengeScreenUI>();
+            var row = screen.friendsListUIItems[0];
+            Assert.True(Board.Tick(() => !row.challengeBtn.activeSelf, 10));
+
+            screen.playerField.text = "Bob";
+            screen.AddFriendClick();
+            Assert.Equal("Add Bob to your favorites?", screen.addFriendPopup.descriptionLabel.text);
+            screen.addFriendPopup.YesClick();
+            Assert.True(Board.Tick(() => row.playerName.text == "Bob" && row.challengeBtn.activeSelf, 10));
+            Assert.Equal("Player added to favorites!", screen.addFriendError.text);
+            Assert.False(screen.addFriendBtn.interactable);
+
+            row.RemoveFriendClick();
+            screen.removeFriendPopup.YesClick();
+            Assert.True(Board.Tick(() => !row.challengeBtn.activeSelf, 10));
+            Assert.Empty(server.Store.FindPlayer("Alice").Friends);
+        }
+
+        [Fact]
+        public void AMoveMadeStaleOnAnotherDeviceIsRefusedAndTheBoardReloadsTheGame() {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            Online.Player(server, "Bob");
+            var other = new Opponent(server.BaseUrl, "Alice", "secret");
+            var gameId = Opponent.Pair(other, new Opponent(server.BaseUrl, "Bob", "secret"));
+            PlayerPrefs.DeleteAll();
+            Online.LogIn(Online.Start(server), "Alice");
+            var board = Open("Bob");
+
+            // Alice plays on her other device; the board's move, made before it heard, is out of sync
+            other.Join(gameId);
+            Assert.Equal(HttpStatusCode.OK, other.Play());
+            Board.HumanMove();
+            Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance != board && AppUi.Instance.game != null && Board.HumanToMove, 30));
+            Assert.Equal(1, server.Store.Game(gameId).LastMoveOrder);
+            Assert.Equal(other.Me.Played.Select(c => c.def.name), Board.Ui.LocalPlayer.Played.Select(c => c.def.name));
+        }
+
+        [Fact]
+        public void TheOpponentsConcessionEndsTheGameOnTheBoardAndInTheLobby() {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            Online.Player(server, "Bob");
+            var bob = new Opponent(server.BaseUrl, "Bob", "secret");
+            bob.Join(Opponent.Pair(new Opponent(server.BaseUrl, "Alice", "secret"), bob));
+            PlayerPrefs.DeleteAll();
+            Online.LogIn(Online.Start(server), "Alice");
+            Open("Bob");
+
+            Assert.Equal(HttpStatusCode.OK, bob.Concede());
+            Assert.True(Board.Tick(() => Board.Ui.game.IsEnded, 20));
+            Assert.Equal("Alice", Board.Ui.game.Winner.name);
+
+            // the ended game, opened again from the lobby, ends the same
+            Board.Ui.BackToMainMenu();
+            Assert.True(Menu.To("MainMenu"));
+            Menu.Screen<MainMenuScreen>().StartOnline();
+            Assert.Equal(LobbyButtonMode.YouWon, Row("vs Bob").mode);
+            Row("vs Bob").OnClick();
+            Online.Lobby().EndedGame_Replay();
+            Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null && Board.Ui.game.IsEnded, 30));
+            Assert.Equal("Alice", Board.Ui.game.Winner.name);
+        }
+
+        [Fact]
+        public void AnOnlineGameResumesFromTheLobbyAfterARestart() {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            Online.Player(server, "Bob");
+            var gameId = Opponent.Pair(new Opponent(server.BaseUrl, "Alice", "secret"), new Opponent(server.BaseUrl, "Bob", "secret"));
+            PlayerPrefs.DeleteAll();
+            Online.LogIn(Online.Start(server), "Alice");
+            Open("Bob");
+            Board.HumanMove();
+            Assert.True(Board.Tick(() => NetworkBattleBoard.Instance.networkManager.IsAllSent && Board.HumanToMove, 20));
+            var cards = Cards(Board.Ui.LocalPlayer);
+
+            Online.LogIn(Online.Start(server), "Alice");
+            Open("Bob");
+            Assert.Equal(cards, Cards(Board.Ui.LocalPlayer));
+            Assert.Equal(1, server.Store.Game(gameId).LastMoveOrder);
+        }
+
+        static string Cards(GamePlayer p) {
+            return string.Join(",", p.Hand.Concat(p.Played).Select(c => c.def.name));
+        }
+
+        [Fact]
+        public void NextGameLeavesAGameOnTheOpponentsTurnForOneOnThePlayers() {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            Online.Player(server, "Bob");
+            Online.Player(server, "Carol");
+            var alice = new Opponent(server.BaseUrl, "Alice", "secret");
+            Opponent.Pair(alice, new Opponent(server.BaseUrl, "Bob", "secret"));
+            Opponent.Pair(alice, new Opponent(server.BaseUrl, "Carol", "secret"));
+            PlayerPrefs.DeleteAll();
+            Online.LogIn(Online.Start(server), "Alice");
+            Open("Bob");
+
+            Board.Ui.EndTurn();
+            var next = Object.FindObjectOfType<NextGameButtonScript>();
+            Assert.True(Board.Tick(() => next.actualButton.activeInHierarchy, 10));
+            next.actualButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null && Board.Ui.RemotePlayer.name == "Carol", 30));
+        }
+
+        [Fact]
+        public void TheArenaWaitStartsTheLeagueGameThatPairsThePlayer() {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            Online.Player(server, "Bob");
+            PlayerPrefs.DeleteAll();
+            Online.LogIn(Online.Start(server), "Alice");
+
+            // the arena's page enters its queue and sends the player to wait
+            Online.Lobby().Open_Leagues();
+            Assert.True(Online.To("RaidWaitScreenUI"));
+            new Opponent(server.BaseUrl, "Bob", "secret").Call("/arena/join");
+            Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null, 30));
+            Assert.True(Board.Ui.game.IsRaidGame);
+            Assert.Equal("Bob", Board.Ui.RemotePlayer.name);
         }
     }
 }

@@ -49,7 +49,7 @@ public class NetworkWaitInputMode : QualeniaInputMode
             return "Viewable";
         }
 
-        if (CardScriptGameObject.GetGameCard(o).owner != null && CardScriptGameObject.GetGameCard(o).owner != ui.GetLocalPlayer() && !CardScriptGameObject.GetGameCard(o).Abilities[0].IsUsed)
+        if (CardScriptGameObject.GetGameCard(o).owner != null && CardScriptGameObject.GetGameCard(o).owner != ui.GetLocalPlayer() && CardScriptGameObject.GetGameCard(o).Abilities.Length > 0 && !CardScriptGameObject.GetGameCard(o).Abilities[0].IsUsed)
         {
             return "NotViewable";
         }
