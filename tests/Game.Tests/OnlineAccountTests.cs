@@ -15,6 +15,7 @@ namespace Game.Tests {
         [Fact]
         public void ANewPlayerCreatesAnAccountAcceptsTheTermsChangesThePasswordLogsOutAndBackIn() {
             using var server = GameServer.Start(0);
+            Online.Player(server, "Bob");
             PlayerPrefs.DeleteAll();
             var main = Online.Start(server);
             main.StartOnline();
@@ -22,6 +23,16 @@ namespace Game.Tests {
             Menu.Screen<OnlineLoginScript>().LoadMenu("CreateAccountScreen");
             Assert.True(Online.To("CreateAccountScreen"));
             var create = Menu.Screen<CreateAccountScript>();
+            create.PasswordField.text = "first";
+            create.EmailField.text = create.ConfirmEmailField.text = "alice@example.com";
+
+            // a taken name is refused with the server's message
+            create.NameField.text = "Bob";
+            Assert.Equal("The name Bob is taken.", Online.Call(create.PerformRegister));
+            Menu.Screen<PerformNetworkScript>().GoBack();
+            Assert.True(Online.To("CreateAccountScreen"));
+            Assert.False(Online.Session.IsLoggedIn);
+            create = Menu.Screen<CreateAccountScript>();
             create.NameField.text = "Alice";
             create.PasswordField.text = "first";
             create.EmailField.text = create.ConfirmEmailField.text = "alice@example.com";
