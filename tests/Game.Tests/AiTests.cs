@@ -62,6 +62,21 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void ItPlaysAStealthNeedleCopyingAShipWithAChoice() {
+            var play = new GamePlay(23, GameMode.AiVsAi, "Hard");
+            play.Current.hand.Clear();
+            play.Play(play.Give("Patrol Mech", CardLoc.Hand));
+            var needle = play.Give("Stealth Needle", CardLoc.Hand);
+            var ai = LoadAi("hard");
+
+            var move = Assert.IsType<PlayCardMove>(ai.RunOnce(new AiRunContext(ai, play.Current, play.Game)));
+            play.Execute(move);
+
+            Assert.Equal("Patrol Mech", needle.def.name);
+            Assert.True(play.Current.trade == 6 || play.Current.combat == 5);
+        }
+
+        [Fact]
         public void ItBuysTheDearestCardItCanAfford() {
             var play = new GamePlay(22, GameMode.AiVsAi, "Hard");
             play.Current.hand.Clear();

@@ -93,7 +93,16 @@ namespace starrealms.ai
             {
                 throw new NotImplementedException(string.Format("ans.count={0} but MinCount={1}", outputInputs.Count, selection.MinCount));
             }
-            return inputs.AddInput(ab, outputInputs.ToArray());
+            inputs = inputs.AddInput(ab, outputInputs.ToArray());
+            if (ab is StealthShipAbility && outputInputs.Count > 0)
+            {
+                // the copied ship's play ability takes its inputs too, under the ids the copy will get (as AppUiCardActions.HandleStealthShip)
+                int resetId = gctx.game.PeekNextAbilityInstanceId();
+                CardAbilityHolder copied = outputInputs[0].SelectedCard.Abilities.Select(h => h.CreateInstance(gctx.game)).FirstOrDefault(h => h.trigger == CardAbilityTrigger.Play);
+                inputs = copied == null ? inputs : FillInputs(gctx, copied.effect, inputs);
+                gctx.game.ResetNextAbilityInstanceId(resetId);
+            }
+            return inputs;
         }
 
         public float EvaluateChoice(ChoiceEvaluator evaluator, ChoiceItem choice, int choiceIndex, AiRunContext ctx, GameCard gc)
