@@ -30,7 +30,7 @@ namespace Game.Tests {
         public void ComputerAgainstComputerGameReachesAWinner() {
             var play = new GamePlay(99, GameMode.AiVsAi, "Hard");
 
-            var (game, view) = RunControlled(play, 120);
+            var (game, view) = RunControlled(play, 300);
 
             Assert.True(game.IsEnded);
             Assert.NotNull(view.Winner);

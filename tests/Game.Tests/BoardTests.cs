@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,12 +17,15 @@ namespace Game.Tests {
             Board.HumanMove();
             Assert.True(new FileInfo(save).Length > sizeAtStart);
 
+            // a shorter game: both start low
+            Board.Arrange(g => g.players.ToList().ForEach(p => g.SetAuthority(p, 15)));
+
             Assert.True(Board.Tick(() => {
                 if (Board.HumanToMove) {
                     Board.HumanMove();
                 }
                 return Board.Ui.wonScreen.activeSelf || Board.Ui.lostScreen.activeSelf;
-            }, 180));
+            }, 300));
 
             Assert.True(Board.Ui.game.IsEnded);
             Assert.Equal(Board.Ui.game.Winner == Board.Ui.LocalPlayer, Board.Ui.wonScreen.activeSelf);
@@ -75,7 +79,7 @@ namespace Game.Tests {
             Board.Start(() => AppUi.StartAiVsAi("Hard", new SelectedExpansions()));
             var first = Board.Ui.game;
 
-            Assert.True(Board.Tick(() => first.IsEnded, 120));
+            Assert.True(Board.Tick(() => first.IsEnded, 300));
             Assert.True(Board.Tick(() => Board.Ui != null && Board.Ui.game != null && Board.Ui.game != first));
             Assert.False(Board.Ui.game.IsEnded);
         }

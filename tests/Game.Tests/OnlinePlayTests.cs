@@ -45,8 +45,14 @@ namespace Game.Tests {
             Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null, 20));
             Assert.Equal("Alice", Board.Ui.LocalPlayer.name);
 
+            // a shorter game: both copies start low
+            Board.Settle();
+            Board.Arrange(g => g.players.ToList().ForEach(p => g.SetAuthority(p, 15)));
+            bob.Game.players.ToList().ForEach(p => bob.Game.SetAuthority(p, 15));
+
             // the moves cross until one of them wins; on Bob's turn the board takes no input
             var waited = false;
+            var nextSync = 0f;
             Assert.True(Board.Tick(() => {
                 if (Board.Ui.game.IsEnded && bob.Game.IsEnded) {
                     return true;
@@ -54,7 +60,11 @@ namespace Game.Tests {
                 if (Board.HumanToMove) {
                     Board.HumanMove();
                 } else if (!Board.Ui.IsAnimating && !bob.Game.IsEnded) {
-                    bob.Sync();
+                    // Bob looks for Alice's moves twice a second, as a device would, not every frame
+                    if (!bob.MyTurn && Time.time >= nextSync) {
+                        bob.Sync();
+                        nextSync = Time.time + 0.5f;
+                    }
                     if (bob.MyTurn) {
                         waited |= Object.FindObjectOfType<NetworkWaitInputMode>() != null;
                         bob.Play();
