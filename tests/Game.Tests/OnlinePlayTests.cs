@@ -83,10 +83,11 @@ namespace Game.Tests {
             return Online.Lobby().rows.First(r => r.middleLabel.text == label);
         }
 
-        // the lobby's row of the game against that player opens the game on the board
+        // the lobby's row of the game against that player opens the game on the board, its websocket connected
         static AppUi Open(string opponent) {
             Row("vs " + opponent).OnClick();
             Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null && Board.Ui.RemotePlayer.name == opponent && !Board.Ui.IsAnimating, 30));
+            Assert.True(Board.Tick(() => ((SrReceiver)NetworkBattleBoard.Instance.networkManager.receiver).Status == com.belvaro.rtnetwork.NetworkStatus.Ready, 10));
             return Board.Ui;
         }
 
