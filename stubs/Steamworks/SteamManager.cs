@@ -1,12 +1,9 @@
-// Stand-in for Steamworks.NET's SteamManager: Steam is initialized (the stand-in's client runs); it hands on the callbacks the Steam stand-in posts, in the frame after.
-using System;
-using System.Collections.Generic;
+// Stand-in for Steamworks.NET's SteamManager: Steam is initialized (the stand-in's client runs).
 using UnityEngine;
 
 public class SteamManager : MonoBehaviour {
     static SteamManager s_instance;
 
-    readonly List<KeyValuePair<int, Action>> pending = new List<KeyValuePair<int, Action>>();
     bool m_bInitialized;
 
     protected static SteamManager Instance {
@@ -26,10 +23,6 @@ public class SteamManager : MonoBehaviour {
         return manager != null && manager.gameObject != null;
     }
 
-    internal static void Post(Action dispatch) {
-        Instance.pending.Add(new KeyValuePair<int, Action>(Time.frameCount, dispatch));
-    }
-
     void Awake() {
         if (Alive(s_instance) && s_instance != this) {
             Destroy(gameObject);
@@ -44,18 +37,6 @@ public class SteamManager : MonoBehaviour {
     void OnDestroy() {
         if (s_instance == this) {
             s_instance = null;
-        }
-    }
-
-    void Update() {
-        var due = pending.FindAll(p => p.Key < Time.frameCount);
-        pending.RemoveAll(p => p.Key < Time.frameCount);
-        foreach (var p in due) {
-            try {
-                p.Value();
-            } catch (Exception ex) {
-                Debug.LogException(ex);
-            }
         }
     }
 }

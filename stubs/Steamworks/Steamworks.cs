@@ -90,9 +90,9 @@ namespace Steamworks {
             registered.Remove(this);
         }
 
-        // Steam posts a callback; SteamManager hands it on in the next frame.
+        // Steam posts a callback; it is handed on in the next frame.
         internal static void Post(T param) {
-            SteamManager.Post(() => {
+            UnityEngine.FrameAfter.Post(() => {
                 foreach (var callback in registered.ToArray()) {
                     callback.func(param);
                 }

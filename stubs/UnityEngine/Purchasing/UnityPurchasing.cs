@@ -10,11 +10,11 @@ namespace UnityEngine.Purchasing {
                 products.Add(new Product(definition, new ProductMetadata(string.Empty)));
             }
             if (products.Count == 0) {
-                UnityUtil.Later(() => listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable));
+                FrameAfter.Post(() => listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable));
                 return;
             }
             var controller = new StoreController(listener, new ProductCollection(products));
-            UnityUtil.Later(() => listener.OnInitialized(controller, new ExtensionProvider()));
+            FrameAfter.Post(() => listener.OnInitialized(controller, new ExtensionProvider()));
         }
     }
 
@@ -35,7 +35,7 @@ namespace UnityEngine.Purchasing {
                 Debug.LogWarning("Unable to purchase unknown product with id: " + productId);
                 return;
             }
-            UnityUtil.Later(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
+            FrameAfter.Post(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
         }
 
         // No purchase is ever pending, so there is nothing to confirm.
@@ -56,35 +56,7 @@ namespace UnityEngine.Purchasing {
     // Nothing was bought, so a restore completes with nothing restored.
     class AppleExtensions : IAppleExtensions {
         public void RestoreTransactions(Action<bool> callback) {
-            UnityUtil.Later(() => callback(true));
-        }
-    }
-
-    // The store's hidden object: it hands the store's answers to the listener in the frame after they were asked for.
-    class UnityUtil : MonoBehaviour {
-        static UnityUtil instance;
-
-        readonly List<KeyValuePair<int, Action>> pending = new List<KeyValuePair<int, Action>>();
-
-        internal static void Later(Action answer) {
-            if (instance == null || instance.gameObject == null) {
-                var go = new GameObject("IAPUtil");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<UnityUtil>();
-            }
-            instance.pending.Add(new KeyValuePair<int, Action>(Time.frameCount, answer));
-        }
-
-        void Update() {
-            var due = pending.FindAll(p => p.Key < Time.frameCount);
-            pending.RemoveAll(p => p.Key < Time.frameCount);
-            foreach (var p in due) {
-                try {
-                    p.Value();
-                } catch (Exception ex) {
-                    Debug.LogException(ex);
-                }
-            }
+            FrameAfter.Post(() => callback(true));
         }
     }
 }
