@@ -24,6 +24,9 @@ namespace UnityEngine {
                     if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0) { continue; }
                     if (!IsStandIn(t) && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) { continue; }
                     if (!IsStandIn(t) && typeof(Delegate).IsAssignableFrom(f.FieldType)) { continue; }
+                    // no system collection but a list: a copy keeps what its initializer made
+                    var ft = f.FieldType;
+                    if (!IsStandIn(t) && ft.IsGenericType && ft.Namespace == "System.Collections.Generic" && ft.GetGenericTypeDefinition() != typeof(List<>)) { continue; }
                     yield return f;
                 }
             }
@@ -154,9 +157,6 @@ namespace UnityEngine {
 
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth) {
             foreach (var f in SerializedFields(from.GetType())) {
-                // Unity serializes no system collection but a list: the copy keeps what its initializer made
-                var t = f.FieldType;
-                if (!IsStandIn(f.DeclaringType) && t.IsGenericType && t.Namespace == "System.Collections.Generic" && t.GetGenericTypeDefinition() != typeof(List<>)) { continue; }
                 f.SetValue(to, CopyValue(f.GetValue(from), f.FieldType, map, depth));
             }
         }
