@@ -5,6 +5,7 @@ using qualenia.cardsystem;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static Host.MainMenu;
 
 namespace Host {
     public static class Gameboard {
@@ -28,13 +29,6 @@ namespace Host {
 
         public static void Register() {
             Engine.RegisterScene("gameboard2", Build);
-        }
-
-        static GameObject Child(GameObject parent, string name, bool active = true) {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            go.SetActive(active);
-            return go;
         }
 
         static Button Button(GameObject parent, string name, UnityAction onClick, bool active = true) {
@@ -322,13 +316,6 @@ namespace Host {
             board.leaveButton = Button(root, "Leave", ui.BackToMainMenu, false).gameObject;
 
             Child(root, "Notifications").AddComponent<BattleboardNotificationsHandler>().priority = 10;
-        }
-
-        static WwwCall Call(GameObject parent, string endpoint, WwwCallSettings settings) {
-            var call = Child(parent, endpoint).AddComponent<WwwCall>();
-            call.endpoint = endpoint;
-            call.settings = settings;
-            return call;
         }
     }
 }

@@ -24,8 +24,8 @@ namespace Host {
             // what sends the traces of failed calls to the server
             Engine.RegisterPrefab("WwwJsonSaverPrefab", () => {
                 var saver = new GameObject("WwwJsonSaver").AddComponent<WwwJsonSaver>();
-                saver.wwwEventSaveCall = Call(saver.gameObject, "/telemetry/event");
-                saver.wwwTraceSaveCall = Call(saver.gameObject, "/telemetry/trace");
+                saver.wwwEventSaveCall = Call(saver.gameObject, "/telemetry/event", Session().settings);
+                saver.wwwTraceSaveCall = Call(saver.gameObject, "/telemetry/trace", Session().settings);
                 return saver.gameObject;
             });
         }
@@ -50,36 +50,30 @@ namespace Host {
             Session();
         }
 
-        public static WwwCall Call(GameObject parent, string endpoint) {
-            var go = new GameObject(endpoint);
-            go.transform.SetParent(parent.transform, false);
-            var call = go.AddComponent<WwwCall>();
-            call.settings = Session().settings;
+        public static WwwCall Call(GameObject parent, string endpoint, WwwCallSettings settings) {
+            var call = Child(parent, endpoint).AddComponent<WwwCall>();
+            call.settings = settings;
             call.endpoint = endpoint;
             return call;
         }
 
         // a screen, hidden until pushed
         public static T Screen<T>(GameObject parent, string name) where T : Component {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            go.SetActive(false);
+            var go = Child(parent, name, false);
             var screen = go.AddComponent<T>();
             go.AddComponent<NavManagerBridge>();
             return screen;
         }
 
-        public static GameObject Child(GameObject parent, string name) {
+        public static GameObject Child(GameObject parent, string name, bool active = true) {
             var go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
+            go.SetActive(active);
             return go;
         }
 
         static MessageBoxInputPopup Popup(GameObject parent) {
-            var go = new GameObject("Popup");
-            go.transform.SetParent(parent.transform, false);
-            go.SetActive(false);
-            return go.AddComponent<MessageBoxInputPopup>();
+            return Child(parent, "Popup", false).AddComponent<MessageBoxInputPopup>();
         }
 
         static void Build() {
@@ -92,8 +86,8 @@ namespace Host {
 
             var main = Screen<MainMenuScreen>(screens, "MainMenu");
             main.gameObject.SetActive(true);
-            main.getPurchasesCall = Call(main.gameObject, "/account/purchases");
-            main.getProfileCall = Call(main.gameObject, "/account/profile");
+            main.getPurchasesCall = Call(main.gameObject, "/account/purchases", Session().settings);
+            main.getProfileCall = Call(main.gameObject, "/account/profile", Session().settings);
             main.firstTimeFlash = Flash(main.gameObject);
             main.newPackageFlash = Flash(main.gameObject);
             main.exitConfirmationDialog = Popup(main.gameObject);

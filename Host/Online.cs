@@ -8,6 +8,7 @@ using System.Reflection;
 using qualenia.notifications;
 using qualenia.uxml;
 using UnityEngine;
+using static Host.MainMenu;
 
 namespace Host {
     public static class Online {
@@ -188,20 +189,6 @@ namespace Host {
             Set(display, "endpointStandalone", "/notifications");
             Set(display, "channelStandalone", "game");
             Set(display, "channelStandaloneDev", "game-dev");
-        }
-
-        static GameObject Child(GameObject parent, string name, bool active = true) {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            go.SetActive(active);
-            return go;
-        }
-
-        static WwwCall Call(GameObject screen, string endpoint, WwwCallSettings settings) {
-            var call = Child(screen, endpoint).AddComponent<WwwCall>();
-            call.settings = settings;
-            call.endpoint = endpoint;
-            return call;
         }
 
         // a serialized field the script keeps private, as the scene sets it

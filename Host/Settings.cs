@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static Host.MainMenu;
 
 namespace Host {
     public static class Settings {
@@ -51,13 +52,6 @@ namespace Host {
             var dynamic = starfield.AddComponent<PrefEnabler>();
             dynamic.pref = "starfield.dynamic";
             dynamic.target = Child(starfield, "DynamicStarfield");
-        }
-
-        static GameObject Child(GameObject parent, string name, bool active = true) {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            go.SetActive(active);
-            return go;
         }
 
         static void AddController(GameObject parent) {

@@ -4,6 +4,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static Host.MainMenu;
 
 namespace Host {
     public static class Store {
@@ -13,13 +14,6 @@ namespace Host {
             PackageNames.CrisisFleets, PackageNames.CrisisHeroes, PackageNames.ColonyWars, PackageNames.CosmicExpansion,
             PackageNames.UnitedAssault, PackageNames.UnitedCommand, PackageNames.UnitedHeroes, PackageNames.UnitedMissions,
         };
-
-        static GameObject Child(GameObject parent, string name, bool active = true) {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            go.SetActive(active);
-            return go;
-        }
 
         public static void AddScreens(GameObject parent, WwwCallSettings settings) {
             var store = MainMenu.Screen<StoreScreenUI>(parent, "StoreScreenUI");
