@@ -31,12 +31,6 @@ namespace Host {
             Engine.RegisterScene("gameboard2", Build);
         }
 
-        static Button Button(GameObject parent, string name, UnityAction onClick, bool active = true) {
-            var button = Child(parent, name, active).AddComponent<Button>();
-            button.onClick.AddListener(onClick);
-            return button;
-        }
-
         static Text Label(GameObject parent, string name) {
             return Child(parent, name).AddComponent<Text>();
         }

@@ -3,6 +3,8 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 using com.belvaro;
 
 namespace Host {
@@ -70,6 +72,12 @@ namespace Host {
             go.transform.SetParent(parent.transform, false);
             go.SetActive(active);
             return go;
+        }
+
+        public static Button Button(GameObject parent, string name, UnityAction onClick, bool active = true) {
+            var button = Child(parent, name, active).AddComponent<Button>();
+            button.onClick.AddListener(onClick);
+            return button;
         }
 
         static MessageBoxInputPopup Popup(GameObject parent) {

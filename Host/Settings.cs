@@ -99,15 +99,15 @@ namespace Host {
             quality.scrollerElement = ListItem(quality.gameObject);
             quality.elementsHolder = Child(quality.gameObject, "List").transform;
             var dialog = Child(area, "ApplyQualityDialog", false).AddComponent<MessageBoxInputPopup>();
-            var yes = AddButton(dialog.gameObject, "Yes", dialog.YesClick);
-            dialog.noButton = AddButton(dialog.gameObject, "No", dialog.NoClick);
+            var yes = Button(dialog.gameObject, "Yes", dialog.YesClick).gameObject;
+            dialog.noButton = Button(dialog.gameObject, "No", dialog.NoClick).gameObject;
             dialog.gameObject.AddComponent<ControllerGuiBehavior>().toActivate = new[] { yes, dialog.noButton };
             quality.applyQualityDialog = dialog;
 
             var buttons = Child(area, "Buttons").AddComponent<QualeniaBaseScroller>();
-            buttons.elements.Add(AddButton(buttons.gameObject, "ContactUs", screen.ContactUs));
-            buttons.elements.Add(AddButton(buttons.gameObject, "Store", screen.GoStore));
-            buttons.elements.Add(AddButton(buttons.gameObject, "Back", screen.GoBack));
+            buttons.elements.Add(Button(buttons.gameObject, "ContactUs", screen.ContactUs).gameObject);
+            buttons.elements.Add(Button(buttons.gameObject, "Store", screen.GoStore).gameObject);
+            buttons.elements.Add(Button(buttons.gameObject, "Back", screen.GoBack).gameObject);
 
             var version = Child(area, "Version").AddComponent<QualeniaVersionNumberDisplay>();
             version.text = version.gameObject.AddComponent<Text>();
@@ -132,12 +132,6 @@ namespace Host {
             toggle.isOn = isOn;
             toggle.onValueChanged.AddListener(onChange);
             return toggle;
-        }
-
-        static GameObject AddButton(GameObject parent, string name, UnityAction onClick) {
-            var button = Child(parent, name).AddComponent<Button>();
-            button.onClick.AddListener(onClick);
-            return button.gameObject;
         }
 
         // an entry of a list that a scroller fills: a label to tap
