@@ -24,6 +24,11 @@ namespace UnityEngine {
         static bool endOfFrame;
 
         internal static Scene ActiveScene;
+
+        // a scene or prefab is being built: what is added now is what the scene holds
+        internal static bool Building {
+            get { return building != null; }
+        }
         public static bool QuitRequested { get; internal set; }
 
         class InvokeItem {

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Events: events with runtime listeners. There is no inspector wiring apart: the
-// listeners that the start adds stand in for it, so every listener counts as a persistent one.
+// listeners that the start adds while it builds a scene or a prefab stand in for it, as the persistent ones
+// that Instantiate copies with the object.
 using System;
 using System.Collections.Generic;
 
@@ -10,42 +11,57 @@ namespace UnityEngine.Events {
 
     [Serializable]
     public abstract class UnityEventBase {
-        public abstract void RemoveAllListeners();
+        [NonSerialized]
+        internal List<Delegate> listeners = new List<Delegate>();
+        [NonSerialized]
+        internal List<Delegate> persistent = new List<Delegate>();
 
-        internal abstract int ListenerCount { get; }
+        internal void Add(Delegate call) {
+            listeners.Add(call);
+            if (Engine.Building) { persistent.Add(call); }
+        }
+
+        internal void Remove(Delegate call) {
+            listeners.Remove(call);
+            persistent.Remove(call);
+        }
+
+        public void RemoveAllListeners() {
+            listeners.Clear();
+            persistent.Clear();
+        }
 
         public int GetPersistentEventCount() {
-            return ListenerCount;
+            return listeners.Count;
+        }
+
+        // a copy's listeners: the scene's, each pointed at the copy of what it calls
+        internal void CopyListeners(UnityEventBase from, Func<Delegate, Delegate> retarget) {
+            foreach (var call in from.persistent) {
+                var copy = retarget(call);
+                listeners.Add(copy);
+                persistent.Add(copy);
+            }
         }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase {
-        [NonSerialized]
-        List<UnityAction> listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public override void RemoveAllListeners() { listeners.Clear(); }
-        internal override int ListenerCount { get { return listeners.Count; } }
+        public void AddListener(UnityAction call) { Add(call); }
+        public void RemoveListener(UnityAction call) { Remove(call); }
 
         public void Invoke() {
-            foreach (var l in listeners.ToArray()) { l(); }
+            foreach (UnityAction l in listeners.ToArray()) { l(); }
         }
     }
 
     [Serializable]
     public abstract class UnityEvent<T0> : UnityEventBase {
-        [NonSerialized]
-        List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public override void RemoveAllListeners() { listeners.Clear(); }
-        internal override int ListenerCount { get { return listeners.Count; } }
+        public void AddListener(UnityAction<T0> call) { Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
         public void Invoke(T0 arg0) {
-            foreach (var l in listeners.ToArray()) { l(arg0); }
+            foreach (UnityAction<T0> l in listeners.ToArray()) { l(arg0); }
         }
     }
 }

@@ -150,10 +150,42 @@ namespace UnityEngine {
             if (IsSerializableClass(vt)) {
                 var copy = Activator.CreateInstance(vt);
                 CopyFields(value, copy, map, depth + 1);
+                var ev = value as Events.UnityEventBase;
+                if (ev != null) { ((Events.UnityEventBase)copy).CopyListeners(ev, d => Retarget(d, map)); }
                 return copy;
             }
             return value;
         }
+
+        // A listener whose target lies inside the copied objects calls the copy: a method of a copied
+        // object is bound to the copy, a lambda gets a copy of what it captured with those objects mapped.
+        static Delegate Retarget(Delegate call, Dictionary<Object, Object> map) {
+            var target = Retarget(call.Target, map);
+            return ReferenceEquals(target, call.Target) ? call : Delegate.CreateDelegate(call.GetType(), target, call.Method);
+        }
+
+        static object Retarget(object target, Dictionary<Object, Object> map) {
+            if (target == null) { return null; }
+            var uo = target as Object;
+            if (!ReferenceEquals(uo, null)) {
+                Object mapped;
+                return map.TryGetValue(uo, out mapped) ? mapped : target;
+            }
+            var d = target as Delegate;
+            if (d != null) { return Retarget(d, map); }
+            if (!target.GetType().IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false)) { return target; }
+            object copy = null;
+            foreach (var f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+                var value = f.GetValue(target);
+                var mapped = Retarget(value, map);
+                if (ReferenceEquals(mapped, value)) { continue; }
+                copy = copy ?? MemberwiseClone.Invoke(target, null);
+                f.SetValue(copy, mapped);
+            }
+            return copy ?? target;
+        }
+
+        static readonly MethodInfo MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth) {
             foreach (var f in SerializedFields(from.GetType())) {
