@@ -62,7 +62,7 @@ public class OnlineLoginScript : StartMenuScreen
 			{
 				if (obj ["RailsGamePurchase"].Value<string>().StartsWith ("error:"))
 				{
-					JObject error = JsonConvert.DeserializeObject<JObject>(obj ["RailsGamePurchase"].Value<string>().Substring(6));
+					JObject error = JsonConvert.DeserializeObject<JObject>(obj ["RailsGamePurchase"].Value<string>().Substring(7));
 					string msg = error.Property("message").Value.Value<string>();
 					return "m:" + msg;
 				}
