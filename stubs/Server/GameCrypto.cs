@@ -1,3 +1,4 @@
+// The stand-in game server's copy of the game's move encryption, so that it reads and writes what the client sends.
 using System;
 using System.Linq;
 using System.Security.Cryptography;

@@ -1,3 +1,4 @@
+// The stand-in game server as a class: it starts in the calling process (the tests') or from Program.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,3 +1,4 @@
+// The stand-in game server's JSON helpers: reading request bodies and writing replies.
 using System;
 using System.Collections.Generic;
 using System.Linq;

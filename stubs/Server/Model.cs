@@ -1,3 +1,4 @@
+// The stand-in game server's records: players, sessions, queues, challenges and games.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;

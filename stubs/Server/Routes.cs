@@ -1,3 +1,4 @@
+// The stand-in game server's endpoints, each answering the call an online screen makes.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+// The stand-in game server's websockets: notifications to a player and a game's moves to its players.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+// The stand-in game server's memory: accounts, lobby, matchmaking, games and their moves.
 using System;
 using System.Collections.Generic;
 using System.Linq;
