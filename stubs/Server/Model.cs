@@ -19,8 +19,6 @@ namespace StubServer {
         public bool AcceptedTerms;
         public string SteamId;
         public readonly HashSet<int> Friends = new HashSet<int>();
-        // device platform by device token
-        public readonly Dictionary<string, string> Devices = new Dictionary<string, string>();
     }
 
     public class Session {
@@ -88,12 +86,5 @@ namespace StubServer {
         public bool Has(int playerId) => Player1 == playerId || Player2 == playerId;
         public int Opponent(int playerId) => Player1 == playerId ? Player2 : Player1;
         public int IndexOf(int playerId) => Player1 == playerId ? 1 : 2;
-    }
-
-    public class TelemetryRecord {
-        public string Kind;
-        public DateTime Time;
-        public int PlayerId;
-        public Dictionary<string, string> Fields;
     }
 }

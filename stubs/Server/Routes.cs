@@ -32,7 +32,7 @@ namespace StubServer {
             // registers a purchase with a new account: refused like every purchase (accounts: /Steam/CreateAccount)
             Open("/account/register", c => Reply.Error(PurchaseRefused));
             Open("/account/login", c => {
-                var p = store.CheckPassword(c.First("name", "username", "login"), c.First("password", "pwd"));
+                var p = store.CheckPassword(c.First("name", "username"), c["password"]);
                 if (p == null) {
                     return LoginFailed("wrong name or password");
                 }
@@ -46,10 +46,6 @@ namespace StubServer {
                 var password = c.First("newpassword", "password");
                 if (string.IsNullOrEmpty(password)) {
                     return Reply.Error("A password is required.");
-                }
-                var old = c.First("oldpassword", "currentpassword");
-                if (old != null && store.CheckPassword(c.Player.Name, old) == null) {
-                    return Reply.Error("The current password is wrong.");
                 }
                 store.SetPassword(c.Player, password);
                 return Reply.Text("OK");
@@ -241,10 +237,7 @@ namespace StubServer {
             });
 
             // ---------------------------------------------------------------- notifications and telemetry
-            Player("/notifications/register", c => {
-                store.RegisterDevice(c.Player, c["olddevicetoken"], c["newdevicetoken"], c["deviceplatform"]);
-                return Reply.Ok();
-            });
+            Player("/notifications/register", c => Reply.Ok());
             app.Map("/notifications", async (HttpContext ctx) => {
                 var call = await Call.Read(ctx, store);
                 if (call.Player == null) {
@@ -253,10 +246,9 @@ namespace StubServer {
                 }
                 await RunSocket(ctx, hub, call.Player.Id, 0);
             });
-            Open("/telemetry/TrackEvent", c => Telemetry(store, c, "event"));
-            Open("/telemetry/TrackError", c => Telemetry(store, c, "error"));
-            Open("/telemetry/event", c => Telemetry(store, c, "jsonevent"));
-            Open("/telemetry/trace", c => Telemetry(store, c, "trace"));
+            foreach (var path in new[] { "/telemetry/TrackEvent", "/telemetry/TrackError", "/telemetry/event", "/telemetry/trace" }) {
+                Open(path, c => Reply.Ok());
+            }
         }
 
         static JsonObject LoginReply(Store store, Player p) {
@@ -299,13 +291,6 @@ namespace StubServer {
                 default:
                     return "any";
             }
-        }
-
-        static IResult Telemetry(Store store, Call c, string kind) {
-            var fields = c.Params.Where(kv => kv.Key != "ts" && kv.Key != "Auth" && kv.Key != "token")
-                .ToDictionary(kv => kv.Key, kv => kv.Value, StringComparer.OrdinalIgnoreCase);
-            store.AddTelemetry(kind, c.Player, fields);
-            return Reply.Ok();
         }
 
         static async Task RunSocket(HttpContext ctx, SocketHub hub, int playerId, int gameId) {

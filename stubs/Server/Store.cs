@@ -37,7 +37,6 @@ namespace StubServer {
         readonly Dictionary<int, int> mMatchedQueues = new Dictionary<int, int>();
         readonly List<Challenge> mChallenges = new List<Challenge>();
         readonly List<Game> mGames = new List<Game>();
-        readonly List<TelemetryRecord> mTelemetry = new List<TelemetryRecord>();
         int mNextQueueId = 1;
         int mNextChallengeId = 1;
 
@@ -70,12 +69,6 @@ namespace StubServer {
         public Player FindPlayer(string name) {
             lock (mLock) {
                 return ByName(name);
-            }
-        }
-
-        public string PlayerName(int id) {
-            lock (mLock) {
-                return ById(id)?.Name;
             }
         }
 
@@ -191,23 +184,6 @@ namespace StubServer {
         public void AcceptTerms(Player p) {
             lock (mLock) {
                 p.AcceptedTerms = true;
-            }
-        }
-
-        public void RegisterDevice(Player p, string oldToken, string newToken, string platform) {
-            lock (mLock) {
-                if (!string.IsNullOrEmpty(oldToken)) {
-                    p.Devices.Remove(oldToken);
-                }
-                if (!string.IsNullOrEmpty(newToken)) {
-                    p.Devices[newToken] = platform ?? string.Empty;
-                }
-            }
-        }
-
-        public Dictionary<string, string> Devices(Player p) {
-            lock (mLock) {
-                return new Dictionary<string, string>(p.Devices);
             }
         }
 
@@ -403,17 +379,6 @@ namespace StubServer {
             Notify(playerId, message, new Dictionary<string, string> { ["GameId"] = g.Id.ToString() });
         }
 
-        public void AddTelemetry(string kind, Player p, Dictionary<string, string> fields) {
-            lock (mLock) {
-                mTelemetry.Add(new TelemetryRecord { Kind = kind, Time = DateTime.Now, PlayerId = p?.Id ?? 0, Fields = fields });
-            }
-        }
-
-        public List<TelemetryRecord> Telemetry() {
-            lock (mLock) {
-                return mTelemetry.ToList();
-            }
-        }
 
         // ---------------------------------------------------------------- list activity
 
