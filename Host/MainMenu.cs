@@ -34,7 +34,8 @@ namespace Host {
 
         public static WwwCallSettings ServerSettings() {
             var settings = ScriptableObject.CreateInstance<WwwStarRealmsSettings>();
-            settings.ServerUrl = Environment.GetEnvironmentVariable(ServerSetting) ?? "http://localhost:8080";
+            var url = Environment.GetEnvironmentVariable(ServerSetting);
+            settings.ServerUrl = string.IsNullOrEmpty(url) ? "http://localhost:8080" : url;
             return settings;
         }
 
