@@ -29,7 +29,7 @@ namespace UnityEngine {
 
         public override bool Equals(object other) {
             var o = other as Object;
-            if (o == null && other != null) { return false; }
+            if (ReferenceEquals(o, null) && other != null) { return false; }
             return this == o;
         }
 
@@ -42,7 +42,7 @@ namespace UnityEngine {
         }
 
         public static bool operator ==(Object a, Object b) {
-            if (ReferenceEquals(a, b)) { return ReferenceEquals(a, null) || !a.isDestroyed; }
+            if (ReferenceEquals(a, b)) { return true; }
             if (ReferenceEquals(a, null)) { return !IsAlive(b); }
             if (ReferenceEquals(b, null)) { return !IsAlive(a); }
             return false;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using StubServer;
@@ -223,6 +224,41 @@ namespace Game.Tests {
             Open("Bob");
             Assert.Equal(cards, Cards(Board.Ui.LocalPlayer));
             Assert.Equal(1, server.Store.Game(gameId).LastMoveOrder);
+        }
+
+        [Fact]
+        public void ALongGameIsLeftForTheMainMenuAtOnce() {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            Online.Player(server, "Bob");
+            var bob = new Opponent(server.BaseUrl, "Bob", "secret");
+            bob.Join(Opponent.Pair(new Opponent(server.BaseUrl, "Alice", "secret"), bob));
+            PlayerPrefs.DeleteAll();
+            Online.LogIn(Online.Start(server), "Alice");
+            var board = Open("Bob");
+
+            // 94 turns: Alice plays her hand and ends her turn by the board's buttons, Bob ends his
+            var nextSync = 0f;
+            Assert.True(Board.Tick(() => {
+                if (board.game.Tracker.Turn >= 94) {
+                    return !board.IsAnimating;
+                }
+                if (Board.HumanToMove) {
+                    (Board.Button("PlayAll") ?? Board.Button("EndTurn"))?.onClick.Invoke();
+                } else if (!board.IsAnimating && Time.time >= nextSync) {
+                    bob.Sync();
+                    nextSync = Time.time + 0.5f;
+                    if (bob.MyTurn) {
+                        bob.Send(new EndTurnMove());
+                    }
+                }
+                return false;
+            }, 300));
+
+            var clock = Stopwatch.StartNew();
+            Board.Button("Leave").onClick.Invoke();
+            Assert.True(Menu.To("MainMenu"));
+            Assert.InRange(clock.Elapsed.TotalSeconds, 0, 1);
         }
 
         static string Cards(GamePlayer p) {
