@@ -32,11 +32,14 @@ namespace UnityEngine {
         }
     }
 
+    [System.Serializable]
     public class GUIStyleState {
         public Texture2D background;
         public Color textColor = Color.black;
     }
 
+    // serializable, as Unity's: a script's style is part of its scene or prefab, and a copy has its own
+    [System.Serializable]
     public class GUIStyle {
         public GUIStyle() {
         }

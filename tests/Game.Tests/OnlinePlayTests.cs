@@ -135,6 +135,32 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void AChallengeIsToldInTheLobbyByAToastThatShowsItsTimeAndGoes() {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            Online.Player(server, "Bob");
+            PlayerPrefs.DeleteAll();
+            Online.LogIn(Online.Start(server), "Alice");
+            Online.Lobby();
+            var errors = new List<string>();
+            Application.LogCallback log = (message, trace, type) => {
+                if (type == LogType.Exception) {
+                    errors.Add(message);
+                }
+            };
+            Application.logMessageReceived += log;
+            try {
+                new Opponent(server.BaseUrl, "Bob", "secret").Json("/challenge/start", Challenge("Alice"));
+                GuiAnimatedText toast = null;
+                Assert.True(Board.Tick(() => (toast = Object.FindObjectsOfType<GuiAnimatedText>().FirstOrDefault(t => t.Text == "Bob has challenged you!")) != null, 10));
+                Assert.True(Board.Tick(() => toast == null, 10));
+            } finally {
+                Application.logMessageReceived -= log;
+            }
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void AFriendIsAddedListedAndRemovedOnTheChallengeScreen() {
             using var server = GameServer.Start(0);
             Online.Player(server, "Alice");
