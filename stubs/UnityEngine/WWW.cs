@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW and WWWForm: real HTTP requests; isDone turns true when the answer is in,
+// Stand-in for UnityEngine.WWW and WWWForm: real HTTP requests; isDone turns true in a frame after the answer is in,
 // and the response headers hold the status code under "STATUS", as Unity's do.
 using System;
 using System.Collections.Generic;
@@ -28,6 +28,7 @@ namespace UnityEngine {
         internal static readonly HttpClient Client = new HttpClient();
 
         volatile bool mDone;
+        readonly int mFrame = Time.frameCount;
         byte[] mBytes = new byte[0];
 
         public WWW(string url) : this(url, null, null) {
@@ -82,8 +83,9 @@ namespace UnityEngine {
         public Dictionary<string, string> responseHeaders { get; private set; }
         public string error { get; private set; }
 
+        // as Unity's, the answer is taken in by the frame loop: never in the frame that sent the request
         public bool isDone {
-            get { return mDone; }
+            get { return mDone && Time.frameCount > mFrame; }
         }
 
         public byte[] bytes {
@@ -95,7 +97,7 @@ namespace UnityEngine {
         }
 
         public override bool keepWaiting {
-            get { return !mDone; }
+            get { return !isDone; }
         }
 
         public static string EscapeURL(string s) {
