@@ -278,8 +278,8 @@ namespace UnityEngine {
         internal static void DestroyNow(Object obj) {
             var go = obj as GameObject;
             if (go != null) {
-                DestroyTree(go);
                 if (go.transform.parent != null) { go.transform.parent.children.Remove(go.transform); }
+                DestroyTree(go);
                 return;
             }
             var c = obj as Component;
