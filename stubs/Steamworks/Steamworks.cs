@@ -58,7 +58,6 @@ namespace Steamworks {
 
     [CallbackIdentity(152)]
     public struct MicroTxnAuthorizationResponse_t {
-        public uint m_unAppID;
         public ulong m_ulOrderID;
         public byte m_bAuthorized;
     }
@@ -146,18 +145,6 @@ namespace Steamworks {
     public static class SteamFriends {
         // There is no overlay: nothing opens.
         public static void ActivateGameOverlayToStore(AppId_t nAppID, EOverlayToStoreFlag eFlag) {
-        }
-    }
-
-    // Steam's side of a micro-transaction: a game server's InitTxn asks Steam to show the order to the user in the
-    // overlay. The overlay opens nothing, so the order is never approved: the game hears it was not authorized.
-    public static class SteamMicroTxn {
-        public static void InitTxn(AppId_t appID, ulong orderID) {
-            Callback<MicroTxnAuthorizationResponse_t>.Post(new MicroTxnAuthorizationResponse_t {
-                m_unAppID = appID.m_AppId,
-                m_ulOrderID = orderID,
-                m_bAuthorized = 0
-            });
         }
     }
 }
