@@ -1,6 +1,6 @@
 // The store's screens in the menu scene, each under the name the code pushes it by: the store with a tile
-// for each package and an ad, the expansion buy screen and the main package's buy screen. The menu scene
-// calls AddScreens.
+// for each package and an ad, the expansion buy screen and the main package's buy screen, each with the
+// buttons that call the screen's methods. The menu scene calls AddScreens.
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,9 +21,15 @@ namespace Host {
             store.getPurchasesCall.settings = settings;
             store.getPurchasesCall.endpoint = "/account/purchases";
             store.messagePopup = Child(store.gameObject, "MessagePopup", false).AddComponent<MessageBoxInputPopup>();
+            Button(store.messagePopup.gameObject, "Yes", store.messagePopup.YesClick);
             store.loginPrompt = Child(store.gameObject, "LoginPrompt", false);
+            Button(store.loginPrompt, "Close", store.HideLoginPrompt);
+            store.buyCreditsButton = Button(store.gameObject, "BuyCreditsButton", store.GoToCreditsScreen);
+            Button(store.gameObject, "RestoreButton", store.RestorePurchases);
+            Button(store.gameObject, "BackButton", store.GoBack);
             foreach (var package in Packages) {
                 var tile = Child(store.gameObject, package.ToString()).AddComponent<StoreButtonManager>();
+                tile.gameObject.AddComponent<Button>().onClick.AddListener(tile.Clicked);
                 tile.storeScreenUI = store;
                 tile.expansionInfo = new StoreExpansionInfo {
                     expansionName = package,
@@ -33,6 +39,10 @@ namespace Host {
             AddAd(store.gameObject, store);
 
             var buy = MainMenu.Screen<BuyExpansionScreenUI>(parent, "BuyExpansionScreenUI");
+            buy.buyButton = Button(buy.gameObject, "BuyButton", buy.BuyNow);
+            // a purchase made elsewhere is restored by its code
+            buy.restoreBtn = Button(buy.gameObject, "RestoreButton", buy.RegistrationCode);
+            Button(buy.gameObject, "BackButton", buy.GoBack);
             var ad = Child(buy.gameObject, "Ad");
             var graphic = Child(ad, "Graphic");
             buy.ads = new[] {
@@ -47,10 +57,21 @@ namespace Host {
             // the old IMGUI screen: its widgets draw with one skin
             var main = MainMenu.Screen<BuyNowScript>(parent, "BuyMainPackageScreen");
             main.skin = new GUISkin();
-            main.buyButton = Child(main.gameObject, "BuyButton").AddComponent<GuiButton>();
+            main.buyButton = ImguiButton(main, "BuyButton", string.Empty, "BuyNow");
             main.statusText = Child(main.gameObject, "StatusText").AddComponent<GuiLabel>();
-            main.restoreBtn = Child(main.gameObject, "RestoreButton").AddComponent<GuiButton>();
-            main.buyButton.skin = main.statusText.skin = main.restoreBtn.skin = main.skin;
+            main.statusText.skin = main.skin;
+            main.restoreBtn = ImguiButton(main, "RestoreButton", "Restore Purchases", "RestorePurchases");
+            ImguiButton(main, "BackButton", "Back", "GoBack");
+        }
+
+        // an IMGUI button that sends its message to the screen
+        static GuiButton ImguiButton(StartMenuScreen screen, string name, string text, string message) {
+            var button = Child(screen.gameObject, name).AddComponent<GuiButton>();
+            button.skin = screen.skin;
+            button.text = text;
+            button.target = screen.gameObject;
+            button.targetMessage = message;
+            return button;
         }
 
         // An ad for the packages not owned, leading to their buy screens from the screen it is on.
@@ -60,6 +81,7 @@ namespace Host {
             handler.menu = menu;
             handler.adGroup = ad.AddComponent<CanvasGroup>();
             handler.adGroup.alpha = 0;
+            ad.AddComponent<Button>();
             ad.AddComponent<AdManager>();
         }
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -31,8 +30,15 @@ namespace Game.Tests {
             return shown;
         }
 
-        static T Named<T>(string name) where T : Component {
-            return Resources.FindObjectsOfTypeAll<T>().First(c => c.name == name && c.gameObject.activeInHierarchy);
+        // a click on the screen's button at that path
+        static void Click(Component screen, string path) {
+            screen.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+        }
+
+        // a click on the IMGUI button with that text, which it answers in the next frame
+        static void Click(string text) {
+            GUI.QueueClick(text);
+            Engine.Step();
         }
 
         static bool OwnsAnything() {
@@ -64,14 +70,14 @@ namespace Game.Tests {
             Assert.True(store.creditsLockDescription.activeSelf);
             Assert.False(store.buyCreditsButton.interactable);
 
-            Named<StoreButtonManager>("ColonyWars").Clicked();
+            Click(store, "ColonyWars");
             Assert.True(store.messagePopup.gameObject.activeSelf);
             Assert.Equal("You need to purchase the full version before you can purchase expansions.", store.messagePopup.titleText.text);
-            store.messagePopup.YesClick();
+            Click(store, "MessagePopup/Yes");
             Assert.False(store.messagePopup.gameObject.activeSelf);
             Assert.True(Menu.Showing("StoreScreenUI"));
 
-            Named<StoreButtonManager>("MainPackage").Clicked();
+            Click(store, "MainPackage");
             Assert.True(At("BuyMainPackageScreen"));
         }
 
@@ -82,7 +88,7 @@ namespace Game.Tests {
             var buy = Menu.Screen<BuyNowScript>();
             Assert.True(Board.Tick(() => buy.buyButton.ControlEnabled, 10));
 
-            buy.BuyNow();
+            Click(buy.buyButton.text);
             Assert.True(Board.Tick(() => buy.buyButton.text == "Buy failed", 10));
             Assert.Equal("PaymentDeclined", buy.statusText.text);
             Assert.False(OwnsAnything());
@@ -93,7 +99,7 @@ namespace Game.Tests {
             main.OpenStorePage();
             Assert.True(At("StoreScreenUI"));
             Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
-            Named<StoreButtonManager>("CrisisEvents").Clicked();
+            Click(Menu.Screen<StoreScreenUI>(), "CrisisEvents");
             Assert.True(At("BuyExpansionScreenUI"));
             var buy = Menu.Screen<BuyExpansionScreenUI>();
             Assert.Equal("Buy Events", buy.title.text);
@@ -103,16 +109,19 @@ namespace Game.Tests {
             Menu.Start().OpenStorePage();
             LogIn("buyer");
             Assert.True(At("StoreScreenUI"));
-            Named<StoreButtonManager>("CrisisEvents").Clicked();
+            Click(Menu.Screen<StoreScreenUI>(), "CrisisEvents");
             Assert.True(At("BuyExpansionScreenUI"));
             buy = Menu.Screen<BuyExpansionScreenUI>();
             Assert.True(Board.Tick(() => buy.buyButton.interactable, 10));
             Assert.StartsWith("Buy for buyer", buy.buyButtonLabel.text);
 
-            buy.BuyNow();
+            Click(buy, "BuyButton");
             Assert.True(Board.Tick(() => buy.buyButtonLabel.text == "Buy failed", 10));
             Assert.Equal("PaymentDeclined", buy.statusText.text);
             Assert.False(Registration.Instance.IsPurchase(PackageNames.CrisisEvents));
+            // one bought elsewhere is registered by its code
+            Click(buy, "RestoreButton");
+            Assert.True(At("OnlineExpansionCodeScreen"));
         }
 
         [Fact]
@@ -120,7 +129,7 @@ namespace Game.Tests {
             LogIn("restorer");
             main.OpenStorePage();
             Assert.True(At("StoreScreenUI"));
-            Menu.Screen<StoreScreenUI>().RestorePurchases();
+            Click(Menu.Screen<StoreScreenUI>(), "RestoreButton");
             Assert.True(At("PerformNetworkScreen"));
             Assert.True(Menu.To("MainMenu"));
             Assert.False(OwnsAnything());
@@ -133,7 +142,7 @@ namespace Game.Tests {
             var difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
             difficulty.HardClick();
             Assert.True(At("BuyMainPackageScreen"));
-            Menu.Screen<BuyNowScript>().GoBack();
+            Click("Back");
             Assert.True(At("SelectAIDifficultyUI"));
             difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
             var eventsLock = difficulty.GetComponentsInChildren<ExpansionToggleButtonUI>().First(b => b.bi.expansion == StarRealmsExpansion.CrisisEvents);
@@ -141,7 +150,7 @@ namespace Game.Tests {
             eventsLock.Toggle();
             Assert.True(At("BuyExpansionScreenUI"));
             Assert.Equal("Buy Events", Menu.Screen<BuyExpansionScreenUI>().title.text);
-            Menu.Screen<BuyExpansionScreenUI>().GoBack();
+            Click(Menu.Screen<BuyExpansionScreenUI>(), "BackButton");
             Assert.True(At("SelectAIDifficultyUI"));
             Menu.Screen<SelectAiDifficultyScreenUI>().GoBack();
             Assert.True(At("MainMenu"));
@@ -151,9 +160,9 @@ namespace Game.Tests {
             var ad = Menu.Screen<AdScriptHandlerUI>();
             Assert.True(Board.Tick(() => ad.adGroup.alpha == 1, 10));
             Assert.Equal("Full Version", ad.title.text);
-            ad.GetComponent<AdManager>().AdClicked();
+            ad.GetComponent<Button>().onClick.Invoke();
             Assert.True(At("BuyMainPackageScreen"));
-            Menu.Screen<BuyNowScript>().GoBack();
+            Click("Back");
             Assert.True(At("StoreScreenUI"));
             ad = Menu.Screen<AdScriptHandlerUI>();
 
@@ -166,7 +175,7 @@ namespace Game.Tests {
             }
             Assert.True(Board.Tick(() => ad.adGroup.alpha == 0, 30));
 
-            Menu.Screen<StoreScreenUI>().GoBack();
+            Click(Menu.Screen<StoreScreenUI>(), "BackButton");
             Assert.True(At("MainMenu"));
             main.StartVsAiNoSave();
             Assert.True(At("SelectAIDifficultyUI"));
@@ -189,7 +198,7 @@ namespace Game.Tests {
             button.InitTxnUrl = server.BaseUrl + "/Steam/InitTxn";
             button.UiBlocker = new GameObject("UiBlocker");
             button.UiBlocker.SetActive(false);
-            button.SteamMessage = new GameObject("SteamMessage").AddComponent<TextMeshProUGUI>();
+            button.SteamMessage = new GameObject("SteamMessage").AddComponent<TMPro.TextMeshProUGUI>();
             button.OkButton = new GameObject("OkButton").AddComponent<Button>();
             Engine.Step();
 

@@ -2,9 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
-// Turns the ads over through the ad handler beside it (FilterAds, ShowAd, HideAd, HandleCustomAd): an ad
-// for each package the game offers, made from its buy screen, shown while the handler lets it through.
+// Stand-in for the ad service that calls the ad handler beside it (AdScriptHandlerUI's FilterAds, ShowAd,
+// HideAd): an ad for each package the game offers, made from its buy screen, shown while the handler lets it
+// through; a click on the ad's button goes to the handler's HandleCustomAd.
 public class AdManager : MonoBehaviour
 {
 	public float showTime = 8f;
@@ -31,6 +33,13 @@ public class AdManager : MonoBehaviour
 			}
 			mAds.Add(ad);
 		}
+		GetComponent<Button>().onClick.AddListener(() =>
+		{
+			if (mCurrent != null)
+			{
+				SendMessage("HandleCustomAd", mCurrent);
+			}
+		});
 	}
 
 	void OnEnable()
@@ -71,22 +80,5 @@ public class AdManager : MonoBehaviour
 			SendMessage("ShowAd", next);
 		}
 		mCurrent = next;
-	}
-
-	// the ad's button
-	public void AdClicked()
-	{
-		if (mCurrent == null)
-		{
-			return;
-		}
-		if (mCurrent.url.StartsWith("#"))
-		{
-			SendMessage("HandleCustomAd", mCurrent, SendMessageOptions.DontRequireReceiver);
-		}
-		else
-		{
-			Application.OpenURL(mCurrent.url);
-		}
 	}
 }
