@@ -111,7 +111,7 @@ namespace Host {
             Screen<SelectAiDifficultyScreen>(screens, "SelectAiDifficultyScreen");
             Screen<PassAndPlayScreen>(screens, "PassAndPlayScreen");
             // the screens the code pushes whose class is nowhere: blank, left with Back
-            foreach (var name in new[] { "BuyCreditsScreen", "VaultRewardScreen" }) {
+            foreach (var name in new[] { "VaultRewardScreen" }) {
                 Screen<ScreenHelper>(screens, name);
             }
             Online.AddScreens(screens, Session().settings);

@@ -1,6 +1,7 @@
 // The store's screens in the menu scene, each under the name the code pushes it by: the store with a tile
-// for each package and an ad, the expansion buy screen and the main package's buy screen, each with the
-// buttons that call the screen's methods. The menu scene calls AddScreens.
+// for each package and an ad, the expansion buy screen, the main package's buy screen and the page of Steam
+// purchases, each with the buttons that call the screen's methods. The menu scene calls AddScreens.
+using qualenia.uxml;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -62,6 +63,8 @@ namespace Host {
             main.statusText.skin = main.skin;
             main.restoreBtn = ImguiButton(main, "RestoreButton", "Restore Purchases", "RestorePurchases");
             ImguiButton(main, "BackButton", "Back", "GoBack");
+
+            AddCredits(parent, settings);
         }
 
         // an IMGUI button that sends its message to the screen
@@ -72,6 +75,27 @@ namespace Host {
             button.target = screen.gameObject;
             button.targetMessage = message;
             return button;
+        }
+
+        // The page of Steam purchases that the store's credits button opens: the server writes it, each purchase
+        // a SteamIapButton made from the template, whose OK after the answer loads the page again.
+        static void AddCredits(GameObject parent, WwwCallSettings settings) {
+            var screen = MainMenu.Screen<ScreenHelper>(parent, "BuyCreditsScreen");
+            var go = screen.gameObject;
+            Button(go, "BackButton", screen.GoBack);
+            var browser = go.AddComponent<UxmlBrowser>();
+            go.AddComponent<SteamIapUxmlProcessor>();
+            browser.pageCall = Call(go, "/Steam/Store", settings);
+            browser.content = Child(go, "Content").transform;
+            // the templates wait in a hidden holder
+            var purchase = Child(Child(go, "Templates", false), "SteamIapButton").AddComponent<SteamIapButton>();
+            purchase.gameObject.AddComponent<Button>().onClick.AddListener(purchase.StartPurchase);
+            purchase.callSettings = settings;
+            purchase.browser = browser;
+            purchase.UiBlocker = Child(purchase.gameObject, "UiBlocker", false);
+            purchase.SteamMessage = Child(purchase.UiBlocker, "SteamMessage").AddComponent<TextMeshProUGUI>();
+            purchase.OkButton = Button(purchase.UiBlocker, "OkButton", purchase.OkButtonPressed);
+            browser.elementPrefabs = new[] { purchase.gameObject };
         }
 
         // An ad for the packages not owned, leading to their buy screens from the screen it is on.

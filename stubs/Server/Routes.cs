@@ -137,6 +137,12 @@ namespace StubServer {
             Open("/purchase/validatecode", c => Reply.Error("The code is not valid."));
             Open("/purchase/register", c => Reply.Error(PurchaseRefused));
             Open("/purchase/activatedevice", c => Reply.Json(new JsonArray()));
+            // the page of Steam purchases: a button for each, whose transaction the server refuses to begin
+            Player("/Steam/Store", c => {
+                var init = "http://" + c.Http.Request.Host.Value + "/Steam/InitTxn?item=";
+                var buttons = string.Concat(new[] { "Credits100", "Credits550", "Credits1200" }.Select(p => "<SteamIapButton name=\"" + p + "\" inittxnurl=\"" + init + p + "\"/>"));
+                return Results.Text("<page>" + buttons + "</page>", "text/xml", System.Text.Encoding.UTF8);
+            });
             Open("/Steam/InitTxn", c => Reply.Error("Purchases are not available."));
             Open("/Steam/SyncDlc", c => Reply.Error("No DLC purchase was found."));
             Open("/Steam/FinalizeTxn", c => Reply.Json(new JsonObject { ["Result"] = "SteamError", ["SteamError"] = "The transaction was not authorized." }));

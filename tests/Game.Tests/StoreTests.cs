@@ -191,26 +191,37 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void TheSteamPurchaseIsRefusedAndTheScreenComesBack() {
+        public void TheStoresCreditsButtonOpensTheSteamPurchasesEachIsRefusedAndThePageComesBack() {
+            Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
+            main.OpenStorePage();
+            Assert.True(At("StoreScreenUI"));
+            var store = Menu.Screen<StoreScreenUI>();
+            Click(store, "BuyCreditsButton");
+            Assert.True(store.loginPrompt.activeSelf);
+            Click(store, "LoginPrompt/Close");
+            Assert.False(store.loginPrompt.activeSelf);
+
+            LogIn("steamer");
+            Click(store, "BuyCreditsButton");
+            Assert.True(At("BuyCreditsScreen"));
+            var page = Menu.Screen<qualenia.uxml.UxmlBrowser>();
+            Transform item = null;
+            Assert.True(Board.Tick(() => (item = page.content.Find("page/Credits550")) != null, 10));
+            var purchase = item.GetComponent<SteamIapButton>();
+            Assert.Equal(server.BaseUrl + "/Steam/InitTxn?item=Credits550", purchase.InitTxnUrl);
+
             var events = Menu.Screen<EventSystem>();
-            var button = new GameObject("SteamIapButton").AddComponent<SteamIapButton>();
-            button.callSettings = OnlineInfoManager.Instance.settings;
-            button.InitTxnUrl = server.BaseUrl + "/Steam/InitTxn";
-            button.UiBlocker = new GameObject("UiBlocker");
-            button.UiBlocker.SetActive(false);
-            button.SteamMessage = new GameObject("SteamMessage").AddComponent<TMPro.TextMeshProUGUI>();
-            button.OkButton = new GameObject("OkButton").AddComponent<Button>();
-            Engine.Step();
-
-            button.StartPurchase();
-            Assert.True(button.UiBlocker.activeSelf);
+            purchase.GetComponent<Button>().onClick.Invoke();
+            Assert.True(purchase.UiBlocker.activeSelf);
             Assert.False(events.enabled);
-            Assert.False(button.OkButton.gameObject.activeSelf);
-            Assert.True(Board.Tick(() => button.OkButton.gameObject.activeSelf, 20));
-
-            Assert.Equal("400 Bad Request", button.SteamMessage.text);
+            Assert.False(purchase.OkButton.gameObject.activeSelf);
+            Assert.True(Board.Tick(() => purchase.OkButton.gameObject.activeSelf, 20));
+            Assert.Equal("400 Bad Request", purchase.SteamMessage.text);
             Assert.True(events.enabled);
-            Assert.False(OwnsAnything());
+
+            Click(purchase, "UiBlocker/OkButton");
+            Assert.False(purchase.UiBlocker.activeSelf);
+            Assert.True(Board.Tick(() => purchase == null && page.content.Find("page/Credits550") != null, 10));
         }
     }
 }
