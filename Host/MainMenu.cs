@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using com.belvaro;
+using TMPro;
 
 namespace Host {
     public static class MainMenu {
@@ -17,9 +18,12 @@ namespace Host {
             Engine.RegisterScene("MainMenu", Build);
             Engine.RegisterPrefab("prefabs/MsgBox", () => {
                 var box = new GameObject("MsgBox");
-                var label = new GameObject("Label");
-                label.transform.SetParent(box.transform, false);
-                box.AddComponent<MsgBoxScript>().label = label.AddComponent<GuiLabel>();
+                var script = box.AddComponent<MsgBoxScript>();
+                script.label = Child(box, "Label").AddComponent<GuiLabel>();
+                var ok = Child(box, "Ok").AddComponent<GuiButton>();
+                ok.text = "OK";
+                ok.target = box;
+                ok.targetMessage = "Close";
                 return box;
             });
             Engine.RegisterPrefab("prefabs/LegacyGuiDisableButon", () => new GameObject("LegacyGuiDisableButon"));
@@ -80,8 +84,40 @@ namespace Host {
             return button;
         }
 
-        static MessageBoxInputPopup Popup(GameObject parent) {
-            return Child(parent, "Popup", false).AddComponent<MessageBoxInputPopup>();
+        public static TextMeshProUGUI Label(GameObject parent, string name, string text) {
+            var label = Child(parent, name).AddComponent<TextMeshProUGUI>();
+            label.text = text;
+            return label;
+        }
+
+        // a question, hidden until asked, with its Yes and No buttons; the controller selects Yes when it shows
+        public static MessageBoxInputPopup Popup(GameObject parent, string name, string title = "", string description = "") {
+            var popup = Child(parent, name, false).AddComponent<MessageBoxInputPopup>();
+            popup.titleText = Label(popup.gameObject, "Title", title);
+            popup.descriptionLabel = Label(popup.gameObject, "Description", description);
+            var yes = Button(popup.gameObject, "Yes", popup.YesClick).gameObject;
+            popup.buttonYesText = Label(yes, "Text", "yes");
+            popup.noButton = Button(popup.gameObject, "No", popup.NoClick).gameObject;
+            popup.buttonNoText = Label(popup.noButton, "Text", "no");
+            popup.gameObject.AddComponent<ControllerGuiBehavior>().toActivate = new[] { yes, popup.noButton };
+            return popup;
+        }
+
+        // A screen's buttons in a column that the game controller moves along; its Cancel calls cancel.
+        public static QualeniaBaseScroller Column(ScreenHelper screen, GameObject parent, UnityAction cancel, params Button[] buttons) {
+            var column = Child(parent, "Buttons").AddComponent<QualeniaBaseScroller>();
+            foreach (var button in buttons) {
+                button.transform.SetParent(column.transform, false);
+                column.elements.Add(button.gameObject);
+            }
+            var navInfo = screen.gameObject.AddComponent<ControllerNavInfo>();
+            navInfo.navInfo = new[] { new ScrollerNavigationItem { scroller = column, orientation = ScrollerOrientation.Vertical } };
+            screen.gameObject.AddComponent<ControllerStandardBehavior>().navInfo = navInfo;
+            var handler = screen.gameObject.AddComponent<ControllerInputHandler>();
+            if (cancel != null) {
+                handler.OnCancel.AddListener(cancel);
+            }
+            return column;
         }
 
         static void Build() {
@@ -98,23 +134,65 @@ namespace Host {
             main.getProfileCall = Call(main.gameObject, "/account/profile", Session().settings);
             main.firstTimeFlash = Flash(main.gameObject);
             main.newPackageFlash = Flash(main.gameObject);
-            main.exitConfirmationDialog = Popup(main.gameObject);
-            main.resumeGameDialog = Popup(main.gameObject);
+            var exit = Button(main.gameObject, "Exit", main.ExitClick);
+            main.quitButton = exit.gameObject;
+            Column(main, main.gameObject, null,
+                Button(main.gameObject, "VsAi", main.StartVsAi),
+                Button(main.gameObject, "PassAndPlay", main.StartPassPlay),
+                Button(main.gameObject, "Campaign", main.StartCampaign),
+                Button(main.gameObject, "Tutorial", () => main.LoadTutorial("1")),
+                Button(main.gameObject, "Online", main.StartOnline),
+                Button(main.gameObject, "Store", main.OpenStorePage),
+                Button(main.gameObject, "Settings", () => main.LoadMenu("SettingsScreen")),
+                Button(main.gameObject, "RestorePurchases", main.RestorePurchases),
+                exit);
+            main.exitConfirmationDialog = Popup(main.gameObject, "ExitConfirmation", "Exit", "Do you want to leave the game?");
+            main.resumeGameDialog = Popup(main.gameObject, "ResumeGame", "Saved game", "You have a game in progress. Do you want to resume it?");
+            main.msgBoxUi = Child(main.gameObject, "MsgBox", false).AddComponent<MsgBoxScriptUI>();
+            main.msgBoxUi.label = Label(main.msgBoxUi.gameObject, "Text", "");
+            Button(main.msgBoxUi.gameObject, "Ok", main.msgBoxUi.Close);
 
+            // the prompt to rate the game, when it has been started on enough days
+            var rateIt = Child(screens, "RateIt").AddComponent<RateItPopupController>();
+            rateIt.popup = Child(rateIt.gameObject, "Popup", false);
+            rateIt.popup.AddComponent<ControllerGuiBehavior>().toActivate = new[] {
+                Button(rateIt.popup, "RateItNow", rateIt.RateItNowClick).gameObject,
+                Button(rateIt.popup, "MaybeLater", rateIt.MaybeLaterClick).gameObject,
+                Button(rateIt.popup, "NoThanks", rateIt.NoThanksClick).gameObject
+            };
+
+            // against the computer: the difficulties, the expansions, start
             var vsAi = Screen<SelectAiDifficultyScreenUI>(screens, "SelectAIDifficultyUI");
+            vsAi.easyBtn = Difficulty(vsAi.gameObject, "Easy", vsAi.EasyClick);
+            vsAi.medBtn = Difficulty(vsAi.gameObject, "Medium", vsAi.MedClick);
+            vsAi.hardBtn = Difficulty(vsAi.gameObject, "Hard", vsAi.HardClick);
+            vsAi.lockImage = Child(vsAi.hardBtn.gameObject, "Lock").AddComponent<Image>();
             vsAi.expansions = Expansions(vsAi.gameObject, SelectedExpansionsScriptUI.prefPrefixVsAi);
+            Column(vsAi, vsAi.gameObject, vsAi.GoBack, vsAi.easyBtn.button, vsAi.medBtn.button, vsAi.hardBtn.button,
+                Button(vsAi.gameObject, "Start", vsAi.StartGame), Button(vsAi.gameObject, "Back", vsAi.GoBack));
+
             var passPlay = Screen<PassAndPlayScreenUI>(screens, "PassAndPlayScreenUI");
             passPlay.expansions = Expansions(passPlay.gameObject, SelectedExpansionsScriptUI.prefPrefixPassPlay);
-            passPlay.warningBox = Popup(passPlay.gameObject);
+            passPlay.warningBox = Popup(passPlay.gameObject, "Warning");
+            Column(passPlay, passPlay.gameObject, passPlay.GoBack,
+                Button(passPlay.gameObject, "Start", passPlay.StartGame), Button(passPlay.gameObject, "Back", passPlay.GoBack));
             Screen<PerformNetworkScript>(screens, "PerformNetworkScreen");
             Store.AddScreens(screens, Session().settings);
-            Screen<SelectAiDifficultyScreen>(screens, "SelectAiDifficultyScreen");
-            Screen<PassAndPlayScreen>(screens, "PassAndPlayScreen");
             // the screens the code pushes whose class is nowhere: blank, left with Back
             foreach (var name in new[] { "BuyCreditsScreen", "VaultRewardScreen" }) {
                 Screen<ScreenHelper>(screens, name);
             }
             Online.AddScreens(screens, Session().settings);
+        }
+
+        // a difficulty's button, showing whether it is the one chosen
+        static AiDifficultyButtonManager Difficulty(GameObject parent, string name, UnityAction onClick) {
+            var button = Button(parent, name, onClick);
+            var difficulty = button.gameObject.AddComponent<AiDifficultyButtonManager>();
+            difficulty.button = button;
+            difficulty.image = button.gameObject.AddComponent<Image>();
+            difficulty.label = Label(button.gameObject, "Text", name);
+            return difficulty;
         }
 
         // the package that unlocks an expansion, as the expansion buttons hold it
@@ -141,7 +219,9 @@ namespace Host {
                 .Select(e => new ExpansionButtonInfo { expansion = e, text = e.ToString(), lockType = LockOf(e) }).ToArray();
             picker.buttonPrefab = Engine.Prefab(() => {
                 var button = new GameObject("ExpansionButton");
-                button.AddComponent<ExpansionToggleButtonUI>().button = button.AddComponent<UnityEngine.UI.Button>();
+                var toggle = button.AddComponent<ExpansionToggleButtonUI>();
+                toggle.button = button.AddComponent<UnityEngine.UI.Button>();
+                toggle.button.onClick.AddListener(toggle.Toggle);
                 return button;
             });
             return picker;

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 
@@ -47,8 +48,9 @@ namespace Host {
             return 0;
         }
 
-        // "key <KeyCode>" presses a key for a frame, "button <action>" a game controller's button; "quit" closes the game.
-        static void Deliver(string command) {
+        // "key <KeyCode>" presses a key for a frame, "button <action>" a game controller's button, "click <name>" the
+        // shown button of that name (or the IMGUI button with that text); "quit" closes the game.
+        public static void Deliver(string command) {
             var words = command.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) {
                 return;
@@ -61,10 +63,27 @@ namespace Host {
                 var player = Rewired.ReInput.players.GetPlayer(0);
                 player.Press(words[1]);
                 player.Release(words[1]);
+            } else if (words[0] == "click" && words.Length > 1) {
+                Click(command.Trim().Substring("click".Length).Trim());
             } else if (words[0] == "quit") {
                 Application.Quit();
             } else {
                 System.Console.Error.WriteLine("Unknown input: " + command);
+            }
+        }
+
+        // the shown button of that name, or with that label
+        public static UnityEngine.UI.Button FindButton(string name) {
+            return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>()
+                .FirstOrDefault(b => b.name == name || b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == name));
+        }
+
+        static void Click(string name) {
+            var button = FindButton(name);
+            if (button == null) {
+                GUI.QueueClick(name);
+            } else if (button.interactable) {
+                button.onClick.Invoke();
             }
         }
     }

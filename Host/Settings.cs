@@ -98,24 +98,12 @@ namespace Host {
             quality.selectedColor = Color.yellow;
             quality.scrollerElement = ListItem(quality.gameObject);
             quality.elementsHolder = Child(quality.gameObject, "List").transform;
-            var dialog = Child(area, "ApplyQualityDialog", false).AddComponent<MessageBoxInputPopup>();
-            var yes = Button(dialog.gameObject, "Yes", dialog.YesClick).gameObject;
-            dialog.noButton = Button(dialog.gameObject, "No", dialog.NoClick).gameObject;
-            dialog.gameObject.AddComponent<ControllerGuiBehavior>().toActivate = new[] { yes, dialog.noButton };
-            quality.applyQualityDialog = dialog;
+            quality.applyQualityDialog = Popup(area, "ApplyQualityDialog");
 
-            var buttons = Child(area, "Buttons").AddComponent<QualeniaBaseScroller>();
-            buttons.elements.Add(Button(buttons.gameObject, "ContactUs", screen.ContactUs).gameObject);
-            buttons.elements.Add(Button(buttons.gameObject, "Store", screen.GoStore).gameObject);
-            buttons.elements.Add(Button(buttons.gameObject, "Back", screen.GoBack).gameObject);
+            Column(screen, area, screen.GoBack, Button(area, "ContactUs", screen.ContactUs), Button(area, "Store", screen.GoStore), Button(area, "Back", screen.GoBack));
 
             var version = Child(area, "Version").AddComponent<QualeniaVersionNumberDisplay>();
             version.text = version.gameObject.AddComponent<Text>();
-
-            var navInfo = go.AddComponent<ControllerNavInfo>();
-            navInfo.navInfo = new[] { new ScrollerNavigationItem { scroller = buttons, orientation = ScrollerOrientation.Vertical } };
-            go.AddComponent<ControllerStandardBehavior>().navInfo = navInfo;
-            go.AddComponent<ControllerInputHandler>().OnCancel.AddListener(screen.GoBack);
             return screen;
         }
 
@@ -154,11 +142,8 @@ namespace Host {
             console.bugReporterPrefab = Engine.Prefab(() => new GameObject("BugReporter", typeof(BugReporter)));
             Child(console.canvasRoot, "BugReportButton").AddComponent<Button>().onClick.AddListener(console.ShowBugReporter);
 
-            var input = go.AddComponent<ConsoleInput>();
-            var quit = new ConsoleCommand { Command = "quit", OnCommand = new ConsoleCommand.ConsoleInputEvent() };
-            quit.OnCommand.AddListener(arg => Application.Quit());
-            input.commands = new[] { quit };
-            input.onInput.AddListener(screen.ConsoleInput);
+            console.input.onEndEdit.AddListener(console.ConsoleInput);
+            go.AddComponent<ConsoleInput>().onInput.AddListener(screen.ConsoleInput);
         }
     }
 }

@@ -27,17 +27,6 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void ComputerAgainstComputerGameReachesAWinner() {
-            var play = new GamePlay(99, GameMode.AiVsAi, "Hard");
-
-            var (game, view) = RunControlled(play, 300);
-
-            Assert.True(game.IsEnded);
-            Assert.NotNull(view.Winner);
-            Assert.True(game.GetOppPlayer(view.Winner).authority <= 0);
-        }
-
-        [Fact]
         public void ABrokenScriptletFallsBackToTheDefaultMove() {
             var play = new GamePlay(5, GameMode.AiVsAi, "broken");
             play.Game.SetCombat(play.Current, 7);

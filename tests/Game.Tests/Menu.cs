@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using Xunit;
 
 namespace Game.Tests {
     // Runs the program from its first scene, as the start registers it, to the main menu.
@@ -15,6 +16,7 @@ namespace Game.Tests {
 
         public static MainMenuScreen Start() {
             Engine.Reset();
+            Rewired.ReInput.Reset();
             Host.Program.Register();
             Engine.LoadScene(Engine.SceneNames[0]);
             Board.Tick(() => Showing("MainMenu"));
@@ -36,6 +38,20 @@ namespace Game.Tests {
 
         public static T Screen<T>() where T : Component {
             return Object.FindObjectOfType<T>();
+        }
+
+        // a click on the shown button of that name, as the start delivers it
+        public static void Click(string name) {
+            var button = Host.Program.FindButton(name);
+            Assert.True(button != null && button.interactable, name + " is no button to click");
+            Host.Program.Deliver("click " + name);
+            Engine.Step();
+        }
+
+        // a game controller's button, down for a frame
+        public static void Press(string button) {
+            Host.Program.Deliver("button " + button);
+            Engine.Step();
         }
 
         // waits for the screen, and for its first frame

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -21,96 +22,133 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void AgainstTheComputerGoesThroughTheDifficultyScreenToTheBoardHardOnlyWithTheMainPackage() {
-            var main = Menu.StartFresh();
-            main.StartVsAi();
+        public void AgainstTheComputerGoesThroughTheDifficultyScreenToTheBoardHardAndExpansionsOnlyWhenOwned() {
+            Menu.StartFresh();
+            Menu.Click("VsAi");
             Assert.True(Menu.To("SelectAIDifficultyUI"));
-            var difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
-            Assert.True(difficulty.lockImage.gameObject.activeSelf);
-            difficulty.HardClick();
+            Assert.True(Menu.Screen<SelectAiDifficultyScreenUI>().lockImage.gameObject.activeSelf);
+            Menu.Click("Hard");
             Assert.True(Menu.To("BuyMainPackageScreen"));
+            Host.Program.Deliver("key Escape");
+            Assert.True(Menu.To("SelectAIDifficultyUI"));
+            Menu.Click("CrisisEvents");
+            Assert.True(Menu.To("BuyExpansionScreenUI"));
+            Assert.Equal(PackageNames.CrisisEvents, BuyExpansionScreenUI.InitPackage);
 
             Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
-            main = Menu.Start();
-            main.StartVsAi();
-            Assert.True(Menu.To("SelectAIDifficultyUI"));
-            difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
-            Assert.False(difficulty.lockImage.gameObject.activeSelf);
-            difficulty.HardClick();
-            difficulty.StartGame();
-            Assert.True(OnTheBoard);
-            Assert.Equal("Hard", Board.Ui.RemotePlayer.aiType);
-            Assert.False(Board.Ui.LocalPlayer.IsAi);
+            Registration.Instance.SetPurchased(PackageNames.CrisisEvents, true);
+            try {
+                Menu.Start();
+                Menu.Click("VsAi");
+                Assert.True(Menu.To("SelectAIDifficultyUI"));
+                Assert.False(Menu.Screen<SelectAiDifficultyScreenUI>().lockImage.gameObject.activeSelf);
+                Menu.Click("Hard");
+                Menu.Click("CrisisEvents");
+                Menu.Click("Start");
+                Assert.True(OnTheBoard);
+                Assert.Equal("Hard", Board.Ui.RemotePlayer.aiType);
+                Assert.False(Board.Ui.LocalPlayer.IsAi);
+                var events = CardDefs.Instance.GetExpansionDictionary(StarRealmsExpansion.CrisisEvents).Keys.Select(d => d.name).ToList();
+                Assert.NotEmpty(events);
+                Assert.DoesNotContain(Board.Ui.game.AllCards, c => events.Contains(c.def.name));
+            } finally {
+                Registration.Instance.SetPurchased(PackageNames.CrisisEvents, false);
+            }
         }
 
         [Fact]
-        public void WithVHeldTheComputerPlaysAgainstItself() {
-            var main = Menu.StartFresh();
-            main.StartVsAi();
+        public void AControllerAloneTakesThePlayerFromTheStartToAGameAgainstTheComputer() {
+            Menu.StartFresh();
+            Menu.Press("Down");
+            Menu.Press("Up");
+            Menu.Press("UISubmit");
+            Assert.True(Menu.To("SelectAIDifficultyUI"));
+            Menu.Press("Down");
+            Menu.Press("UISubmit");
+            Menu.Press("Down");
+            Menu.Press("Down");
+            Menu.Press("UISubmit");
+            Assert.True(OnTheBoard);
+            Assert.Equal("Medium", Board.Ui.RemotePlayer.aiType);
+        }
+
+        [Fact]
+        public void WithVHeldTheComputerPlaysAWholeGameAgainstItselfAndStartsTheNext() {
+            Menu.StartFresh();
+            Menu.Click("VsAi");
             Assert.True(Menu.To("SelectAIDifficultyUI"));
             Input.Press(KeyCode.V);
-            Menu.Screen<SelectAiDifficultyScreenUI>().StartGame();
+            Menu.Click("Start");
             Input.Release(KeyCode.V);
             Assert.True(OnTheBoard);
             Assert.True(Board.Ui.LocalPlayer.IsAi && Board.Ui.RemotePlayer.IsAi);
+            var first = Board.Ui.game;
+            Board.Arrange(g => g.players.ToList().ForEach(p => g.SetAuthority(p, 15)));
+
+            Assert.True(Board.Tick(() => first.IsEnded, 300));
+            Assert.True(Board.Tick(() => Board.Ui != null && Board.Ui.game != null && Board.Ui.game != first));
+            Assert.False(Board.Ui.game.IsEnded);
         }
 
         [Fact]
         public void PassAndPlayIsSoldUntilTheMainPackageIsOwnedThenStartsWithTwoNames() {
-            var main = Menu.StartFresh();
-            main.StartPassPlay();
+            Menu.StartFresh();
+            Menu.Click("PassAndPlay");
             Assert.True(Menu.To("BuyMainPackageScreen"));
 
             Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
-            main = Menu.Start();
-            main.StartPassPlay();
+            Menu.Start();
+            Menu.Click("PassAndPlay");
             Assert.True(Menu.To("PassAndPlayScreenUI"));
             var passPlay = Menu.Screen<PassAndPlayScreenUI>();
             passPlay.p2.text = passPlay.p1.text;
-            passPlay.StartGame();
+            Menu.Click("Start");
             Assert.True(passPlay.warningBox.gameObject.activeSelf);
+            Menu.Click("Yes");
+            Assert.False(passPlay.warningBox.gameObject.activeSelf);
             passPlay.p1.text = "Ann";
             passPlay.p2.text = "Bob";
-            passPlay.StartGame();
+            Menu.Click("Start");
             Assert.True(OnTheBoard);
             Assert.False(Board.Ui.LocalPlayer.IsAi || Board.Ui.RemotePlayer.IsAi);
         }
 
         [Fact]
         public void ASavedGameIsOfferedYesResumesItNoStartsAnew() {
-            var main = Menu.StartFresh();
-            main.StartVsAi();
+            Menu.StartFresh();
+            Menu.Click("VsAi");
             Assert.True(Menu.To("SelectAIDifficultyUI"));
-            Menu.Screen<SelectAiDifficultyScreenUI>().StartGame();
+            Menu.Click("Start");
             Assert.True(OnTheBoard);
             Assert.True(Board.Tick(() => Board.HumanToMove));
             Board.HumanMove();
             Assert.True(SaveGameManager.VsAi.Exists);
             var state = Board.Ui.game.Serialize();
 
-            main = Menu.Start();
-            main.StartVsAi();
+            var main = Menu.Start();
+            Menu.Click("VsAi");
             Assert.True(main.resumeGameDialog.gameObject.activeSelf);
-            main.resumeGameDialog.YesClick();
+            Assert.Equal("yes, resume", main.resumeGameDialog.buttonYesText.text);
+            Menu.Click("Yes");
             Assert.True(OnTheBoard);
             Assert.Equal(state, Board.Ui.game.Serialize());
 
             main = Menu.Start();
-            main.StartVsAi();
-            main.resumeGameDialog.NoClick();
+            Menu.Click("VsAi");
+            Menu.Click("No");
             Assert.False(main.resumeGameDialog.gameObject.activeSelf);
             Assert.True(Menu.To("SelectAIDifficultyUI"));
         }
 
         [Fact]
         public void TheTutorialAndACampaignMissionStartFromTheMenu() {
-            var main = Menu.StartFresh();
-            main.LoadTutorial("1");
+            Menu.StartFresh();
+            Menu.Click("Tutorial");
             Assert.True(OnTheBoard);
             Assert.IsType<BattleboardTutorialHandler>(Board.Ui.mEventHandler);
 
-            main = Menu.Start();
-            main.StartCampaign();
+            Menu.Start();
+            Menu.Click("Campaign");
             Assert.True(Menu.To("SelectCampaignChapterMenuUI"));
             var chapters = Menu.Screen<SelectChapterScreenUI>();
             Assert.True(chapters.rows[0].gameObject.activeSelf);
@@ -122,43 +160,60 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void AScreenOpenedAgainAnswersItsButtons() {
+            Menu.StartFresh();
+            Menu.Click("VsAi");
+            Assert.True(Menu.To("SelectAIDifficultyUI"));
+            Menu.Click("Back");
+            Assert.True(Menu.To("MainMenu"));
+            Menu.Click("VsAi");
+            Assert.True(Menu.To("SelectAIDifficultyUI"));
+            Menu.Click("Medium");
+            Assert.False(Menu.Screen<SelectAiDifficultyScreenUI>().medBtn.button.interactable);
+            Menu.Press("Cancel");
+            Assert.True(Menu.To("MainMenu"));
+            Menu.Click("VsAi");
+            Assert.True(Menu.To("SelectAIDifficultyUI"));
+            Menu.Click("Start");
+            Assert.True(OnTheBoard);
+            Assert.Equal("Medium", Board.Ui.RemotePlayer.aiType);
+        }
+
+        [Fact]
         public void BackLeavesAScreenAndExitAsksBeforeItQuits() {
             var main = Menu.StartFresh();
-            main.StartVsAi();
+            Menu.Click("VsAi");
             Assert.True(Menu.To("SelectAIDifficultyUI"));
             Input.Press(KeyCode.Escape);
             Engine.Step();
             Input.Release(KeyCode.Escape);
             Assert.True(Menu.To("MainMenu"));
 
-            main.ExitClick();
+            Menu.Click("Exit");
             Assert.True(main.exitConfirmationDialog.gameObject.activeSelf);
-            main.exitConfirmationDialog.NoClick();
+            Assert.Equal("Exit", main.exitConfirmationDialog.titleText.text);
+            Menu.Click("No");
             Assert.False(main.exitConfirmationDialog.gameObject.activeSelf);
             Assert.False(Engine.QuitRequested);
-            main.ExitClick();
-            main.exitConfirmationDialog.YesClick();
+            Menu.Click("Exit");
+            Menu.Click("Yes");
             Assert.True(Engine.QuitRequested);
         }
 
         [Fact]
-        public void TheOldImguiScreensStartTheirGamesTheSameWay() {
-            var main = Menu.StartFresh();
-            main.LoadMenu("SelectAiDifficultyScreen");
-            Assert.True(Menu.To("SelectAiDifficultyScreen"));
-            Menu.Screen<SelectAiDifficultyScreen>().StartGame();
-            Assert.True(OnTheBoard);
-            Assert.Equal("Easy", Board.Ui.RemotePlayer.aiType);
-
-            main = Menu.Start();
-            main.LoadMenu("PassAndPlayScreen");
-            Assert.True(Menu.To("PassAndPlayScreen"));
-            var passPlay = Menu.Screen<PassAndPlayScreen>();
-            passPlay.p1.text = "Ann";
-            passPlay.p2.text = "Bob";
-            passPlay.StartGame();
-            Assert.True(OnTheBoard);
-            Assert.False(Board.Ui.LocalPlayer.IsAi || Board.Ui.RemotePlayer.IsAi);
+        public void TheRateItPromptShowsWhenTheStartsReachItsThresholdAndMaybeLaterPutsItOff() {
+            Menu.StartFresh();
+            var popup = Menu.Screen<RateItPopupController>().popup;
+            Assert.False(popup.activeSelf);
+            PlayerPrefs.SetInt("rateit.counter", RateItTracker.Instance.popupThreshold);
+            Menu.Start();
+            popup = Menu.Screen<RateItPopupController>().popup;
+            Assert.True(popup.activeSelf);
+            Menu.Click("MaybeLater");
+            Assert.False(popup.activeSelf);
+            Assert.Equal(0, RateItTracker.Instance.GetCounterValue());
+            Menu.Start();
+            Assert.False(Menu.Screen<RateItPopupController>().popup.activeSelf);
         }
     }
 }

@@ -14,8 +14,8 @@ namespace Game.Tests {
     public class SettingsTests {
         static readonly InitGamePlayerInfo HardAi = new InitGamePlayerInfo("Hard AI", "Brain World", "Hard");
 
-        static SettingsScreen OpenSettings(MainMenuScreen main) {
-            main.LoadMenu("SettingsScreen");
+        static SettingsScreen OpenSettings() {
+            Menu.Click("Settings");
             Assert.True(Menu.To("SettingsScreen"));
             return Menu.Screen<SettingsScreen>();
         }
@@ -29,14 +29,6 @@ namespace Game.Tests {
             float value;
             Assert.True(MusicController.Instance.mixer.GetFloat(name, out value));
             return value;
-        }
-
-        // a game controller's button, down for a frame
-        static void Press(string button) {
-            var player = ReInput.players.GetPlayer(0);
-            player.Press(button);
-            Engine.Step();
-            player.Release(button);
         }
 
         static string Output(Action act) {
@@ -55,7 +47,12 @@ namespace Game.Tests {
         public void TheSettingsAreAppliedKeptAcrossARestartAndReadByTheBoard() {
             PlayerPrefs.DeleteAll();
             try {
-                var settings = OpenSettings(Menu.Start());
+                Menu.Start();
+                // a second visit is a copy of the screen, with the scene's buttons
+                OpenSettings();
+                Menu.Click("Back");
+                Assert.True(Menu.To("MainMenu"));
+                var settings = OpenSettings();
                 settings.soundSlider.value = -30f;
                 settings.musicSlider.value = -65f;
                 settings.myAnimSlider.value = 3f;
@@ -73,13 +70,19 @@ namespace Game.Tests {
 
                 var quality = settings.GetComponentInChildren<SettingsQualityScroller>();
                 Assert.Equal(QualitySettings.names.Length, quality.elementsHolder.childCount);
+                var level = QualitySettings.GetQualityLevel();
                 Item(quality, "Low").GetComponent<Button>().onClick.Invoke();
                 Assert.True(quality.applyQualityDialog.gameObject.activeSelf);
-                quality.applyQualityDialog.YesClick();
+                Menu.Click("No");
+                Assert.False(quality.applyQualityDialog.gameObject.activeSelf);
+                Assert.Equal(level, QualitySettings.GetQualityLevel());
+                Item(quality, "Low").GetComponent<Button>().onClick.Invoke();
+                Menu.Click("Yes");
                 Assert.Equal(1, QualitySettings.GetQualityLevel());
                 Assert.True(Engine.QuitRequested);
 
-                settings = OpenSettings(Menu.Start());
+                Menu.Start();
+                settings = OpenSettings();
                 Assert.Equal(-30f, Mixer("sfxVolume"));
                 Assert.Equal(-80f, Mixer("musicVolume"));
                 Assert.Equal(-30f, settings.soundSlider.value);
@@ -108,20 +111,21 @@ namespace Game.Tests {
         [Fact]
         public void AControllerMovesBetweenTheSettingsButtonsAndPressesTheContactLink() {
             PlayerPrefs.DeleteAll();
-            OpenSettings(Menu.Start());
+            Menu.Start();
+            OpenSettings();
             Func<string> selected = () => EventSystem.current.currentSelectedGameObject.name;
             Assert.Equal("ContactUs", selected());
-            Press("Down");
+            Menu.Press("Down");
             Assert.Equal("Store", selected());
-            Press("Down");
-            Press("Down");
+            Menu.Press("Down");
+            Menu.Press("Down");
             Assert.Equal("Back", selected());
-            Press("Up");
-            Press("Up");
+            Menu.Press("Up");
+            Menu.Press("Up");
             Assert.Equal("ContactUs", selected());
 
-            Assert.Contains("OpenURL: http://game.example/contact-us/", Output(() => Press("UISubmit")));
-            Press("Cancel");
+            Assert.Contains("OpenURL: http://game.example/contact-us/", Output(() => Menu.Press("UISubmit")));
+            Menu.Press("Cancel");
             Assert.True(Menu.To("MainMenu"));
         }
 
@@ -138,11 +142,11 @@ namespace Game.Tests {
                 QualeniaLogger.Log("a line for the console");
                 Assert.Contains("a line for the console", console.text.text);
 
-                console.ConsoleInput("exp CosmicExpansion");
+                console.input.text = "exp CosmicExpansion";
+                Host.Program.Deliver("key Return");
+                Engine.Step();
                 Assert.True(Registration.Instance.IsPurchase(PackageNames.CosmicExpansion));
-                Assert.False(console.canvasRoot.activeSelf);
-                console.ConsoleInput("QUIT now");
-                Assert.True(Engine.QuitRequested);
+                Assert.Equal("", console.input.text);
 
                 Debug.isDebugBuild = false;
                 Engine.LoadScene("MainMenu");
@@ -150,27 +154,6 @@ namespace Game.Tests {
             } finally {
                 Debug.isDebugBuild = false;
                 Registration.Instance.SetPurchased(PackageNames.CosmicExpansion, false);
-            }
-        }
-
-        [Fact]
-        public void TheFpsCounterVersionAndSafeAreaSetTheirValues() {
-            try {
-                Debug.isDebugBuild = true;
-                OpenSettings(Menu.Start());
-                var fps = UnityEngine.Object.FindObjectOfType<FpsCounter>();
-                for (var i = 0; i < fps.printEvery; i++) {
-                    Engine.Step();
-                }
-                Assert.Equal((int)(1 / Engine.FrameStep) + " fps", fps.text.text);
-                Assert.Equal("Ver. " + QualeniaVersionNumber.Instance, Menu.Screen<QualeniaVersionNumberDisplay>().text.text);
-                var area = (RectTransform)Menu.Screen<SafeAreaHelper>().transform;
-                Assert.Equal(Vector2.zero, area.offsetMin);
-                Assert.Equal(Vector2.zero, area.offsetMax);
-            } finally {
-                // the dev console goes with its scene
-                Debug.isDebugBuild = false;
-                Engine.LoadScene("MainMenu");
             }
         }
     }

@@ -91,9 +91,14 @@ namespace UnityEngine.UI {
         public class OnChangeEvent : UnityEvent<string> {
         }
 
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string> {
+        }
+
         string mText = string.Empty;
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
         public string text {
             get { return mText; }
@@ -102,6 +107,13 @@ namespace UnityEngine.UI {
                 if (mText == v) { return; }
                 mText = v;
                 onValueChanged.Invoke(v);
+            }
+        }
+
+        // Return in the field that has the focus ends the edit
+        void Update() {
+            if (Input.GetKeyDown(KeyCode.Return) && EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject) {
+                onEndEdit.Invoke(text);
             }
         }
     }
