@@ -160,6 +160,22 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void TheMenusOtherEntriesOpenTheirScreensAndRestoreAsksToLogInFirst() {
+            var main = Menu.StartFresh();
+            foreach (var entry in new[] { ("Online", "OnlineLoginScreen"), ("Store", "StoreScreenUI"), ("Settings", "SettingsScreen") }) {
+                Menu.Click(entry.Item1);
+                Assert.True(Menu.To(entry.Item2));
+                Host.Program.Deliver("key Escape");
+                Assert.True(Menu.To("MainMenu"));
+            }
+            Menu.Click("RestorePurchases");
+            Assert.True(main.msgBoxUi.gameObject.activeSelf);
+            Assert.StartsWith("To restore purchases", main.msgBoxUi.label.text);
+            Menu.Click("Ok");
+            Assert.False(main.msgBoxUi.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void AScreenOpenedAgainAnswersItsButtons() {
             Menu.StartFresh();
             Menu.Click("VsAi");
