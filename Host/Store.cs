@@ -21,8 +21,7 @@ namespace Host {
             store.getPurchasesCall = Child(store.gameObject, "GetPurchasesCall").AddComponent<WwwCall>();
             store.getPurchasesCall.settings = settings;
             store.getPurchasesCall.endpoint = "/account/purchases";
-            store.messagePopup = Child(store.gameObject, "MessagePopup", false).AddComponent<MessageBoxInputPopup>();
-            Button(store.messagePopup.gameObject, "Yes", store.messagePopup.YesClick);
+            store.messagePopup = Popup(store.gameObject, "MessagePopup");
             store.loginPrompt = Child(store.gameObject, "LoginPrompt", false);
             Button(store.loginPrompt, "Close", store.HideLoginPrompt);
             store.buyCreditsButton = Button(store.gameObject, "BuyCreditsButton", store.GoToCreditsScreen);

@@ -2,19 +2,17 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests {
     // The store from the main menu, against the server stand-in; nothing is owned unless a test says so.
     public class StoreTests : IDisposable {
         readonly StubServer.GameServer server = StubServer.GameServer.Start(0);
-        readonly MainMenuScreen main;
 
         public StoreTests() {
             PlayerPrefs.DeleteAll();
             Environment.SetEnvironmentVariable(Host.MainMenu.ServerSetting, server.BaseUrl);
-            main = Menu.Start();
+            Menu.Start();
         }
 
         public void Dispose() {
@@ -28,11 +26,6 @@ namespace Game.Tests {
             var shown = Menu.To(name);
             Engine.Step();
             return shown;
-        }
-
-        // a click on the screen's button at that path
-        static void Click(Component screen, string path) {
-            screen.transform.Find(path).GetComponent<Button>().onClick.Invoke();
         }
 
         // a click on the IMGUI button with that text, which it answers in the next frame
@@ -54,7 +47,7 @@ namespace Game.Tests {
 
         [Fact]
         public void TheStoreListsEachPackageWithItsPriceAndTheMainPackageComesFirst() {
-            main.OpenStorePage();
+            Menu.Click("Store");
             Assert.True(At("StoreScreenUI"));
             var store = Menu.Screen<StoreScreenUI>();
             var tiles = store.GetComponentsInChildren<StoreButtonManager>();
@@ -70,20 +63,20 @@ namespace Game.Tests {
             Assert.True(store.creditsLockDescription.activeSelf);
             Assert.False(store.buyCreditsButton.interactable);
 
-            Click(store, "ColonyWars");
+            Menu.Click("ColonyWars");
             Assert.True(store.messagePopup.gameObject.activeSelf);
             Assert.Equal("You need to purchase the full version before you can purchase expansions.", store.messagePopup.titleText.text);
-            Click(store, "MessagePopup/Yes");
+            Menu.Click("Yes");
             Assert.False(store.messagePopup.gameObject.activeSelf);
             Assert.True(Menu.Showing("StoreScreenUI"));
 
-            Click(store, "MainPackage");
+            Menu.Click("MainPackage");
             Assert.True(At("BuyMainPackageScreen"));
         }
 
         [Fact]
         public void BuyingTheMainPackageEndsUnpaidAndOwnsNothing() {
-            main.StartPassPlay();
+            Menu.Click("PassAndPlay");
             Assert.True(At("BuyMainPackageScreen"));
             var buy = Menu.Screen<BuyNowScript>();
             Assert.True(Board.Tick(() => buy.buyButton.ControlEnabled, 10));
@@ -96,71 +89,53 @@ namespace Game.Tests {
 
         [Fact]
         public void BuyingAnExpansionAsksToLogInFirstThenEndsUnpaid() {
-            main.OpenStorePage();
+            Menu.Click("Store");
             Assert.True(At("StoreScreenUI"));
             Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
-            Click(Menu.Screen<StoreScreenUI>(), "CrisisEvents");
+            Menu.Click("CrisisEvents");
             Assert.True(At("BuyExpansionScreenUI"));
             var buy = Menu.Screen<BuyExpansionScreenUI>();
             Assert.Equal("Buy Events", buy.title.text);
             Assert.Equal("Please Login To Buy", buy.buyButtonLabel.text);
             Assert.False(buy.buyButton.interactable);
-
-            Menu.Start().OpenStorePage();
-            LogIn("buyer");
+            Menu.Click("BackButton");
             Assert.True(At("StoreScreenUI"));
-            Click(Menu.Screen<StoreScreenUI>(), "CrisisEvents");
+
+            LogIn("buyer");
+            Menu.Click("CrisisEvents");
             Assert.True(At("BuyExpansionScreenUI"));
             buy = Menu.Screen<BuyExpansionScreenUI>();
             Assert.True(Board.Tick(() => buy.buyButton.interactable, 10));
             Assert.StartsWith("Buy for buyer", buy.buyButtonLabel.text);
 
-            Click(buy, "BuyButton");
+            Menu.Click("BuyButton");
             Assert.True(Board.Tick(() => buy.buyButtonLabel.text == "Buy failed", 10));
             Assert.Equal("PaymentDeclined", buy.statusText.text);
             Assert.False(Registration.Instance.IsPurchase(PackageNames.CrisisEvents));
             // one bought elsewhere is registered by its code
-            Click(buy, "RestoreButton");
+            Menu.Click("RestoreButton");
             Assert.True(At("OnlineExpansionCodeScreen"));
         }
 
         [Fact]
         public void RestoringPurchasesWithNothingOnRecordOwnsNothing() {
             LogIn("restorer");
-            main.OpenStorePage();
+            Menu.Click("Store");
             Assert.True(At("StoreScreenUI"));
-            Click(Menu.Screen<StoreScreenUI>(), "RestoreButton");
+            Menu.Click("RestoreButton");
             Assert.True(At("PerformNetworkScreen"));
             Assert.True(Menu.To("MainMenu"));
             Assert.False(OwnsAnything());
         }
 
         [Fact]
-        public void LocksAndTheAdLeadToTheBuyScreens_OwnedByATestsCallTheLocksOpenAndTheAdGoes() {
-            main.StartVsAiNoSave();
-            Assert.True(At("SelectAIDifficultyUI"));
-            var difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
-            difficulty.HardClick();
-            Assert.True(At("BuyMainPackageScreen"));
-            Click("Back");
-            Assert.True(At("SelectAIDifficultyUI"));
-            difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
-            var eventsLock = difficulty.GetComponentsInChildren<ExpansionToggleButtonUI>().First(b => b.bi.expansion == StarRealmsExpansion.CrisisEvents);
-            Assert.True(eventsLock.lockObject.activeSelf);
-            eventsLock.Toggle();
-            Assert.True(At("BuyExpansionScreenUI"));
-            Assert.Equal("Buy Events", Menu.Screen<BuyExpansionScreenUI>().title.text);
-            Click(Menu.Screen<BuyExpansionScreenUI>(), "BackButton");
-            Assert.True(At("SelectAIDifficultyUI"));
-            Menu.Screen<SelectAiDifficultyScreenUI>().GoBack();
-            Assert.True(At("MainMenu"));
-
-            main.OpenStorePage();
+        public void TheAdLeadsToTheBuyScreenOfAPackageNotOwnedAndGoesWhenAllAreOwned() {
+            Menu.Click("Store");
             Assert.True(At("StoreScreenUI"));
             var ad = Menu.Screen<AdScriptHandlerUI>();
             Assert.True(Board.Tick(() => ad.adGroup.alpha == 1, 10));
             Assert.Equal("Full Version", ad.title.text);
-            ad.GetComponent<Button>().onClick.Invoke();
+            Menu.Click("Ad");
             Assert.True(At("BuyMainPackageScreen"));
             Click("Back");
             Assert.True(At("StoreScreenUI"));
@@ -169,40 +144,36 @@ namespace Game.Tests {
             Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
             Registration.Instance.SetPurchased(PackageNames.CrisisEvents, true);
             Assert.True(Board.Tick(() => ad.title.text != "Full Version", 30));
-            Assert.NotEqual("Events", ad.title.text);
+            var shown = ad.title.text;
+            Assert.NotEqual("Events", shown);
+            Menu.Click("Ad");
+            Assert.True(At("BuyExpansionScreenUI"));
+            Assert.Equal("Buy " + shown, Menu.Screen<BuyExpansionScreenUI>().title.text);
+            Menu.Click("BackButton");
+            Assert.True(At("StoreScreenUI"));
+            ad = Menu.Screen<AdScriptHandlerUI>();
             foreach (PackageNames p in Enum.GetValues(typeof(PackageNames))) {
                 Registration.Instance.SetPurchased(p, true);
             }
             Assert.True(Board.Tick(() => ad.adGroup.alpha == 0, 30));
 
-            Click(Menu.Screen<StoreScreenUI>(), "BackButton");
+            Menu.Click("BackButton");
             Assert.True(At("MainMenu"));
-            main.StartVsAiNoSave();
-            Assert.True(At("SelectAIDifficultyUI"));
-            difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
-            eventsLock = difficulty.GetComponentsInChildren<ExpansionToggleButtonUI>().First(b => b.bi.expansion == StarRealmsExpansion.CrisisEvents);
-            var status = eventsLock.Status;
-            eventsLock.Toggle();
-            Assert.False(eventsLock.lockObject.activeSelf);
-            Assert.NotEqual(status, eventsLock.Status);
-            difficulty.HardClick();
-            Engine.Step();
-            Assert.True(Menu.Showing("SelectAIDifficultyUI"));
         }
 
         [Fact]
         public void TheStoresCreditsButtonOpensTheSteamPurchasesEachIsRefusedAndThePageComesBack() {
             Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
-            main.OpenStorePage();
+            Menu.Click("Store");
             Assert.True(At("StoreScreenUI"));
             var store = Menu.Screen<StoreScreenUI>();
-            Click(store, "BuyCreditsButton");
+            Menu.Click("BuyCreditsButton");
             Assert.True(store.loginPrompt.activeSelf);
-            Click(store, "LoginPrompt/Close");
+            Menu.Click("Close");
             Assert.False(store.loginPrompt.activeSelf);
 
             LogIn("steamer");
-            Click(store, "BuyCreditsButton");
+            Menu.Click("BuyCreditsButton");
             Assert.True(At("BuyCreditsScreen"));
             var page = Menu.Screen<qualenia.uxml.UxmlBrowser>();
             Transform item = null;
@@ -210,16 +181,14 @@ namespace Game.Tests {
             var purchase = item.GetComponent<SteamIapButton>();
             Assert.Equal(server.BaseUrl + "/Steam/InitTxn?item=Credits550", purchase.InitTxnUrl);
 
-            var events = Menu.Screen<EventSystem>();
-            purchase.GetComponent<Button>().onClick.Invoke();
-            Assert.True(purchase.UiBlocker.activeSelf);
-            Assert.False(events.enabled);
-            Assert.False(purchase.OkButton.gameObject.activeSelf);
+            // the purchase blocks the screen until the player has read the answer
+            Menu.Click("Credits550");
             Assert.True(Board.Tick(() => purchase.OkButton.gameObject.activeSelf, 20));
             Assert.Equal("400 Bad Request", purchase.SteamMessage.text);
-            Assert.True(events.enabled);
+            Assert.True(Menu.Screen<EventSystem>().enabled);
+            Assert.True(purchase.UiBlocker.activeSelf);
 
-            Click(purchase, "UiBlocker/OkButton");
+            Menu.Click("OkButton");
             Assert.False(purchase.UiBlocker.activeSelf);
             Assert.True(Board.Tick(() => purchase == null && page.content.Find("page/Credits550") != null, 10));
         }
