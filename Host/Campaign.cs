@@ -29,5 +29,14 @@ namespace Host {
                 return button;
             });
         }
+
+        // an IMGUI button: a click sends the message to the target
+        public static GuiButton ImguiButton(GameObject parent, string name, string text, GameObject target, string message) {
+            var button = MainMenu.Child(parent, name).AddComponent<GuiButton>();
+            button.text = text;
+            button.target = target;
+            button.targetMessage = message;
+            return button;
+        }
     }
 }

@@ -94,7 +94,7 @@ namespace Host {
             root.AddComponent<QualeniaAnimController>();
             root.AddComponent<AiGameController>();
             root.AddComponent<PassAndPlayGameController>();
-            root.AddComponent<BattleboardUIController>();
+            var panels = root.AddComponent<BattleboardUIController>().panels = Child(root, "Panels").AddComponent<BattleboardPanels>();
             root.AddComponent<SoundEffectsController>();
             var actions = root.AddComponent<AppUiCardActions>();
 
@@ -123,8 +123,8 @@ namespace Host {
             zoomer.gridScroller = Child(zoomer.gameObject, "Grid").AddComponent<QualeniaBaseScroller>();
             zoomer.clonePrefab = ui.cardPrefab;
             Button(zoomer.gameObject, "Close", zoomer.CloseClick);
-            ui.wonScreen = Child(root, "WonScreen", false);
-            ui.lostScreen = Child(root, "LostScreen", false);
+            ui.wonScreen = EndScreen(root, "WonScreen");
+            ui.lostScreen = EndScreen(root, "LostScreen");
             ui.achievementButton = Child(root, "AchievementButton", false);
 
             // the stars of a campaign mission won: a star and a dimmed star with the challenge's text, each
@@ -143,6 +143,7 @@ namespace Host {
                 achievements.text[i] = Child(achievements.panel, "Text" + i).AddComponent<Text>();
                 achievements.sounds[i] = achievements.stars[i].AddComponent<AudioSource>();
             }
+            Button(achievements.panel, "Ok", achievements.Done);
 
             var viewOnly = Child(root, "ZoomCardViewOnly", false).AddComponent<ZoomCardViewOnly>();
             viewOnly.cardImage = Child(viewOnly.gameObject, "CardImage").AddComponent<MeshRenderer>();
@@ -276,15 +277,55 @@ namespace Host {
             State<ClickHandler>(lesson, "Zoom", tutorial.ZoomCard);
             State<ClickHandler>(lesson, "DragToPlayOverride", tutorial.PlayCardTargetOverride);
 
-            AddOnline(root, ui, network);
+            var online = Object.FindObjectOfType<OnlineInfoManager>();
+            var settings = online == null ? null : online.settings;
+            panels.gameMenu = AddMenu(root, ui, settings);
+            AddOnline(root, ui, network, settings);
+        }
+
+        // the end of a game won or lost: its OK goes back to the main menu
+        static GameObject EndScreen(GameObject root, string name) {
+            var screen = Child(root, name, false).AddComponent<EndGameScreen>();
+            screen.wonCard = Child(screen.gameObject, "WonCard").AddComponent<GuiImage>();
+            screen.rewardsLabel = Child(screen.gameObject, "Rewards").AddComponent<GuiLabel>();
+            Campaign.ImguiButton(screen.gameObject, "Ok", "OK", screen.gameObject, "Ok");
+            return screen.gameObject;
+        }
+
+        // The in-game menu, opened by its button on the board: the battle's turn and objective, the expansions
+        // in play, the opponent of an online game; the log, leaving the game, conceding it where the mode
+        // allows, closing the menu. The log shows what the game has said, until it is closed.
+        static GameMenuUI AddMenu(GameObject root, AppUi ui, WwwCallSettings settings) {
+            var menu = Child(root, "GameMenu").AddComponent<GameMenuUI>();
+            menu.Ui = ui;
+            menu.ui = Child(menu.gameObject, "Menu", false);
+            menu.TurnLabel = Label(menu.ui, "Turn");
+            menu.MainLabel = Label(menu.ui, "Main");
+            menu.OnlineLabel = Label(menu.ui, "Online");
+            menu.getProfileCall = Call(menu.gameObject, "/game/profile", settings);
+            // the expansions in play, only shown: a locked one opens no store from the board, its screen helper is off
+            menu.ui.AddComponent<ScreenHelper>().enabled = false;
+            menu.expansions = Expansions(menu.ui, string.Empty);
+            menu.expansions.displayOnly = true;
+            menu.LogButton = Button(menu.ui, "Log", menu.ShowGameLog).gameObject;
+            menu.LeaveButton = Button(menu.ui, "Leave", menu.LeaveGame).gameObject;
+            menu.ConcedeButton = Button(menu.ui, "Concede", () => {
+                menu.CloseMenu();
+                ui.gameController.ExecuteMove(new ConcedeMove(ui.LocalPlayer.PlayerId));
+            }).gameObject;
+            Button(menu.ui, "Close", menu.CloseMenu);
+            Button(root, "MenuButton", menu.ShowMenu);
+
+            var log = menu.LogScript = Child(root, "GameLog", false).AddComponent<GameLogScript>();
+            log.logText = Label(log.gameObject, "Text");
+            Button(log.gameObject, "Close", () => log.gameObject.SetActive(false));
+            return menu;
         }
 
         // An online game: the controller that sends the local player's moves, and the network board with its
         // channel to the server (the poller, the sender and the game's websocket), the clocks of a realtime game,
         // the Next Game and Leave buttons, and the handler that takes the notifications about this game.
-        static void AddOnline(GameObject root, AppUi ui, NetworkWaitInputMode waitMode) {
-            var online = Object.FindObjectOfType<OnlineInfoManager>();
-            var settings = online == null ? null : online.settings;
+        static void AddOnline(GameObject root, AppUi ui, NetworkWaitInputMode waitMode, WwwCallSettings settings) {
             root.AddComponent<NetworkGameController>().networkWaitMode = waitMode;
 
             var board = Child(root, "NetworkBattleBoard").AddComponent<NetworkBattleBoard>();

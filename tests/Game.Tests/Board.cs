@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
@@ -88,6 +89,32 @@ namespace Game.Tests {
             trigger.OnPointerDown(e);
             trigger.OnPointerUp(e);
             Settle();
+        }
+
+        // the exceptions the game logs while the action runs
+        public static List<string> ExceptionsIn(Action action) {
+            var exceptions = new List<string>();
+            Application.LogCallback onLog = (message, trace, type) => {
+                if (type == LogType.Exception) {
+                    exceptions.Add(message);
+                }
+            };
+            Application.logMessageReceived += onLog;
+            try {
+                action();
+            } finally {
+                Application.logMessageReceived -= onLog;
+            }
+            return exceptions;
+        }
+
+        // a click on a shown IMGUI button, delivered as the stand-in delivers one: the button sends its message to its target
+        public static void Click(GuiButton button) {
+            if (!button.isActiveAndEnabled) {
+                throw new InvalidOperationException(button + " is not shown");
+            }
+            GUI.QueueClick(button.text);
+            button.CheckClick();
         }
 
         // the shown button at that path under the board, or the shown button with that text

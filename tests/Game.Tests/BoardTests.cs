@@ -28,8 +28,13 @@ namespace Game.Tests {
             }, 300));
 
             Assert.True(Board.Ui.game.IsEnded);
-            Assert.Equal(Board.Ui.game.Winner == Board.Ui.LocalPlayer, Board.Ui.wonScreen.activeSelf);
+            var won = Board.Ui.game.Winner == Board.Ui.LocalPlayer;
+            Assert.Equal(won, Board.Ui.wonScreen.activeSelf);
             Assert.False(SaveGameManager.VsAi.Exists);
+
+            // the end screen's OK goes back to the main menu
+            Board.Click(Board.Ui.transform.Find((won ? "WonScreen" : "LostScreen") + "/Ok").GetComponent<GuiButton>());
+            Assert.True(Menu.To("MainMenu"));
         }
 
         [Fact]
@@ -53,25 +58,53 @@ namespace Game.Tests {
             Assert.True(Board.CardsInTheirScrollers());
         }
 
+        // Escape and the controller's Cancel: nothing on the board takes them
+        static void EscapeAndCancel() {
+            var controller = Rewired.ReInput.players.GetPlayer(0);
+            Input.Press(KeyCode.Escape);
+            controller.Press("Cancel");
+            Engine.Step();
+            Input.Release(KeyCode.Escape);
+            controller.Release("Cancel");
+            Engine.Step();
+        }
+
         [Fact]
-        public void TheGameMenuShowsTheBattleAndItsLogAndLeavesForTheMainMenu() {
+        public void TheGameMenuShowsTheBattleAndItsLogConcedesAndLeavesForTheMainMenu() {
             Board.Start(() => AppUi.StartNewVsAi(HardAi, new SelectedExpansions()));
             Assert.True(Board.Tick(() => Board.HumanToMove));
             Board.HumanMove();
             var menu = GameMenuUI.Find();
-            menu.ShowMenu();
+            Assert.False(menu.ui.activeSelf);
+            Assert.Empty(Board.ExceptionsIn(EscapeAndCancel));
+
+            Board.Press("MenuButton");
             Assert.True(menu.ui.activeSelf);
             var battle = Board.Ui.mEventHandler.GetBattleInfo(Board.Ui);
             Assert.Equal(battle.MainLabel, menu.MainLabel.text);
+            Assert.Equal(battle.TurnLabel, menu.TurnLabel.text);
             Assert.False(menu.OnlineLabel.gameObject.activeSelf);
+            Assert.Empty(Board.ExceptionsIn(EscapeAndCancel));
+            Assert.True(menu.ui.activeSelf);
+            Assert.Equal("gameboard2", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
-            menu.ShowGameLog();
+            Board.Press("GameMenu/Menu/Log");
             Assert.False(menu.ui.activeSelf);
             Assert.True(menu.LogScript.gameObject.activeSelf);
-            Assert.NotEmpty(menu.LogScript.logText.text);
+            Assert.Contains(Board.Ui.LocalPlayer.name, menu.LogScript.logText.text);
+            Board.Press("GameLog/Close");
+            Assert.False(menu.LogScript.gameObject.activeSelf);
 
-            menu.LeaveGame();
-            Assert.True(Board.Tick(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainMenu"));
+            // conceding loses the game
+            Board.Press("MenuButton");
+            Board.Press("GameMenu/Menu/Concede");
+            Assert.False(menu.ui.activeSelf);
+            Assert.Same(Board.Ui.RemotePlayer, Board.Ui.game.Winner);
+            Assert.True(Board.Tick(() => Board.Ui.lostScreen.activeSelf));
+
+            Board.Press("MenuButton");
+            Board.Press("GameMenu/Menu/Leave");
+            Assert.True(Menu.To("MainMenu"));
         }
 
         [Fact]

@@ -9,27 +9,6 @@ namespace Game.Tests {
         const string Message = "InputModes/TutorialMessage/Popup/";
         const string Lesson = "InputModes/TutorialInputMode/";
 
-        // BattleboardTutorialHandler's start, without its call on the in-game menu (GameMenuUI is not in the build)
-        class TutorialStart : BattleBoardEventHandler {
-            readonly GameState mGame = new GameState();
-            readonly TutorialScript mScript;
-
-            public TutorialStart(string level) {
-                GameStateInitializer.StartSinglePlayerLevel(mGame, "tutorial/level_" + level, new SinglePlayerNewGameInfo(), 0, string.Empty);
-                mScript = TutorialScript.Parse(Resources.Load<TextAsset>("tutorial/" + level).text);
-            }
-
-            public override void StartGame(AppUi ui) {
-                ui.SetupGame(mGame, mGame.HumanPlayer, 0);
-                var tgc = Object.FindObjectOfType<TutorialGameController>();
-                tgc.Setup(mGame, ui);
-                tgc.tutorialScript = mScript;
-                ui.gameController = tgc;
-                ui.ResetUi(true);
-                ui.gameController.StartGame();
-            }
-        }
-
         static TutorialGameController Tutorial { get { return Object.FindObjectOfType<TutorialGameController>(); } }
 
         static GameObject Find(string path) {
@@ -56,9 +35,16 @@ namespace Game.Tests {
         public void TheTutorialPlaysItsScriptToTheEndOnThePlayersMoves() {
             Board.Start(() => {
                 Engine.RegisterScene("MainMenu", () => new GameObject("MainMenu"));
-                AppUi.SetStartup(new TutorialStart("1"));
+                AppUi.StartTutorial("1");
             });
             var human = Board.Ui.LocalPlayer;
+
+            // the tutorial's menu only leaves
+            Board.Press("MenuButton");
+            Assert.NotNull(Board.Button("GameMenu/Menu/Leave"));
+            Assert.Null(Board.Button("GameMenu/Menu/Log"));
+            Assert.Null(Board.Button("GameMenu/Menu/Concede"));
+            Board.Press("GameMenu/Menu/Close");
 
             Read("Welcome, Commander. This training battle teaches you how to fight.");
             Assert.True(Find("Tutorial/HandHighlight").activeSelf);
