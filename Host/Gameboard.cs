@@ -93,7 +93,9 @@ namespace Host {
             var ui = root.AddComponent<AppUi>();
             root.AddComponent<QualeniaAnimController>();
             root.AddComponent<AiGameController>();
-            root.AddComponent<PassAndPlayGameController>();
+            // pass and play: after the board turns to the next player, the controller takes that player's input
+            var passPlay = root.AddComponent<PassAndPlayGameController>();
+            passPlay.PostEndTurnEvents.AddListener(passPlay.HandleInputMode);
             var panels = root.AddComponent<BattleboardUIController>().panels = Child(root, "Panels").AddComponent<BattleboardPanels>();
             root.AddComponent<SoundEffectsController>();
             var actions = root.AddComponent<AppUiCardActions>();

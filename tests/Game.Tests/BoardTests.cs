@@ -118,21 +118,27 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void PassAndPlayHandsTheBoardToTheOtherPlayerAtTheEndOfATurn() {
+        public void PassAndPlayHandsTheBoardToTheOtherPlayerWhoPlaysHisTurn() {
             Board.Start(() => AppUi.SetStartup(new BattleboardPassAndPlayHandler("Ann", "Bob", new SelectedExpansions(), SaveGameManager.PassPlay)));
             Assert.True(Board.Tick(() => !Board.Ui.IsAnimating));
             var ann = Board.Ui.LocalPlayer;
-            var handedOver = 0;
-            Board.Ui.GetComponent<PassAndPlayGameController>().PostEndTurnEvents.AddListener(() => handedOver++);
 
-            Board.Ui.gameController.ExecuteMove(new PlayAll2Move(ann.hand.ToArray()));
-            Board.Ui.EndTurn();
-            Assert.True(Board.Tick(() => !Board.Ui.IsAnimating));
-
-            Assert.Equal(1, handedOver);
-            Assert.NotSame(ann, Board.Ui.LocalPlayer);
-            Assert.Same(Board.Ui.game.CurrentPlayer, Board.Ui.LocalPlayer);
+            Board.Press("PlayAll");
+            Board.Press("EndTurn");
+            var bob = Board.Ui.LocalPlayer;
+            Assert.NotSame(ann, bob);
+            Assert.Same(Board.Ui.game.CurrentPlayer, bob);
             Assert.Same(ann, Board.Ui.RemotePlayer);
+            Assert.True(Board.CardsInTheirScrollers());
+
+            // the next player plays his turn by the board's buttons, and hands it back
+            Assert.NotNull(Board.Button("PlayAll"));
+            Board.Press("PlayAll");
+            Assert.Empty(bob.hand);
+            Board.Press("EndTurn");
+            Assert.Same(ann, Board.Ui.LocalPlayer);
+            Assert.Same(ann, Board.Ui.game.CurrentPlayer);
+            Assert.NotNull(Board.Button("PlayAll"));
             Assert.True(Board.CardsInTheirScrollers());
             var state = Board.Ui.game.Serialize();
 
