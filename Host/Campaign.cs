@@ -5,23 +5,41 @@ using UnityEngine.UI;
 namespace Host {
     public static class Campaign {
         public static void AddScreens(GameObject parent) {
+            // a row for each chapter of the page, the pages before and after, Back
             var chapters = MainMenu.Screen<SelectChapterScreenUI>(parent, "SelectCampaignChapterMenuUI");
             chapters.rows = new ChapterManager[4];
             for (var i = 0; i < chapters.rows.Length; i++) {
-                chapters.rows[i] = MainMenu.Child(chapters.gameObject, "Chapter" + i).AddComponent<ChapterManager>();
+                var row = chapters.rows[i] = MainMenu.Child(chapters.gameObject, "Chapter" + i).AddComponent<ChapterManager>();
+                row.gameObject.AddComponent<Button>().onClick.AddListener(row.OnClick);
             }
+            chapters.prevBtn = MainMenu.Button(chapters.gameObject, "Prev", chapters.ScrollPrev).gameObject;
+            chapters.nextBtn = MainMenu.Button(chapters.gameObject, "Next", chapters.ScrollNext).gameObject;
+            MainMenu.Button(chapters.gameObject, "Back", chapters.GoBack);
 
+            // the briefing: a button for each mission of the chapter, the difficulty, accept, Back
             var briefing = MainMenu.Screen<MissionIntroScreen2>(parent, "MissionIntroScreenUI");
+            var go = briefing.gameObject;
             briefing.buttonInfo = new[] { new MissionButtonInfo { buttonName = "mission" }, new MissionButtonInfo { buttonName = "boss" } };
             briefing.pages = new GuiElement[5];
             for (var i = 0; i < briefing.pages.Length; i++) {
-                briefing.pages[i] = MainMenu.Child(briefing.gameObject, "Page" + i).AddComponent<GuiElement>();
+                briefing.pages[i] = MainMenu.Child(go, "Page" + i).AddComponent<GuiElement>();
             }
-            briefing.playerScreen = MainMenu.Child(briefing.gameObject, "Player").AddComponent<MissionIntroPlayerScreen>();
-            briefing.aiScreen = MainMenu.Child(briefing.gameObject, "Ai").AddComponent<MissionIntroPlayerScreen>();
+            briefing.playerScreen = MainMenu.Child(go, "Player").AddComponent<MissionIntroPlayerScreen>();
+            briefing.aiScreen = MainMenu.Child(go, "Ai").AddComponent<MissionIntroPlayerScreen>();
+            briefing.missionButtonRow = MainMenu.Child(go, "Missions").AddComponent<GuiElement>();
+            briefing.normalModeText = "Normal";
+            briefing.hardModeText = "Hard";
+            briefing.difficultyButton = ImguiButton(go, "Difficulty", briefing.normalModeText, go, "ToggleDifficulty");
+            briefing.acceptButton = ImguiButton(go, "Accept", "Accept", go, "AcceptMission");
+            ImguiButton(go, "Back", "Back", go, "GoBack");
+            // a mission's button: its stars won, lit or dimmed; its image is tinted while it is the one selected
             briefing.missionButtonPrefab = Engine.Prefab(() => {
                 var button = new GameObject("MissionButton");
+                button.AddComponent<GuiImage>();
+                button.AddComponent<GuiButton>();
                 var script = button.AddComponent<MissionButtonScript>();
+                script.activeStar = new Sprite { name = "ActiveStar" };
+                script.disabledStar = new Sprite { name = "DisabledStar" };
                 script.stars = new Image[3];
                 for (var i = 0; i < script.stars.Length; i++) {
                     script.stars[i] = MainMenu.Child(button, "Star" + i).AddComponent<Image>();

@@ -1,5 +1,7 @@
 using System.Linq;
+using System.Xml;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests {
@@ -8,8 +10,40 @@ namespace Game.Tests {
             return new ChapterInfo(Resources.Load<TextAsset>("chapters/" + name).text);
         }
 
+        static string Header(string level) {
+            var doc = new XmlDocument();
+            doc.LoadXml(AppUtils.LoadTextResource(level, "xml"));
+            return doc.SelectSingleNode("level/cutscene/@header").Value;
+        }
+
+        static void Press(Component screen, string path) {
+            screen.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+        }
+
+        // the chapter list, from the main menu
+        static SelectChapterScreenUI Chapters() {
+            Menu.Screen<MainMenuScreen>().StartCampaign();
+            Assert.True(Menu.To("SelectCampaignChapterMenuUI"));
+            return Menu.Screen<SelectChapterScreenUI>();
+        }
+
+        // the briefing of the chapter in that row of the list
+        static MissionIntroScreen2 Briefing(int row) {
+            Press(Chapters(), "Chapter" + row);
+            Assert.True(Menu.To("MissionIntroScreenUI"));
+            return Menu.Screen<MissionIntroScreen2>();
+        }
+
+        static GameObject MissionButton(MissionIntroScreen2 briefing, int idx) {
+            return briefing.missionButtonRow.transform.GetChild(idx).gameObject;
+        }
+
+        static void Select(MissionIntroScreen2 briefing, int idx) {
+            Board.Click(MissionButton(briefing, idx).GetComponent<GuiButton>());
+        }
+
         [Fact]
-        public void AMissionWonRecordsItsStarsCompletesTheLevelAndOpensTheNext() {
+        public void AMissionPickedByItsButtonAndWonRecordsItsStarsShownOnItsButtonAndOpensTheNext() {
             var chapter = Chapter("chapterone");
             var mission = chapter.NormalLevels[0];
             var next = chapter.NormalLevels[1];
@@ -17,8 +51,20 @@ namespace Game.Tests {
             Assert.Equal(mission.level, next.prereq);
             Assert.False(LevelManager.IsLevelComplete(next.prereq));
 
-            Board.Start(() => AppUi.StartNewSinglePlayerLevel(mission.level, chapter.title));
+            Menu.StartFresh();
+            var briefing = Briefing(0);
+            Assert.Equal(chapter.title, briefing.chatperTitleLabel.text);
+            Assert.Equal(chapter.NormalLevels.Count, briefing.missionButtonRow.transform.childCount);
+            Assert.Empty(Board.ExceptionsIn(() => Select(briefing, 1)));
+            Assert.Equal(Header(next.level), briefing.headerLabel.text);
+            Assert.False(briefing.acceptButton.enabled);
+            Select(briefing, 0);
+            Assert.Equal(Header(mission.level), briefing.headerLabel.text);
+            Board.Click(briefing.acceptButton);
+            Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null));
+            Assert.Equal(mission.level, Board.Ui.game.LevelStr);
             Assert.True(SaveGameManager.Campaign.Exists);
+
             var panel = Object.FindObjectOfType<AchievementPanel>();
             Assert.True(Board.Tick(() => {
                 if (Board.HumanToMove) {
@@ -40,13 +86,34 @@ namespace Game.Tests {
             Assert.Equal(shown, panel.nostars.Select(s => !s.activeSelf));
             Assert.Equal("Win the mission", panel.text[0].text);
 
-            // the mission list shows the stars kept for the level
-            var button = new GameObject("MissionButton").AddComponent<MissionButtonScript>();
-            button.activeStar = new Sprite();
-            button.disabledStar = new Sprite();
-            button.stars = Enumerable.Range(0, 3).Select(i => new GameObject("Star" + i).AddComponent<UnityEngine.UI.Image>()).ToArray();
-            button.SetStars(stars);
-            Assert.Equal(shown, button.stars.Select(s => s.sprite == button.activeStar));
+            // the panel's OK leaves the board; the mission list shows the stars won, and the next mission opens
+            Board.Press("AchievementPanel/Panel/Ok");
+            Assert.True(Menu.To("MainMenu"));
+            briefing = Briefing(0);
+            var won = MissionButton(briefing, 0).GetComponent<MissionButtonScript>();
+            Assert.Equal(shown, won.stars.Select(s => s.sprite == won.activeStar));
+            var unplayed = MissionButton(briefing, 1).GetComponent<MissionButtonScript>();
+            Assert.All(unplayed.stars, s => Assert.Same(unplayed.disabledStar, s.sprite));
+            Assert.NotSame(won.stars[0].sprite, unplayed.stars[0].sprite);
+            Select(briefing, 1);
+            Assert.True(briefing.acceptButton.enabled);
+            Board.Click(briefing.acceptButton);
+            Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null && AppUi.Instance.game.LevelStr == next.level));
+        }
+
+        [Fact]
+        public void TheChapterListPagesAndGoesBack() {
+            Menu.StartFresh();
+            var chapters = Chapters();
+            Assert.Equal("Chapter One:\nFirst Command", chapters.rows[0].label.text);
+            Assert.False(chapters.prevBtn.activeSelf);
+            Press(chapters, "Next");
+            Assert.Equal("Chapter Five:\nSupernova", chapters.rows[0].label.text);
+            Assert.True(chapters.prevBtn.activeSelf);
+            Press(chapters, "Prev");
+            Assert.Equal("Chapter One:\nFirst Command", chapters.rows[0].label.text);
+            Press(chapters, "Back");
+            Assert.True(Menu.To("MainMenu"));
         }
 
         [Fact]

@@ -485,6 +485,10 @@ public class MissionIntroScreen2 : StartMenuScreen
             }
 
             var b = GetBtnInfo(mLevels[i].buttonName);
+            var button = missionButton.GetComponent<GuiButton>();
+            button.target = gameObject;
+            button.targetMessage = "SelectMissionLevel";
+            button.targetParam = i.ToString();
         }
 
         if (selectHighest)
