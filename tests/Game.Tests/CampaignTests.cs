@@ -102,7 +102,7 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void TheChapterListPagesAndGoesBack() {
+        public void TheChapterListPagesGoesBackAndSendsALockedChapterToItsPackagesBuyScreen() {
             Menu.StartFresh();
             var chapters = Chapters();
             Assert.Equal("Chapter One:\nFirst Command", chapters.rows[0].label.text);
@@ -114,6 +114,36 @@ namespace Game.Tests {
             Assert.Equal("Chapter One:\nFirst Command", chapters.rows[0].label.text);
             Press(chapters, "Back");
             Assert.True(Menu.To("MainMenu"));
+
+            // Chapter Two is the main package's
+            chapters = Chapters();
+            Assert.True(chapters.rows[1].lockObject.activeSelf);
+            Press(chapters, "Chapter1");
+            Assert.True(Menu.To("BuyMainPackageScreen"));
+        }
+
+        [Fact]
+        public void HardModeToggledWithTheLastNormalMissionSelectedShowsAHardMission() {
+            var chapter = Chapter("chapterone");
+            Menu.StartFresh();
+            Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
+            var briefing = Briefing(0);
+            Assert.Equal("Normal", briefing.difficultyButton.text);
+            Select(briefing, chapter.NormalLevels.Count - 1);
+            Assert.Equal(Header(chapter.NormalLevels.Last().level), briefing.headerLabel.text);
+
+            Board.Click(briefing.difficultyButton);
+            Assert.Equal("Hard", briefing.difficultyButton.text);
+            Assert.Equal(Header(chapter.HardLevels[0].level), briefing.headerLabel.text);
+            Engine.Step();
+            Assert.Equal(chapter.HardLevels.Count, briefing.missionButtonRow.transform.childCount);
+            Select(briefing, chapter.HardLevels.Count - 1);
+            Assert.Equal(Header(chapter.HardLevels.Last().level), briefing.headerLabel.text);
+
+            Board.Click(briefing.difficultyButton);
+            Assert.Equal("Normal", briefing.difficultyButton.text);
+            Engine.Step();
+            Assert.Equal(chapter.NormalLevels.Count, briefing.missionButtonRow.transform.childCount);
         }
 
         [Fact]

@@ -123,7 +123,7 @@ public class MissionIntroScreen2 : StartMenuScreen
 
     private void ToggleDifficulty()
     {
-        SetHardMode(!mHardMode.Value, false);
+        SetHardMode(!mHardMode.Value, true);
     }
 
     // ================================================================================================

@@ -96,7 +96,7 @@ public class SelectChapterScreenUI : ScreenHelper
         {
             StoreScreenUI.prevScreen = "chapterSelect";
             StoreScreenUI.RecordPrevScreen(chapter.package, false);
-            if (chapter.package == PackageNames.None)
+            if (chapter.package == PackageNames.MainPackage)
             {
                 LoadMenu("BuyMainPackageScreen");
             }
