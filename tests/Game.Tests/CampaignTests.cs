@@ -22,7 +22,7 @@ namespace Game.Tests {
 
         // the chapter list, from the main menu
         static SelectChapterScreenUI Chapters() {
-            Menu.Screen<MainMenuScreen>().StartCampaign();
+            Menu.Click("Campaign");
             Assert.True(Menu.To("SelectCampaignChapterMenuUI"));
             return Menu.Screen<SelectChapterScreenUI>();
         }
