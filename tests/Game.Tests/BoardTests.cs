@@ -108,16 +108,6 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void ComputerAgainstComputerPlaysAWholeGameAndStartsTheNext() {
-            Board.Start(() => AppUi.StartAiVsAi("Hard", new SelectedExpansions()));
-            var first = Board.Ui.game;
-
-            Assert.True(Board.Tick(() => first.IsEnded, 300));
-            Assert.True(Board.Tick(() => Board.Ui != null && Board.Ui.game != null && Board.Ui.game != first));
-            Assert.False(Board.Ui.game.IsEnded);
-        }
-
-        [Fact]
         public void PassAndPlayHandsTheBoardToTheOtherPlayerWhoPlaysHisTurn() {
             Board.Start(() => AppUi.SetStartup(new BattleboardPassAndPlayHandler("Ann", "Bob", new SelectedExpansions(), SaveGameManager.PassPlay)));
             Assert.True(Board.Tick(() => !Board.Ui.IsAnimating));

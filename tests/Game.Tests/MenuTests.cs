@@ -150,11 +150,9 @@ namespace Game.Tests {
             Menu.Start();
             Menu.Click("Campaign");
             Assert.True(Menu.To("SelectCampaignChapterMenuUI"));
-            var chapters = Menu.Screen<SelectChapterScreenUI>();
-            Assert.True(chapters.rows[0].gameObject.activeSelf);
-            chapters.rows[0].OnClick();
+            Menu.Click("Chapter0");
             Assert.True(Menu.To("MissionIntroScreenUI"));
-            Menu.Screen<MissionIntroScreen2>().SendMessage("AcceptMission");
+            Board.Click(Menu.Screen<MissionIntroScreen2>().acceptButton);
             Assert.True(OnTheBoard);
             Assert.IsType<BattleboardCampaignHandler>(Board.Ui.mEventHandler);
         }
