@@ -278,8 +278,8 @@ namespace UnityEngine {
         internal static void DestroyNow(Object obj) {
             var go = obj as GameObject;
             if (go != null) {
-                if (go.transform.parent != null) { go.transform.parent.children.Remove(go.transform); }
                 DestroyTree(go);
+                if (go.transform.parent != null) { go.transform.parent.children.RemoveAll(t => ReferenceEquals(t, go.transform)); }
                 return;
             }
             var c = obj as Component;
