@@ -118,7 +118,17 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void RestoringPurchasesWithNothingOnRecordOwnsNothing() {
+        public void RestoringPurchasesAsksToLogInFirstAndWithNothingOnRecordOwnsNothing() {
+            Menu.Click("Store");
+            Assert.True(At("StoreScreenUI"));
+            Menu.Click("RestoreButton");
+            var box = Menu.Screen<MsgBoxScript>();
+            Assert.StartsWith("To restore purchases", box.label.text);
+            Click("OK");
+            Assert.Null(Menu.Screen<MsgBoxScript>());
+            Menu.Click("BackButton");
+            Assert.True(At("MainMenu"));
+
             LogIn("restorer");
             Menu.Click("Store");
             Assert.True(At("StoreScreenUI"));
