@@ -29,9 +29,9 @@ namespace Host {
             briefing.missionButtonRow = MainMenu.Child(go, "Missions").AddComponent<GuiElement>();
             briefing.normalModeText = "Normal";
             briefing.hardModeText = "Hard";
-            briefing.difficultyButton = ImguiButton(go, "Difficulty", briefing.normalModeText, go, "ToggleDifficulty");
-            briefing.acceptButton = ImguiButton(go, "Accept", "Accept", go, "AcceptMission");
-            ImguiButton(go, "Back", "Back", go, "GoBack");
+            briefing.difficultyButton = MainMenu.ImguiButton(go, "Difficulty", briefing.normalModeText, go, "ToggleDifficulty");
+            briefing.acceptButton = MainMenu.ImguiButton(go, "Accept", "Accept", go, "AcceptMission");
+            MainMenu.ImguiButton(go, "Back", "Back", go, "GoBack");
             // a mission's button: its stars won, lit or dimmed; its image is tinted while it is the one selected
             briefing.missionButtonPrefab = Engine.Prefab(() => {
                 var button = new GameObject("MissionButton");
@@ -46,15 +46,6 @@ namespace Host {
                 }
                 return button;
             });
-        }
-
-        // an IMGUI button: a click sends the message to the target
-        public static GuiButton ImguiButton(GameObject parent, string name, string text, GameObject target, string message) {
-            var button = MainMenu.Child(parent, name).AddComponent<GuiButton>();
-            button.text = text;
-            button.target = target;
-            button.targetMessage = message;
-            return button;
         }
     }
 }

@@ -290,7 +290,7 @@ namespace Host {
             var screen = Child(root, name, false).AddComponent<EndGameScreen>();
             screen.wonCard = Child(screen.gameObject, "WonCard").AddComponent<GuiImage>();
             screen.rewardsLabel = Child(screen.gameObject, "Rewards").AddComponent<GuiLabel>();
-            Campaign.ImguiButton(screen.gameObject, "Ok", "OK", screen.gameObject, "Ok");
+            ImguiButton(screen.gameObject, "Ok", "OK", screen.gameObject, "Ok");
             return screen.gameObject;
         }
 

@@ -20,10 +20,7 @@ namespace Host {
                 var box = new GameObject("MsgBox");
                 var script = box.AddComponent<MsgBoxScript>();
                 script.label = Child(box, "Label").AddComponent<GuiLabel>();
-                var ok = Child(box, "Ok").AddComponent<GuiButton>();
-                ok.text = "OK";
-                ok.target = box;
-                ok.targetMessage = "Close";
+                ImguiButton(box, "Ok", "OK", box, "Close");
                 return box;
             });
             Engine.RegisterPrefab("prefabs/LegacyGuiDisableButon", () => new GameObject("LegacyGuiDisableButon"));
@@ -81,6 +78,15 @@ namespace Host {
         public static Button Button(GameObject parent, string name, UnityAction onClick, bool active = true) {
             var button = Child(parent, name, active).AddComponent<Button>();
             button.onClick.AddListener(onClick);
+            return button;
+        }
+
+        // an IMGUI button: a click sends the message to the target
+        public static GuiButton ImguiButton(GameObject parent, string name, string text, GameObject target, string message) {
+            var button = Child(parent, name).AddComponent<GuiButton>();
+            button.text = text;
+            button.target = target;
+            button.targetMessage = message;
             return button;
         }
 

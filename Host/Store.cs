@@ -54,26 +54,15 @@ namespace Host {
                 }
             };
 
-            // the old IMGUI screen: its widgets draw with one skin
+            // the old IMGUI screen
             var main = MainMenu.Screen<BuyNowScript>(parent, "BuyMainPackageScreen");
-            main.skin = new GUISkin();
-            main.buyButton = ImguiButton(main, "BuyButton", string.Empty, "BuyNow");
-            main.statusText = Child(main.gameObject, "StatusText").AddComponent<GuiLabel>();
-            main.statusText.skin = main.skin;
-            main.restoreBtn = ImguiButton(main, "RestoreButton", "Restore Purchases", "RestorePurchases");
-            ImguiButton(main, "BackButton", "Back", "GoBack");
+            var go = main.gameObject;
+            main.buyButton = ImguiButton(go, "BuyButton", string.Empty, go, "BuyNow");
+            main.statusText = Child(go, "StatusText").AddComponent<GuiLabel>();
+            main.restoreBtn = ImguiButton(go, "RestoreButton", "Restore Purchases", go, "RestorePurchases");
+            ImguiButton(go, "BackButton", "Back", go, "GoBack");
 
             AddCredits(parent, settings);
-        }
-
-        // an IMGUI button that sends its message to the screen
-        static GuiButton ImguiButton(StartMenuScreen screen, string name, string text, string message) {
-            var button = Child(screen.gameObject, name).AddComponent<GuiButton>();
-            button.skin = screen.skin;
-            button.text = text;
-            button.target = screen.gameObject;
-            button.targetMessage = message;
-            return button;
         }
 
         // The page of Steam purchases that the store's credits button opens: the server writes it, each purchase
