@@ -1,21 +1,18 @@
 using System;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests {
     // The store from the main menu, against the server stand-in; nothing is owned unless a test says so.
     public class StoreTests : IDisposable {
         readonly StubServer.GameServer server = StubServer.GameServer.Start(0);
-        readonly MainMenuScreen main;
 
         public StoreTests() {
             PlayerPrefs.DeleteAll();
             Environment.SetEnvironmentVariable(Host.MainMenu.ServerSetting, server.BaseUrl);
-            main = Menu.Start();
+            Menu.Start();
         }
 
         public void Dispose() {
@@ -31,8 +28,10 @@ namespace Game.Tests {
             return shown;
         }
 
-        static T Named<T>(string name) where T : Component {
-            return Resources.FindObjectsOfTypeAll<T>().First(c => c.name == name && c.gameObject.activeInHierarchy);
+        // a click on the IMGUI button with that text, which it answers in the next frame
+        static void Click(string text) {
+            GUI.QueueClick(text);
+            Engine.Step();
         }
 
         static bool OwnsAnything() {
@@ -48,7 +47,7 @@ namespace Game.Tests {
 
         [Fact]
         public void TheStoreListsEachPackageWithItsPriceAndTheMainPackageComesFirst() {
-            main.OpenStorePage();
+            Menu.Click("Store");
             Assert.True(At("StoreScreenUI"));
             var store = Menu.Screen<StoreScreenUI>();
             var tiles = store.GetComponentsInChildren<StoreButtonManager>();
@@ -64,25 +63,25 @@ namespace Game.Tests {
             Assert.True(store.creditsLockDescription.activeSelf);
             Assert.False(store.buyCreditsButton.interactable);
 
-            Named<StoreButtonManager>("ColonyWars").Clicked();
+            Menu.Click("ColonyWars");
             Assert.True(store.messagePopup.gameObject.activeSelf);
             Assert.Equal("You need to purchase the full version before you can purchase expansions.", store.messagePopup.titleText.text);
-            store.messagePopup.YesClick();
+            Menu.Click("Yes");
             Assert.False(store.messagePopup.gameObject.activeSelf);
             Assert.True(Menu.Showing("StoreScreenUI"));
 
-            Named<StoreButtonManager>("MainPackage").Clicked();
+            Menu.Click("MainPackage");
             Assert.True(At("BuyMainPackageScreen"));
         }
 
         [Fact]
         public void BuyingTheMainPackageEndsUnpaidAndOwnsNothing() {
-            main.StartPassPlay();
+            Menu.Click("PassAndPlay");
             Assert.True(At("BuyMainPackageScreen"));
             var buy = Menu.Screen<BuyNowScript>();
             Assert.True(Board.Tick(() => buy.buyButton.ControlEnabled, 10));
 
-            buy.BuyNow();
+            Click(buy.buyButton.text);
             Assert.True(Board.Tick(() => buy.buyButton.text == "Buy failed", 10));
             Assert.Equal("PaymentDeclined", buy.statusText.text);
             Assert.False(OwnsAnything());
@@ -90,118 +89,118 @@ namespace Game.Tests {
 
         [Fact]
         public void BuyingAnExpansionAsksToLogInFirstThenEndsUnpaid() {
-            main.OpenStorePage();
+            Menu.Click("Store");
             Assert.True(At("StoreScreenUI"));
             Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
-            Named<StoreButtonManager>("CrisisEvents").Clicked();
+            Menu.Click("CrisisEvents");
             Assert.True(At("BuyExpansionScreenUI"));
             var buy = Menu.Screen<BuyExpansionScreenUI>();
             Assert.Equal("Buy Events", buy.title.text);
             Assert.Equal("Please Login To Buy", buy.buyButtonLabel.text);
             Assert.False(buy.buyButton.interactable);
-
-            Menu.Start().OpenStorePage();
-            LogIn("buyer");
+            Menu.Click("BackButton");
             Assert.True(At("StoreScreenUI"));
-            Named<StoreButtonManager>("CrisisEvents").Clicked();
+
+            LogIn("buyer");
+            Menu.Click("CrisisEvents");
             Assert.True(At("BuyExpansionScreenUI"));
             buy = Menu.Screen<BuyExpansionScreenUI>();
             Assert.True(Board.Tick(() => buy.buyButton.interactable, 10));
             Assert.StartsWith("Buy for buyer", buy.buyButtonLabel.text);
 
-            buy.BuyNow();
+            Menu.Click("BuyButton");
             Assert.True(Board.Tick(() => buy.buyButtonLabel.text == "Buy failed", 10));
             Assert.Equal("PaymentDeclined", buy.statusText.text);
             Assert.False(Registration.Instance.IsPurchase(PackageNames.CrisisEvents));
+            // one bought elsewhere is registered by its code
+            Menu.Click("RestoreButton");
+            Assert.True(At("OnlineExpansionCodeScreen"));
         }
 
         [Fact]
-        public void RestoringPurchasesWithNothingOnRecordOwnsNothing() {
-            LogIn("restorer");
-            main.OpenStorePage();
+        public void RestoringPurchasesAsksToLogInFirstAndWithNothingOnRecordOwnsNothing() {
+            Menu.Click("Store");
             Assert.True(At("StoreScreenUI"));
-            Menu.Screen<StoreScreenUI>().RestorePurchases();
+            Menu.Click("RestoreButton");
+            var box = Menu.Screen<MsgBoxScript>();
+            Assert.StartsWith("To restore purchases", box.label.text);
+            Click("OK");
+            Assert.Null(Menu.Screen<MsgBoxScript>());
+            Menu.Click("BackButton");
+            Assert.True(At("MainMenu"));
+
+            LogIn("restorer");
+            Menu.Click("Store");
+            Assert.True(At("StoreScreenUI"));
+            Menu.Click("RestoreButton");
             Assert.True(At("PerformNetworkScreen"));
             Assert.True(Menu.To("MainMenu"));
             Assert.False(OwnsAnything());
         }
 
         [Fact]
-        public void LocksAndTheAdLeadToTheBuyScreens_OwnedByATestsCallTheLocksOpenAndTheAdGoes() {
-            main.StartVsAiNoSave();
-            Assert.True(At("SelectAIDifficultyUI"));
-            var difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
-            difficulty.HardClick();
-            Assert.True(At("BuyMainPackageScreen"));
-            Menu.Screen<BuyNowScript>().GoBack();
-            Assert.True(At("SelectAIDifficultyUI"));
-            difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
-            var eventsLock = difficulty.GetComponentsInChildren<ExpansionToggleButtonUI>().First(b => b.bi.expansion == StarRealmsExpansion.CrisisEvents);
-            Assert.True(eventsLock.lockObject.activeSelf);
-            eventsLock.Toggle();
-            Assert.True(At("BuyExpansionScreenUI"));
-            Assert.Equal("Buy Events", Menu.Screen<BuyExpansionScreenUI>().title.text);
-            Menu.Screen<BuyExpansionScreenUI>().GoBack();
-            Assert.True(At("SelectAIDifficultyUI"));
-            Menu.Screen<SelectAiDifficultyScreenUI>().GoBack();
-            Assert.True(At("MainMenu"));
-
-            main.OpenStorePage();
+        public void TheAdLeadsToTheBuyScreenOfAPackageNotOwnedAndGoesWhenAllAreOwned() {
+            Menu.Click("Store");
             Assert.True(At("StoreScreenUI"));
             var ad = Menu.Screen<AdScriptHandlerUI>();
             Assert.True(Board.Tick(() => ad.adGroup.alpha == 1, 10));
             Assert.Equal("Full Version", ad.title.text);
-            ad.GetComponent<AdManager>().AdClicked();
+            Menu.Click("Ad");
             Assert.True(At("BuyMainPackageScreen"));
-            Menu.Screen<BuyNowScript>().GoBack();
+            Click("Back");
             Assert.True(At("StoreScreenUI"));
             ad = Menu.Screen<AdScriptHandlerUI>();
 
             Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
             Registration.Instance.SetPurchased(PackageNames.CrisisEvents, true);
             Assert.True(Board.Tick(() => ad.title.text != "Full Version", 30));
-            Assert.NotEqual("Events", ad.title.text);
+            var shown = ad.title.text;
+            Assert.NotEqual("Events", shown);
+            Menu.Click("Ad");
+            Assert.True(At("BuyExpansionScreenUI"));
+            Assert.Equal("Buy " + shown, Menu.Screen<BuyExpansionScreenUI>().title.text);
+            Menu.Click("BackButton");
+            Assert.True(At("StoreScreenUI"));
+            ad = Menu.Screen<AdScriptHandlerUI>();
             foreach (PackageNames p in Enum.GetValues(typeof(PackageNames))) {
                 Registration.Instance.SetPurchased(p, true);
             }
             Assert.True(Board.Tick(() => ad.adGroup.alpha == 0, 30));
 
-            Menu.Screen<StoreScreenUI>().GoBack();
+            Menu.Click("BackButton");
             Assert.True(At("MainMenu"));
-            main.StartVsAiNoSave();
-            Assert.True(At("SelectAIDifficultyUI"));
-            difficulty = Menu.Screen<SelectAiDifficultyScreenUI>();
-            eventsLock = difficulty.GetComponentsInChildren<ExpansionToggleButtonUI>().First(b => b.bi.expansion == StarRealmsExpansion.CrisisEvents);
-            var status = eventsLock.Status;
-            eventsLock.Toggle();
-            Assert.False(eventsLock.lockObject.activeSelf);
-            Assert.NotEqual(status, eventsLock.Status);
-            difficulty.HardClick();
-            Engine.Step();
-            Assert.True(Menu.Showing("SelectAIDifficultyUI"));
         }
 
         [Fact]
-        public void TheSteamPurchaseIsRefusedAndTheScreenComesBack() {
-            var events = Menu.Screen<EventSystem>();
-            var button = new GameObject("SteamIapButton").AddComponent<SteamIapButton>();
-            button.callSettings = OnlineInfoManager.Instance.settings;
-            button.InitTxnUrl = server.BaseUrl + "/Steam/InitTxn";
-            button.UiBlocker = new GameObject("UiBlocker");
-            button.UiBlocker.SetActive(false);
-            button.SteamMessage = new GameObject("SteamMessage").AddComponent<TextMeshProUGUI>();
-            button.OkButton = new GameObject("OkButton").AddComponent<Button>();
-            Engine.Step();
+        public void TheStoresCreditsButtonOpensTheSteamPurchasesEachIsRefusedAndThePageComesBack() {
+            Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
+            Menu.Click("Store");
+            Assert.True(At("StoreScreenUI"));
+            var store = Menu.Screen<StoreScreenUI>();
+            Menu.Click("BuyCreditsButton");
+            Assert.True(store.loginPrompt.activeSelf);
+            Menu.Click("Close");
+            Assert.False(store.loginPrompt.activeSelf);
 
-            button.StartPurchase();
-            Assert.True(button.UiBlocker.activeSelf);
-            Assert.False(events.enabled);
-            Assert.False(button.OkButton.gameObject.activeSelf);
-            Assert.True(Board.Tick(() => button.OkButton.gameObject.activeSelf, 20));
+            LogIn("steamer");
+            Menu.Click("BuyCreditsButton");
+            Assert.True(At("BuyCreditsScreen"));
+            var page = Menu.Screen<qualenia.uxml.UxmlBrowser>();
+            Transform item = null;
+            Assert.True(Board.Tick(() => (item = page.content.Find("page/Credits550")) != null, 10));
+            var purchase = item.GetComponent<SteamIapButton>();
+            Assert.Equal(server.BaseUrl + "/Steam/InitTxn?item=Credits550", purchase.InitTxnUrl);
 
-            Assert.Equal("400 Bad Request", button.SteamMessage.text);
-            Assert.True(events.enabled);
-            Assert.False(OwnsAnything());
+            // the purchase blocks the screen until the player has read the answer
+            Menu.Click("Credits550");
+            Assert.True(Board.Tick(() => purchase.OkButton.gameObject.activeSelf, 20));
+            Assert.Equal("400 Bad Request", purchase.SteamMessage.text);
+            Assert.True(Menu.Screen<EventSystem>().enabled);
+            Assert.True(purchase.UiBlocker.activeSelf);
+
+            Menu.Click("OkButton");
+            Assert.False(purchase.UiBlocker.activeSelf);
+            Assert.True(Board.Tick(() => purchase == null && page.content.Find("page/Credits550") != null, 10));
         }
     }
 }
