@@ -183,7 +183,8 @@ namespace Host {
             passPlay.warningBox = Popup(passPlay.gameObject, "Warning");
             Column(passPlay, passPlay.gameObject, passPlay.GoBack,
                 Button(passPlay.gameObject, "Start", passPlay.StartGame), Button(passPlay.gameObject, "Back", passPlay.GoBack));
-            Screen<PerformNetworkScript>(screens, "PerformNetworkScreen");
+            var network = Screen<PerformNetworkScript>(screens, "PerformNetworkScreen");
+            network.cancelBtn = ImguiButton(network.gameObject, "Cancel", "Cancel", network.gameObject, "GoBack");
             Store.AddScreens(screens, Session().settings);
             // the screens the code pushes whose class is nowhere: blank, left with Back
             foreach (var name in new[] { "VaultRewardScreen" }) {

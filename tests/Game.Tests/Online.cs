@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using StubServer;
 using UnityEngine;
 using Xunit;
@@ -12,9 +13,11 @@ namespace Game.Tests {
             return Menu.Start();
         }
 
+        // the next program starts without what this one kept in memory
         public static void End() {
             Engine.Reset();
             Environment.SetEnvironmentVariable(Host.MainMenu.ServerSetting, null);
+            OnlineLoginScript.registerOnLogin = false;
         }
 
         // the screen shows and has started
@@ -30,6 +33,10 @@ namespace Game.Tests {
 
         // What the network screen ends with after a call of the screen's: null when it went on to another
         // screen, else the message it shows.
+        public static string Call(string button) {
+            return Call(() => Click(button));
+        }
+
         public static string Call(System.Action call) {
             call();
             Assert.True(Menu.To("PerformNetworkScreen"));
@@ -58,12 +65,47 @@ namespace Game.Tests {
             }
         }
 
+        // a click on the shown button of that name: an IMGUI one as the stand-in delivers it, else as the start does
+        public static void Click(string name) {
+            var imgui = Object.FindObjectsOfType<GuiButton>().FirstOrDefault(b => b.name == name);
+            if (imgui != null) {
+                Board.Click(imgui);
+                Engine.Step();
+            } else {
+                Menu.Click(name);
+            }
+        }
+
+        // what the player types into the shown IMGUI field of that name
+        public static void Type(string name, string text) {
+            var field = Object.FindObjectsOfType<GuiElement>().First(f => f.name == name);
+            var password = field as GuiPasswordField;
+            if (password != null) {
+                password.text = text;
+            } else {
+                ((GuiTextField)field).text = text;
+            }
+        }
+
+        // a click on the shown IMGUI check box of that name, which it answers in the next frame
+        public static void Check(string name) {
+            GUI.QueueClick(Object.FindObjectsOfType<GuiToggle>().First(t => t.name == name).text);
+            Engine.Step();
+        }
+
+        // the login screen's answer to a name and password
+        public static string LogIn(string name, string password) {
+            Type("LoginField", name);
+            Type("PasswordField", password);
+            return Call("LoginButton");
+        }
+
         // from the main menu's Online to the lobby
-        public static void LogIn(MainMenuScreen main, string name) {
-            main.StartOnline();
+        public static void LogIn(string name) {
+            Menu.Click("Online");
             Assert.True(To("OnlineLoginScreen"));
-            Assert.Null(Call(() => Menu.Screen<OnlineLoginScript>().Login(name, "secret")));
-            Menu.Screen<MainMenuScreen>().StartOnline();
+            Assert.Null(LogIn(name, "secret"));
+            Menu.Click("Online");
             Assert.True(To("OnlineMainMenuUI"));
         }
 

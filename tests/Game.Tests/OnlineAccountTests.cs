@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Linq;
 using System.Net;
 using StubServer;
@@ -12,67 +11,102 @@ namespace Game.Tests {
             Online.End();
         }
 
+        // as a Steam build's Online button sends the player
+        static MainMenuScreen StartOnSteam(GameServer server) {
+            SteamLoginScript.pushScreen = "OnlineMainMenuUI";
+            SteamLoginScript.authenticateOnly = false;
+            MainMenuScreen main = null;
+            Assert.Null(Online.Call(() => (main = Online.Start(server)).LoadMenu("SteamLoginScreen")));
+            return main;
+        }
+
+        // the licence before the account's form: the form shows once the player accepts it and goes on
+        static void AcceptLicence() {
+            var form = Menu.Screen<EULAPopupGUIManager>().createAccoutForm;
+            GUI.QueueClick("Continue");
+            Engine.Step();
+            Assert.False(form.activeSelf);
+            GUI.QueueClick(" I accept the terms of the License Agreement");
+            Engine.Step();
+            GUI.QueueClick("Continue");
+            Engine.Step();
+            Assert.True(form.activeSelf);
+        }
+
+        static void Fill(string name, string password, string email) {
+            Online.Type("NameField", name);
+            Online.Type("PasswordField", password);
+            Online.Type("EmailField", email);
+            Online.Type("ConfirmEmailField", email);
+        }
+
         [Fact]
         public void ANewPlayerCreatesAnAccountAcceptsTheTermsChangesThePasswordLogsOutAndBackIn() {
             using var server = GameServer.Start(0);
             Online.Player(server, "Bob");
             PlayerPrefs.DeleteAll();
-            var main = Online.Start(server);
-            main.StartOnline();
-            Assert.True(Online.To("OnlineLoginScreen"));
-            Menu.Screen<OnlineLoginScript>().LoadMenu("CreateAccountScreen");
+            // Steam's user has no account: the link screen offers to make one
+            StartOnSteam(server);
+            Assert.True(Online.To("SteamLinkScreen"));
+            Online.Click("CreateAccount");
             Assert.True(Online.To("CreateAccountScreen"));
-            var create = Menu.Screen<CreateAccountScript>();
-            create.PasswordField.text = "first";
-            create.EmailField.text = create.ConfirmEmailField.text = "alice@example.com";
+            AcceptLicence();
 
             // a taken name is refused with the server's message
-            create.NameField.text = "Bob";
-            Assert.Equal("The name Bob is taken.", Online.Call(create.PerformRegister));
-            Menu.Screen<PerformNetworkScript>().GoBack();
+            Fill("Bob", "first", "alice@example.com");
+            Assert.Equal("The name Bob is taken.", Online.Call("CreateButton"));
+            Online.Click("Cancel");
             Assert.True(Online.To("CreateAccountScreen"));
             Assert.False(Online.Session.IsLoggedIn);
-            create = Menu.Screen<CreateAccountScript>();
-            create.NameField.text = "Alice";
-            create.PasswordField.text = "first";
-            create.EmailField.text = create.ConfirmEmailField.text = "alice@example.com";
-            Assert.Null(Online.Call(create.PerformRegister));
+            AcceptLicence();
+            Fill("Alice", "first", "alice@example.com");
+            Assert.Null(Online.Call("CreateButton"));
 
             // the lobby sends a new account to the terms first
             Assert.True(Online.To("TermsOfServiceScreen"));
-            var terms = Menu.Screen<TermsOfServiceScript>();
-            terms.AgreeCheckbox = true;
-            Assert.Null(Online.Call(terms.Submit));
+            Assert.False(Menu.Screen<TermsOfServiceScript>().submitBtn.enabled);
+            Online.Check("AgreeToggle");
+            Assert.Null(Online.Call("SubmitButton"));
             Assert.True(Online.To("OnlineMainMenuUI"));
             Assert.True(Online.Session.IsLoggedIn);
             Assert.Equal("Alice", Online.Session.PlayerName);
             Assert.True(server.Store.FindPlayer("Alice").AcceptedTerms);
 
-            var lobby = Menu.Screen<OnlineMainScriptUI>();
-            lobby.ChangePassword();
+            Online.Lobby();
+            Online.Click("ChangePassword");
             Assert.True(Online.To("OnlineChangePasswordScreen"));
-            var change = Menu.Screen<OnlineChangePasswordScript>();
-            change.newPasswordField.text = change.confirmField.text = "second";
-            Assert.Equal("Password Changed.", Online.Call(change.DoChangePassword));
-            Menu.Screen<PerformNetworkScript>().GoBack();
+            Online.Type("NewPasswordField", "second");
+            Online.Type("ConfirmField", "second");
+            Assert.Equal("Password Changed.", Online.Call("ChangeButton"));
+            Online.Click("Cancel");
             Assert.True(Online.To("OnlineChangePasswordScreen"));
-            Menu.Screen<OnlineChangePasswordScript>().GoBack();
-            Assert.True(Online.To("OnlineMainMenuUI"));
+            Online.Click("Back");
 
             // the profile's logout ends the session and leaves the lobby
-            Menu.Screen<OnlineMainScriptUI>().LoadMenu("UserProfileScreenUxml");
-            Assert.True(Online.To("UserProfileScreenUxml"));
-            Menu.Screen<ProfileScreenClickHandler>().HandleClicks("profile:logout");
-            Assert.True(Online.To("OnlineLoginScreen"));
+            Online.Lobby();
+            Online.Click("Profile");
+            Assert.True(Online.To("UserProfileScreenUI"));
+            Online.Click("Logout");
+            Assert.True(Online.To("SteamLinkScreen"));
             Assert.False(Online.Session.IsLoggedIn);
 
-            // the old password is refused, the new one lets the player in
-            Assert.Equal("Login information was not accepted...", Online.Call(() => Menu.Screen<OnlineLoginScript>().Login("Alice", "first")));
-            Assert.False(Online.Session.IsLoggedIn);
-            Menu.Screen<PerformNetworkScript>().GoBack();
+            // from the main menu's Online: the old password is refused, the new one lets the player in
+            Online.Click("Back");
+            Assert.True(Menu.To("MainMenu"));
+            Menu.Click("Online");
             Assert.True(Online.To("OnlineLoginScreen"));
-            Assert.Null(Online.Call(() => Menu.Screen<OnlineLoginScript>().Login("Alice", "second")));
+            Assert.Equal("Login information was not accepted...", Online.LogIn("Alice", "first"));
+            Assert.False(Online.Session.IsLoggedIn);
+            Online.Click("Cancel");
+            Assert.True(Online.To("OnlineLoginScreen"));
+            Assert.Null(Online.LogIn("Alice", "second"));
             Assert.True(Online.Session.IsLoggedIn);
+        }
+
+        static void Code(string text) {
+            for (var i = 0; i < 3; i++) {
+                Online.Type("CodeField" + (i + 1), text.Substring(i * 4, 4));
+            }
         }
 
         [Fact]
@@ -80,78 +114,77 @@ namespace Game.Tests {
             using var server = GameServer.Start(0);
             Online.Player(server, "Bob");
             PlayerPrefs.DeleteAll();
-            var main = Online.Start(server);
-
-            // registering a purchase with a new account
-            main.LoadMenu("OnlineRegisterScreen");
-            Assert.True(Online.To("OnlineRegisterScreen"));
-            Assert.Equal("The purchase was not accepted.", Online.Call(() => Menu.Screen<OnlineRegisterScript>().Register("Carol", "pw", null, RegisterMethod.regcode, "ABCDEF")));
-            Assert.Null(server.Store.FindPlayer("Carol"));
-            Menu.Screen<PerformNetworkScript>().GoBack();
-
-            Assert.True(Online.To("OnlineRegisterScreen"));
-            Menu.Screen<OnlineRegisterScript>().LoadMenu("OnlineLoginScreen");
+            Online.Start(server);
+            Menu.Click("Online");
             Assert.True(Online.To("OnlineLoginScreen"));
-            Assert.Null(Online.Call(() => Menu.Screen<OnlineLoginScript>().Login("Bob", "secret")));
-            Assert.True(Online.Session.IsLoggedIn);
 
-            Menu.Screen<UiScreen>().navManager.PushScreen("OnlineCodeValidationScreen");
-            Assert.True(Online.To("OnlineCodeValidationScreen"));
-            Assert.Equal("The code is not valid.", Online.Call(() => Menu.Screen<OnlineCodeValidationScript>().ValidateCode("AAAABBBBCCCC")));
-            Menu.Screen<PerformNetworkScript>().GoBack();
-
-            InitArgs.Set(typeof(OnlineExpansionCodeScript), new Hashtable { { "header", "Gambits" }, { "railsPurchase", "gambits" }, { "package", PackageNames.GambitsExpansion } });
-            Assert.True(Online.To("OnlineCodeValidationScreen"));
-            Menu.Screen<OnlineCodeValidationScript>().LoadMenu("OnlineExpansionCodeScreen");
-            Assert.True(Online.To("OnlineExpansionCodeScreen"));
-            Assert.Equal("The purchase was not accepted.", Online.Call(() => Menu.Screen<OnlineExpansionCodeScript>().ValidateCode("AAAABBBBCCCC")));
-            Menu.Screen<PerformNetworkScript>().GoBack();
-
-            Assert.True(Online.To("OnlineExpansionCodeScreen"));
-            Menu.Screen<OnlineExpansionCodeScript>().LoadMenu("OnlineActivationScreen");
+            // the purchases made on another device: none
+            Online.Click("ActivateDevice");
             Assert.True(Online.To("OnlineActivationScreen"));
-            Assert.Equal("No purchases found", Online.Call(Menu.Screen<OnlineActivationScript>().ActivateDevice));
+            Assert.Equal("No purchases found", Online.Call("ActivateButton"));
+            Online.Click("Cancel");
+            Assert.True(Online.To("OnlineActivationScreen"));
+            Online.Click("Back");
 
-            Assert.False(Registration.Instance.IsPurchase(PackageNames.MainPackage));
-            Assert.False(Registration.Instance.IsPurchase(PackageNames.GambitsExpansion));
+            // a code for the game, checked before an account is made with it
+            Assert.True(Online.To("OnlineLoginScreen"));
+            Online.Click("CodeButton");
+            Assert.True(Online.To("OnlineCodeValidationScreen"));
+            Code("AAAABBBBCCCC");
+            Assert.Equal("The code is not valid.", Online.Call("ValidateButton"));
+            Online.Click("Cancel");
+            Assert.True(Online.To("OnlineCodeValidationScreen"));
+            Online.Click("Back");
+
+            // a new account with the purchase; with an account the player logs in and leaves it for later
+            Assert.True(Online.To("OnlineLoginScreen"));
+            Online.Click("GetAccount");
+            Assert.True(Online.To("OnlineRegisterScreen"));
+            Fill("Carol", "pw", string.Empty);
+            Assert.Equal("The purchase was not accepted.", Online.Call("RegisterButton"));
+            Assert.Null(server.Store.FindPlayer("Carol"));
+            Online.Click("Cancel");
+            Assert.True(Online.To("OnlineRegisterScreen"));
+            Online.Click("HaveAccountButton");
+            Assert.True(Online.To("OnlineLoginScreen"));
+            Assert.Null(Online.LogIn("Bob", "secret"));
+            Assert.True(Online.To("OnlineRegisterScreen"));
+            Assert.True(Online.Session.IsLoggedIn);
+            Online.Click("LaterButton");
+            Online.Click("Ok");
+            Assert.True(Menu.To("MainMenu"));
+
+            // an expansion bought elsewhere is registered by its code, from its buy screen
+            Registration.Instance.SetPurchased(PackageNames.MainPackage, true);
+            Menu.Click("Store");
+            Assert.True(Online.To("StoreScreenUI"));
+            Menu.Click("CrisisEvents");
+            Assert.True(Online.To("BuyExpansionScreenUI"));
+            Menu.Click("RestoreButton");
+            Assert.True(Online.To("OnlineExpansionCodeScreen"));
+            Code("AAAABBBBCCCC");
+            Assert.Equal("The purchase was not accepted.", Online.Call("RegisterButton"));
+            Assert.False(Registration.Instance.IsPurchase(PackageNames.CrisisEvents));
         }
 
         [Fact]
-        public void ASteamPlayerCreatesAnAccountLinksItAndIsThenLoggedInBySteam() {
+        public void ASteamPlayerLinksAnAccountAndIsThenLoggedInBySteam() {
             using var server = GameServer.Start(0);
+            Online.Player(server, "Dave", "pw");
             PlayerPrefs.DeleteAll();
-            // as a Steam build's Online button sends the player
-            SteamLoginScript.pushScreen = "OnlineMainMenuUI";
-            SteamLoginScript.authenticateOnly = false;
 
-            // Steam's user has no account: the link screen offers to make one, the lobby sends it to the terms
-            Assert.Null(Online.Call(() => Online.Start(server).LoadMenu("SteamLoginScreen")));
+            // Steam's user has no account linked: the player links his
+            StartOnSteam(server);
             Assert.True(Online.To("SteamLinkScreen"));
-            Menu.Screen<SteamLinkScript>().CreateAccount();
-            Assert.True(Online.To("CreateAccountScreen"));
-            var create = Menu.Screen<CreateAccountScript>();
-            create.NameField.text = "Dave";
-            create.PasswordField.text = "pw";
-            create.EmailField.text = create.ConfirmEmailField.text = "dave@example.com";
-            Assert.Null(Online.Call(create.PerformRegister));
-            Assert.True(Online.To("TermsOfServiceScreen"));
-            Assert.Equal("Dave", Online.Session.PlayerName);
-
-            // after a restart Steam still knows no account: the player links the new one
-            Assert.Null(Online.Call(() => Online.Start(server).LoadMenu("SteamLoginScreen")));
-            Assert.True(Online.To("SteamLinkScreen"));
-            var link = Menu.Screen<SteamLinkScript>();
-            link.LoginField.text = "Dave";
-            link.PasswordField.text = "pw";
-            Assert.Null(Online.Call(link.PerformLogin));
-            Assert.True(Online.To("TermsOfServiceScreen"));
+            Online.Type("LoginField", "Dave");
+            Online.Type("PasswordField", "pw");
+            Assert.Null(Online.Call("LinkButton"));
+            Assert.True(Online.To("OnlineMainMenuUI"));
             Assert.Equal(Steamworks.SteamUser.GetSteamID().ToString(), server.Store.FindPlayer("Dave").SteamId);
 
             // from then on Steam alone logs the player in
-            var main = Online.Start(server);
-            Assert.False(Online.Session.IsLoggedIn);
-            Assert.Null(Online.Call(() => main.LoadMenu("SteamLoginScreen")));
-            Assert.True(Online.To("TermsOfServiceScreen"));
+            StartOnSteam(server);
+            Assert.True(Online.To("OnlineMainMenuUI"));
             Assert.Equal("Dave", Online.Session.PlayerName);
         }
 
@@ -165,33 +198,36 @@ namespace Game.Tests {
             bob.Join(Opponent.Pair(new Opponent(server.BaseUrl, "Alice", "secret"), bob));
             Assert.Equal(HttpStatusCode.OK, bob.Concede());
             PlayerPrefs.DeleteAll();
-            Online.LogIn(Online.Start(server), "Alice");
+            Online.Start(server);
+            Online.LogIn("Alice");
 
             // the lobby and the profile show the level and the stars of one win
             var lobby = Online.Lobby();
             Assert.Equal("Level 1  1/5 WINS - 0 STARS", lobby.profileStats.text);
-            lobby.LoadMenu("UserProfileScreenUI");
+            Online.Click("Profile");
             Assert.True(Online.To("UserProfileScreenUI"));
             var profile = Menu.Screen<UserProfileScreenUI>();
             Assert.True(Board.Tick(() => profile.detailLabel.text.StartsWith("LEVEL 1    1 / 5 WINS\n\n1 Total Wins\n1 Total Games"), 10));
-            profile.GoBack();
+            Online.Click("Back");
 
             // the avatars of a new account are open; the one chosen is selected in the next list
-            Online.Lobby().LoadMenu("SelectAvatarScreenUI");
+            Online.Lobby();
+            Online.Click("Avatars");
             Assert.True(Online.To("SelectAvatarScreenUI"));
             var avatars = Menu.Screen<SelectAvatarScreenUI>();
             Assert.True(Board.Tick(() => avatars.loadingLabel.text == string.Empty, 10));
             Assert.Equal(new[] { "Scout", "Viper" }, avatars.userAvatars.Where(a => !a.isLocked).Select(a => a.name));
-            Assert.Null(Online.Call(() => avatars.ChooseAvatar(1)));
+            Assert.Null(Online.Call("Avatar1"));
             Assert.True(Online.To("SelectAvatarScreenUI"));
             avatars = Menu.Screen<SelectAvatarScreenUI>();
             Assert.True(Board.Tick(() => avatars.loadingLabel.text == string.Empty, 10));
             Assert.Equal("Viper", avatars.userAvatars.Single(a => a.isSelected).name);
             Assert.Equal("Viper", server.Store.FindPlayer("Alice").Avatar);
-            avatars.GoBack();
+            Online.Click("Back");
 
             // the leaderboard ranks the winner first, and its toggles switch boards
-            Online.Lobby().Open_Leaderboard();
+            Online.Lobby();
+            Online.Click("Leaderboard");
             Assert.True(Online.To("LeaderboardScreenUxml"));
             var leaderboard = Menu.Screen<LeaderboardScreen>();
             Assert.True(Board.Tick(() => leaderboard.youLabel.enabled, 10));
@@ -199,7 +235,7 @@ namespace Game.Tests {
             Assert.Equal("2.", leaderboard.rows[1].rank.text);
             Assert.Equal("Bob", leaderboard.rows[1].userName.text);
             Assert.StartsWith("Alice <color=grey>Weekly Level:", leaderboard.youLabel.text);
-            GUI.QueueClick("monthly");
+            Online.Click("monthlyToggle");
             Assert.True(Board.Tick(() => leaderboard.youLabel.enabled && leaderboard.youLabel.text.Contains("Monthly Level:"), 10));
             Assert.Equal(new[] { false, true, false }, leaderboard.toggles.Select(t => t.Toggled));
         }

@@ -23,12 +23,14 @@ namespace Game.Tests {
             Online.Player(server, "Alice");
             Online.Player(server, "Bob");
             PlayerPrefs.DeleteAll();
-            Online.LogIn(Online.Start(server), "Alice");
+            Online.Start(server);
+            Online.LogIn("Alice");
 
             // Alice joins the queue for a long game and waits
-            Online.Lobby().StartGame();
+            Online.Lobby();
+            Online.Click("StartGame");
             Assert.True(Online.To("OnlineStartGameMenuUI"));
-            Assert.Null(Online.Call(() => Menu.Screen<OnlineStartGameMenuScriptUI>().StartGame(false)));
+            Assert.Null(Online.Call("StartGame"));
             Assert.True(Online.To("OnlineMainMenuUI"));
             Assert.Equal(LobbyButtonMode.PleaseWaitMatching, Online.Lobby().rows[0].mode);
 
@@ -40,9 +42,9 @@ namespace Game.Tests {
             bob.Join(gameId);
 
             var lobby = Online.Lobby();
-            lobby.RefreshList();
+            Online.Click("Refresh");
             Assert.True(Board.Tick(() => lobby.rows[0].mode == LobbyButtonMode.YourTurn, 10));
-            lobby.rows[0].OnClick();
+            lobby.rows[0].frame.onClick.Invoke();
             Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null, 20));
             Assert.Equal("Alice", Board.Ui.LocalPlayer.name);
 
@@ -84,9 +86,15 @@ namespace Game.Tests {
             return Online.Lobby().rows.First(r => r.middleLabel.text == label);
         }
 
+        static void ToChallenge() {
+            Online.Lobby();
+            Online.Click("Challenge");
+            Assert.True(Online.To("OnlineStartChallengeScreenUI"));
+        }
+
         // the lobby's row of the game against that player opens the game on the board, its websocket connected
         static AppUi Open(string opponent) {
-            Row("vs " + opponent).OnClick();
+            Row("vs " + opponent).frame.onClick.Invoke();
             Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null && Board.Ui.RemotePlayer.name == opponent && !Board.Ui.IsAnimating, 30));
             Assert.True(Board.Tick(() => ((SrReceiver)NetworkBattleBoard.Instance.networkManager.receiver).Status == com.belvaro.rtnetwork.NetworkStatus.Ready, 10));
             return Board.Ui;
@@ -105,31 +113,31 @@ namespace Game.Tests {
             var bob = new Opponent(server.BaseUrl, "Bob", "secret");
             var carol = new Opponent(server.BaseUrl, "Carol", "secret");
             PlayerPrefs.DeleteAll();
-            Online.LogIn(Online.Start(server), "Alice");
+            Online.Start(server);
+            Online.LogIn("Alice");
 
             // Alice challenges Bob, then cancels it from the lobby; Bob sees it cancelled
-            Online.Lobby().LoadMenu("OnlineStartChallengeScreenUI");
-            Assert.True(Online.To("OnlineStartChallengeScreenUI"));
-            var start = Menu.Screen<OnlineStartChallengeScreenUI>();
-            start.playerField.text = "Bob";
-            Assert.Null(Online.Call(() => start.StartChallenge(false)));
+            ToChallenge();
+            Menu.Screen<OnlineStartChallengeScreenUI>().playerField.text = "Bob";
+            Assert.Null(Online.Call("StartChallenge"));
             Assert.Equal(LobbyButtonMode.ChallengeInactive, Row("To Bob").mode);
-            Row("To Bob").OnClick();
-            Assert.Null(Online.Call(Online.Lobby().CancelButton.onClick.Invoke));
+            Row("To Bob").frame.onClick.Invoke();
+            Assert.Null(Online.Call("CancelButton"));
             Assert.Equal("cancelled", (string)bob.Json("/lobby/listactivity")["challenges"][0]["status"]);
 
             // Carol's challenge is rejected, Bob's accepted: the game shows, the challenger to move
             carol.Json("/challenge/start", Challenge("Alice"));
             bob.Json("/challenge/start", Challenge("Alice"));
-            Online.Lobby().RefreshList();
-            Row("From Carol").OnClick();
+            Online.Lobby();
+            Online.Click("Refresh");
+            Row("From Carol").frame.onClick.Invoke();
             Assert.True(Online.To("OnlineAcceptChallengeScreenUI"));
             Assert.Equal("Carol", Menu.Screen<OnlineAcceptChallengeScreenUI>().challengerLabel.text);
-            Assert.Null(Online.Call(Menu.Screen<OnlineAcceptChallengeScreenUI>().RejectChallenge));
+            Assert.Null(Online.Call("Reject"));
             Assert.Equal("rejected", (string)carol.Json("/lobby/listactivity")["challenges"][0]["status"]);
-            Row("From Bob").OnClick();
+            Row("From Bob").frame.onClick.Invoke();
             Assert.True(Online.To("OnlineAcceptChallengeScreenUI"));
-            Assert.Null(Online.Call(Menu.Screen<OnlineAcceptChallengeScreenUI>().AcceptChallenge));
+            Assert.Null(Online.Call("Accept"));
             Assert.Equal(LobbyButtonMode.TheirTurn, Row("vs Bob").mode);
             Assert.Equal(1, Online.Lobby().rows.Count(r => r.buttonUI.activeSelf));
         }
@@ -140,24 +148,15 @@ namespace Game.Tests {
             Online.Player(server, "Alice");
             Online.Player(server, "Bob");
             PlayerPrefs.DeleteAll();
-            Online.LogIn(Online.Start(server), "Alice");
+            Online.Start(server);
+            Online.LogIn("Alice");
             Online.Lobby();
-            var errors = new List<string>();
-            Application.LogCallback log = (message, trace, type) => {
-                if (type == LogType.Exception) {
-                    errors.Add(message);
-                }
-            };
-            Application.logMessageReceived += log;
-            try {
+            Assert.Empty(Board.ExceptionsIn(() => {
                 new Opponent(server.BaseUrl, "Bob", "secret").Json("/challenge/start", Challenge("Alice"));
                 GuiAnimatedText toast = null;
                 Assert.True(Board.Tick(() => (toast = Object.FindObjectsOfType<GuiAnimatedText>().FirstOrDefault(t => t.Text == "Bob has challenged you!")) != null, 10));
                 Assert.True(Board.Tick(() => toast == null, 10));
-            } finally {
-                Application.logMessageReceived -= log;
-            }
-            Assert.Empty(errors);
+            }));
         }
 
         [Fact]
@@ -166,23 +165,24 @@ namespace Game.Tests {
             Online.Player(server, "Alice");
             Online.Player(server, "Bob");
             PlayerPrefs.DeleteAll();
-            Online.LogIn(Online.Start(server), "Alice");
-            Online.Lobby().LoadMenu("OnlineStartChallengeScreenUI");
-            Assert.True(Online.To("OnlineStartChallengeScreenUI"));
+            Online.Start(server);
+            Online.LogIn("Alice");
+            ToChallenge();
             var screen = Menu.Screen<OnlineStartChallengeScreenUI>();
             var row = screen.friendsListUIItems[0];
             Assert.True(Board.Tick(() => !row.challengeBtn.activeSelf, 10));
 
             screen.playerField.text = "Bob";
-            screen.AddFriendClick();
+            Online.Click("AddFriend");
             Assert.Equal("Add Bob to your favorites?", screen.addFriendPopup.descriptionLabel.text);
-            screen.addFriendPopup.YesClick();
+            Online.Click("Yes");
             Assert.True(Board.Tick(() => row.playerName.text == "Bob" && row.challengeBtn.activeSelf, 10));
             Assert.Equal("Player added to favorites!", screen.addFriendError.text);
             Assert.False(screen.addFriendBtn.interactable);
 
-            row.RemoveFriendClick();
-            screen.removeFriendPopup.YesClick();
+            Online.Click("Friends");
+            Online.Click("Delete");
+            Online.Click("Yes");
             Assert.True(Board.Tick(() => !row.challengeBtn.activeSelf, 10));
             Assert.Empty(server.Store.FindPlayer("Alice").Friends);
         }
@@ -195,7 +195,8 @@ namespace Game.Tests {
             var other = new Opponent(server.BaseUrl, "Alice", "secret");
             var gameId = Opponent.Pair(other, new Opponent(server.BaseUrl, "Bob", "secret"));
             PlayerPrefs.DeleteAll();
-            Online.LogIn(Online.Start(server), "Alice");
+            Online.Start(server);
+            Online.LogIn("Alice");
             var board = Open("Bob");
 
             // Alice plays on her other device; the board's move, made before it heard, is out of sync
@@ -215,7 +216,8 @@ namespace Game.Tests {
             var bob = new Opponent(server.BaseUrl, "Bob", "secret");
             bob.Join(Opponent.Pair(new Opponent(server.BaseUrl, "Alice", "secret"), bob));
             PlayerPrefs.DeleteAll();
-            Online.LogIn(Online.Start(server), "Alice");
+            Online.Start(server);
+            Online.LogIn("Alice");
             Open("Bob");
 
             Assert.Equal(HttpStatusCode.OK, bob.Concede());
@@ -223,12 +225,12 @@ namespace Game.Tests {
             Assert.Equal("Alice", Board.Ui.game.Winner.name);
 
             // the ended game, opened again from the lobby, ends the same
-            Board.Ui.BackToMainMenu();
+            Board.Button("Leave").onClick.Invoke();
             Assert.True(Menu.To("MainMenu"));
-            Menu.Screen<MainMenuScreen>().StartOnline();
+            Menu.Click("Online");
             Assert.Equal(LobbyButtonMode.YouWon, Row("vs Bob").mode);
-            Row("vs Bob").OnClick();
-            Online.Lobby().EndedGame_Replay();
+            Row("vs Bob").frame.onClick.Invoke();
+            Online.Click("Replay");
             Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null && Board.Ui.game.IsEnded, 30));
             Assert.Equal("Alice", Board.Ui.game.Winner.name);
         }
@@ -240,13 +242,15 @@ namespace Game.Tests {
             Online.Player(server, "Bob");
             var gameId = Opponent.Pair(new Opponent(server.BaseUrl, "Alice", "secret"), new Opponent(server.BaseUrl, "Bob", "secret"));
             PlayerPrefs.DeleteAll();
-            Online.LogIn(Online.Start(server), "Alice");
+            Online.Start(server);
+            Online.LogIn("Alice");
             Open("Bob");
             Board.HumanMove();
             Assert.True(Board.Tick(() => NetworkBattleBoard.Instance.networkManager.IsAllSent && Board.HumanToMove, 20));
             var cards = Cards(Board.Ui.LocalPlayer);
 
-            Online.LogIn(Online.Start(server), "Alice");
+            Online.Start(server);
+            Online.LogIn("Alice");
             Open("Bob");
             Assert.Equal(cards, Cards(Board.Ui.LocalPlayer));
             Assert.Equal(1, server.Store.Game(gameId).LastMoveOrder);
@@ -260,7 +264,8 @@ namespace Game.Tests {
             var bob = new Opponent(server.BaseUrl, "Bob", "secret");
             bob.Join(Opponent.Pair(new Opponent(server.BaseUrl, "Alice", "secret"), bob));
             PlayerPrefs.DeleteAll();
-            Online.LogIn(Online.Start(server), "Alice");
+            Online.Start(server);
+            Online.LogIn("Alice");
             var board = Open("Bob");
 
             // 94 turns: Alice plays her hand and ends her turn by the board's buttons, Bob ends his
@@ -301,10 +306,12 @@ namespace Game.Tests {
             Opponent.Pair(alice, new Opponent(server.BaseUrl, "Bob", "secret"));
             Opponent.Pair(alice, new Opponent(server.BaseUrl, "Carol", "secret"));
             PlayerPrefs.DeleteAll();
-            Online.LogIn(Online.Start(server), "Alice");
+            Online.Start(server);
+            Online.LogIn("Alice");
             Open("Bob");
 
-            Board.Ui.EndTurn();
+            Board.Press("PlayAll");
+            Board.Press("EndTurn");
             var next = Object.FindObjectOfType<NextGameButtonScript>();
             Assert.True(Board.Tick(() => next.actualButton.activeInHierarchy, 10));
             next.actualButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
@@ -317,10 +324,12 @@ namespace Game.Tests {
             Online.Player(server, "Alice");
             Online.Player(server, "Bob");
             PlayerPrefs.DeleteAll();
-            Online.LogIn(Online.Start(server), "Alice");
+            Online.Start(server);
+            Online.LogIn("Alice");
 
             // the arena's page enters its queue and sends the player to wait
-            Online.Lobby().Open_Leagues();
+            Online.Lobby();
+            Online.Click("Leagues");
             Assert.True(Online.To("RaidWaitScreenUI"));
             new Opponent(server.BaseUrl, "Bob", "secret").Call("/arena/join");
             Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null, 30));
