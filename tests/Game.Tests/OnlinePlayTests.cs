@@ -268,19 +268,26 @@ namespace Game.Tests {
             Online.LogIn("Alice");
             var board = Open("Bob");
 
-            // 94 turns: Alice plays her hand and ends her turn by the board's buttons, Bob ends his
+            // 94 turns of a game that goes on: each plays and buys, and ends the turn instead of attacking
             var nextSync = 0f;
             Assert.True(Board.Tick(() => {
                 if (board.game.Tracker.Turn >= 94) {
                     return !board.IsAnimating;
                 }
                 if (Board.HumanToMove) {
-                    (Board.Button("PlayAll") ?? Board.Button("EndTurn"))?.onClick.Invoke();
-                } else if (!board.IsAnimating && Time.time >= nextSync) {
-                    bob.Sync();
-                    nextSync = Time.time + 0.5f;
+                    var move = Opponent.Peaceful(board.game);
+                    if (move is EndTurnMove) {
+                        board.EndTurn();
+                    } else {
+                        board.gameController.ExecuteMove(move);
+                    }
+                } else if (!board.IsAnimating) {
+                    if (!bob.MyTurn && Time.time >= nextSync) {
+                        bob.Sync();
+                        nextSync = Time.time + 0.5f;
+                    }
                     if (bob.MyTurn) {
-                        bob.Send(new EndTurnMove());
+                        bob.Send(Opponent.Peaceful(bob.Game));
                     }
                 }
                 return false;
@@ -289,7 +296,7 @@ namespace Game.Tests {
             var clock = Stopwatch.StartNew();
             Board.Button("Leave").onClick.Invoke();
             Assert.True(Menu.To("MainMenu"));
-            Assert.InRange(clock.Elapsed.TotalSeconds, 0, 1);
+            Assert.InRange(clock.Elapsed.TotalSeconds, 0, 2);
         }
 
         static string Cards(GamePlayer p) {

@@ -91,10 +91,25 @@ namespace Game.Tests {
 
         // one move of the AI's, or the end of the turn
         public HttpStatusCode Play() {
-            var ai = new ScriptedAi2();
-            ai.LoadFromXml(Resources.Load<TextAsset>("ai/hard_ai").text);
-            var move = ai.RunOnce(new AiRunContext(ai, Game.CurrentPlayer, Game)) ?? new EndTurnMove();
-            return Send(move);
+            return Send(Move(Game) ?? new EndTurnMove());
+        }
+
+        static ScriptedAi2 sAi;
+
+        // the hard AI's move for the one to move, or null
+        static GameMove Move(GameState game) {
+            if (sAi == null) {
+                sAi = new ScriptedAi2();
+                sAi.LoadFromXml(Resources.Load<TextAsset>("ai/hard_ai").text);
+            }
+            return sAi.RunOnce(new AiRunContext(sAi, game.CurrentPlayer, game));
+        }
+
+        // as the AI plays, but the turn ends where it would attack the other player: a game that goes on
+        public static GameMove Peaceful(GameState game) {
+            var move = Move(game);
+            var attack = move as AttackCardMove;
+            return move == null || attack != null && attack.GameCardId == -1 ? new EndTurnMove() : move;
         }
 
         // the two are paired from the queue into a new long game: the first, who waited, moves first
