@@ -179,6 +179,8 @@ namespace Host {
                 Button(vsAi.gameObject, "Start", vsAi.StartGame), Button(vsAi.gameObject, "Back", vsAi.GoBack));
 
             var passPlay = Screen<PassAndPlayScreenUI>(screens, "PassAndPlayScreenUI");
+            passPlay.p1 = Child(passPlay.gameObject, "Player1").AddComponent<TMP_InputField>();
+            passPlay.p2 = Child(passPlay.gameObject, "Player2").AddComponent<TMP_InputField>();
             passPlay.expansions = Expansions(passPlay.gameObject, SelectedExpansionsScriptUI.prefPrefixPassPlay);
             passPlay.warningBox = Popup(passPlay.gameObject, "Warning");
             Column(passPlay, passPlay.gameObject, passPlay.GoBack,

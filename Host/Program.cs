@@ -49,7 +49,8 @@ namespace Host {
         }
 
         // "key <KeyCode>" presses a key for a frame, "button <action>" a game controller's button, "click <name>" the
-        // shown button of that name (or the IMGUI button with that text); "quit" closes the game.
+        // shown button of that name (or the IMGUI button with that text), "type <name> <text>" types the text into
+        // the shown field of that name; "quit" closes the game.
         public static void Deliver(string command) {
             var words = command.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) {
@@ -65,6 +66,9 @@ namespace Host {
                 player.Release(words[1]);
             } else if (words[0] == "click" && words.Length > 1) {
                 Click(command.Trim().Substring("click".Length).Trim());
+            } else if (words[0] == "type" && words.Length > 1) {
+                var rest = command.Trim().Substring("type".Length).Trim();
+                Type(words[1], rest.Substring(words[1].Length).Trim());
             } else if (words[0] == "quit") {
                 Application.Quit();
             } else {
@@ -78,10 +82,25 @@ namespace Host {
                 .FirstOrDefault(b => b.name == name || b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == name));
         }
 
+        static void Type(string name, string text) {
+            foreach (var field in UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c.name == name)) {
+                if (field is UnityEngine.UI.InputField) {
+                    ((UnityEngine.UI.InputField)field).text = text;
+                } else if (field is TMPro.TMP_InputField) {
+                    ((TMPro.TMP_InputField)field).text = text;
+                } else if (field is GuiTextField) {
+                    ((GuiTextField)field).text = text;
+                } else if (field is GuiPasswordField) {
+                    ((GuiPasswordField)field).text = text;
+                }
+            }
+        }
+
         static void Click(string name) {
             var button = FindButton(name);
             if (button == null) {
-                GUI.QueueClick(name);
+                var imgui = UnityEngine.Object.FindObjectsOfType<GuiButton>().FirstOrDefault(b => b.name == name);
+                GUI.QueueClick(imgui != null ? imgui.text : name);
             } else if (button.interactable) {
                 button.onClick.Invoke();
             }

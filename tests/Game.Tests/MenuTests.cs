@@ -106,8 +106,8 @@ namespace Game.Tests {
             Assert.True(passPlay.warningBox.gameObject.activeSelf);
             Menu.Click("Yes");
             Assert.False(passPlay.warningBox.gameObject.activeSelf);
-            passPlay.p1.text = "Ann";
-            passPlay.p2.text = "Bob";
+            Host.Program.Deliver("type Player1 Ann");
+            Host.Program.Deliver("type Player2 Bob");
             Menu.Click("Start");
             Assert.True(OnTheBoard);
             Assert.False(Board.Ui.LocalPlayer.IsAi || Board.Ui.RemotePlayer.IsAi);

@@ -76,15 +76,10 @@ namespace Game.Tests {
             }
         }
 
-        // what the player types into the shown IMGUI field of that name
+        // what the player types into the shown IMGUI field of that name, as the start delivers it
         public static void Type(string name, string text) {
-            var field = Object.FindObjectsOfType<GuiElement>().First(f => f.name == name);
-            var password = field as GuiPasswordField;
-            if (password != null) {
-                password.text = text;
-            } else {
-                ((GuiTextField)field).text = text;
-            }
+            Assert.Contains(Object.FindObjectsOfType<GuiElement>(), f => f.name == name);
+            Host.Program.Deliver("type " + name + " " + text);
         }
 
         // a click on the shown IMGUI check box of that name, which it answers in the next frame

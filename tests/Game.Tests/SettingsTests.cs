@@ -142,7 +142,7 @@ namespace Game.Tests {
                 QualeniaLogger.Log("a line for the console");
                 Assert.Contains("a line for the console", console.text.text);
 
-                console.input.text = "exp CosmicExpansion";
+                Host.Program.Deliver("type Input exp CosmicExpansion");
                 Host.Program.Deliver("key Return");
                 Engine.Step();
                 Assert.True(Registration.Instance.IsPurchase(PackageNames.CosmicExpansion));
