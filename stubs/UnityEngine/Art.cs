@@ -77,11 +77,9 @@ namespace UnityEngine {
     }
 
     public class Sprite : Object {
-        public Texture2D texture { get; private set; } = new Texture2D();
-
         // a sprite showing the texture
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) {
-            return new Sprite { texture = texture, name = texture == null ? string.Empty : texture.name };
+            return new Sprite { name = texture == null ? string.Empty : texture.name };
         }
     }
 

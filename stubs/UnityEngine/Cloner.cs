@@ -45,7 +45,6 @@ namespace UnityEngine {
             var to = new GameObject(from.name);
             to.activeSelfFlag = from.activeSelfFlag;
             to.tag = from.tag;
-            to.layer = from.layer;
             map[from] = to;
             CopyTransform(from.transform, to.transform);
             map[from.transform] = to.transform;

@@ -1,5 +1,4 @@
 // Stand-in for Unity's coroutine types and yield instructions.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -9,18 +8,14 @@ namespace UnityEngine {
 
     public sealed class Coroutine : YieldInstruction {
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Root;
-        internal readonly string MethodName;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal bool Done;
         object waitingOn;
         int waitFrame;
         float waitUntil;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) {
             Owner = owner;
-            Root = routine;
-            MethodName = methodName;
             Stack.Push(routine);
         }
 
@@ -76,35 +71,7 @@ namespace UnityEngine {
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction {
-        readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate) {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate) {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting {
-            get { return predicate(); }
-        }
-    }
-
     public class AsyncOperation : YieldInstruction {
         public virtual bool isDone { get; internal set; }
-
-        public float progress {
-            get { return isDone ? 1f : 0f; }
-        }
     }
 }

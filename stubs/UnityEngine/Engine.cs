@@ -35,7 +35,6 @@ namespace UnityEngine {
             public MonoBehaviour target;
             public string method;
             public float time;
-            public float repeat;
         }
 
         // ---- the start's registration ----
@@ -167,7 +166,7 @@ namespace UnityEngine {
             c.started = true;
             var result = Messages.Call(c, "Start", null, true);
             var routine = result as IEnumerator;
-            if (routine != null) { StartCoroutine(c, routine, "Start"); }
+            if (routine != null) { StartCoroutine(c, routine); }
         }
 
         internal static IEnumerable<GameObject> AllLiveObjects() {
@@ -305,7 +304,7 @@ namespace UnityEngine {
             var mb = c as MonoBehaviour;
             if (mb != null) {
                 StopCoroutines(mb, co => true);
-                CancelInvokes(mb, null);
+                CancelInvokes(mb);
                 if (mb.awoken) { Messages.Invoke(mb, "OnDestroy"); }
             }
             c.isDestroyed = true;
@@ -313,8 +312,8 @@ namespace UnityEngine {
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
-            var co = new Coroutine(owner, routine, methodName);
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine) {
+            var co = new Coroutine(owner, routine);
             coroutines.Add(co);
             Advance(co);
             return co;
@@ -369,23 +368,19 @@ namespace UnityEngine {
 
         // ---- Invoke ----
 
-        internal static void ScheduleInvoke(MonoBehaviour target, string method, float time, float repeat) {
-            invokes.Add(new InvokeItem { target = target, method = method, time = Time.time + time, repeat = repeat });
+        internal static void ScheduleInvoke(MonoBehaviour target, string method, float time) {
+            invokes.Add(new InvokeItem { target = target, method = method, time = Time.time + time });
         }
 
-        internal static void CancelInvokes(MonoBehaviour target, string method) {
-            invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method) {
-            return invokes.Any(i => i.target == (object)target && (method == null || i.method == method));
+        internal static void CancelInvokes(MonoBehaviour target) {
+            invokes.RemoveAll(i => i.target == (object)target);
         }
 
         static void StepInvokes() {
             foreach (var i in invokes.Where(i => i.time <= Time.time).ToList()) {
                 if (i.target.isDestroyed) { invokes.Remove(i); continue; }
                 if (!i.target.gameObject.activeInHierarchy) { continue; }
-                if (i.repeat > 0) { i.time += i.repeat; } else { invokes.Remove(i); }
+                invokes.Remove(i);
                 Messages.Invoke(i.target, i.method);
             }
         }
@@ -400,10 +395,6 @@ namespace UnityEngine {
             pendingScene = name;
         }
 
-        internal static int SceneIndex(string name) {
-            return sceneOrder.IndexOf(name);
-        }
-
         // Loads the scene at once: used for the first scene, and at the end of a frame.
         public static void LoadScene(string name) {
             if (!scenes.ContainsKey(name)) { throw new ArgumentException("No scene registered as " + name); }
@@ -414,7 +405,7 @@ namespace UnityEngine {
             foreach (var go in objects.Where(o => o.transform.parent == null && !o.isAsset && !o.dontDestroyOnLoad).ToList()) {
                 DestroyNow(go);
             }
-            ActiveScene = new Scene(name, sceneOrder.IndexOf(name));
+            ActiveScene = new Scene(name);
             var made = Build(scenes[name]);
             Awaken(made);
             SceneManager.RaiseSceneLoaded(ActiveScene);

@@ -58,7 +58,6 @@ namespace UnityEngine.Events {
     [Serializable]
     public abstract class UnityEvent<T0> : UnityEventBase {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
         public void Invoke(T0 arg0) {
             foreach (UnityAction<T0> l in listeners.ToArray()) { l(arg0); }

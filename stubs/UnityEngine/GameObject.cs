@@ -46,8 +46,6 @@ namespace UnityEngine {
 
         public string tag { get; set; } = "Untagged";
 
-        public int layer { get; set; }
-
         public bool activeSelf {
             get { return activeSelfFlag; }
         }
@@ -103,10 +101,6 @@ namespace UnityEngine {
             return c == null ? default(T) : (T)(object)c;
         }
 
-        public Component GetComponent(string type) {
-            return components.FirstOrDefault(c => c.GetType().Name == type && !c.isDestroyed);
-        }
-
         public Component[] GetComponents(Type type) {
             return components.Where(c => type.IsInstanceOfType(c) && !c.isDestroyed).ToArray();
         }
@@ -121,10 +115,6 @@ namespace UnityEngine {
 
         public T GetComponentInChildren<T>(bool includeInactive) {
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        }
-
-        public Component GetComponentInChildren(Type type) {
-            return GetComponentsInChildren(type, false).FirstOrDefault();
         }
 
         public T[] GetComponentsInChildren<T>() {
@@ -171,10 +161,6 @@ namespace UnityEngine {
             SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options) {
-            SendMessage(methodName, null, options);
-        }
-
         public void SendMessage(string methodName, object value, SendMessageOptions options) {
             var received = false;
             foreach (var c in components.OfType<MonoBehaviour>().ToList()) {
@@ -187,10 +173,6 @@ namespace UnityEngine {
 
         public void BroadcastMessage(string methodName) {
             BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter) {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
         }
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) {
@@ -219,18 +201,6 @@ namespace UnityEngine {
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag) {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag) {
-            return FindWithTag(tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) {
-            return Engine.LiveObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
         }
     }
 }

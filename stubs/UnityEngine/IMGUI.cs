@@ -1,6 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI: nothing is drawn; a control acts on input that a caller
-// (the start delivering input, or a test) queues: a click on the button or toggle with a text, text typed
-// into the field with a control name.
+// (the start delivering input, or a test) queues: a click on the button or toggle with a text. A field
+// keeps its text.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -23,12 +23,8 @@ namespace UnityEngine {
     }
 
     public struct Matrix4x4 {
-        public Vector3 translation;
-        public Quaternion rotation;
-        public Vector3 scale;
-
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) {
-            return new Matrix4x4 { translation = pos, rotation = q, scale = s };
+            return new Matrix4x4();
         }
     }
 
@@ -76,11 +72,8 @@ namespace UnityEngine {
             return (content.text ?? string.Empty).Split('\n');
         }
 
-        // the size of the content on one line per line of text, or of its image
+        // the size of the content on one line per line of text
         public Vector2 CalcSize(GUIContent content) {
-            if (string.IsNullOrEmpty(content.text) && content.image != null) {
-                return new Vector2(content.image.width, content.image.height);
-            }
             var longest = 0;
             var lines = Lines(content);
             foreach (var line in lines) { longest = Mathf.Max(longest, line.Length); }
@@ -89,9 +82,6 @@ namespace UnityEngine {
 
         // the height of the text wrapped at this width
         public float CalcHeight(GUIContent content, float width) {
-            if (string.IsNullOrEmpty(content.text) && content.image != null) {
-                return content.image.height;
-            }
             var rows = 0;
             foreach (var line in Lines(content)) {
                 rows += width <= 0f ? 1 : Mathf.Max(1, Mathf.CeilToInt(line.Length * Size / 2f / width));
@@ -117,14 +107,9 @@ namespace UnityEngine {
 
     public class GUIContent {
         public string text;
-        public Texture image;
 
         public GUIContent(string text) {
             this.text = text;
-        }
-
-        public GUIContent(Texture image) {
-            this.image = image;
         }
     }
 
@@ -144,8 +129,6 @@ namespace UnityEngine {
 
     public static class GUI {
         static readonly List<string> clicks = new List<string>();
-        static readonly Dictionary<string, string> typed = new Dictionary<string, string>();
-        static string nextControlName;
 
         public static int depth { get; set; }
         public static Matrix4x4 matrix { get; set; }
@@ -157,11 +140,6 @@ namespace UnityEngine {
             clicks.Add(text);
         }
 
-        // The next frame, the field with this control name holds this text.
-        public static void QueueText(string controlName, string text) {
-            typed[controlName] = text;
-        }
-
         internal static void EndFrame() {
             clicks.Clear();
         }
@@ -170,49 +148,27 @@ namespace UnityEngine {
             return text != null && clicks.Remove(text);
         }
 
-        static string Typed(string text) {
-            var controlName = nextControlName;
-            nextControlName = null;
-            string value;
-            if (controlName != null && typed.TryGetValue(controlName, out value)) {
-                typed.Remove(controlName);
-                return value;
-            }
-            return text;
-        }
-
         public static bool Button(Rect position, string text) { return Clicked(text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(text); }
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Clicked(content.text ?? (content.image == null ? null : content.image.name)); }
         public static bool Button(Rect position, Texture image, GUIStyle style) { return Clicked(image == null ? null : image.name); }
 
         public static bool Toggle(Rect position, bool value, string text) { return Clicked(text) ? !value : value; }
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Clicked(text) ? !value : value; }
-        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return Clicked(content.text) ? !value : value; }
 
-        public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { }
         public static void Label(Rect position, Texture image) { }
-        public static void Box(Rect position, string text) { }
         public static void Box(Rect position, string text, GUIStyle style) { }
         public static void DrawTexture(Rect position, Texture image) { }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
         public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { }
         public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend) { }
 
-        public static string TextField(Rect position, string text) { return Typed(text); }
-        public static string TextField(Rect position, string text, GUIStyle style) { return Typed(text); }
-        public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return Typed(text); }
-        public static string PasswordField(Rect position, string password, char maskChar) { return Typed(password); }
-        public static string PasswordField(Rect position, string password, char maskChar, GUIStyle style) { return Typed(password); }
-        public static string PasswordField(Rect position, string password, char maskChar, int maxLength, GUIStyle style) { return Typed(password); }
+        public static string TextField(Rect position, string text, GUIStyle style) { return text; }
+        public static string PasswordField(Rect position, string password, char maskChar, int maxLength, GUIStyle style) { return password; }
 
-        public static void SetNextControlName(string name) { nextControlName = name; }
+        public static void SetNextControlName(string name) { }
         public static void FocusControl(string name) { }
 
-        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical,
             GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) { return scrollPosition; }
         public static void EndScrollView() { }
@@ -226,11 +182,8 @@ namespace UnityEngine {
         public static void EndArea() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle horizontal, GUIStyle vertical, params GUILayoutOption[] options) { return scrollPosition; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical,
             GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, params GUILayoutOption[] options) { return scrollPosition; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical,
@@ -239,11 +192,8 @@ namespace UnityEngine {
         public static void Space(float pixels) { }
         public static void FlexibleSpace() { }
 
-        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(new Rect(), text); }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Button(new Rect(), text); }
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Toggle(new Rect(), value, text); }
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Toggle(new Rect(), value, text); }
-        public static void Label(string text, params GUILayoutOption[] options) { }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
     }
 }

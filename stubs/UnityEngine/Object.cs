@@ -19,10 +19,6 @@ namespace UnityEngine {
             set { objName = value ?? string.Empty; }
         }
 
-        public int GetInstanceID() {
-            return instanceId;
-        }
-
         public override string ToString() {
             return name + " (" + GetType().FullName + ")";
         }
@@ -65,11 +61,6 @@ namespace UnityEngine {
             Engine.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj) {
-            if (!IsAlive(obj)) { return; }
-            Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target) {
             var go = target as GameObject ?? (target as Component)?.gameObject;
             if (go != null) { go.transform.root.gameObject.dontDestroyOnLoad = true; }
@@ -110,16 +101,8 @@ namespace UnityEngine {
             return (T)Instantiate((Object)original, parent);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
             return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object {
-            return (T)Instantiate((Object)original, position, rotation, parent);
         }
 
         public static T FindObjectOfType<T>() where T : Object {

@@ -101,7 +101,6 @@ namespace UnityEngine {
     }
 
     public class TextMesh : Component {
-        public string text { get; set; } = string.Empty;
     }
 
     public class Animator : Behaviour {

@@ -24,10 +24,6 @@ namespace UnityEngine {
             get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); }
         }
 
-        public byte[] bytes {
-            get { return data; }
-        }
-
         public override string ToString() {
             return text;
         }
@@ -48,13 +44,6 @@ namespace UnityEngine {
         // every live object of the type, active or not
         public static T[] FindObjectsOfTypeAll<T>() where T : Object {
             return Engine.AllLiveObjects().SelectMany(go => go.components.OfType<T>().Concat(go is T ? new[] { go as T } : new T[0])).ToArray();
-        }
-
-        // the text files in a folder under Resources
-        public static Object[] LoadAll(string path, Type systemTypeInstance) {
-            var dir = Path.Combine(Folder, path);
-            if (!Directory.Exists(dir) || !systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) { return new Object[0]; }
-            return Directory.GetFiles(dir).Select(f => (Object)new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) }).ToArray();
         }
 
         public static Object Load(string path) {

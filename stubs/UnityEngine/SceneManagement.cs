@@ -8,17 +8,11 @@ namespace UnityEngine.SceneManagement {
     }
 
     public struct Scene {
-        internal Scene(string name, int buildIndex) {
+        internal Scene(string name) {
             this.name = name;
-            this.buildIndex = buildIndex;
         }
 
         public string name { get; private set; }
-        public int buildIndex { get; private set; }
-
-        public bool isLoaded {
-            get { return name != null; }
-        }
     }
 
     public static class SceneManager {
@@ -30,10 +24,6 @@ namespace UnityEngine.SceneManagement {
 
         public static void LoadScene(string sceneName) {
             Engine.RequestScene(sceneName);
-        }
-
-        public static void LoadScene(int sceneBuildIndex) {
-            Engine.RequestScene(Engine.SceneNames[sceneBuildIndex]);
         }
 
         internal static void RaiseSceneLoaded(Scene scene) {

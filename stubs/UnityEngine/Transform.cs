@@ -67,31 +67,6 @@ namespace UnityEngine {
             return t;
         }
 
-        public bool IsChildOf(Transform p) {
-            for (var t = this; t != null; t = t.mParent) {
-                if (t == p) { return true; }
-            }
-            return false;
-        }
-
-        public int GetSiblingIndex() {
-            return mParent == null ? 0 : mParent.children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index) {
-            if (mParent == null) { return; }
-            mParent.children.Remove(this);
-            mParent.children.Insert(Mathf.Clamp(index, 0, mParent.children.Count), this);
-        }
-
-        public void SetAsFirstSibling() {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling() {
-            SetSiblingIndex(int.MaxValue);
-        }
-
         public Vector3 position {
             get { return mParent == null ? localPosition : mParent.TransformPoint(localPosition); }
             set { localPosition = mParent == null ? value : mParent.InverseTransformPoint(value); }
@@ -106,16 +81,6 @@ namespace UnityEngine {
             get { return mParent == null ? localScale : Vector3.Scale(mParent.lossyScale, localScale); }
         }
 
-        public Vector3 eulerAngles {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 TransformPoint(Vector3 p) {
             return position + rotation * Vector3.Scale(lossyScale, p);
         }
@@ -128,14 +93,6 @@ namespace UnityEngine {
 
         public void Rotate(Vector3 eulers) {
             localRotation = localRotation * Quaternion.Euler(eulers);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) {
-            Rotate(new Vector3(xAngle, yAngle, zAngle));
-        }
-
-        public void Rotate(Vector3 axis, float angle) {
-            localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
         }
     }
 

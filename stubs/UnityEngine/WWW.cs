@@ -34,9 +34,6 @@ namespace UnityEngine {
         public WWW(string url) : this(url, null, null) {
         }
 
-        public WWW(string url, byte[] postData) : this(url, postData, null) {
-        }
-
         public WWW(string url, WWWForm form) : this(url, form.data, null) {
         }
 
@@ -86,10 +83,6 @@ namespace UnityEngine {
         // as Unity's, the answer is taken in by the frame loop: never in the frame that sent the request
         public bool isDone {
             get { return mDone && Time.frameCount > mFrame; }
-        }
-
-        public byte[] bytes {
-            get { return mBytes; }
         }
 
         public string text {

@@ -3,17 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Text;
 
 namespace UnityEngine.Networking {
-    public class DownloadHandler {
-        internal byte[] data = new byte[0];
-
-        public string text {
-            get { return Encoding.UTF8.GetString(data); }
-        }
-    }
-
     public class UnityWebRequestAsyncOperation : AsyncOperation {
         readonly UnityWebRequest request;
 
@@ -46,7 +37,6 @@ namespace UnityEngine.Networking {
             return new UnityWebRequest(uri, HttpMethod.Post, formData.data, "application/x-www-form-urlencoded");
         }
 
-        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public long responseCode { get; private set; }
         public string error { get; private set; }
 
@@ -78,7 +68,6 @@ namespace UnityEngine.Networking {
                     request.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
                 }
                 using (var response = await WWW.Client.SendAsync(request).ConfigureAwait(false)) {
-                    downloadHandler.data = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                     responseCode = (long)response.StatusCode;
                     if (!response.IsSuccessStatusCode) {
                         error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;

@@ -114,18 +114,16 @@ namespace UnityEngine.Purchasing {
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs) {
             products.RemoveAll(p => p.id == id);
-            products.Add(new ProductDefinition(id, type));
+            products.Add(new ProductDefinition(id));
             return this;
         }
     }
 
     public class ProductDefinition {
         public string id { get; private set; }
-        public ProductType type { get; private set; }
 
-        public ProductDefinition(string id, ProductType type) {
+        public ProductDefinition(string id) {
             this.id = id;
-            this.type = type;
         }
     }
 
@@ -165,10 +163,6 @@ namespace UnityEngine.Purchasing {
     }
 
     public class PurchaseEventArgs {
-        public Product purchasedProduct { get; private set; }
-
-        internal PurchaseEventArgs(Product purchasedProduct) {
-            this.purchasedProduct = purchasedProduct;
-        }
+        public Product purchasedProduct { get; }
     }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine.UI {
 
     public class Text : Graphic {
         public string text { get; set; } = string.Empty;
-        public int fontSize { get; set; } = 14;
-        public TextAnchor alignment { get; set; }
     }
 
     public class Image : Graphic {

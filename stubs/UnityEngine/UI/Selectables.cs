@@ -46,7 +46,6 @@ namespace UnityEngine.UI {
 
         bool mIsOn;
 
-        public Graphic graphic;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 
         public bool isOn {
@@ -83,7 +82,6 @@ namespace UnityEngine.UI {
 
     public class Scrollbar : Selectable {
         public float value { get; set; }
-        public float size { get; set; } = 1f;
     }
 
     public class InputField : Selectable {
