@@ -162,9 +162,6 @@ namespace DG.Tweening {
 
 namespace DG.Tweening.Core {
     public class TweenerCore<T1, T2, TPlugOptions> : Tweener where TPlugOptions : struct {
-        internal TweenerCore(float duration, Action<float> apply) : base(duration, apply) {
-        }
-
         internal TweenerCore(float duration, Func<Action<float>> begin) : base(duration, begin) {
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Rewired: no controller is attached; a player's buttons and axes move only when a caller (the start delivering input, or a test) presses or sets them. Its UI input module clicks the selected button when player 0 presses submit.
+// Stand-in for Rewired: no controller is attached; a player's buttons move only when a caller (the start delivering input, or a test) presses them. Its UI input module clicks the selected button when player 0 presses submit.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -24,7 +24,7 @@ namespace Rewired {
             public Player GetPlayer(int playerId) {
                 Player player;
                 if (!byId.TryGetValue(playerId, out player)) {
-                    player = new Player(playerId);
+                    player = new Player();
                     byId[playerId] = player;
                 }
                 return player;
@@ -37,33 +37,18 @@ namespace Rewired {
     }
 
     public sealed class Player {
-        readonly HashSet<string> held = new HashSet<string>();
         readonly Dictionary<string, int> downFrame = new Dictionary<string, int>();
-        readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
-        public int id { get; private set; }
-
-        internal Player(int id) {
-            this.id = id;
+        internal Player() {
         }
 
-        // The button goes down in the coming frame and stays held until Release.
+        // The button goes down in the coming frame.
         public void Press(string actionName) {
-            held.Add(actionName);
             downFrame[actionName] = Time.frameCount + 1;
         }
 
+        // The button comes up: it is down only in the frame it was pressed for.
         public void Release(string actionName) {
-            held.Remove(actionName);
-        }
-
-        // The axis keeps the value until it is set again; 0 is at rest.
-        public void SetAxis(string actionName, float value) {
-            axes[actionName] = value;
-        }
-
-        public bool GetButton(string actionName) {
-            return held.Contains(actionName);
         }
 
         public bool GetButtonDown(string actionName) {
@@ -78,11 +63,6 @@ namespace Rewired {
                 }
             }
             return false;
-        }
-
-        public float GetAxis(string actionName) {
-            float value;
-            return axes.TryGetValue(actionName, out value) ? value : 0f;
         }
     }
 }

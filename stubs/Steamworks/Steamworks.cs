@@ -5,10 +5,7 @@ using System.Collections.Generic;
 namespace Steamworks {
     [AttributeUsage(AttributeTargets.Struct, AllowMultiple = false)]
     public class CallbackIdentityAttribute : Attribute {
-        public int Identity { get; set; }
-
         public CallbackIdentityAttribute(int callbackNum) {
-            Identity = callbackNum;
         }
     }
 
@@ -47,13 +44,6 @@ namespace Steamworks {
     }
 
     public struct HAuthTicket {
-        public static readonly HAuthTicket Invalid = new HAuthTicket(0);
-
-        public uint m_HAuthTicket;
-
-        public HAuthTicket(uint value) {
-            m_HAuthTicket = value;
-        }
     }
 
     [CallbackIdentity(152)]
@@ -64,7 +54,6 @@ namespace Steamworks {
 
     [CallbackIdentity(163)]
     public struct GetAuthSessionTicketResponse_t {
-        public HAuthTicket m_hAuthTicket;
         public EResult m_eResult;
     }
 
@@ -118,15 +107,11 @@ namespace Steamworks {
             ticket.AddRange(BitConverter.GetBytes(DateTime.UtcNow.Ticks));
             pcbTicket = (uint)Math.Min(ticket.Count, Math.Min(cbMaxTicket, pTicket.Length));
             ticket.CopyTo(0, pTicket, 0, (int)pcbTicket);
-            var handle = new HAuthTicket(++sLastTicket);
             Callback<GetAuthSessionTicketResponse_t>.Post(new GetAuthSessionTicketResponse_t {
-                m_hAuthTicket = handle,
                 m_eResult = EResult.k_EResultOK
             });
-            return handle;
+            return new HAuthTicket();
         }
-
-        static uint sLastTicket;
     }
 
     public static class SteamApps {

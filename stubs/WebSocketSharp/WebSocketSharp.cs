@@ -17,13 +17,11 @@ namespace WebSocketSharp {
     }
 
     public class MessageEventArgs : EventArgs {
-        internal MessageEventArgs(byte[] rawData, bool isText) {
+        internal MessageEventArgs(byte[] rawData) {
             RawData = rawData;
-            IsText = isText;
         }
 
         public byte[] RawData { get; private set; }
-        public bool IsText { get; private set; }
 
         public string Data {
             get { return Encoding.UTF8.GetString(RawData); }
@@ -95,10 +93,6 @@ namespace WebSocketSharp {
             get { return ReadyState == WebSocketState.Open; }
         }
 
-        public void Connect() {
-            Run().Wait();
-        }
-
         public void ConnectAsync() {
             Task.Run(Run);
         }
@@ -130,7 +124,7 @@ namespace WebSocketSharp {
                     if (r.EndOfMessage) {
                         var data = message.ToArray();
                         message.SetLength(0);
-                        Raise(OnMessage, new MessageEventArgs(data, r.MessageType == WebSocketMessageType.Text));
+                        Raise(OnMessage, new MessageEventArgs(data));
                     }
                 }
             } catch (OperationCanceledException) {
