@@ -210,6 +210,13 @@ namespace StubServer {
                 }
                 return Reply.Encrypted(g.Id, store.PollGame(g, c.Int("MoveOrder", 1)));
             });
+            Player("/game/profile", c => {
+                var g = store.Game(c.Int("gameid", -1));
+                if (g == null || !g.Has(c.Player.Id)) {
+                    return Reply.Error("There is no such game.");
+                }
+                return Reply.Json(new JsonObject { ["result"] = "ok", ["opponentdetails"] = store.OpponentDetails(c.Player, g) });
+            });
             Player("/game/send", c => {
                 var gameId = c.Int("GameId", -1);
                 var g = store.Game(gameId);

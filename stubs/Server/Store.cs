@@ -252,6 +252,15 @@ namespace StubServer {
             }
         }
 
+        // what the in-game menu shows of the other player of a game
+        public string OpponentDetails(Player p, Game g) {
+            lock (mLock) {
+                var opp = ById(g.Player1 == p.Id ? g.Player2 : g.Player1);
+                var (wins, losses) = Stats(opp.Id, DateTime.MinValue);
+                return string.Format("{0}, level {1}: {2} wins, {3} losses", opp.Name, Level(wins), wins, losses);
+            }
+        }
+
         public JsonObject Avatars(Player p) {
             lock (mLock) {
                 return new JsonObject {

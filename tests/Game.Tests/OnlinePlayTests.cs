@@ -209,7 +209,7 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void TheOpponentsConcessionEndsTheGameOnTheBoardAndInTheLobby() {
+        public void TheInGameMenuShowsTheOpponentAndTheOpponentsConcessionEndsTheGameOnTheBoardAndInTheLobby() {
             using var server = GameServer.Start(0);
             Online.Player(server, "Alice");
             Online.Player(server, "Bob");
@@ -219,6 +219,10 @@ namespace Game.Tests {
             Online.Start(server);
             Online.LogIn("Alice");
             Open("Bob");
+            Board.Press("MenuButton");
+            var menu = GameMenuUI.Find();
+            Assert.True(Board.Tick(() => menu.OnlineLabel.text == "Bob, level 1: 0 wins, 0 losses", 10));
+            Board.Press("GameMenu/Menu/Close");
 
             Assert.Equal(HttpStatusCode.OK, bob.Concede());
             Assert.True(Board.Tick(() => Board.Ui.game.IsEnded, 20));
