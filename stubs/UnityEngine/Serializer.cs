@@ -179,13 +179,13 @@ namespace UnityEngine {
                 var value = f.GetValue(target);
                 var mapped = Retarget(value, map);
                 if (ReferenceEquals(mapped, value)) { continue; }
-                copy = copy ?? MemberwiseClone.Invoke(target, null);
+                copy = copy ?? ShallowCopy.Invoke(target, null);
                 f.SetValue(copy, mapped);
             }
             return copy ?? target;
         }
 
-        static readonly MethodInfo MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+        static readonly MethodInfo ShallowCopy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth) {
             foreach (var f in SerializedFields(from.GetType())) {
