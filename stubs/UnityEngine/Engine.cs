@@ -278,7 +278,7 @@ namespace UnityEngine {
             var go = obj as GameObject;
             if (go != null) {
                 DestroyTree(go);
-                if (go.transform.parent != null) { go.transform.parent.children.RemoveAll(t => ReferenceEquals(t, go.transform)); }
+                if (go.transform.parent != null) { go.transform.parent.children.Remove(go.transform); }
                 return;
             }
             var c = obj as Component;
