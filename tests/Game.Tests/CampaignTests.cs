@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Xml;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests {
@@ -16,10 +15,6 @@ namespace Game.Tests {
             return doc.SelectSingleNode("level/cutscene/@header").Value;
         }
 
-        static void Press(Component screen, string path) {
-            screen.transform.Find(path).GetComponent<Button>().onClick.Invoke();
-        }
-
         // the chapter list, from the main menu
         static SelectChapterScreenUI Chapters() {
             Menu.Click("Campaign");
@@ -29,7 +24,8 @@ namespace Game.Tests {
 
         // the briefing of the chapter in that row of the list
         static MissionIntroScreen2 Briefing(int row) {
-            Press(Chapters(), "Chapter" + row);
+            Chapters();
+            Menu.Click("Chapter" + row);
             Assert.True(Menu.To("MissionIntroScreenUI"));
             return Menu.Screen<MissionIntroScreen2>();
         }
@@ -107,18 +103,18 @@ namespace Game.Tests {
             var chapters = Chapters();
             Assert.Equal("Chapter One:\nFirst Command", chapters.rows[0].label.text);
             Assert.False(chapters.prevBtn.activeSelf);
-            Press(chapters, "Next");
+            Menu.Click("Next");
             Assert.Equal("Chapter Five:\nSupernova", chapters.rows[0].label.text);
             Assert.True(chapters.prevBtn.activeSelf);
-            Press(chapters, "Prev");
+            Menu.Click("Prev");
             Assert.Equal("Chapter One:\nFirst Command", chapters.rows[0].label.text);
-            Press(chapters, "Back");
+            Menu.Click("Back");
             Assert.True(Menu.To("MainMenu"));
 
             // Chapter Two is the main package's
             chapters = Chapters();
             Assert.True(chapters.rows[1].lockObject.activeSelf);
-            Press(chapters, "Chapter1");
+            Menu.Click("Chapter1");
             Assert.True(Menu.To("BuyMainPackageScreen"));
         }
 

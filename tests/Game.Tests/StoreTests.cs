@@ -28,12 +28,6 @@ namespace Game.Tests {
             return shown;
         }
 
-        // a click on the IMGUI button with that text, which it answers in the next frame
-        static void Click(string text) {
-            GUI.QueueClick(text);
-            Engine.Step();
-        }
-
         static bool OwnsAnything() {
             return Enum.GetValues(typeof(PackageNames)).Cast<PackageNames>().Any(p => p != PackageNames.None && Registration.Instance.IsPurchase(p));
         }
@@ -81,7 +75,7 @@ namespace Game.Tests {
             var buy = Menu.Screen<BuyNowScript>();
             Assert.True(Board.Tick(() => buy.buyButton.ControlEnabled, 10));
 
-            Click(buy.buyButton.text);
+            Board.Click(buy.buyButton);
             Assert.True(Board.Tick(() => buy.buyButton.text == "Buy failed", 10));
             Assert.Equal("PaymentDeclined", buy.statusText.text);
             Assert.False(OwnsAnything());
@@ -124,7 +118,7 @@ namespace Game.Tests {
             Menu.Click("RestoreButton");
             var box = Menu.Screen<MsgBoxScript>();
             Assert.StartsWith("To restore purchases", box.label.text);
-            Click("OK");
+            Online.Click("Ok");
             Assert.Null(Menu.Screen<MsgBoxScript>());
             Menu.Click("BackButton");
             Assert.True(At("MainMenu"));
@@ -147,7 +141,7 @@ namespace Game.Tests {
             Assert.Equal("Full Version", ad.title.text);
             Menu.Click("Ad");
             Assert.True(At("BuyMainPackageScreen"));
-            Click("Back");
+            Online.Click("BackButton");
             Assert.True(At("StoreScreenUI"));
             ad = Menu.Screen<AdScriptHandlerUI>();
 
