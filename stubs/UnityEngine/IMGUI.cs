@@ -129,6 +129,8 @@ namespace UnityEngine {
 
     public static class GUI {
         static readonly List<string> clicks = new List<string>();
+        static HashSet<string> drawn = new HashSet<string>();
+        static HashSet<string> shown = new HashSet<string>();
 
         public static int depth { get; set; }
         public static Matrix4x4 matrix { get; set; }
@@ -140,11 +142,21 @@ namespace UnityEngine {
             clicks.Add(text);
         }
 
+        // The texts of the buttons and toggles drawn in the last frame.
+        public static IEnumerable<string> Shown {
+            get { return shown; }
+        }
+
         internal static void EndFrame() {
             clicks.Clear();
+            shown = drawn;
+            drawn = new HashSet<string>();
         }
 
         static bool Clicked(string text) {
+            if (text != null) {
+                drawn.Add(text);
+            }
             return text != null && clicks.Remove(text);
         }
 

@@ -6,7 +6,6 @@ using System.Threading;
 using qualenia.cardsystem;
 using starrealms.ai;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Game.Tests {
@@ -78,17 +77,20 @@ namespace Game.Tests {
             return card;
         }
 
-        // a click on a card, as the pointer gives it to the card's trigger; then the board settles
+        // a click on a card, as the start delivers it; then the board settles
         public static void Click(GameCard card, bool right = false) {
             Click(card.gameObject, right);
         }
 
         public static void Click(GameObject go, bool right = false) {
-            var e = new PointerEventData { pointerPress = go, button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
-            var trigger = go.GetComponent<FlexEventTrigger>();
-            trigger.OnPointerDown(e);
-            trigger.OnPointerUp(e);
+            Host.Program.Deliver("click " + (right ? "right " : "") + Line(go));
             Settle();
+        }
+
+        // what a player types to click the object: its place and name, and which of the shown of that name it is
+        public static string Line(GameObject go) {
+            var name = go.transform.parent.name + "/" + go.name;
+            return name + " " + (Host.Program.Controls(name).ToList().IndexOf(go) + 1);
         }
 
         // the exceptions the game logs while the action runs
@@ -108,13 +110,12 @@ namespace Game.Tests {
             return exceptions;
         }
 
-        // a click on a shown IMGUI button, delivered as the stand-in delivers one: the button sends its message to its target
+        // a click on a shown IMGUI button, as the start delivers it: the button sends its message to its target
         public static void Click(GuiButton button) {
             if (!button.isActiveAndEnabled) {
                 throw new InvalidOperationException(button + " is not shown");
             }
-            GUI.QueueClick(button.text);
-            button.CheckClick();
+            Host.Program.Deliver("click " + Line(button.gameObject));
         }
 
         // the shown button at that path under the board, or the shown button with that text
@@ -128,7 +129,7 @@ namespace Game.Tests {
         }
 
         public static void Press(string path) {
-            Button(path).onClick.Invoke();
+            Host.Program.Deliver("click " + Line(Button(path).gameObject));
             Settle();
         }
 

@@ -20,9 +20,23 @@ namespace Game.Tests {
             // a shorter game: both start low
             Board.Arrange(g => g.players.ToList().ForEach(p => g.SetAuthority(p, 15)));
 
+            // the human's turns by the board's buttons and cards: a discard made, the hand played, the bases and the computer attacked
             Assert.True(Board.Tick(() => {
-                if (Board.HumanToMove) {
-                    Board.HumanMove();
+                var human = Board.Ui.LocalPlayer;
+                if (Board.HumanToMove && human.abilityEffects.Any()) {
+                    Board.Click(human.hand[0]);
+                    Board.Press("DiscardCardInputMode/DiscardInput/Ok");
+                } else if (Board.HumanToMove) {
+                    Host.Program.Deliver("click PlayAll");
+                    Board.Settle();
+                    foreach (var card in Board.Ui.RemotePlayer.RealBases.ToList()) {
+                        if (Board.Ui.game.GetAttackableCards(Board.Ui.RemotePlayer, human.combat).Contains(card)) {
+                            Board.Click(card);
+                        }
+                    }
+                    Host.Program.Deliver("click AttackOpponent");
+                    Board.Settle();
+                    Host.Program.Deliver("click EndTurn");
                 }
                 return Board.Ui.wonScreen.activeSelf || Board.Ui.lostScreen.activeSelf;
             }, 300));

@@ -45,8 +45,7 @@ namespace Game.Tests {
         static void Choose(int idx) {
             var images = (ChoiceHandlerImages)AppUiCardActions.Instance.imagesChoiceInputMode;
             Assert.True(images.choices[idx].activeInHierarchy);
-            images.choices[idx].GetComponent<Button>().onClick.Invoke();
-            Board.Settle();
+            Board.Click(images.choices[idx]);
         }
 
         [Fact]

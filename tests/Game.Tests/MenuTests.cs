@@ -77,9 +77,9 @@ namespace Game.Tests {
             Menu.StartFresh();
             Menu.Click("VsAi");
             Assert.True(Menu.To("SelectAIDifficultyUI"));
-            Input.Press(KeyCode.V);
+            Host.Program.Deliver("key V down");
             Menu.Click("Start");
-            Input.Release(KeyCode.V);
+            Host.Program.Deliver("key V up");
             Assert.True(OnTheBoard);
             Assert.True(Board.Ui.LocalPlayer.IsAi && Board.Ui.RemotePlayer.IsAi);
             var first = Board.Ui.game;

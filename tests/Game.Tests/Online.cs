@@ -84,7 +84,7 @@ namespace Game.Tests {
 
         // a click on the shown IMGUI check box of that name, which it answers in the next frame
         public static void Check(string name) {
-            GUI.QueueClick(Object.FindObjectsOfType<GuiToggle>().First(t => t.name == name).text);
+            Host.Program.Deliver("click " + name);
             Engine.Step();
         }
 

@@ -23,12 +23,12 @@ namespace Game.Tests {
         // the licence before the account's form: the form shows once the player accepts it and goes on
         static void AcceptLicence() {
             var form = Menu.Screen<EULAPopupGUIManager>().createAccoutForm;
-            GUI.QueueClick("Continue");
+            Host.Program.Deliver("click Continue");
             Engine.Step();
             Assert.False(form.activeSelf);
-            GUI.QueueClick(" I accept the terms of the License Agreement");
+            Host.Program.Deliver("click I accept the terms of the License Agreement");
             Engine.Step();
-            GUI.QueueClick("Continue");
+            Host.Program.Deliver("click Continue");
             Engine.Step();
             Assert.True(form.activeSelf);
         }

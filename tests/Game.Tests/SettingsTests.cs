@@ -53,30 +53,27 @@ namespace Game.Tests {
                 Menu.Click("Back");
                 Assert.True(Menu.To("MainMenu"));
                 var settings = OpenSettings();
-                settings.soundSlider.value = -30f;
-                settings.musicSlider.value = -65f;
-                settings.myAnimSlider.value = 3f;
-                settings.oppAnimSlider.value = 2f;
-                settings.staticCamera.isOn = true;
-                settings.dynamicStarfield.isOn = true;
+                foreach (var line in new[] { "type SoundVolume -30", "type MusicVolume -65", "type MyAnimationSpeed 3", "type OppAnimationSpeed 2", "click StaticCamera", "click DynamicStarfield" }) {
+                    Host.Program.Deliver(line);
+                }
                 Assert.Equal(-30f, Mixer("sfxVolume"));
                 Assert.Equal(-80f, Mixer("musicVolume"));
 
                 var resolutions = settings.GetComponentInChildren<SettingsResolutionScroller>();
                 Assert.Equal(Screen.resolutions.Length, resolutions.elementsHolder.childCount);
-                Item(resolutions, "1280 x 720").GetComponent<Button>().onClick.Invoke();
+                Menu.Click("1280 x 720");
                 Assert.Equal(1280, Screen.width);
                 Assert.Equal(720, Screen.height);
 
                 var quality = settings.GetComponentInChildren<SettingsQualityScroller>();
                 Assert.Equal(QualitySettings.names.Length, quality.elementsHolder.childCount);
                 var level = QualitySettings.GetQualityLevel();
-                Item(quality, "Low").GetComponent<Button>().onClick.Invoke();
+                Menu.Click("Low");
                 Assert.True(quality.applyQualityDialog.gameObject.activeSelf);
                 Menu.Click("No");
                 Assert.False(quality.applyQualityDialog.gameObject.activeSelf);
                 Assert.Equal(level, QualitySettings.GetQualityLevel());
-                Item(quality, "Low").GetComponent<Button>().onClick.Invoke();
+                Menu.Click("Low");
                 Menu.Click("Yes");
                 Assert.Equal(1, QualitySettings.GetQualityLevel());
                 Assert.True(Engine.QuitRequested);
@@ -135,9 +132,8 @@ namespace Game.Tests {
                 Debug.isDebugBuild = true;
                 Menu.Start();
                 var console = UnityEngine.Object.FindObjectOfType<Console>();
-                Input.Press(KeyCode.BackQuote);
+                Host.Program.Deliver("key BackQuote");
                 Engine.Step();
-                Input.Release(KeyCode.BackQuote);
                 Assert.True(console.canvasRoot.activeSelf);
                 QualeniaLogger.Log("a line for the console");
                 Assert.Contains("a line for the console", console.text.text);
