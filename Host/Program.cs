@@ -21,9 +21,6 @@ namespace Host {
         }
 
         public static int Main(string[] args) {
-#if DEVELOPMENT_BUILD
-            UnityEngine.Debug.isDebugBuild = true;
-#endif
             Register();
             if (Engine.SceneNames.Count > 0) {
                 Engine.LoadScene(Engine.SceneNames[0]);
