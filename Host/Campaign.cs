@@ -16,7 +16,7 @@ namespace Host {
             chapters.nextBtn = MainMenu.Button(chapters.gameObject, "Next", chapters.ScrollNext).gameObject;
             MainMenu.Button(chapters.gameObject, "Back", chapters.GoBack);
 
-            // the briefing: a button for each mission of the chapter, the difficulty, accept, Back
+            // the briefing: a button for each mission of the chapter, its pages before and after, the difficulty, accept, Back
             var briefing = MainMenu.Screen<MissionIntroScreen2>(parent, "MissionIntroScreenUI");
             var go = briefing.gameObject;
             briefing.buttonInfo = new[] { new MissionButtonInfo { buttonName = "mission" }, new MissionButtonInfo { buttonName = "boss" } };
@@ -29,6 +29,8 @@ namespace Host {
             briefing.missionButtonRow = MainMenu.Child(go, "Missions").AddComponent<GuiElement>();
             briefing.normalModeText = "Normal";
             briefing.hardModeText = "Hard";
+            briefing.prevButton = MainMenu.ImguiButton(go, "Prev", "Prev", go, "PrevPage").gameObject;
+            briefing.nextButton = MainMenu.ImguiButton(go, "Next", "Next", go, "NextPage").gameObject;
             briefing.difficultyButton = MainMenu.ImguiButton(go, "Difficulty", briefing.normalModeText, go, "ToggleDifficulty");
             briefing.acceptButton = MainMenu.ImguiButton(go, "Accept", "Accept", go, "AcceptMission");
             MainMenu.ImguiButton(go, "Back", "Back", go, "GoBack");

@@ -142,6 +142,17 @@ namespace Game.Tests {
             Assert.Equal(chapter.NormalLevels.Count, briefing.missionButtonRow.transform.childCount);
         }
 
+        // Hold the Line, open once the mission before it is won: its story, then its rules
+        [Fact]
+        public void TheBriefingsNextPageShowsTheMissionsRule() {
+            Menu.StartFresh();
+            LevelManager.Instance.MarkComplete("levels/chapterone/mission2");
+            var briefing = Briefing(0);
+            Board.Click(briefing.nextButton.GetComponent<GuiButton>());
+            Assert.True(briefing.pages[1].gameObject.activeSelf);
+            Assert.Equal("Survive until turn 20.", briefing.rulesLabel.text);
+        }
+
         [Fact]
         public void ASavedMissionResumesAtTheSameState() {
             var chapter = Chapter("chapterone");
