@@ -313,6 +313,7 @@ namespace Host {
             menu.LeaveButton = Button(menu.ui, "Leave", menu.LeaveGame).gameObject;
             menu.ConcedeButton = Button(menu.ui, "Concede", () => {
                 menu.CloseMenu();
+                ui.NullInput();
                 ui.gameController.ExecuteMove(new ConcedeMove(ui.LocalPlayer.PlayerId));
             }).gameObject;
             Button(menu.ui, "Close", menu.CloseMenu);

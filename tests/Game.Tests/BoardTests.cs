@@ -95,12 +95,16 @@ namespace Game.Tests {
             Board.Press("GameLog/Close");
             Assert.False(menu.LogScript.gameObject.activeSelf);
 
-            // conceding loses the game
+            // conceding loses the game, and the board takes no more moves: the hand stays
+            var scout = Board.Give("Scout", CardLoc.Hand);
             Board.Press("MenuButton");
             Board.Press("GameMenu/Menu/Concede");
             Assert.False(menu.ui.activeSelf);
             Assert.Same(Board.Ui.RemotePlayer, Board.Ui.game.Winner);
             Assert.True(Board.Tick(() => Board.Ui.lostScreen.activeSelf));
+            Host.Program.Deliver("click PlayAll");
+            Board.Settle();
+            Assert.Equal(CardLoc.Hand, scout.loc);
 
             Board.Press("MenuButton");
             Board.Press("GameMenu/Menu/Leave");
