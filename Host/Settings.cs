@@ -98,7 +98,7 @@ namespace Host {
             quality.selectedColor = Color.yellow;
             quality.scrollerElement = ListItem(quality.gameObject);
             quality.elementsHolder = Child(quality.gameObject, "List").transform;
-            quality.applyQualityDialog = Popup(area, "ApplyQualityDialog");
+            quality.applyQualityDialog = Popup(area, "ApplyQualityDialog", "Graphics Quality", "The app will now quit to apply the changes.");
 
             Column(screen, area, screen.GoBack, Button(area, "ContactUs", screen.ContactUs), Button(area, "Store", screen.GoStore), Button(area, "Back", screen.GoBack));
 
