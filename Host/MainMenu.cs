@@ -97,21 +97,29 @@ namespace Host {
             return label;
         }
 
-        // a question, hidden until asked, with its Yes and No buttons; the controller selects Yes when it shows
+        // a question, hidden until asked, with its Yes and No buttons; the controller selects Yes when it shows, and its Cancel is No
         public static MessageBoxInputPopup Popup(GameObject parent, string name, string title = "", string description = "") {
             var popup = Child(parent, name, false).AddComponent<MessageBoxInputPopup>();
             popup.titleText = Label(popup.gameObject, "Title", title);
             popup.descriptionLabel = Label(popup.gameObject, "Description", description);
-            var yes = Button(popup.gameObject, "Yes", popup.YesClick).gameObject;
-            popup.buttonYesText = Label(yes, "Text", "yes");
-            popup.noButton = Button(popup.gameObject, "No", popup.NoClick).gameObject;
+            var yes = Button(popup.gameObject, "Yes", popup.YesClick);
+            popup.buttonYesText = Label(yes.gameObject, "Text", "yes");
+            var no = Button(popup.gameObject, "No", popup.NoClick);
+            popup.noButton = no.gameObject;
             popup.buttonNoText = Label(popup.noButton, "Text", "no");
-            popup.gameObject.AddComponent<ControllerGuiBehavior>().toActivate = new[] { yes, popup.noButton };
+            Dialog(popup.gameObject, popup.NoClick, yes, no);
             return popup;
         }
 
+        // A dialog's buttons in a column: while it shows, the game controller moves along them in place of the
+        // screen under it, and its Cancel calls cancel before the screen's.
+        static void Dialog(GameObject dialog, UnityAction cancel, params Button[] buttons) {
+            Column(dialog.transform, dialog, cancel, buttons);
+            dialog.GetComponent<ControllerInputHandler>().priority = 1;
+        }
+
         // A screen's buttons in a column that the game controller moves along; its Cancel calls cancel.
-        public static QualeniaBaseScroller Column(ScreenHelper screen, GameObject parent, UnityAction cancel, params Button[] buttons) {
+        public static QualeniaBaseScroller Column(Component screen, GameObject parent, UnityAction cancel, params Button[] buttons) {
             var column = Child(parent, "Buttons").AddComponent<QualeniaBaseScroller>();
             foreach (var button in buttons) {
                 button.transform.SetParent(column.transform, false);
@@ -162,11 +170,8 @@ namespace Host {
             // the prompt to rate the game, when it has been started on enough days
             var rateIt = Child(screens, "RateIt").AddComponent<RateItPopupController>();
             rateIt.popup = Child(rateIt.gameObject, "Popup", false);
-            rateIt.popup.AddComponent<ControllerGuiBehavior>().toActivate = new[] {
-                Button(rateIt.popup, "RateItNow", rateIt.RateItNowClick).gameObject,
-                Button(rateIt.popup, "MaybeLater", rateIt.MaybeLaterClick).gameObject,
-                Button(rateIt.popup, "NoThanks", rateIt.NoThanksClick).gameObject
-            };
+            Dialog(rateIt.popup, rateIt.NoThanksClick, Button(rateIt.popup, "RateItNow", rateIt.RateItNowClick),
+                Button(rateIt.popup, "MaybeLater", rateIt.MaybeLaterClick), Button(rateIt.popup, "NoThanks", rateIt.NoThanksClick));
 
             // against the computer: the difficulties, the expansions, start
             var vsAi = Screen<SelectAiDifficultyScreenUI>(screens, "SelectAIDifficultyUI");

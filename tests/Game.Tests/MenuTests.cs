@@ -209,6 +209,12 @@ namespace Game.Tests {
             Menu.Click("No");
             Assert.False(main.exitConfirmationDialog.gameObject.activeSelf);
             Assert.False(Engine.QuitRequested);
+            // by the controller: Down to No
+            Menu.Click("Exit");
+            Menu.Press("Down");
+            Menu.Press("UISubmit");
+            Assert.False(main.exitConfirmationDialog.gameObject.activeSelf);
+            Assert.False(Engine.QuitRequested);
             Menu.Click("Exit");
             Menu.Click("Yes");
             Assert.True(Engine.QuitRequested);
