@@ -116,9 +116,13 @@ namespace Host {
                 var toggle = go.GetComponent<GuiToggle>();
                 return (button != null || imgui != null || toggle != null || go.GetComponent<UnityEngine.UI.Toggle>() != null || go.GetComponent<FlexEventTrigger>() != null)
                     && (("/" + Path(go.transform)).EndsWith("/" + name)
-                        || button != null && (go.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text.Trim() == name) || go.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text.Trim() == name))
-                        || imgui != null && imgui.text.Trim() == name || toggle != null && toggle.text.Trim() == name);
+                        || button != null && (go.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => Shows(t.text, name)) || go.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => Shows(t.text, name)))
+                        || imgui != null && Shows(imgui.text, name) || toggle != null && Shows(toggle.text, name));
             });
+        }
+
+        static bool Shows(string text, string name) {
+            return text != null && text.Trim() == name;
         }
 
         static string Path(Transform t) {
@@ -163,7 +167,7 @@ namespace Host {
                 controls = Controls(string.Join(" ", words.Take(words.Count - 1))).Skip(n - 1).ToList();
             }
             var control = controls.FirstOrDefault();
-            var text = GUI.Shown.FirstOrDefault(t => t.Trim() == name);
+            var text = GUI.Shown.FirstOrDefault(t => Shows(t, name));
             if (control == null && text == null) {
                 System.Console.Error.WriteLine("Nothing shown to click: " + name);
             } else if (control == null) {
