@@ -182,8 +182,21 @@ namespace Host {
                 var row = Part<LobbyButtonUI>(go, "Row" + i);
                 row.screen = lobby;
                 row.settingsPrefab = themes;
-                row.frame = Button(row.gameObject, "Frame", row.OnClick);
+                // the row's parts are in its buttonUI, hidden when the row holds no game; the labels on the frame
+                row.buttonUI = Child(row.gameObject, "ButtonUI");
+                row.bkgImage = Part<Image>(row.buttonUI, "Background");
+                row.realtimeIndicator = Child(row.buttonUI, "Realtime");
+                row.asyncIndicator = Child(row.buttonUI, "Async");
+                row.frame = Button(row.buttonUI, "Frame", row.OnClick);
                 row.frame.image = row.frame.gameObject.AddComponent<Image>();
+                var frame = row.frame.gameObject;
+                row.leftBadge = Part<Image>(frame, "LeftBadge");
+                row.rightBadge = Part<Image>(frame, "RightBadge");
+                row.topLabel = Part<TextMeshProUGUI>(frame, "TopLabel");
+                row.middleLabel = Part<TextMeshProUGUI>(frame, "MiddleLabel");
+                row.bottomLabel = Part<TextMeshProUGUI>(frame, "BottomLabel");
+                row.leftBadgeLabel = Part<TextMeshProUGUI>(frame, "LeftBadgeLabel");
+                row.rightBadgeLabel = Part<TextMeshProUGUI>(frame, "RightBadgeLabel");
                 return row;
             }).ToArray();
 
