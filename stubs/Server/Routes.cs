@@ -172,6 +172,8 @@ namespace StubServer {
                 var (queueId, _) = store.JoinQueue(c.Player, "async", new Dictionary<string, string>(), league: true);
                 c.Http.Response.Headers["navigatetoscreen"] = "RaidWaitScreenUI";
                 c.Http.Response.Headers["navigatetoscreenparameters"] = queueId.ToString();
+                // the wait takes the arena page's place, so leaving it goes back to the lobby
+                c.Http.Response.Headers["popcurrentscreen"] = "true";
                 return Results.Text("<page><label text=\"Finding an arena game...\"/></page>", "text/xml", System.Text.Encoding.UTF8);
             });
             Player("/queue/leave", c => {

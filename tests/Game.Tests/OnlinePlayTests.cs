@@ -330,7 +330,7 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void TheArenaWaitStartsTheLeagueGameThatPairsThePlayer() {
+        public void TheArenaWaitIsLeftForTheLobbyAndStartsTheLeagueGameThatPairsThePlayer() {
             using var server = GameServer.Start(0);
             Online.Player(server, "Alice");
             Online.Player(server, "Bob");
@@ -340,6 +340,12 @@ namespace Game.Tests {
 
             // the arena's page enters its queue and sends the player to wait
             Online.Lobby();
+            Online.Click("Leagues");
+            Assert.True(Online.To("RaidWaitScreenUI"));
+            // the wait took the page's place: leaving the queue goes back to the lobby
+            Online.Click("Back");
+            Online.Click("Yes");
+            Assert.True(Online.To("OnlineMainMenuUI"));
             Online.Click("Leagues");
             Assert.True(Online.To("RaidWaitScreenUI"));
             new Opponent(server.BaseUrl, "Bob", "secret").Call("/arena/join");
