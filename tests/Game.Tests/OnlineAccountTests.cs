@@ -82,17 +82,15 @@ namespace Game.Tests {
             Assert.True(Online.To("OnlineChangePasswordScreen"));
             Online.Click("Back");
 
-            // the profile's logout ends the session and leaves the lobby
+            // the profile's logout ends the session and goes back to the main menu, under the lobby since the login
             Online.Lobby();
             Online.Click("Profile");
             Assert.True(Online.To("UserProfileScreenUI"));
             Online.Click("Logout");
-            Assert.True(Online.To("SteamLinkScreen"));
+            Assert.True(Menu.To("MainMenu"));
             Assert.False(Online.Session.IsLoggedIn);
 
             // from the main menu's Online: the old password is refused, the new one lets the player in
-            Online.Click("Back");
-            Assert.True(Menu.To("MainMenu"));
             Menu.Click("Online");
             Assert.True(Online.To("OnlineLoginScreen"));
             Assert.Equal("Login information was not accepted...", Online.LogIn("Alice", "first"));

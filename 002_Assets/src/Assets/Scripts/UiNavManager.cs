@@ -14,9 +14,10 @@ public class UiNavManager : MonoBehaviour
     bool mLocked;
     readonly Dictionary<string, GameObject> mTemplates = new Dictionary<string, GameObject>();
 
+    // the main menu under the stack counts too: a login pops all but it ("pall:")
     public int ScreensInStack
     {
-        get { return mStack.Count; }
+        get { return mStack.Count + 1; }
     }
 
     public bool IsLocked()
