@@ -91,7 +91,9 @@ namespace Game.Tests {
             var trade = Human.trade;
             Board.Click(wheel, true);
             Assert.True(Find("BaseZoomPanel").activeSelf);
-            Board.Press(scrap.Description);
+            // the button of a choice, by the text it shows
+            Host.Program.Deliver("click " + scrap.Description);
+            Board.Settle();
             Choose(0);
             Assert.Equal(trade + 3, Human.trade);
             Assert.Equal(CardLoc.Null, wheel.loc);
