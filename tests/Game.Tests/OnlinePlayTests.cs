@@ -86,6 +86,12 @@ namespace Game.Tests {
             return Online.Lobby().rows.First(r => r.middleLabel.text == label);
         }
 
+        // a click on the lobby's row with that label, as the start delivers it, once the list is in
+        static void ClickRow(string label) {
+            Row(label);
+            Menu.Click(label);
+        }
+
         static void ToChallenge() {
             Online.Lobby();
             Online.Click("Challenge");
@@ -94,7 +100,7 @@ namespace Game.Tests {
 
         // the lobby's row of the game against that player opens the game on the board, its websocket connected
         static AppUi Open(string opponent) {
-            Row("vs " + opponent).frame.onClick.Invoke();
+            ClickRow("vs " + opponent);
             Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null && Board.Ui.RemotePlayer.name == opponent && !Board.Ui.IsAnimating, 30));
             Assert.True(Board.Tick(() => ((SrReceiver)NetworkBattleBoard.Instance.networkManager.receiver).Status == com.belvaro.rtnetwork.NetworkStatus.Ready, 10));
             return Board.Ui;
@@ -121,7 +127,7 @@ namespace Game.Tests {
             Menu.Screen<OnlineStartChallengeScreenUI>().playerField.text = "Bob";
             Assert.Null(Online.Call("StartChallenge"));
             Assert.Equal(LobbyButtonMode.ChallengeInactive, Row("To Bob").mode);
-            Row("To Bob").frame.onClick.Invoke();
+            ClickRow("To Bob");
             Assert.Null(Online.Call("CancelButton"));
             Assert.Equal("cancelled", (string)bob.Json("/lobby/listactivity")["challenges"][0]["status"]);
 
@@ -130,12 +136,12 @@ namespace Game.Tests {
             bob.Json("/challenge/start", Challenge("Alice"));
             Online.Lobby();
             Online.Click("Refresh");
-            Row("From Carol").frame.onClick.Invoke();
+            ClickRow("From Carol");
             Assert.True(Online.To("OnlineAcceptChallengeScreenUI"));
             Assert.Equal("Carol", Menu.Screen<OnlineAcceptChallengeScreenUI>().challengerLabel.text);
             Assert.Null(Online.Call("Reject"));
             Assert.Equal("rejected", (string)carol.Json("/lobby/listactivity")["challenges"][0]["status"]);
-            Row("From Bob").frame.onClick.Invoke();
+            ClickRow("From Bob");
             Assert.True(Online.To("OnlineAcceptChallengeScreenUI"));
             Assert.Null(Online.Call("Accept"));
             Assert.Equal(LobbyButtonMode.TheirTurn, Row("vs Bob").mode);
@@ -233,7 +239,7 @@ namespace Game.Tests {
             Assert.True(Menu.To("MainMenu"));
             Menu.Click("Online");
             Assert.Equal(LobbyButtonMode.YouWon, Row("vs Bob").mode);
-            Row("vs Bob").frame.onClick.Invoke();
+            ClickRow("vs Bob");
             Online.Click("Replay");
             Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null && Board.Ui.game.IsEnded, 30));
             Assert.Equal("Alice", Board.Ui.game.Winner.name);
