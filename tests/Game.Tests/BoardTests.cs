@@ -74,12 +74,9 @@ namespace Game.Tests {
 
         // Escape and the controller's Cancel: nothing on the board takes them
         static void EscapeAndCancel() {
-            var controller = Rewired.ReInput.players.GetPlayer(0);
-            Input.Press(KeyCode.Escape);
-            controller.Press("Cancel");
+            Host.Program.Deliver("key Escape");
+            Host.Program.Deliver("button Cancel");
             Engine.Step();
-            Input.Release(KeyCode.Escape);
-            controller.Release("Cancel");
             Engine.Step();
         }
 

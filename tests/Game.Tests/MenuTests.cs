@@ -198,9 +198,8 @@ namespace Game.Tests {
             var main = Menu.StartFresh();
             Menu.Click("VsAi");
             Assert.True(Menu.To("SelectAIDifficultyUI"));
-            Input.Press(KeyCode.Escape);
+            Host.Program.Deliver("key Escape");
             Engine.Step();
-            Input.Release(KeyCode.Escape);
             Assert.True(Menu.To("MainMenu"));
 
             Menu.Click("Exit");

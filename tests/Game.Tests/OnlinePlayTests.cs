@@ -44,7 +44,7 @@ namespace Game.Tests {
             var lobby = Online.Lobby();
             Online.Click("Refresh");
             Assert.True(Board.Tick(() => lobby.rows[0].mode == LobbyButtonMode.YourTurn, 10));
-            lobby.rows[0].frame.onClick.Invoke();
+            Menu.Click("vs Bob");
             Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null, 20));
             Assert.Equal("Alice", Board.Ui.LocalPlayer.name);
 
@@ -235,7 +235,7 @@ namespace Game.Tests {
             Assert.Equal("Alice", Board.Ui.game.Winner.name);
 
             // the ended game, opened again from the lobby, ends the same
-            Board.Button("Leave").onClick.Invoke();
+            Menu.Click("Leave");
             Assert.True(Menu.To("MainMenu"));
             Menu.Click("Online");
             Assert.Equal(LobbyButtonMode.YouWon, Row("vs Bob").mode);
@@ -304,7 +304,7 @@ namespace Game.Tests {
             }, 300));
 
             var clock = Stopwatch.StartNew();
-            Board.Button("Leave").onClick.Invoke();
+            Menu.Click("Leave");
             Assert.True(Menu.To("MainMenu"));
             Assert.InRange(clock.Elapsed.TotalSeconds, 0, 2);
         }
@@ -331,7 +331,7 @@ namespace Game.Tests {
             Board.Press("EndTurn");
             var next = Object.FindObjectOfType<NextGameButtonScript>();
             Assert.True(Board.Tick(() => next.actualButton.activeInHierarchy, 10));
-            next.actualButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Menu.Click("NextGame/Next");
             Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null && Board.Ui.RemotePlayer.name == "Carol", 30));
         }
 
