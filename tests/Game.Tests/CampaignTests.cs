@@ -91,7 +91,9 @@ namespace Game.Tests {
             var unplayed = MissionButton(briefing, 1).GetComponent<MissionButtonScript>();
             Assert.All(unplayed.stars, s => Assert.Same(unplayed.disabledStar, s.sprite));
             Assert.NotSame(won.stars[0].sprite, unplayed.stars[0].sprite);
-            // the won mission is played again by its button, the next one being selected
+            Select(briefing, 1);
+            Assert.True(briefing.acceptButton.enabled);
+            // the won mission is played again by its button
             Select(briefing, 0);
             Board.Click(briefing.acceptButton);
             Assert.True(Board.Tick(() => AppUi.Instance != null && AppUi.Instance.game != null && AppUi.Instance.game.LevelStr == mission.level));
