@@ -108,7 +108,7 @@ namespace Host {
             }
         }
 
-        // The shown controls of that name (or path's end, "Row1/Frame"), or whose label or IMGUI text it is.
+        // The shown controls of that name (or path's end, "Row1/ButtonUI/Frame"), or whose label or IMGUI text it is.
         public static IEnumerable<GameObject> Controls(string name) {
             return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(Shown).Where(go => {
                 var button = go.GetComponent<UnityEngine.UI.Button>();
@@ -167,28 +167,34 @@ namespace Host {
                 controls = Controls(string.Join(" ", words.Take(words.Count - 1))).Skip(n - 1).ToList();
             }
             var control = controls.FirstOrDefault();
-            var text = GUI.Shown.FirstOrDefault(t => Shows(t, name));
-            if (control == null && text == null) {
-                System.Console.Error.WriteLine("Nothing shown to click: " + name);
-            } else if (control == null) {
-                GUI.QueueClick(text);
-            } else if (control.GetComponent<UnityEngine.UI.Button>() != null) {
-                var button = control.GetComponent<UnityEngine.UI.Button>();
+            if (control == null) {
+                var text = GUI.Shown.FirstOrDefault(t => Shows(t, name));
+                if (text == null) {
+                    System.Console.Error.WriteLine("Nothing shown to click: " + name);
+                } else {
+                    GUI.QueueClick(text);
+                }
+                return;
+            }
+            var button = control.GetComponent<UnityEngine.UI.Button>();
+            var toggle = control.GetComponent<UnityEngine.UI.Toggle>();
+            var trigger = control.GetComponent<FlexEventTrigger>();
+            var imgui = control.GetComponent<GuiButton>();
+            if (button != null) {
                 if (button.interactable) {
                     button.onClick.Invoke();
                 }
-            } else if (control.GetComponent<UnityEngine.UI.Toggle>() != null) {
-                var toggle = control.GetComponent<UnityEngine.UI.Toggle>();
+            } else if (toggle != null) {
                 if (toggle.interactable) {
                     toggle.isOn = !toggle.isOn;
                 }
-            } else if (control.GetComponent<FlexEventTrigger>() != null) {
+            } else if (trigger != null) {
                 var e = new PointerEventData { pointerPress = control, button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
-                control.GetComponent<FlexEventTrigger>().OnPointerDown(e);
-                control.GetComponent<FlexEventTrigger>().OnPointerUp(e);
-            } else if (control.GetComponent<GuiButton>() != null) {
-                GUI.QueueClick(control.GetComponent<GuiButton>().text);
-                control.GetComponent<GuiButton>().CheckClick();
+                trigger.OnPointerDown(e);
+                trigger.OnPointerUp(e);
+            } else if (imgui != null) {
+                GUI.QueueClick(imgui.text);
+                imgui.CheckClick();
             } else {
                 GUI.QueueClick(control.GetComponent<GuiToggle>().text);
             }
