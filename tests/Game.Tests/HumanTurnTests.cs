@@ -150,6 +150,25 @@ namespace Game.Tests {
             Assert.True(Board.CardsInTheirScrollers());
         }
 
+        // the discard pile opens as a list to pick from; a card scrapped from it leaves the pile, which is picked from again
+        [Fact]
+        public void ACardScrappedFromTheDiscardPilesListLeavesThePile() {
+            StartTurn();
+            var discarded = new[] { Board.Give("Scout", CardLoc.Discard), Board.Give("Viper", CardLoc.Discard), Board.Give("Scout", CardLoc.Discard) };
+            foreach (var scrapped in discarded.Take(2)) {
+                Play(Board.Give("Supply Bot", CardLoc.Hand));
+                Board.Click(discarded[2]);
+                Assert.True(Find("CardsListZoomer").activeSelf);
+                Board.Click(scrapped);
+                Board.Press(Select + "Ok");
+                Assert.Null(scrapped.gameObject);
+                Board.Press("CardsListZoomer/Close");
+                Assert.True(Board.CardsInTheirScrollers());
+                Assert.Equal(Human.discard.Count, Board.Ui.cardSystem.GetScroller("Player.Discard").elements.Count);
+            }
+            Assert.Equal(new[] { discarded[2] }, Human.discard);
+        }
+
         [Fact]
         public void CardsAreAcquiredAndAnOutpostThenABaseThenTheOpponentAttacked() {
             StartTurn();

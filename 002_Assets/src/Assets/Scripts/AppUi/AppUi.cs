@@ -235,12 +235,12 @@ public class AppUi : MonoBehaviour, IAppUi
                 // scrapped: no place holds the card any more
                 animController.Add(() =>
                 {
+                    // the discard pile's list holds the pile's cards too: the card leaves every scroller that lists it
                     var old = go.transform.parent == null ? null : go.transform.parent.GetComponent<QualeniaBaseScroller>();
+                    foreach (var scroller in FindObjectsOfType<QualeniaBaseScroller>())
+                        scroller.elements.Remove(go);
                     if (old != null)
-                    {
-                        old.elements.Remove(go);
                         old.Refresh();
-                    }
                     Destroy(go);
                     if (gc.gameObject == go)
                         gc.gameObject = null;
