@@ -112,8 +112,8 @@ namespace Host {
         public static IEnumerable<GameObject> Controls(string name) {
             return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(Shown).Where(go => {
                 var button = go.GetComponent<UnityEngine.UI.Button>();
-                var imgui = go.GetComponent<GuiButton>();
-                var toggle = go.GetComponent<GuiToggle>();
+                var imgui = Drawn<GuiButton>(go);
+                var toggle = Drawn<GuiToggle>(go);
                 return (button != null || imgui != null || toggle != null || go.GetComponent<UnityEngine.UI.Toggle>() != null || go.GetComponent<FlexEventTrigger>() != null)
                     && (("/" + Path(go.transform)).EndsWith("/" + name)
                         || button != null && (go.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => Shows(t.text, name)) || go.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => Shows(t.text, name)))
@@ -121,8 +121,15 @@ namespace Host {
             });
         }
 
+        // an IMGUI control is drawn, and so clicked, only while it is enabled
+        static T Drawn<T>(GameObject go) where T : Behaviour {
+            var control = go.GetComponent<T>();
+            return control != null && control.enabled ? control : null;
+        }
+
+        // a line's words are joined by one space
         static bool Shows(string text, string name) {
-            return text != null && text.Trim() == name;
+            return text != null && string.Join(" ", text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) == name;
         }
 
         static string Path(Transform t) {
@@ -179,7 +186,7 @@ namespace Host {
             var button = control.GetComponent<UnityEngine.UI.Button>();
             var toggle = control.GetComponent<UnityEngine.UI.Toggle>();
             var trigger = control.GetComponent<FlexEventTrigger>();
-            var imgui = control.GetComponent<GuiButton>();
+            var imgui = Drawn<GuiButton>(control);
             if (button != null) {
                 if (button.interactable) {
                     button.onClick.Invoke();
