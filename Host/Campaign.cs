@@ -24,6 +24,11 @@ namespace Host {
             for (var i = 0; i < briefing.pages.Length; i++) {
                 briefing.pages[i] = MainMenu.Child(go, "Page" + i).AddComponent<GuiElement>();
             }
+            // the challenges page: a line for each of the mission's challenges
+            briefing.achievementLines = new AchievementLine[3];
+            for (var i = 0; i < briefing.achievementLines.Length; i++) {
+                briefing.achievementLines[i] = MainMenu.Child(briefing.pages[4].gameObject, "Challenge" + i).AddComponent<AchievementLine>();
+            }
             briefing.playerScreen = MainMenu.Child(go, "Player").AddComponent<MissionIntroPlayerScreen>();
             briefing.aiScreen = MainMenu.Child(go, "Ai").AddComponent<MissionIntroPlayerScreen>();
             briefing.missionButtonRow = MainMenu.Child(go, "Missions").AddComponent<GuiElement>();

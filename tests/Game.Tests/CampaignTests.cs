@@ -54,6 +54,9 @@ namespace Game.Tests {
             Assert.Empty(Board.ExceptionsIn(() => Select(briefing, 1)));
             Assert.Equal(Header(next.level), briefing.headerLabel.text);
             Assert.False(briefing.acceptButton.enabled);
+            // the locked mission's Accept is not drawn: its line starts nothing
+            Host.Program.Deliver("click Accept");
+            Assert.False(Board.Tick(() => AppUi.Instance != null, 2));
             Select(briefing, 0);
             Assert.Equal(Header(mission.level), briefing.headerLabel.text);
             Board.Click(briefing.acceptButton);
@@ -153,6 +156,17 @@ namespace Game.Tests {
             Board.Click(briefing.nextButton.GetComponent<GuiButton>());
             Assert.True(briefing.pages[1].gameObject.activeSelf);
             Assert.Equal("Survive until turn 20.", briefing.rulesLabel.text);
+        }
+
+        // the first mission's challenges, on the page before its story
+        [Fact]
+        public void TheBriefingsChallengesPageShowsTheMissionsChallenges() {
+            Menu.StartFresh();
+            var briefing = Briefing(0);
+            Board.Click(briefing.prevButton.GetComponent<GuiButton>());
+            Assert.True(briefing.pages[4].gameObject.activeSelf);
+            Assert.Equal(new[] { "Win the mission", "Win with 30 Authority or more", "Win by turn 12" },
+                briefing.pages[4].GetComponentsInChildren<AchievementLine>().Select(l => l.text));
         }
 
         [Fact]

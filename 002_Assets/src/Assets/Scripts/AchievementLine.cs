@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// A line of the mission briefing's challenges page.
-public class AchievementLine : MonoBehaviour
+// A line of the mission briefing's challenges page: the text of one of the mission's challenges.
+public class AchievementLine : GuiLabel
 {
 }

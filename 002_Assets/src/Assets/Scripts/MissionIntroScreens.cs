@@ -392,6 +392,10 @@ public class MissionIntroScreen2 : StartMenuScreen
         Achievements.Instance.ParseAchievements(achievementsNode as XmlElement);
 
         achievementsHeader.text = headerLabel.text.Split(':')[0] + ": CHALLENGES";
+        for (int i = 0; i < achievementLines.Length; ++i)
+        {
+            achievementLines[i].text = Achievements.Instance.achievementDatas[i].exp;
+        }
 
         mScenes.Add(new MissionIntroScene()
         {
