@@ -83,6 +83,9 @@ namespace Host {
             menu.fadeColor = Color.gray;
             menu.text = Child(menu.menu, "Text").AddComponent<TextSetter>();
             menu.text.unityText = menu.text.gameObject.AddComponent<Text>();
+            // the card shown by the menu, faded in: each menu's own
+            menu.uiImage = Child(menu.menu, "CardImage").AddComponent<GameCardUiImage>();
+            menu.fadeScript = menu.uiImage.gameObject.AddComponent<CanvasGroupFadeScript>();
             Button(menu.menu, "Zoom", menu.ZoomTarget);
             Button(menu.menu, "Close", menu.PopInputMode);
             return menu;
