@@ -245,6 +245,7 @@ namespace Game.Tests {
             Board.Press("CardsListZoomer/Close");
 
             Assert.True(Board.Tick(() => Board.HumanToMove, 120));
+            Assert.Equal("0", Board.Ui.localTrade.text);
             Assert.Single(Human.abilityEffects);
             Assert.Equal("Discard a card", Find(Discard + "Description").GetComponent<Text>().text);
             Assert.Null(Board.Button(Discard + "Ok"));

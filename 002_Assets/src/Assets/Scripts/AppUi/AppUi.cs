@@ -273,6 +273,12 @@ public class AppUi : MonoBehaviour, IAppUi
 
     public void PlayerTurnChanged(GamePlayer turnPlayer)
     {
+        // the turn's end sets trade and combat back to 0 with no var change
+        foreach (var player in game.players)
+        {
+            PlayerVarChanged(player, PlayerVar.Trade, player.trade, player.trade, null);
+            PlayerVarChanged(player, PlayerVar.Combat, player.combat, player.combat, null);
+        }
         animController.Add(() => turnLabel.text = turnPlayer == LocalPlayer ? "Your turn" : turnPlayer.name + "'s turn");
         // the settings' faster animations for the side whose turn it is; unset is the normal speed
         var speed = new PrefFloat(turnPlayer == LocalPlayer ? "appui.fasteranimation.my" : "appui.fasteranimation.opp", false, 0f).Value;
