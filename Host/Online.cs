@@ -177,7 +177,9 @@ namespace Host {
             lobby.prevBtn = Button(go, "Prev", lobby.ScrollPrev).gameObject;
             Button(go, "Back", lobby.GoBack);
             var themes = ScriptableObject.CreateInstance<LobbyButtonSettings>();
-            themes.themes = Enum.GetValues(typeof(LobbyButtonMode)).Cast<LobbyButtonMode>().Select(m => new LobbyButtonThemeUI { mode = m, labelText = m.ToString() }).ToArray();
+            themes.themes = Enum.GetValues(typeof(LobbyButtonMode)).Cast<LobbyButtonMode>().Select(m => new LobbyButtonThemeUI { mode = m, labelText = m.ToString(),
+                // a challenge and a wait for a match have no authority to show
+                hideAuthority = m <= LobbyButtonMode.ChallengeInactive || m >= LobbyButtonMode.PleaseWaitMatching }).ToArray();
             lobby.rows = Enumerable.Range(0, LobbyRows).Select(i => {
                 var row = Part<LobbyButtonUI>(go, "Row" + i);
                 row.screen = lobby;

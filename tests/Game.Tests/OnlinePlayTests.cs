@@ -127,6 +127,7 @@ namespace Game.Tests {
             Menu.Screen<OnlineStartChallengeScreenUI>().playerField.text = "Bob";
             Assert.Null(Online.Call("StartChallenge"));
             Assert.Equal(LobbyButtonMode.ChallengeInactive, Row("To Bob").mode);
+            Assert.False(Row("To Bob").leftBadgeLabel.enabled);
             ClickRow("To Bob");
             Assert.Null(Online.Call("CancelButton"));
             Assert.Equal("cancelled", (string)bob.Json("/lobby/listactivity")["challenges"][0]["status"]);
