@@ -15,6 +15,8 @@ namespace Host {
             chapters.prevBtn = MainMenu.Button(chapters.gameObject, "Prev", chapters.ScrollPrev).gameObject;
             chapters.nextBtn = MainMenu.Button(chapters.gameObject, "Next", chapters.ScrollNext).gameObject;
             MainMenu.Button(chapters.gameObject, "Back", chapters.GoBack);
+            // Save, or Sync once saved: the campaign's progress kept with the player's account
+            chapters.syncButtonLabel = MainMenu.Label(MainMenu.Button(chapters.gameObject, "Sync", chapters.OnSyncGameData).gameObject, "Text", "Save");
 
             // the briefing: a button for each mission of the chapter, its pages before and after, the difficulty, accept, Back
             var briefing = MainMenu.Screen<MissionIntroScreen2>(parent, "MissionIntroScreenUI");

@@ -237,5 +237,25 @@ namespace Game.Tests {
             Assert.True(Board.Tick(() => leaderboard.youLabel.enabled && leaderboard.youLabel.text.Contains("Monthly Level:"), 10));
             Assert.Equal(new[] { false, true, false }, leaderboard.toggles.Select(t => t.Toggled));
         }
+
+        [Fact]
+        public void TheChapterListSavesTheCampaignsProgressWithTheAccount() {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            PlayerPrefs.DeleteAll();
+            Online.Start(server);
+            LevelManager.Instance.MarkComplete("levels/chapterone/mission1");
+            Menu.Click("Online");
+            Assert.True(Online.To("OnlineLoginScreen"));
+            Assert.Null(Online.LogIn("Alice", "secret"));
+
+            // Save pushes the progress merged with the account's; the button is Sync from then on
+            Menu.Click("Campaign");
+            Assert.True(Online.To("SelectCampaignChapterMenuUI"));
+            Assert.Null(Online.Call("Save"));
+            Assert.Contains("mission1", server.Store.SyncData(server.Store.FindPlayer("Alice")));
+            Assert.True(Online.To("SelectCampaignChapterMenuUI"));
+            Assert.Equal("Sync", Menu.Screen<SelectChapterScreenUI>().syncButtonLabel.text);
+        }
     }
 }
