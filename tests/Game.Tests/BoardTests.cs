@@ -124,9 +124,15 @@ namespace Game.Tests {
 
         [Fact]
         public void PassAndPlayHandsTheBoardToTheOtherPlayerWhoPlaysHisTurn() {
+            GameLogScript.LogEntry("Easy AI > a game before");
             Board.Start(() => AppUi.SetStartup(new BattleboardPassAndPlayHandler("Ann", "Bob", new SelectedExpansions(), SaveGameManager.PassPlay)));
             Assert.True(Board.Tick(() => !Board.Ui.IsAnimating));
             var ann = Board.Ui.LocalPlayer;
+            // the new game's log has none of the game before
+            Board.Press("MenuButton");
+            Board.Press("GameMenu/Menu/Log");
+            Assert.DoesNotContain("a game before", GameMenuUI.Find().LogScript.logText.text);
+            Board.Press("GameLog/Close");
 
             Board.Press("PlayAll");
             Board.Press("EndTurn");

@@ -22,6 +22,7 @@ public class BattleboardPassAndPlayHandler : BattleBoardEventHandler
 
     public BattleboardPassAndPlayHandler(string p1, string p2, SelectedExpansions exp, SaveGameManagerFile file)
     {
+        GameLogScript.Clear();
         mGame = new GameState();
         var seed = QualeniaRandom.GenerateRandomSeed();
         var info1 = new InitGamePlayerInfo(p1, "Trade Wheel", OnlineInfoManager.Instance.GetCosmetics());
