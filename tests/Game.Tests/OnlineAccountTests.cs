@@ -244,7 +244,8 @@ namespace Game.Tests {
             Online.Player(server, "Alice");
             PlayerPrefs.DeleteAll();
             Online.Start(server);
-            LevelManager.Instance.MarkComplete("levels/chapterone/mission1");
+            // a mission won, of a chapter no other test opens
+            DataManager.Instance.SetData("levelcomplete.levels/chaptertwo/mission1", 1);
             Menu.Click("Online");
             Assert.True(Online.To("OnlineLoginScreen"));
             Assert.Null(Online.LogIn("Alice", "secret"));
@@ -253,7 +254,7 @@ namespace Game.Tests {
             Menu.Click("Campaign");
             Assert.True(Online.To("SelectCampaignChapterMenuUI"));
             Assert.Null(Online.Call("Save"));
-            Assert.Contains("mission1", server.Store.SyncData(server.Store.FindPlayer("Alice")));
+            Assert.Contains("chaptertwo/mission1", server.Store.SyncData(server.Store.FindPlayer("Alice")));
             Assert.True(Online.To("SelectCampaignChapterMenuUI"));
             Assert.Equal("Sync", Menu.Screen<SelectChapterScreenUI>().syncButtonLabel.text);
         }
