@@ -139,7 +139,6 @@ namespace Host {
         static void Type(string name, string text) {
             var typed = false;
             foreach (var field in UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c.name == name)) {
-                typed = true;
                 if (field is UnityEngine.UI.InputField) {
                     ((UnityEngine.UI.InputField)field).text = text;
                 } else if (field is TMPro.TMP_InputField) {
@@ -151,8 +150,9 @@ namespace Host {
                 } else if (field is UnityEngine.UI.Slider) {
                     ((UnityEngine.UI.Slider)field).value = float.Parse(text, CultureInfo.InvariantCulture);
                 } else {
-                    typed = false;
+                    continue;
                 }
+                typed = true;
             }
             if (!typed) {
                 System.Console.Error.WriteLine("No field shown to type into: " + name);
