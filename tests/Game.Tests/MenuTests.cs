@@ -22,6 +22,15 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void AFadeOutWithoutDestroyLeavesItsElementHidden() {
+            Engine.Reset();
+            var element = new GameObject("Faded").AddComponent<GuiLabel>();
+            GuiElementFader.FadeOut(element.gameObject, 0.2f);
+            Assert.True(Board.Tick(() => Object.FindObjectOfType<GuiElementFader>() == null, 5));
+            Assert.False(element.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void AgainstTheComputerGoesThroughTheDifficultyScreenToTheBoardHardAndExpansionsOnlyWhenOwned() {
             Menu.StartFresh();
             Menu.Click("VsAi");

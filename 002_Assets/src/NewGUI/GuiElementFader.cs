@@ -59,6 +59,9 @@ public class GuiElementFader : MonoBehaviour {
                 DestroyRecursive(target);
             } else {
                 SetTargetEnabled(target, true);
+                if (!ActivateOnComplete) {
+                    SetTargetActive(target, false);
+                }
             }
             Destroy(this.gameObject);
         } else {
