@@ -64,6 +64,9 @@ namespace Game.Tests {
                 Menu.Click("1280 x 720");
                 Assert.Equal(1280, Screen.width);
                 Assert.Equal(720, Screen.height);
+                // the check box, never clicked, shows full screen, and the new resolution keeps it
+                Assert.True(resolutions.fullScreenCheckbox.isOn);
+                Assert.True(Screen.fullScreen);
 
                 var quality = settings.GetComponentInChildren<SettingsQualityScroller>();
                 Assert.Equal(QualitySettings.names.Length, quality.elementsHolder.childCount);

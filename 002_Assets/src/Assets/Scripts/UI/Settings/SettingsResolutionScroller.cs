@@ -86,7 +86,7 @@ public class SettingsResolutionScroller : MonoBehaviour {
 
 	private void ApplyResolution() 
 	{
-		bool fullscreen = PlayerPrefs.GetInt("resolution.fullscreen", 0) > 0;
+		bool fullscreen = PlayerPrefs.GetInt("resolution.fullscreen", Screen.fullScreen ? 1 : 0) > 0;
 		int width = PlayerPrefs.GetInt("resolution.width", Mathf.RoundToInt(defaultResolution.x));
 		int height = PlayerPrefs.GetInt("resolution.height", Mathf.RoundToInt(defaultResolution.y));
 		if(width > 0 && height > 0) {
