@@ -77,6 +77,10 @@ namespace UnityEngine {
             Engine.StopCoroutines(this, c => c == routine);
         }
 
+        public void StopAllCoroutines() {
+            Engine.StopCoroutines(this, c => true);
+        }
+
         public void Invoke(string methodName, float time) {
             Engine.ScheduleInvoke(this, methodName, time);
         }

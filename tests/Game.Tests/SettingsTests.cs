@@ -109,6 +109,22 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void MusicPausedInThePrefsPlaysOnceUnpaused() {
+            PlayerPrefs.DeleteAll();
+            try {
+                PlayerPrefs.SetInt("sound.musicpaused", 1);
+                Menu.Start();
+                var music = MusicController.Instance;
+                var track = new MusicInfo { id = "theme", clip = new AudioClip() };
+                music.musicClips = new[] { track };
+                music.UnPause();
+                Assert.True(Board.Tick(() => music.source.clip == track.clip, 5));
+            } finally {
+                PlayerPrefs.DeleteAll();
+            }
+        }
+
+        [Fact]
         public void AControllerMovesBetweenTheSettingsButtonsAndPressesTheContactLink() {
             PlayerPrefs.DeleteAll();
             Menu.Start();

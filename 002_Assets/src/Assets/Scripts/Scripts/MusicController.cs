@@ -76,6 +76,7 @@ namespace com.belvaro
 		}
 		
 		public void PlayOverride(AudioClip inclip, float invol) {
+			StopAllCoroutines ();
 			StartCoroutine (PlayMusic (new MusicInfo(){id = "override", clip = inclip, volume = invol }));
 		}
 
@@ -102,9 +103,9 @@ namespace com.belvaro
 
 		private IEnumerator PlayMusic (MusicInfo music)
 		{
-			if (_mPaused.Value)
+			while (_mPaused.Value)
 			{
-				yield break;
+				yield return null;
 			}
 			source.Stop ();
 			source.clip = music.clip;
@@ -116,7 +117,7 @@ namespace com.belvaro
 			{
 				yield return new WaitForSeconds(music.clip.length);
 			}
-			while (source.isPlaying)
+			while (source.isPlaying || _mPaused.Value)
 			{
 				yield return null;
 			}
