@@ -153,7 +153,7 @@ public class GuiAnimatedText : MonoBehaviour
 		var A = Phases[0];
 		var B = Phases[0];
 		BetweenPhase(t, out myTimeInto, out A, out B);
-		var percent = myTimeInto / B.AnimTime;
+		var percent = A == B ? 1f : myTimeInto / B.AnimTime;
 		percent = B.Curve.Evaluate(percent);
 		myGuiColor = Color.Lerp(A.GuiColor, B.GuiColor, percent);
 		myColor = Color.Lerp(A.FontColor, B.FontColor, percent);

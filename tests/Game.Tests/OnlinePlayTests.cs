@@ -162,6 +162,9 @@ namespace Game.Tests {
                 new Opponent(server.BaseUrl, "Bob", "secret").Json("/challenge/start", Challenge("Alice"));
                 GuiAnimatedText toast = null;
                 Assert.True(Board.Tick(() => (toast = Object.FindObjectsOfType<GuiAnimatedText>().FirstOrDefault(t => t.Text == "Bob has challenged you!")) != null, 10));
+                // its first frame draws it in its first phase's colour
+                Engine.Step();
+                Assert.Equal(Color.white, GUI.color);
                 Assert.True(Board.Tick(() => toast == null, 10));
             }));
         }
