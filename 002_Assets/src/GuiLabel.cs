@@ -36,8 +36,8 @@ public class GuiLabel : GuiElement {
         int yDir = dropShadowOffsetY > 0 ? 1 : -1;
         Rect rDropShadow = new Rect(r);
 
-        for (int x = 0; x != dropShadowOffsetX; x += xDir) {
-            for (int y = 0; y != dropShadowOffsetY; y += yDir) {
+        for (int x = 0; x != dropShadowOffsetX + xDir; x += xDir) {
+            for (int y = 0; y != dropShadowOffsetY + yDir; y += yDir) {
                 rDropShadow.x = r.x + x;
                 rDropShadow.y = r.y + y;
                 GUI.Label(rDropShadow, text, dropShadowStyle);
