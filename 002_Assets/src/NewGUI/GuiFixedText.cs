@@ -35,7 +35,7 @@ public class GuiFixedText : MonoBehaviour {
         Rect r;
         if (LocationRelativeToParent) {
             Vector3 pP = this.gameObject.transform.parent.position;
-            Vector3 r3 = Camera.main.WorldToScreenPoint(pP + this.transform.position);
+            Vector3 r3 = Camera.main.WorldToScreenPoint(pP + this.transform.localPosition);
             r = new Rect(r3.x, r3.y, i * Location.width, i * Location.height);
         } else {
             r = new Rect(Location.x * Screen.width, Location.y * Screen.height, i * Location.width, i * Location.height);
