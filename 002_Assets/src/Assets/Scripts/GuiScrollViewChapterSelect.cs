@@ -22,6 +22,7 @@ public class GuiScrollViewChapterSelect : GuiElement
     float lastTime;
     float deltaTime;
     bool isDraging;
+    int lastFrame = -1;
 
 
     void OnGUI()
@@ -61,6 +62,12 @@ public class GuiScrollViewChapterSelect : GuiElement
         }
 
         GUI.EndScrollView();
+
+        if (lastFrame == Time.frameCount)
+        {
+            return;
+        }
+        lastFrame = Time.frameCount;
 
         if (Input.GetMouseButtonDown(0))
         {
@@ -102,7 +109,7 @@ public class GuiScrollViewChapterSelect : GuiElement
             float speed = Mathf.Lerp(scrollVelocity, 0, t);
             mScrollPos.y += speed * Time.deltaTime;
 
-            if (t >= inertia)
+            if (t >= 1)
             {
                 scrollVelocity = 0;
             }
