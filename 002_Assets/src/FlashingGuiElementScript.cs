@@ -9,7 +9,7 @@ public class FlashingGuiElementScript : MonoBehaviour {
 
 
 	void Update () {
-		float lerp = Mathf.PingPong(Time.time, flashTime);
+		float lerp = Mathf.PingPong(Time.time, flashTime) / flashTime;
 		
 		target.GuiColor = Color.Lerp(color1, color2, lerp);
 	}

@@ -140,6 +140,7 @@ public class ScreenHelper : MonoBehaviour
         if ((Application.platform == RuntimePlatform.Android) && Bridge.navManager.ScreensInStack == 0)
         {
             Quit();
+            return;
         }
         SoundEffectsController.Instance.PlayEffect(SoundEffectName.Click, true);
         Bridge.navManager.PopScreen();

@@ -101,6 +101,7 @@ public class RandomInitializer : MonoBehaviour
         if (target == null)
         {
             Debug.LogWarning("Null target on " + name);
+            return;
         }
 
         if (randomRotation) {

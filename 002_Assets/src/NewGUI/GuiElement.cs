@@ -83,6 +83,7 @@ public class GuiElement : MonoBehaviour {
             GUIStyle wgs = new GUIStyle();
             wgs.normal.background = blankTexture;
             GUI.Box(xr, string.Empty, wgs);
+            Destroy(blankTexture);
         }
 
         if (fixAspectHeight) {

@@ -19,7 +19,7 @@ namespace com.belvaro
             source.pitch = pitch;
             source.outputAudioMixerGroup = mixer;
             source.Play();
-            Object.Destroy(go, clip == null ? 0f : clip.length);
+            Object.Destroy(go, clip == null ? 0f : clip.length / Mathf.Abs(pitch));
         }
     }
 }

@@ -142,7 +142,7 @@ public class ControllerStandardBehavior : ControllerBehavior
 
         var closest = 
             distances.Aggregate(
-                new { distance=float.MaxValue, o=distances[0] },
+                new { distance=float.MaxValue, o=distances.FirstOrDefault() },
                 (acc, o) => { 
                                 var distance = (o.transform.position - src.transform.position).magnitude;
 
