@@ -64,6 +64,9 @@ namespace Game.Tests {
                 Menu.Click("1280 x 720");
                 Assert.Equal(1280, Screen.width);
                 Assert.Equal(720, Screen.height);
+                // the check box, never clicked, shows full screen, and the new resolution keeps it
+                Assert.True(resolutions.fullScreenCheckbox.isOn);
+                Assert.True(Screen.fullScreen);
 
                 var quality = settings.GetComponentInChildren<SettingsQualityScroller>();
                 Assert.Equal(QualitySettings.names.Length, quality.elementsHolder.childCount);
@@ -102,6 +105,22 @@ namespace Game.Tests {
                 PlayerPrefs.DeleteAll();
                 Engine.Reset();
                 File.Delete(SaveGameManager.VsAi.Filename);
+            }
+        }
+
+        [Fact]
+        public void MusicPausedInThePrefsPlaysOnceUnpaused() {
+            PlayerPrefs.DeleteAll();
+            try {
+                PlayerPrefs.SetInt("sound.musicpaused", 1);
+                Menu.Start();
+                var music = MusicController.Instance;
+                var track = new MusicInfo { id = "theme", clip = new AudioClip() };
+                music.musicClips = new[] { track };
+                music.UnPause();
+                Assert.True(Board.Tick(() => music.source.clip == track.clip, 5));
+            } finally {
+                PlayerPrefs.DeleteAll();
             }
         }
 
