@@ -110,6 +110,18 @@ namespace Game.Tests {
             Assert.True(Board.CardsInTheirScrollers());
         }
 
+        // the zoomed card's buttons stand in its panel's layout at the layout's scale
+        [Fact]
+        public void AZoomedBasesButtonsTakeTheScaleOfTheirScaledLayout() {
+            StartTurn();
+            var wheel = Board.Give("Blob Wheel", CardLoc.Base);
+            var layout = Find("BaseZoomPanel/Buttons").GetComponent<PrefabManager>().target.transform;
+            layout.localScale = new Vector3(2f, 0.5f, 1f);
+            Board.Click(wheel, true);
+            Assert.True(layout.childCount > 0);
+            Assert.Equal(layout.lossyScale, layout.GetChild(layout.childCount - 1).lossyScale);
+        }
+
         [Fact]
         public void TargetedAbilitiesTakeThePickedTargetsOrAreCancelled() {
             StartTurn();

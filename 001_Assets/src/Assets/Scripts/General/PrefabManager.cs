@@ -137,7 +137,7 @@ public class PrefabManager : MonoBehaviour {
         }
         if (CopyTargetScale)
         {
-            o.transform.localScale = go.transform.localScale;
+            o.transform.localScale = AttachToTarget ? Vector3.one : go.transform.localScale;
         }
         o.transform.position = o.transform.position + Offset;
         Vector3 ls = o.transform.localScale;
