@@ -1,4 +1,5 @@
 using System.Linq;
+using qualenia.cardsystem;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -120,6 +121,25 @@ namespace Game.Tests {
             Board.Click(wheel, true);
             Assert.True(layout.childCount > 0);
             Assert.Equal(layout.lossyScale, layout.GetChild(layout.childCount - 1).lossyScale);
+        }
+
+        // two moves of a card queued one after the other: the second starts where the first ended
+        [Fact]
+        public void TwoMovesOfACardInASequenceEachStartWhereTheCardStands() {
+            Engine.Reset();
+            var card = new GameObject("Card");
+            var moves = AnimationExtensions.Sequential(
+                card.TransformAnim(0.1f, new TransformStruct(card.transform) { position = new Vector3(2f, 0f, 0f) }),
+                card.TransformAnim(0.2f, new TransformStruct(card.transform) { position = new Vector3(3f, 0f, 0f) }));
+            moves.Start();
+            var x = 0f;
+            while (!moves.IsEnded) {
+                Engine.Step();
+                moves.Tick();
+                Assert.True(card.transform.position.x >= x);
+                x = card.transform.position.x;
+            }
+            Assert.Equal(3f, x);
         }
 
         [Fact]

@@ -34,8 +34,10 @@ namespace qualenia.cardsystem {
         }
 
         public static IQualeniaAnim TransformAnim(this GameObject target, float animTime, TransformStruct dest) {
-            var start = new TransformStruct(target.transform);
-            return Animate(animTime, (t) => TransformStruct.Lerp(start, dest, t).SetTransform(target.transform));
+            return Defer(() => {
+                var start = new TransformStruct(target.transform);
+                return Animate(animTime, (t) => TransformStruct.Lerp(start, dest, t).SetTransform(target.transform));
+            });
         }
 
         public static IQualeniaAnim Parallel(IEnumerable<IQualeniaAnim> anims) {
