@@ -21,6 +21,19 @@ namespace Game.Tests {
             Assert.False(main.firstTimeFlash.enabled);
         }
 
+        // a cloud build's version carries its commit id after the numbers
+        [Fact]
+        public void ACloudBuildsVersionWithItsCommitIdComparesByItsNumbers() {
+            var manifest = Path.Combine(Resources.Folder, "UnityCloudBuildManifest.json.txt");
+            File.WriteAllText(manifest, "{\"scmCommitId\":\"abcdef12\"}");
+            try {
+                Assert.True(new QualeniaVersionNumber("1.2.3").IsBefore(new QualeniaVersionNumber("1.2.10")));
+                Assert.False(new QualeniaVersionNumber("1.2.10").IsBefore(new QualeniaVersionNumber("1.2.3")));
+            } finally {
+                File.Delete(manifest);
+            }
+        }
+
         [Fact]
         public void AgainstTheComputerGoesThroughTheDifficultyScreenToTheBoardHardAndExpansionsOnlyWhenOwned() {
             Menu.StartFresh();

@@ -49,8 +49,8 @@ public class QualeniaVersionNumber {
             return true;
 
         var a = this;
-        var sa = a.mVerStr.Split('.');
-        var sb = b.mVerStr.Split('.');
+        var sa = a.mVerStr.Split(' ')[0].Split('.');
+        var sb = b.mVerStr.Split(' ')[0].Split('.');
         int len = Math.Max(sa.Length, sb.Length);
         for (int i = 0; i < len; ++i) {
             int ai = (i < sa.Length) ? int.Parse(sa[i]) : 0;
