@@ -36,9 +36,9 @@ namespace qualenia.json {
                 }
                 if (inp.Type == JTokenType.Boolean && typ == typeof(bool))
                     return ((JValue)inp).Value<bool>();
-                if (inp.Type == JTokenType.Float && typ == typeof(double))
+                if ((inp.Type == JTokenType.Float || inp.Type == JTokenType.Integer) && typ == typeof(double))
                     return ((JValue)inp).Value<double>();
-                if (inp.Type == JTokenType.Float && typ == typeof(float))
+                if ((inp.Type == JTokenType.Float || inp.Type == JTokenType.Integer) && typ == typeof(float))
                     return ((JValue)inp).Value<float>();
                 if (inp.Type == JTokenType.Date && typ == typeof(DateTime))
                     return ((JValue)inp).Value<DateTime>();
