@@ -12,6 +12,10 @@ public class BundleMetaData
 {
     private static BundleMetaData mInstance;
 
+    public BundleMetaData()
+    {
+    }
+
     public BundleMetaData(IEnumerable<BundleMetaDataItem> items)
     {
         Items = items.ToArray();
