@@ -21,7 +21,7 @@ public class QualeniaAnimUtils {
         for (int i = 0; i < go.transform.childCount; i++) {
             var child = go.transform.GetChild(i);
             var c = child.GetComponent<T>();
-            if (c != null) {
+            if (c != null && !res.ContainsKey(child.gameObject.name)) {
                 res.Add(child.gameObject.name, c);
             }
         }

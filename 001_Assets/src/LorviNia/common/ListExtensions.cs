@@ -51,14 +51,14 @@ namespace LorviNia{
         public static T LastAndRemove<T>(this List<T> list)
         {
             var l = list.Last();
-            list.Remove(l);
+            list.RemoveAt(list.Count - 1);
             return l;
         }
 
         public static T LastAndMakeNull<T>(this List<T> list)
         {
             var l = list.Last();
-            var idx = list.IndexOf(l);
+            var idx = list.Count - 1;
             list[idx] = default(T);
             return l;
         }
