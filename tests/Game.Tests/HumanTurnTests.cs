@@ -1,4 +1,5 @@
 using System.Linq;
+using qualenia.cardsystem;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -108,6 +109,37 @@ namespace Game.Tests {
             Assert.Equal(combat + 2, Human.combat);
             Assert.Equal(CardLoc.Null, explorer.loc);
             Assert.True(Board.CardsInTheirScrollers());
+        }
+
+        // the zoomed card's buttons stand in its panel's layout at the layout's scale
+        [Fact]
+        public void AZoomedBasesButtonsTakeTheScaleOfTheirScaledLayout() {
+            StartTurn();
+            var wheel = Board.Give("Blob Wheel", CardLoc.Base);
+            var layout = Find("BaseZoomPanel/Buttons").GetComponent<PrefabManager>().target.transform;
+            layout.localScale = new Vector3(2f, 0.5f, 1f);
+            Board.Click(wheel, true);
+            Assert.True(layout.childCount > 0);
+            Assert.Equal(layout.lossyScale, layout.GetChild(layout.childCount - 1).lossyScale);
+        }
+
+        // two moves of a card queued one after the other: the second starts where the first ended
+        [Fact]
+        public void TwoMovesOfACardInASequenceEachStartWhereTheCardStands() {
+            Engine.Reset();
+            var card = new GameObject("Card");
+            var moves = AnimationExtensions.Sequential(
+                card.TransformAnim(0.1f, new TransformStruct(card.transform) { position = new Vector3(2f, 0f, 0f) }),
+                card.TransformAnim(0.2f, new TransformStruct(card.transform) { position = new Vector3(3f, 0f, 0f) }));
+            moves.Start();
+            var x = 0f;
+            while (!moves.IsEnded) {
+                Engine.Step();
+                moves.Tick();
+                Assert.True(card.transform.position.x >= x);
+                x = card.transform.position.x;
+            }
+            Assert.Equal(3f, x);
         }
 
         [Fact]
