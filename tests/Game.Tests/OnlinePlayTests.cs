@@ -360,5 +360,41 @@ namespace Game.Tests {
             Assert.True(Board.Ui.game.IsRaidGame);
             Assert.Equal("Bob", Board.Ui.RemotePlayer.name);
         }
+
+        // the notification socket of a player the server knows
+        static string SocketUrl(GameServer server, string name) {
+            return server.BaseUrl.Replace("http://", "ws://") + "/notifications?token=" + new Opponent(server.BaseUrl, name, "secret").Token;
+        }
+
+        // a socket connected again while open, as to switch servers: the old socket's close leaves the new one open
+        static void AssertConnectedAgainStaysOpen(System.Action<string> connect, System.Func<int> opened, System.Func<int> closed) {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            var url = SocketUrl(server, "Alice");
+            connect(url);
+            Assert.True(Board.Tick(() => opened() == 1, 10));
+            connect(url);
+            Assert.True(Board.Tick(() => opened() == 2, 10));
+            Board.Tick(() => closed() > 0, 3);
+            Assert.Equal(0, closed());
+        }
+
+        [Fact]
+        public void TheGameWebsocketConnectedAgainKeepsItsNewSocketOpen() {
+            var ws = new GameObject("Receiver").AddComponent<com.belvaro.rtnetwork.WebSocketUnity>();
+            int opened = 0, closed = 0;
+            ws.onOpenEvent += (sender, e) => opened++;
+            ws.onCloseEvent += (sender, e) => closed++;
+            AssertConnectedAgainStaysOpen(url => ws.Connect(url), () => opened, () => closed);
+        }
+
+        [Fact]
+        public void TheNotificationsWebsocketConnectedAgainKeepsItsNewSocketOpen() {
+            var ws = new GameObject("Notifications").AddComponent<qualenia.websockets.WebSocketUnity>();
+            int opened = 0, closed = 0;
+            ws.onOpenEvent += (sender, e) => opened++;
+            ws.onCloseEvent += (sender, e) => closed++;
+            AssertConnectedAgainStaysOpen(url => ws.Connect(url), () => opened, () => closed);
+        }
     }
 }

@@ -66,6 +66,8 @@ namespace com.belvaro.rtnetwork
             _url = url;
             _allowReconnects = allowReconnects;
 
+            if (_ws != null)
+                _ws.OnClose -= _ws_OnClose;
             OnDisable();
             _wsEventsQueue = new Queue<Action>();
 

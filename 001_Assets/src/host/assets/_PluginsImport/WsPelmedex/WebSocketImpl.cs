@@ -81,6 +81,10 @@ namespace qualenia.websockets
             _url = url;
             _allowReconnects = allowReconnects;
 
+            if (_ws != null)
+            {
+                _ws.OnClose -= _ws_OnClose;
+            }
             OnDisable();
             _wsEventsQueue = new Queue<Action>();
 
