@@ -245,7 +245,8 @@ namespace com.belvaro.rtnetwork
                 var thread =
                     new Thread(new ThreadStart(PingThread))
                     {
-                        Name = "WS Pinging Thread"
+                        Name = "WS Pinging Thread",
+                        IsBackground = true
                     };
                 thread.Start();
             }

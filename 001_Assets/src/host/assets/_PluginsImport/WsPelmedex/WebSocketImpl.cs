@@ -59,7 +59,8 @@ namespace qualenia.websockets
             {
                 Thread pingThread = new Thread(PingThread)
                 {
-                    Name = "WS Pinging Thread"
+                    Name = "WS Pinging Thread",
+                    IsBackground = true
                 };
                 pingThread.Start();
             }
