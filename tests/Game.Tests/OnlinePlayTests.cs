@@ -396,5 +396,26 @@ namespace Game.Tests {
             ws.onCloseEvent += (sender, e) => closed++;
             AssertConnectedAgainStaysOpen(url => ws.Connect(url), () => opened, () => closed);
         }
+
+        // the arena's socket: an observer that takes only the first message leaves that message to the others
+        [Fact]
+        public void AnArenaSocketObserverThatStopsAtItsFirstMessageLeavesItToTheOthers() {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            Online.Player(server, "Bob");
+            var ws = new GameObject("RaidRadar").AddComponent<RtWebsocket2>();
+            ws.url = SocketUrl(server, "Alice");
+            System.IDisposable first = null;
+            first = ws.Subscribe(System.Reactive.Observer.Create<string>(m => first.Dispose()));
+            var received = new List<string>();
+            ws.Subscribe(System.Reactive.Observer.Create<string>(received.Add));
+            ws.Connect();
+            Assert.True(Board.Tick(() => ws.IsConnected, 10));
+
+            new Opponent(server.BaseUrl, "Alice", "secret").Json("/queue/join", Queue("async"));
+            new Opponent(server.BaseUrl, "Bob", "secret").Json("/queue/join", Queue("async"));
+            Assert.True(Board.Tick(() => received.Count == 1, 10));
+            Assert.Contains("Game found against Bob", received[0]);
+        }
     }
 }

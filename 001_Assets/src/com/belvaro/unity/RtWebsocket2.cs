@@ -102,7 +102,7 @@ public class RtWebsocket2 : MonoBehaviour, IObservable<string>
 
     private void NotifyObservers(string msg)
     {
-        foreach(var obs in mObserverList)
+        foreach(var obs in mObserverList.ToArray())
         {
             obs.OnNext(msg);
         }
