@@ -108,7 +108,7 @@ public class WwwCall : MonoBehaviour {
 
         if (getparams != null && getparams.Count > 0) {
             foreach (var param in getparams) {
-                url = AddParamToUrl(url, param.Key + "=" + param.Value);
+                url = AddParamToUrl(url, param.Key + "=" + WWW.EscapeURL(param.Value));
             }
         }
 
@@ -235,7 +235,7 @@ public class WwwCall : MonoBehaviour {
 
         if (getparams != null && getparams.Count > 0) {
             foreach (var param in getparams) {
-                url = AddParamToUrl(url, param.Key + "=" + param.Value);
+                url = AddParamToUrl(url, param.Key + "=" + WWW.EscapeURL(param.Value));
             }
         }
 
