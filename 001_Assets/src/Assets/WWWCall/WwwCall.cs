@@ -161,6 +161,7 @@ public class WwwCall : MonoBehaviour {
                     yield return new WaitForSeconds(run.TryCount * run.TryCount);
                     continue;
                 }
+                www.Dispose();
                 run.Error = "Timeout";
                 run.ResponseCode = 408;
                 run.IsDone = true;
@@ -194,6 +195,7 @@ public class WwwCall : MonoBehaviour {
                 }
                 QualeniaLogger.LogWarning("WWWRun error: " + WwwRun.StripError(run.Error));
             }
+            www.Dispose();
             yield break;
         }
     }
