@@ -56,8 +56,9 @@ namespace qualenia.websockets
                 if (IsNeedsPing())
                 {
                     ResetNextPing();
+                    WebSocket socket = ws;
                     Thread pingThread = new Thread(() => {
-                        ws.Ping();
+                        socket.Ping();
                     });
                     pingThread.Start();
                 }
