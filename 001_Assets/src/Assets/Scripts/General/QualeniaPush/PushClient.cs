@@ -59,7 +59,7 @@ public abstract class PushClient : MonoBehaviour
         if (PlatformSpecificObject.IsMobilePlatform)
         {
             WWWForm formData = new WWWForm();
-            formData.AddField("olddevicetoken", OldDeviceTokenPref.StringValue);
+            formData.AddField("olddevicetoken", OldDeviceTokenPref.StringValue ?? string.Empty);
             formData.AddField("newdevicetoken", string.Empty);
             formData.AddField("deviceplatform", submitPlatform);
 
