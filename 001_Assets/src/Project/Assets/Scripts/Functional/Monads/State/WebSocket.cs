@@ -29,7 +29,9 @@ public class RtWebsocket
                                                ReconnectOnClose(ws, pingTime, log).AddTo(disp);
                                                ping(ws, pingTime, log).AddTo(disp);
                                                Disposable.Create(()=>ws.CloseAsync()).AddTo(disp);
-                                               ws.OnMessage += (sender,e) => obs.OnNext(e.Data);
+                                               EventHandler<MessageEventArgs> onMessage = (sender,e) => obs.OnNext(e.Data);
+                                               ws.OnMessage += onMessage;
+                                               Disposable.Create(()=>ws.OnMessage -= onMessage).AddTo(disp);
                                                log.Log( "Connecting..." );
                                                ws.ConnectAsync();
                                                return disp;
