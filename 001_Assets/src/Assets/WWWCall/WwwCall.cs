@@ -108,7 +108,7 @@ public class WwwCall : MonoBehaviour {
 
         if (getparams != null && getparams.Count > 0) {
             foreach (var param in getparams) {
-                url = AddParamToUrl(url, param.Key + "=" + param.Value);
+                url = AddParamToUrl(url, param.Key + "=" + WWW.EscapeURL(param.Value));
             }
         }
 
@@ -161,6 +161,7 @@ public class WwwCall : MonoBehaviour {
                     yield return new WaitForSeconds(run.TryCount * run.TryCount);
                     continue;
                 }
+                www.Dispose();
                 run.Error = "Timeout";
                 run.ResponseCode = 408;
                 run.IsDone = true;
@@ -194,6 +195,7 @@ public class WwwCall : MonoBehaviour {
                 }
                 QualeniaLogger.LogWarning("WWWRun error: " + WwwRun.StripError(run.Error));
             }
+            www.Dispose();
             yield break;
         }
     }
@@ -235,7 +237,7 @@ public class WwwCall : MonoBehaviour {
 
         if (getparams != null && getparams.Count > 0) {
             foreach (var param in getparams) {
-                url = AddParamToUrl(url, param.Key + "=" + param.Value);
+                url = AddParamToUrl(url, param.Key + "=" + WWW.EscapeURL(param.Value));
             }
         }
 

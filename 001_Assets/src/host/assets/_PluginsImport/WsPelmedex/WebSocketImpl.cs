@@ -59,7 +59,8 @@ namespace qualenia.websockets
             {
                 Thread pingThread = new Thread(PingThread)
                 {
-                    Name = "WS Pinging Thread"
+                    Name = "WS Pinging Thread",
+                    IsBackground = true
                 };
                 pingThread.Start();
             }
@@ -81,6 +82,10 @@ namespace qualenia.websockets
             _url = url;
             _allowReconnects = allowReconnects;
 
+            if (_ws != null)
+            {
+                _ws.OnClose -= _ws_OnClose;
+            }
             OnDisable();
             _wsEventsQueue = new Queue<Action>();
 
