@@ -137,6 +137,25 @@ namespace Game.Tests {
             Assert.Equal(6, play.Current.combat);
         }
 
+        // a discard from the last four cards of the hand, when the hand holds three
+        [Fact]
+        public void ADiscardFromTheLastCardsTakesFromAShorterHand() {
+            var play = new GamePlay(14);
+            var parser = new CardParser();
+            parser.Parse("<cards><card name='Last Cards Test' cardType='Ship' factions='Blob' tradeCost='3'>" +
+                "<ability trigger='Play'><DiscardCurrentPlayerAbility Value='1' lastCardsOnly='4'/></ability></card></cards>");
+            CardDefs.Instance.cardDefs["Last Cards Test"] = parser.cards[0];
+            var card = play.Give("Last Cards Test", CardLoc.Hand);
+            var hand = play.Current.hand.Where(c => c != card).ToList();
+            Assert.Equal(3, hand.Count);
+
+            play.Play(card);
+            play.ResolveEffects();
+
+            Assert.Equal(2, play.Current.hand.Count);
+            Assert.Single(hand, c => play.Current.discard.Contains(c));
+        }
+
         [Fact]
         public void AChoiceCardTakesTheChosenAbility() {
             var play = new GamePlay(13);

@@ -446,7 +446,7 @@ public class SelfDiscardAbility : TargetedCardAbility {
 
    public override TargetedCardSelection GetSelection(GameContext ctx) {
       int v = Math.Min(Value, ctx.game.currentPlayer.hand.Count);
-      return new TargetedCardSelection(this, ctx.card, v, v, lastCardsOnly == -1 ? ctx.game.currentPlayer.hand : ctx.game.currentPlayer.hand.GetRange(ctx.game.currentPlayer.hand.Count - lastCardsOnly, lastCardsOnly)); 
+      return new TargetedCardSelection(this, ctx.card, v, v, lastCardsOnly == -1 ? ctx.game.currentPlayer.hand : ctx.game.currentPlayer.hand.GetRange(Math.Max(0, ctx.game.currentPlayer.hand.Count - lastCardsOnly), Math.Min(lastCardsOnly, ctx.game.currentPlayer.hand.Count))); 
    }
 }
 
@@ -481,7 +481,7 @@ public class SelfReturnToTopDeckAbility : TargetedCardAbility {
 
    public override TargetedCardSelection GetSelection(GameContext ctx) {
       int v = Math.Min(Value, ctx.game.currentPlayer.hand.Count);
-      return new TargetedCardSelection(this, ctx.card, v, v, lastCardsOnly == -1 ? ctx.game.currentPlayer.hand : ctx.game.currentPlayer.hand.GetRange(ctx.game.currentPlayer.hand.Count - lastCardsOnly, lastCardsOnly));
+      return new TargetedCardSelection(this, ctx.card, v, v, lastCardsOnly == -1 ? ctx.game.currentPlayer.hand : ctx.game.currentPlayer.hand.GetRange(Math.Max(0, ctx.game.currentPlayer.hand.Count - lastCardsOnly), Math.Min(lastCardsOnly, ctx.game.currentPlayer.hand.Count)));
    }
 }
 
