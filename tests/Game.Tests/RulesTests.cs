@@ -167,6 +167,19 @@ namespace Game.Tests {
             Assert.Equal(0, play.Current.trade);
         }
 
+        // an input that names both a choice and a card gives back both
+        [Fact]
+        public void AnInputWithAChoiceAndACardGivesBackBoth() {
+            var play = new GamePlay(15);
+            var card = play.Current.hand[0];
+            var ability = card.PlayAbilityHolder.effect;
+
+            var input = CardAbilityInputMap.Empty.AddInput(ability, new CardAbilityInput(1, card)).GetInput(ability, play.Game).Single();
+
+            Assert.Equal(1, input.SelectedIndex);
+            Assert.Same(card, input.SelectedCard);
+        }
+
         [Fact]
         public void SerializedMovesReplayOnAGameDealtFromTheSameSeed() {
             var play = new GamePlay(4321);

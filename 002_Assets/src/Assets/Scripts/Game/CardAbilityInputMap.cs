@@ -28,7 +28,7 @@ public class CardAbilityInputMap
     public CardAbilityInput[] GetInput( CardAbility ab, IGameState game )
     {
         CardAbilityInput[] inp = mInputRecs.Where(rec => rec.AbilityId == ab.AbilityInstanceId)
-                .Select(rec => rec.SelectedCardId == -1 ? new CardAbilityInput(rec.SelectedIndex) : new CardAbilityInput(game.FindCard(rec.SelectedCardId)))
+                .Select(rec => rec.SelectedCardId == -1 ? new CardAbilityInput(rec.SelectedIndex) : new CardAbilityInput(game.FindCard(rec.SelectedCardId)) { SelectedIndex = rec.SelectedIndex })
                 .ToArray();
         if( inp.Length == 1 && inp[0].SelectedCard==null && inp[0].SelectedIndex == -1 )
             return new CardAbilityInput[0];
