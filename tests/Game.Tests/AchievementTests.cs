@@ -52,6 +52,30 @@ namespace Game.Tests {
             Assert.Equal(3, secondOnly);
         }
 
+        // the player's two bases earn "Acquire 2 bases"; the computer's do not
+        [Fact]
+        public void OnlyThePlayersPurchasesCountByType() {
+            var play = new GamePlay("levels/chapterone/mission2", 6);
+            var human = play.Current;
+            play.Execute(new EndTurnMove());
+            BuyBases(play, 2);
+            Assert.False(AchievementData.star2(Achievements.Instance.ComputeAchievements(play.Game)));
+
+            play.Execute(new EndTurnMove());
+            Assert.Same(human, play.Current);
+            BuyBases(play, 2);
+            Assert.True(AchievementData.star2(Achievements.Instance.ComputeAchievements(play.Game)));
+        }
+
+        static void BuyBases(GamePlay play, int count) {
+            play.Game.SetTrade(play.Current, 200);
+            for (var bought = 0; bought < count;) {
+                var card = play.Game.CenterRowCardList.FirstOrDefault(c => c.def.IsBase) ?? play.Game.CenterRowCardList.First();
+                play.Execute(new AcquireCardMove(card));
+                bought += card.def.IsBase ? 1 : 0;
+            }
+        }
+
         [Fact]
         public void BadAchievementsAreRefused() {
             Assert.Throws<UnityException>(() => Parse("<a><turn/></a>"));

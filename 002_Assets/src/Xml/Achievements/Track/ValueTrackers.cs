@@ -158,13 +158,13 @@ public class PurchasedTypeTracker : ValueTracker
         switch (shipType)
         {
             case "base":
-                return game.Tracker.GetCardCount(gc => gc.def.IsBase);
+                return game.Tracker.GetCardCount(gc => gc.def.IsBase && gc.owner == game.HumanPlayer);
             case "gambit":
-                return game.Tracker.GetCardCount(gc => gc.def.IsGambit);
+                return game.Tracker.GetCardCount(gc => gc.def.IsGambit && gc.owner == game.HumanPlayer);
             case "ship":
-                return game.Tracker.GetCardCount(gc => gc.def.IsShip);
+                return game.Tracker.GetCardCount(gc => gc.def.IsShip && gc.owner == game.HumanPlayer);
             case "outpost":
-                return game.Tracker.GetCardCount(gc => gc.def.isOutpost);
+                return game.Tracker.GetCardCount(gc => gc.def.isOutpost && gc.owner == game.HumanPlayer);
             default:
                 return 0;
         }
