@@ -78,6 +78,10 @@ public class CardInDeckTracker : ValueTracker
         {
             list = list.FindAll(c => c.HasFaction(faction));
         }
+        if (factions != null)
+        {
+            list = list.FindAll(c => factions.Any(f => c.HasFaction(f)));
+        }
         if (!string.IsNullOrEmpty(cost))
         {
             list = list.FindAll(c => c.def.tradeCost > int.Parse(cost));

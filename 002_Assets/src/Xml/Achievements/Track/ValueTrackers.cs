@@ -189,12 +189,12 @@ public class DuplicateTracker : AchievementTracker
         {
             deck = deck.Where(c => c.HasFaction(faction)).ToList();
         }
-        var set = new HashSet<string>();
+        var counts = new Dictionary<string, int>();
         foreach (var c in deck)
         {
-            if (set.Contains(c.def.name))
+            counts[c.def.name] = counts.TryGetValue(c.def.name, out var n) ? n + 1 : 1;
+            if (counts[c.def.name] >= min)
                 return true;
-            set.Add(c.def.name);
         }
         return false;
     }
@@ -223,7 +223,7 @@ public class CardTracker : ValueTracker
     {
         var filter = true;
 
-        filter &= cardType != CardType.None && c.def.cardType == cardType;
+        filter &= cardType == CardType.None || c.def.cardType == cardType;
 
         return filter;
     }
