@@ -207,6 +207,17 @@ namespace Game.Tests {
             Assert.Equal(bot.def.tradeCost, play.Game.GetAcquireCost(bot));
         }
 
+        // CWChapter1Mission5: the trade row's first card costs 1 less; in the hard mission the fifth too
+        [Fact]
+        public void AMissionRuleChangesTheCostByPlaceInTheTradeRow() {
+            foreach (var hard in new[] { false, true }) {
+                var play = new GamePlay("levels/chapternine/mission4" + (hard ? "_hard" : ""), 4);
+                var row = play.Game.centerRow;
+                Assert.All(row, c => Assert.True(c.def.tradeCost > 1));
+                Assert.Equal(new[] { 1, 0, 0, 0, hard ? 1 : 0 }, row.Select(c => c.def.tradeCost - play.Game.GetAcquireCost(c)));
+            }
+        }
+
         // Level26: what is acquired goes to the hand, but an Explorer
         [Fact]
         public void AMissionRuleChangesWhereAnAcquiredCardGoes() {

@@ -133,7 +133,7 @@ public class CWChapter1Mission4CampaignSetterHard : CampaignSetter {
 public class CWChapter1Mission5CampaignSetter : CampaignSetter {
     public override int GetAcquireCost(GameCard gc) {
         if (gc == gc.game.centerRow[0])
-            return gc.def.tradeCost;
+            return Math.Max(1, gc.def.tradeCost - 1);
         return gc.def.tradeCost;
     }
 }
@@ -141,7 +141,7 @@ public class CWChapter1Mission5CampaignSetter : CampaignSetter {
 public class CWChapter1Mission5CampaignSetterHard : CampaignSetter {
     public override int GetAcquireCost(GameCard gc) {
         if (gc == gc.game.centerRow[0] || gc == gc.game.centerRow[4])
-            return gc.def.tradeCost;
+            return Math.Max(1, gc.def.tradeCost - 1);
         return gc.def.tradeCost;
     }
 }
