@@ -86,7 +86,7 @@ public class ChoiceHandlerImages : ChoiceHandlerBase
 
 		cardObject.GetComponent<CardScript>().SetFront(
 			Resources.Load<Texture2D>(string.Format("menu/{0}-{1}", gameCard.def.name, menuPostfix)) ??
-			Resources.Load<Texture2D>(string.Format("menu/{0}", (holder.effect as ChoiceAbility).Choices[0].Title))
+			Resources.Load<Texture2D>(string.Format("menu/{0}", holder.effect.GetDescription()))
 		);
         var transformAr = new TransformStruct(gameCard.gameObject.transform);
         transformAr.SetTransform(cardObject.transform);
