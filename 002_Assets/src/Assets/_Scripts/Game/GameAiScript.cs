@@ -21,10 +21,10 @@ public class GameAiScript : MonoBehaviour {
             this.ai.LoadFromXml(aiLogic.text);
         }
         var ctx = new AiRunContext(
-            ai: this.ai,
-            aiPlayer: gameState.CurrentPlayer,
-            gameState: gameState,
-            jsCall: null
+            script: this.ai,
+            ai: gameState.CurrentPlayer,
+            state: gameState,
+            random: null
         );
         var bf = new BackgroundFunc<Option<GameMove>>();
         yield return StartCoroutine(bf.InvokeCoroutine(() =>
