@@ -96,7 +96,7 @@ namespace UnityEngine {
 
     internal static class Placeholders {
         internal static bool IsArt(Type t) {
-            return typeof(Texture).IsAssignableFrom(t) || t == typeof(Sprite) || t == typeof(AudioClip);
+            return typeof(Texture).IsAssignableFrom(t) || t == typeof(Sprite) || t == typeof(AudioClip) || t == typeof(Material);
         }
 
         internal static Object Create(Type t, string path) {

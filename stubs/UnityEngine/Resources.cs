@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Resources and TextAsset: files under the Resources folder beside the program,
-// prefabs that the start registers, and blank placeholders for art and sound.
+// prefabs that the start registers, and blank placeholders for art, materials and sound.
 using System;
 using System.IO;
 using System.Linq;

@@ -351,7 +351,7 @@ public class AppUi : MonoBehaviour, IAppUi
         {
             string materialName;
             var owner = card.owner ?? game.CurrentPlayer;
-            var mat = new Material { name = owner.cardIdMaterialMap.TryGetValue(card.CardId, out materialName) ? materialName : "default" };
+            var mat = Resources.Load<Material>(owner.cardIdMaterialMap.TryGetValue(card.CardId, out materialName) ? materialName : "default");
             CardScript.Get(card).SetMat(mat);
         });
     }
