@@ -50,6 +50,8 @@ public class CardDefs {
     }
 
     public GameCardDef GetDef(string name) {
+        if (cardDefs.ContainsKey(name))
+            return cardDefs[name];
         foreach (string k in cardDefs.Keys) {
             if (k.ToLowerInvariant().StartsWith(name.ToLowerInvariant()))
                 return cardDefs[k];

@@ -52,6 +52,7 @@ using Qualenia.Xml;
             {
                 GameLogScript.LogEntry(ctx.game.CurrentPlayer.name + " is discarding for trade and combat.");
                 ctx.game.SetTrade(ctx.game.CurrentPlayer, ctx.game.CurrentPlayer.trade + rewardValue, ctx);
+                ctx.game.Tracker.TradeGainedInThisTurn += rewardValue;
                 ctx.game.SetCombat(ctx.game.CurrentPlayer, ctx.game.CurrentPlayer.combat + rewardValue, ctx);
                 ctx.game.Tracker.CombatGainedInThisTurn += rewardValue;
                 foreach (CardAbilityInput cai in inputs)

@@ -15,6 +15,7 @@ public class BattleboardTutorialHandler : BattleBoardEventHandler
         {
             seed += (i + 1) * level[i];
         }
+        uiSeed = seed;
 		mGame = new GameState();
         GameStateInitializer.StartSinglePlayerLevel(mGame, "tutorial/level_" + level, new SinglePlayerNewGameInfo(), 0, string.Empty);
         

@@ -306,7 +306,7 @@ namespace starrealms.ai
                 nonSeqBounceCards.AddRange(bounceCards);
                 foreach (var gameCard in bounceCards)
                 {
-                    if (gameCard.def.Abilities.Count(a => a.effect is SeqAbility) > 0)
+                    if (gameCard.def.Abilities.Count(a => a.effect is SeqAbility) > 0 && gameCard.def.Abilities.Count(a => a.effect is ReturnTargetBaseAbility) == 0)
                     {
                         var seqBounce = gameCard.def.Abilities.Where(a => a.effect is SeqAbility).First().effect as SeqAbility;
                         if (seqBounce.Abilities.Count(a => a is ReturnTargetBaseAbility) < 1)
