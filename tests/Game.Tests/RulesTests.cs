@@ -137,13 +137,15 @@ namespace Game.Tests {
             Assert.Equal(6, play.Current.combat);
         }
 
-        // a discard from the last four cards of the hand, when the hand holds three
-        [Fact]
-        public void ADiscardFromTheLastCardsTakesFromAShorterHand() {
+        // a discard from the last four cards of a hand of three; a discard from the XML with no such limit
+        [Theory]
+        [InlineData("<DiscardCurrentPlayerAbility Value='1' lastCardsOnly='4'/>")]
+        [InlineData("<SelfDiscardAbility Value='1'/>")]
+        public void ADiscardFromTheHandOffersEveryCardItMayTake(string discard) {
             var play = new GamePlay(14);
             var parser = new CardParser();
             parser.Parse("<cards><card name='Last Cards Test' cardType='Ship' factions='Blob' tradeCost='3'>" +
-                "<ability trigger='Play'><DiscardCurrentPlayerAbility Value='1' lastCardsOnly='4'/></ability></card></cards>");
+                "<ability trigger='Play'>" + discard + "</ability></card></cards>");
             CardDefs.Instance.cardDefs["Last Cards Test"] = parser.cards[0];
             var card = play.Give("Last Cards Test", CardLoc.Hand);
             var hand = play.Current.hand.Where(c => c != card).ToList();

@@ -418,7 +418,7 @@ public class SelectMissionAbility : TargetedCardAbility {
 public class SelfDiscardAbility : TargetedCardAbility {
    [FromXml]
    public int Value;
-   public int lastCardsOnly;
+   public int lastCardsOnly = -1;
 
    public SelfDiscardAbility() {
    }
@@ -453,7 +453,7 @@ public class SelfDiscardAbility : TargetedCardAbility {
 public class SelfReturnToTopDeckAbility : TargetedCardAbility {
    [FromXml]
    public int Value;
-   public int lastCardsOnly;
+   public int lastCardsOnly = -1;
 
    public SelfReturnToTopDeckAbility() {
    }
