@@ -137,6 +137,27 @@ namespace Game.Tests {
             Assert.Equal(6, play.Current.combat);
         }
 
+        // a discard from the last four cards of a hand of three; a discard from the XML with no such limit
+        [Theory]
+        [InlineData("<DiscardCurrentPlayerAbility Value='1' lastCardsOnly='4'/>")]
+        [InlineData("<SelfDiscardAbility Value='1'/>")]
+        public void ADiscardFromTheHandOffersEveryCardItMayTake(string discard) {
+            var play = new GamePlay(14);
+            var parser = new CardParser();
+            parser.Parse("<cards><card name='Last Cards Test' cardType='Ship' factions='Blob' tradeCost='3'>" +
+                "<ability trigger='Play'>" + discard + "</ability></card></cards>");
+            CardDefs.Instance.cardDefs["Last Cards Test"] = parser.cards[0];
+            var card = play.Give("Last Cards Test", CardLoc.Hand);
+            var hand = play.Current.hand.Where(c => c != card).ToList();
+            Assert.Equal(3, hand.Count);
+
+            play.Play(card);
+            play.ResolveEffects();
+
+            Assert.Equal(2, play.Current.hand.Count);
+            Assert.Single(hand, c => play.Current.discard.Contains(c));
+        }
+
         [Fact]
         public void AChoiceCardTakesTheChosenAbility() {
             var play = new GamePlay(13);
@@ -146,6 +167,19 @@ namespace Game.Tests {
 
             Assert.Equal(5, play.Current.combat);
             Assert.Equal(0, play.Current.trade);
+        }
+
+        // an input that names both a choice and a card gives back both
+        [Fact]
+        public void AnInputWithAChoiceAndACardGivesBackBoth() {
+            var play = new GamePlay(15);
+            var card = play.Current.hand[0];
+            var ability = card.PlayAbilityHolder.effect;
+
+            var input = CardAbilityInputMap.Empty.AddInput(ability, new CardAbilityInput(1, card)).GetInput(ability, play.Game).Single();
+
+            Assert.Equal(1, input.SelectedIndex);
+            Assert.Same(card, input.SelectedCard);
         }
 
         [Fact]
