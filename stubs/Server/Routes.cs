@@ -94,6 +94,9 @@ namespace StubServer {
             // ---------------------------------------------------------------- Steam accounts
             Open("/Steam/Authenticate", c => {
                 var steamId = c["insteamid"];
+                if (!IsTicketOf(c["ticket"], steamId)) {
+                    return LoginFailed("the Steam ticket was not accepted");
+                }
                 var p = store.BySteamId(steamId);
                 if (p == null) {
                     var fail = new JsonObject { ["PlayerLogin"] = "error: this Steam account is not linked", ["linked"] = false, ["steamid"] = steamId };
@@ -281,6 +284,16 @@ namespace StubServer {
         static IResult Page(string title, string text) {
             var html = "<!DOCTYPE html><html><head><title>" + title + "</title></head><body><h1>" + title + "</h1><p>" + text + "</p></body></html>";
             return Results.Text(html, "text/html", System.Text.Encoding.UTF8);
+        }
+
+        // Steam answers a session ticket with the id of the user it was issued to: the Steam stand-in's ticket begins with it
+        static bool IsTicketOf(string ticket, string steamId) {
+            try {
+                var bytes = Convert.FromHexString(ticket ?? string.Empty);
+                return bytes.Length >= 8 && BitConverter.ToUInt64(bytes, 0).ToString() == steamId;
+            } catch (FormatException) {
+                return false;
+            }
         }
 
         static IResult LoginFailed(string why) {

@@ -180,7 +180,7 @@ namespace Game.Tests {
             Assert.True(Online.To("OnlineMainMenuUI"));
             Assert.Equal(Steamworks.SteamUser.GetSteamID().ToString(), server.Store.FindPlayer("Dave").SteamId);
 
-            // from then on Steam alone logs the player in
+            // from then on Steam logs the player in, the server taking his session ticket as his
             StartOnSteam(server);
             Assert.True(Online.To("OnlineMainMenuUI"));
             Assert.Equal("Dave", Online.Session.PlayerName);

@@ -93,6 +93,7 @@ public class SteamLoginScript : StartMenuScreen {
 			var steamId = Steamworks.SteamUser.GetSteamID().ToString();
 			Debug.Log("Proceeding with login using steamid" + steamId);
 			form.AddField("insteamid", steamId);
+			form.AddField("ticket", authHex);
 			WWW www = new WWW(url, form);
 			yield return new WaitForSeconds(1);
 			string longInfo = Steamworks.SteamUser.GetPlayerNickname(Steamworks.SteamUser.GetSteamID());
