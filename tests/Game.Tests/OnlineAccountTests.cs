@@ -239,6 +239,28 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void TheAvatarsAreListedAndChosenWhenTheServerNamesOneTheGameDoesNotKnow() {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            // the account holds, and has selected, an avatar newer than the game's list
+            var alice = server.Store.FindPlayer("Alice");
+            alice.Avatars.Add("Star Cruiser");
+            alice.Avatar = "Star Cruiser";
+            PlayerPrefs.DeleteAll();
+            Online.Start(server);
+            Online.LogIn("Alice");
+
+            Online.Lobby();
+            Online.Click("Avatars");
+            Assert.True(Online.To("SelectAvatarScreenUI"));
+            var avatars = Menu.Screen<SelectAvatarScreenUI>();
+            Assert.True(Board.Tick(() => avatars.loadingLabel.text == string.Empty, 10));
+            Assert.Equal(new[] { "Scout", "Viper" }, avatars.userAvatars.Where(a => !a.isLocked).Select(a => a.name));
+            Assert.Null(Online.Call("Avatar1"));
+            Assert.Equal("Viper", alice.Avatar);
+        }
+
+        [Fact]
         public void TheChapterListSavesTheCampaignsProgressWithTheAccount() {
             using var server = GameServer.Start(0);
             Online.Player(server, "Alice");

@@ -77,6 +77,7 @@ public class SelectAvatarScreenUI : ScreenHelper
 					{
 						QualeniaLogger.LogError(string.Format("Exception: {0}, {1}", e.Message, e.StackTrace));
 						QualeniaLogger.LogError(string.Format("Error parsing server response: {0}", jobj));
+						loadingLabel.text = errorMessage + e.Message;
 					}
 					mHasFetched = true;
 					listAvatars = null;
@@ -205,10 +206,12 @@ public class SelectAvatarScreenUI : ScreenHelper
 		addNewAvatar("Mech Cruiser", "60 Trophy Stars", true, false);
 		addNewAvatar("Imperial Palace", "100 Trophy Stars", true, false);
 
-		current_avatar = defaultAvatars[OnlineInfoManager.Instance.PlayerAvatar.Value];
-		current_avatar.isSelected = true;
+		if (defaultAvatars.TryGetValue(OnlineInfoManager.Instance.PlayerAvatar.Value, out current_avatar))
+			current_avatar.isSelected = true;
 		for( int i = 0; i < avail_avatars.Length; ++i) {
-			defaultAvatars[avail_avatars[i]].isLocked = false;		
+			Avatar avatar;
+			if (defaultAvatars.TryGetValue(avail_avatars[i], out avatar))
+				avatar.isLocked = false;
 		}
 	}
 	
@@ -252,7 +255,8 @@ public class SelectAvatarScreenUI : ScreenHelper
 				setAvatarCall,// WWW_CALL
 				delegate(PerformNetworkScript script, Newtonsoft.Json.Linq.JObject wText) {
 					
-					current_avatar.isSelected = false;
+					if (current_avatar != null)
+						current_avatar.isSelected = false;
 					current_avatar = mAvatar;
 					current_avatar.isSelected = true;
 					
