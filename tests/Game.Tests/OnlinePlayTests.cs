@@ -337,6 +337,19 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void AGameWaitingToStartIsSubtitledByItsTurnAndARejectedChallengeAsRejected() {
+            OnlineInfoManager.Instance.PlayerName = "Alice";
+            // a game Bob is to start
+            var waiting = new GameItem { Status = "waitstart", p1 = "Alice", p2 = "Bob", CurrentPlayer = 2 };
+            Assert.Equal("Bob's Turn", waiting.Subtitle);
+            // as the lobby's list gives a challenge that the opponent rejected
+            var rejected = new MenuGameItem(new Newtonsoft.Json.Linq.JObject {
+                ["challengeid"] = 1, ["challengername"] = "Alice", ["opponentname"] = "Bob",
+                ["status"] = "rejected", ["statusdescription"] = "rejected", ["mmdata"] = "{\"expansions\":[]}" });
+            Assert.Equal("Challenge Rejected", rejected.Subtitle);
+        }
+
+        [Fact]
         public void TheArenaWaitIsLeftForTheLobbyAndStartsTheLeagueGameThatPairsThePlayer() {
             using var server = GameServer.Start(0);
             Online.Player(server, "Alice");

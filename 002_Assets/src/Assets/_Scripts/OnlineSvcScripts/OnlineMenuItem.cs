@@ -101,7 +101,7 @@ public class GameItem
 	{
 		get 
 		{
-			return Status != "progress";
+			return Status != "progress" && Status != "waitstart";
 		}
 	}
 
@@ -440,7 +440,7 @@ public class MenuGameItem
 			{
 				return "Waiting for Joiner";
 			}
-			else if (IsChallenge)
+			else if (IsChallenge && !IsChallengeRejected)
 			{
 				return IsChallenger ? "Challenge" : "You have been challenged";
 			}
