@@ -358,7 +358,7 @@ public class RaidWaitScreenUI : ScreenHelper
 
 	public bool CheckForLoadedGameId()
 	{
-		if (mLoadGameId > 0)
+		if (mLoadGameId > 0 && this.mGameList != null)
 		{
 			var i = 0;
 			for (; i < this.mGameList.Count; i++)
