@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using CodeStage.AntiCheat.ObscuredTypes;
 
 [ExecuteInEditMode]
 public class GuiPasswordField : GuiElement {
@@ -18,7 +19,7 @@ public class GuiPasswordField : GuiElement {
                 if (TempPrefDict.TryGetValue(SavePref, out defText))
                     text = defText;
             } else
-                text = PlayerPrefs.GetString(SavePref);
+                text = ObscuredPrefs.GetString(SavePref);
         }
     }
     public void SavePrefs() {
@@ -26,7 +27,7 @@ public class GuiPasswordField : GuiElement {
             if (tempPref) {
                 TempPrefDict[SavePref] = text;
             } else {
-                PlayerPrefs.SetString(SavePref, text);
+                ObscuredPrefs.SetString(SavePref, text);
                 PlayerPrefs.Save();
             }
         }
