@@ -78,8 +78,16 @@ public class LeaderboardScreen : StartMenuScreen
 
         if (mListWww.IsGood)
         {
-            JObject data = JsonConvert.DeserializeObject<JObject>(mListWww.Text);
-            if (data["result"] != null)
+            JObject data = null;
+            try
+            {
+                data = JsonConvert.DeserializeObject<JObject>(mListWww.Text);
+            }
+            catch (JsonException)
+            {
+                loadingLabel.text = errorMessage + mListWww.TextOrError;
+            }
+            if (data != null && data["result"] != null)
             {
                 if (data["result"].ToString().ToLower() == "ok")
                 {
@@ -103,6 +111,11 @@ public class LeaderboardScreen : StartMenuScreen
                             string rank_total_stars = data["results"][i]["rank_total_stars"].ToString();
 
                             rows[i].SetRow(rank, avatar, username, rank_level, rank_stars, rank_total_stars);
+                            rows[i].gameObject.SetActive(true);
+                        }
+                        for (int i = data["results"].Count(); i < rows.Length; i++)
+                        {
+                            rows[i].gameObject.SetActive(false);
                         }
                         #endregion
 
