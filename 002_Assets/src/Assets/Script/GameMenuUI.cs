@@ -104,9 +104,14 @@ public class GameMenuUI : MonoBehaviour
 		string errorMessage = "Error: ";
 
 		if (this.getProfile.IsGood) {
-			JObject jsonResult = JsonConvert.DeserializeObject<JObject> (this.getProfile.Text);
+			JObject jsonResult = null;
+			try {
+				jsonResult = JsonConvert.DeserializeObject<JObject> (this.getProfile.Text);
+			} catch (JsonException ex) {
+				QualeniaLogger.Log (string.Format ("[Fetch profile] {0}", errorMessage + ex.Message));
+			}
 			Debug.Log (jsonResult);
-			if (jsonResult ["result"] != null) {
+			if (jsonResult != null && jsonResult ["result"] != null) {
 				if (jsonResult ["result"].ToString ().ToLower () == "ok") {
 					try {
 						mOppInfo = jsonResult ["opponentdetails"].ToString ();
@@ -121,7 +126,7 @@ public class GameMenuUI : MonoBehaviour
 					getProfile = null;
 					yield break;
 				} else if (jsonResult ["result"].ToString ().ToLower () == "err") {
-					errorMessage += jsonResult ["message"].ToString ();
+					errorMessage += jsonResult ["message"];
 					QualeniaLogger.Log (string.Format ("[Fetch profile] {0}", errorMessage));
 				}
 			}
