@@ -91,6 +91,7 @@ public class UserProfileScreen : StartMenuScreen
                     {
                         QualeniaLogger.LogError (string.Format ("Exception: {0}, {1}", e.Message, e.StackTrace));
                         QualeniaLogger.LogError (string.Format ("Error parsing server response: {0}", resp));
+                        this.detailLabel.text = errorMessage + e.Message;
                     }
                     mHasFetched = true;
                     this.getProfile = null;
