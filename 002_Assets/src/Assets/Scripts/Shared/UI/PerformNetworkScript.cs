@@ -256,6 +256,7 @@ public class PerformNetworkScript : StartMenuScreen
                     }
                 }
             }
+            www.Dispose();
             Www = null;
             textLabel.text = errorMessage == null ? string.Empty : errorMessage;
             cancelBtn.enabled = true;

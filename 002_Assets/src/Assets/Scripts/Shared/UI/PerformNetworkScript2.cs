@@ -162,6 +162,7 @@ public class PerformNetworkScript2 : StartMenuScreen
         }
         else
         {
+            Www.Dispose();
             textLabel.text = "Timed Out";
             cancelBtn.enabled = true;
         }
