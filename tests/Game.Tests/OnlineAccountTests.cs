@@ -180,7 +180,7 @@ namespace Game.Tests {
             Assert.True(Online.To("OnlineMainMenuUI"));
             Assert.Equal(Steamworks.SteamUser.GetSteamID().ToString(), server.Store.FindPlayer("Dave").SteamId);
 
-            // from then on Steam alone logs the player in
+            // from then on Steam logs the player in, the server taking his session ticket as his
             StartOnSteam(server);
             Assert.True(Online.To("OnlineMainMenuUI"));
             Assert.Equal("Dave", Online.Session.PlayerName);
@@ -236,6 +236,28 @@ namespace Game.Tests {
             Online.Click("monthlyToggle");
             Assert.True(Board.Tick(() => leaderboard.youLabel.enabled && leaderboard.youLabel.text.Contains("Monthly Level:"), 10));
             Assert.Equal(new[] { false, true, false }, leaderboard.toggles.Select(t => t.Toggled));
+        }
+
+        [Fact]
+        public void TheAvatarsAreListedAndChosenWhenTheServerNamesOneTheGameDoesNotKnow() {
+            using var server = GameServer.Start(0);
+            Online.Player(server, "Alice");
+            // the account holds, and has selected, an avatar newer than the game's list
+            var alice = server.Store.FindPlayer("Alice");
+            alice.Avatars.Add("Star Cruiser");
+            alice.Avatar = "Star Cruiser";
+            PlayerPrefs.DeleteAll();
+            Online.Start(server);
+            Online.LogIn("Alice");
+
+            Online.Lobby();
+            Online.Click("Avatars");
+            Assert.True(Online.To("SelectAvatarScreenUI"));
+            var avatars = Menu.Screen<SelectAvatarScreenUI>();
+            Assert.True(Board.Tick(() => avatars.loadingLabel.text == string.Empty, 10));
+            Assert.Equal(new[] { "Scout", "Viper" }, avatars.userAvatars.Where(a => !a.isLocked).Select(a => a.name));
+            Assert.Null(Online.Call("Avatar1"));
+            Assert.Equal("Viper", alice.Avatar);
         }
 
         [Fact]
