@@ -17,7 +17,7 @@ public class DesktopClient : PushClient
     public UnityEvent onWsError;
     public float connectionTimeOut = 10;
 
-    private int _messagesRecieved;
+    private int _messagesReceived;
     private ServiceBusNotification _notificationReceived;
 
     public override System.Collections.IEnumerator SubmitToken()
@@ -73,13 +73,13 @@ public class DesktopClient : PushClient
     private void OnWsOpen(object sender, System.EventArgs args)
     {
         QualeniaLogger.Log("[DesktopClient] Connection is OPENED");
-        _messagesRecieved++;
+        _messagesReceived++;
         onWsConnect.Invoke();
     }
 
     private void OnWsMessage(object sender, System.EventArgs e)
     {
-        _messagesRecieved++;
+        _messagesReceived++;
 
         MessageEventArgs eventArg = (MessageEventArgs)e;
         QualeniaLogger.Log("[DesktopClient] Message: " + eventArg.Data);
