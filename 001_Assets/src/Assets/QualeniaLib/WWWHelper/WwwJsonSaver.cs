@@ -30,10 +30,10 @@ public class WwwJsonSaver : MonoBehaviour
 
     public static void SaveEventJsonOnServer(Dictionary<string, object> jsoncall)
     {
-        var j = GetJsonSaver();
-        if (j != null)
+        var saver = GetJsonSaver();
+        if (saver != null)
         {
-            j.SaveEventJson(jsoncall);
+            saver.SaveEventJson(jsoncall);
         }else
         {
             QualeniaLogger.LogError("[WwwJsonSaver] [SaveEventJsonOnServer] Cannot find component 'WwwJsonSaver' on GameObject");
@@ -42,10 +42,10 @@ public class WwwJsonSaver : MonoBehaviour
 
     public static void SaveTraceJsonOnServer(Dictionary<string, object> jsoncall)
     {
-        var j = GetJsonSaver();
-        if (j != null)
+        var saver = GetJsonSaver();
+        if (saver != null)
         {
-            j.SaveTraceJson(jsoncall);
+            saver.SaveTraceJson(jsoncall);
         }
         else
         {
@@ -55,14 +55,14 @@ public class WwwJsonSaver : MonoBehaviour
 
     private static WwwJsonSaver GetJsonSaver()
     {
-        GameObject prefabj = Resources.Load<GameObject>(PrefabName);
-        if (prefabj == null)
+        GameObject prefab = Resources.Load<GameObject>(PrefabName);
+        if (prefab == null)
         {
             QualeniaLogger.LogError(string.Format("[WwwJsonSaver] [GetJsonSaver] Cannot find prefab by name '{0}'", PrefabName));
             return null;
         }
 
-        GameObject jsonSaverGameObject = UnityEngine.Object.Instantiate(prefabj);
+        GameObject jsonSaverGameObject = UnityEngine.Object.Instantiate(prefab);
         return jsonSaverGameObject.GetComponent<WwwJsonSaver>();
     }
 
