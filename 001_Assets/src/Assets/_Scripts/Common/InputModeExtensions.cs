@@ -31,8 +31,8 @@ namespace qualenia.cardsystem {
         }
 
         public static IQualeniaInputMode Create(IQualeniaAnim onActivate,
-            IQualeniaAnim onDeactive, IQualeniaAnim onEnter, IQualeniaAnim onExit) {
-            return new SimpleInputMode(onActivate, onDeactive, onEnter, onExit);
+            IQualeniaAnim onDeactivate, IQualeniaAnim onEnter, IQualeniaAnim onExit) {
+            return new SimpleInputMode(onActivate, onDeactivate, onEnter, onExit);
         }
 
         public static IQualeniaInputMode Wrap(this IQualeniaInputMode src, IQualeniaInputMode wrapper) {
@@ -46,7 +46,7 @@ namespace qualenia.cardsystem {
         public static IQualeniaAnim Push(this InputModeManagerV2 v2, QualeniaInputMode m, QualeniaCardSystem cs) {
             return v2.Push(Create(() => {
                 m.Activate();
-                cs.EachCard(x => m.Apply((GameObject) x));
+                cs.EachCard(x => m.Apply(x));
             }, () => {
                 m.Deactivate();
             }, AnimationExtensions.Empty, AnimationExtensions.Empty));
