@@ -168,9 +168,9 @@ namespace qualenia.cardsystem {
         private float mStartTime;
         private bool mEnded;
 
-        public TimeActionAnim(float mAnimTime, Action<float> mAction) {
-            this.mAction = mAction;
-            this.mAnimTime = mAnimTime;
+        public TimeActionAnim(float animTime, Action<float> action) {
+            mAction = action;
+            mAnimTime = animTime;
         }
 
         public void Start() {
