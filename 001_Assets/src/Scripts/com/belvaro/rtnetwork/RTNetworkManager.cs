@@ -21,8 +21,8 @@ namespace com.belvaro.rtnetwork
 
         private Queue<ISendNetworkMessage> _sendingMessagesQueue = new Queue<ISendNetworkMessage>();
 
-        public int ReceivedMessagesQueue { get { return _receivedMessagesQueue.Count; } }
-        public int SendingMessagesQueue { get { return _sendingMessagesQueue.Count; } }
+        public int ReceivedMessagesCount { get { return _receivedMessagesQueue.Count; } }
+        public int SendingMessagesCount { get { return _sendingMessagesQueue.Count; } }
 
         // Preset by hand in inspector
         public UnityEvent onOutOfSyncError;
