@@ -47,8 +47,7 @@ public class Console : MonoBehaviour
 	}
 
 	private string ColorToHex(Color32 color) {
-		string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2") + color.a.ToString("X2");
-		return hex;
+		return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2") + color.a.ToString("X2");
 	}
 
 	private void logcallback(string msg, string stack, LogType logType) {
@@ -142,8 +141,8 @@ public class Console : MonoBehaviour
 
 		input.text = string.Empty;
 
-		var listener = FindObjectsOfType<ConsoleInput>();
-		foreach (var consoleInput in listener) {
+		var listeners = FindObjectsOfType<ConsoleInput>();
+		foreach (var consoleInput in listeners) {
 			consoleInput.OnConsoleInput(text);
 		}
 
