@@ -70,8 +70,7 @@ namespace qualenia.diag {
         static List<LogItem> threadLogs;
 
         string ColorToHex(Color32 color) {
-            string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2") + color.a.ToString("X2");
-            return hex;
+            return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2") + color.a.ToString("X2");
         }
 
         Color GetLogColor(LogType logType) {
@@ -86,18 +85,14 @@ namespace qualenia.diag {
 
         string FormatLogItem(LogItem log) {
             var color = GetLogColor(log.LogType);
-            var item = string.Format("<color=#{0}>{1}{2}</color>\n", ColorToHex(color), log.Message, log.LogType == LogType.Exception ? "\nStack:\n" + log.StackTrace + "\n===" : string.Empty);
-
-            return item;
+            return string.Format("<color=#{0}>{1}{2}</color>\n", ColorToHex(color), log.Message, log.LogType == LogType.Exception ? "\nStack:\n" + log.StackTrace + "\n===" : string.Empty);
         }
 
         void HandleLogItem(LogItem log) {
 
-            var logItem = log;
+            allLogs.Add(log);
 
-            allLogs.Add(logItem);
-
-            var item = FormatLogItem(logItem);
+            var item = FormatLogItem(log);
             textBuffer.Append(item);
 
 
@@ -141,8 +136,7 @@ namespace qualenia.diag {
         public void ConsoleInput(string text) {
             if (text.Trim().Length == 0) return;
 
-            var arr = text.ToCharArray();
-            if (arr[0] == (int) inputKey) return;
+            if (text.ToCharArray()[0] == (int) inputKey) return;
         
             Debug.Log("Input " + text);
             input.text = string.Empty;
@@ -196,7 +190,7 @@ namespace qualenia.diag {
             
             ToggleConsole();
 
-            BugReporter reporter = Instantiate(bugReporterPrefab).GetComponent<BugReporter>();
+            Instantiate(bugReporterPrefab);
         }
 
     }
