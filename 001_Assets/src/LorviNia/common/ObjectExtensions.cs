@@ -15,8 +15,7 @@ namespace Qualenia.Object {
                 }
             }
             if (t == null) { throw new ArgumentException("Unable to find type " + typename); }
-            var ret = Activator.CreateInstance(t);
-            return ret;
+            return Activator.CreateInstance(t);
         }
 
         public static bool TypeExists(string typename) {
