@@ -82,7 +82,6 @@ public class QualeniaAesEncrypter : QualeniaEncrypter {
         var ivstr = txt.Substring(0, split);
         var iv = Convert.FromBase64String(ivstr);
         var txtbytes = Convert.FromBase64String(txt.Substring(split + 3));
-        var decrypted = Encoding.UTF8.GetString(Decrypt(txtbytes, iv));
-        return decrypted;
+        return Encoding.UTF8.GetString(Decrypt(txtbytes, iv));
     }
 }
