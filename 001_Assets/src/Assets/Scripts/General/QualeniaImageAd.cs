@@ -26,8 +26,7 @@ public class QualeniaImageAd : MonoBehaviour
     public void ShowAd(AdData ad)
     {
         adButton.sprite = CreateSprite(ad.image);
-        DG.Tweening.Core.TweenerCore<Color, Color, DG.Tweening.Plugins.Options.ColorOptions> colorOptions = DOTween.To(() => adButton.color, x => adButton.color = x, Color.white, adFadeTime);
-        colorOptions.Play();
+        DOTween.To(() => adButton.color, x => adButton.color = x, Color.white, adFadeTime).Play();
     }
 
     public void HideAd()
