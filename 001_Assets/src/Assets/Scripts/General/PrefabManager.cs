@@ -121,7 +121,7 @@ public class PrefabManager : MonoBehaviour {
         {
             prefab = PrefabsResources.Instance.GetPrefabByFullName(prefabByName);
         }
-        GameObject o = Instantiate(prefab) as GameObject;
+        GameObject o = Instantiate(prefab);
         GameObject go = target == null ? gameObject : target;
         if (AttachToTarget)
         {
