@@ -9,8 +9,8 @@ public class PrefBool : PrefBase
 {
     private bool defaultValue;
 
-    public PrefBool(string k, bool secure = false, bool defaultValue = false)
-        : base(k, secure)
+    public PrefBool(string key, bool secure = false, bool defaultValue = false)
+        : base(key, secure)
     {
         this.defaultValue = defaultValue;
     }
