@@ -31,9 +31,9 @@ namespace qualenia.diag {
         void TestApply() { 
             // iPhone X with default scale
             int sw = Screen.width;
-            int sv = Screen.height;
+            int sh = Screen.height;
 
-            Rect safeArea = new Rect(0.054187194f * sw, 0.064f * sv, 0.89162564f * sw, 0.936f * sv);
+            Rect safeArea = new Rect(0.054187194f * sw, 0.064f * sh, 0.89162564f * sw, 0.936f * sh);
             Apply(safeArea);
         }
     }
