@@ -32,8 +32,8 @@ public class QualeniaVersionNumber {
     public static QualeniaVersionNumber Instance {
         get {
             if (IsCloudBuild) {
-            	var ass = Resources.Load("cloudbuildversion") as TextAsset;
-                return new QualeniaVersionNumber(ass != null ? ass.text : Application.version);
+            	var asset = Resources.Load("cloudbuildversion") as TextAsset;
+                return new QualeniaVersionNumber(asset != null ? asset.text : Application.version);
             } else {
                 return new QualeniaVersionNumber("##ver##");
             }
