@@ -464,7 +464,7 @@ public static class GameStateInitializer
         for (int pidx = 0; pidx < 2; pidx ++)
         {
             state.players[pidx] = state.players[pidx] ?? new GamePlayer();
-            state.players[pidx].PlayerId = (int)pidx;
+            state.players[pidx].PlayerId = pidx;
             state.players[pidx].game = state;
             state.players[pidx].name = initplayers[pidx].Name;
             state.players[pidx].avatar = initplayers[pidx].Avatar;
