@@ -105,8 +105,7 @@ public class GameCardDef {
     }
 
     public GameCardDef Clone() {
-        var res = (GameCardDef)this.MemberwiseClone();
-        return res;
+        return (GameCardDef)this.MemberwiseClone();
     }
 
     public bool IsShip { get { return cardType == CardType.Ship; } }
