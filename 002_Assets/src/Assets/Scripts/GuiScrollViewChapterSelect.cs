@@ -21,7 +21,7 @@ public class GuiScrollViewChapterSelect : GuiElement
     public float inertia = 1;
     float lastTime;
     float deltaTime;
-    bool isDraging;
+    bool isDragging;
     int lastFrame = -1;
 
 
@@ -73,7 +73,7 @@ public class GuiScrollViewChapterSelect : GuiElement
         {
             lastMousePosition = Input.mousePosition;
             lastTime = Time.time;
-            isDraging = false;
+            isDragging = false;
         }
 
         if (Input.GetMouseButton(0))
@@ -90,7 +90,7 @@ public class GuiScrollViewChapterSelect : GuiElement
 
             if (deltaPos.y != 0)
             {
-                isDraging = true;
+                isDragging = true;
             }
         }
 

@@ -37,21 +37,21 @@ public class GuiTextureScript : MonoBehaviour
         float realHeight = (location.height != 0.0f) ? location.height : (((float)texture.height / (float)texture.width) * (Screen.width * location.width) / (float)Screen.height);
 
         // Get texture rect. Add relative location offsets to specified location.
-        Rect texureGuiRect = new Rect(location.x * Screen.width ,location.y  * Screen.height, width * Screen.width, realHeight * Screen.height);
+        Rect textureGuiRect = new Rect(location.x * Screen.width ,location.y  * Screen.height, width * Screen.width, realHeight * Screen.height);
 
         // Center texture on location if requested
         if (centered)
         {
-            texureGuiRect.x -= texureGuiRect.width / 2;
-            texureGuiRect.y -= texureGuiRect.height / 2;
+            textureGuiRect.x -= textureGuiRect.width / 2;
+            textureGuiRect.y -= textureGuiRect.height / 2;
         }
 
-        Vector2 pivot = new Vector2(texureGuiRect.xMin + (texureGuiRect.width * 0.5f), texureGuiRect.yMin + (texureGuiRect.height * 0.5f));
+        Vector2 pivot = new Vector2(textureGuiRect.xMin + (textureGuiRect.width * 0.5f), textureGuiRect.yMin + (textureGuiRect.height * 0.5f));
 
         Matrix4x4 backupMatrix = GUI.matrix;
         GUIUtility.RotateAroundPivot(angle, pivot);
 
-        GUI.DrawTexture(texureGuiRect, texture);
+        GUI.DrawTexture(textureGuiRect, texture);
 
         GUI.matrix = backupMatrix;
     }
