@@ -12,9 +12,9 @@ public class MsgBoxScript : MonoBehaviour
 	
 	public static void Show(string txt, Action dlg)
 	{
-		GameObject obj = GameObject.Instantiate(Resources.Load("prefabs/MsgBox")) as GameObject;
-		obj.GetComponent<MsgBoxScript>().Text = txt;
-		obj.GetComponent<MsgBoxScript>().OnCloseDelegate = dlg;
+		GameObject box = GameObject.Instantiate(Resources.Load("prefabs/MsgBox")) as GameObject;
+		box.GetComponent<MsgBoxScript>().Text = txt;
+		box.GetComponent<MsgBoxScript>().OnCloseDelegate = dlg;
 	}
 	
 	public string Text

@@ -10,9 +10,9 @@ public class NavManagerBridge : UiScreen, ICustomScreenFade
 		if(gobj==null) return;
 
 		var controls = gobj.GetComponents<GuiElement>();
-		foreach(var tmp in controls)
+		foreach(var control in controls)
 		{
-			tmp.GuiColor = c;
+			control.GuiColor = c;
 		}
 		
 		for(int i=0; i<gobj.transform.childCount; ++i)

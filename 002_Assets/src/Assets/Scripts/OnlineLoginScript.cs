@@ -45,10 +45,10 @@ public class OnlineLoginScript : StartMenuScreen
 		string txt = registerOnLogin ? "Logging In And Registering..." : "Logging In...";
 
 		PerformNetworkScript.Init (title, txt, www, delegate(PerformNetworkScript script, string wtext) {
-			JObject obj = JObject.Parse(wtext);
-			if (obj ["PlayerLogin"] != null)
+			JObject response = JObject.Parse(wtext);
+			if (response ["PlayerLogin"] != null)
 			{
-				string data = obj ["PlayerLogin"].Value<string>();
+				string data = response ["PlayerLogin"].Value<string>();
 				if (data.StartsWith("error: "))
 				{
 					return "m:Login information was not accepted...";
@@ -58,11 +58,11 @@ public class OnlineLoginScript : StartMenuScreen
 					CalamariRules.deviceId = login;
 				}
 			}
-			if (obj ["RailsGamePurchase"] != null)
+			if (response ["RailsGamePurchase"] != null)
 			{
-				if (obj ["RailsGamePurchase"].Value<string>().StartsWith ("error:"))
+				if (response ["RailsGamePurchase"].Value<string>().StartsWith ("error:"))
 				{
-					JObject error = JsonConvert.DeserializeObject<JObject>(obj ["RailsGamePurchase"].Value<string>().Substring(7));
+					JObject error = JsonConvert.DeserializeObject<JObject>(response ["RailsGamePurchase"].Value<string>().Substring(7));
 					string msg = error.Property("message").Value.Value<string>();
 					return "m:" + msg;
 				}
