@@ -214,14 +214,14 @@ public class SelectAvatarScreen : StartMenuScreen
 	public void chooseAvatar(string btnIdx)
 	{
 		int i_btnIdx = Int32.Parse(btnIdx);
-		Avatar mAvatar = rows[i_btnIdx].avatar;
+		Avatar avatar = rows[i_btnIdx].avatar;
 
-		QualeniaLogger.Log("Choosing avatar " + mAvatar.name);
-		if (!mAvatar.isLocked &&
-		    !mAvatar.isSelected)
+		QualeniaLogger.Log("Choosing avatar " + avatar.name);
+		if (!avatar.isLocked &&
+		    !avatar.isSelected)
 		{
 			WWWForm form = new WWWForm();
-			form.AddField("avatarname", mAvatar.name);
+			form.AddField("avatarname", avatar.name);
 			
 			WwwRun setAvatar = new WwwRun(
 				setAvatarCall.Generate(form.data)
@@ -236,10 +236,10 @@ public class SelectAvatarScreen : StartMenuScreen
 				
 				if (current_avatar != null)
 					current_avatar.isSelected = false;
-				current_avatar = mAvatar;
+				current_avatar = avatar;
 				current_avatar.isSelected = true;
 				
-				OnlineInfoManager.Instance.PlayerAvatar.Value = mAvatar.name;
+				OnlineInfoManager.Instance.PlayerAvatar.Value = avatar.name;
 				
 				return "b:";
 			},

@@ -235,14 +235,14 @@ public class SelectAvatarScreenUI : ScreenHelper
 	public void ChooseAvatar(int btnIdx)
 	{
 		SoundEffectsController.Instance.PlayEffect(SoundEffectName.Click, true);
-		Avatar mAvatar = rows[btnIdx].Avatar;
+		Avatar avatar = rows[btnIdx].Avatar;
 		
-		QualeniaLogger.Log("Choosing avatar " + mAvatar.name);
-		if (!mAvatar.isLocked &&
-		    !mAvatar.isSelected)
+		QualeniaLogger.Log("Choosing avatar " + avatar.name);
+		if (!avatar.isLocked &&
+		    !avatar.isSelected)
 		{
 			WWWForm form = new WWWForm();
-			form.AddField("avatarname", mAvatar.name);
+			form.AddField("avatarname", avatar.name);
 			
 			WwwRun setAvatar = new WwwRun(
 				setAvatarCall.Generate(form.data)
@@ -257,10 +257,10 @@ public class SelectAvatarScreenUI : ScreenHelper
 					
 					if (current_avatar != null)
 						current_avatar.isSelected = false;
-					current_avatar = mAvatar;
+					current_avatar = avatar;
 					current_avatar.isSelected = true;
 					
-					OnlineInfoManager.Instance.PlayerAvatar.Value = mAvatar.name;
+					OnlineInfoManager.Instance.PlayerAvatar.Value = avatar.name;
 					
 					return "b:";
 				},
