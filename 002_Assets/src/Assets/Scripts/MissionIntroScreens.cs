@@ -312,8 +312,7 @@ public class MissionIntroScreen2 : StartMenuScreen
         }
         if (player.SelectSingleNode("bases") != null)
         {
-			var basesNodeList = player.SelectNodes("bases/card");
-			pages.Add(LoadCardPage("Cards in Play", basesNodeList));
+			pages.Add(LoadCardPage("Cards in Play", player.SelectNodes("bases/card")));
         }
 
         screen.SetPages(pages.ToArray(), mScenes, pagenum);
@@ -325,10 +324,10 @@ public class MissionIntroScreen2 : StartMenuScreen
 
         mScenes = new List<MissionIntroScene>();
 
-        var returnValue = AppUtils.LoadTextResource(level, "xml");
+        var levelXml = AppUtils.LoadTextResource(level, "xml");
 
         XmlDocument doc = new XmlDocument();
-        doc.LoadXml(returnValue);
+        doc.LoadXml(levelXml);
         doc.Normalize();
 
         mStoryText = strarr(doc.SelectNodes("level/cutscene/story/p"));
@@ -416,8 +415,7 @@ public class MissionIntroScreen2 : StartMenuScreen
 
     private void SelectMissionLevel(string istr)
     {
-        int i = Convert.ToInt32(istr);
-        mSelLevelIdx = i;
+        mSelLevelIdx = Convert.ToInt32(istr);
 
         string levelName = mLevels[mSelLevelIdx].level;
         bool accessible = IsLevelAccessible(mSelLevelIdx);
@@ -463,9 +461,9 @@ public class MissionIntroScreen2 : StartMenuScreen
         mLevels = (mHardMode.Value ? mChapterInfo.HardLevels : mChapterInfo.NormalLevels).ToArray();
         if (mMissionButtons != null)
         {
-            foreach (var obj in mMissionButtons)
+            foreach (var button in mMissionButtons)
             {
-                Destroy(obj);
+                Destroy(button);
             }
         }
         mMissionButtons = new GameObject[mLevels.Length];
