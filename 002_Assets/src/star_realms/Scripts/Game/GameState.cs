@@ -289,13 +289,13 @@ public class GameState : IGameState {
 		var gc = new GameCard(this, GetNextCardId(), c.owner, replace);
 
 		gc.loc = c.loc;
-		var loc = c.owner.GetCards(c.loc);
-		var idx = loc.IndexOf(c);
+		var cards = c.owner.GetCards(c.loc);
+		var idx = cards.IndexOf(c);
 		if (idx < 0)
 		{
 			throw new InvalidOperationException(c.def.name + " not found in " + c.loc);
 		}
-		loc[idx] = gc;
+		cards[idx] = gc;
 		mCardMap[gc.CardId] = gc;
 
 		gc.ResetForPlay();
@@ -678,16 +678,16 @@ public class GameState : IGameState {
 		mLogger.Log("Dealing " + m.Count + " missions");
 		for (int i = 0; i < players.Count(); ++i)
 		{
-			var players2 = new List<GameCardDef>();
+			var missionsToDeal = new List<GameCardDef>();
 			for(int j = 0; j < MissionsDealtToEachPlayer; ++j){
 				if(players[i].mMissions.Count == MissionsDealtToEachPlayer){
 					break;
 				}
 				var def = m.Where(d=>d.expansion == missionExpansionsUsed[j % missionExpansionsUsed.Count]).First();
 				m.Remove(def);
-				players2.Add(def);
+				missionsToDeal.Add(def);
 			}
-			DealMissionsToPlayer(players2,players[i],players2.Count);
+			DealMissionsToPlayer(missionsToDeal,players[i],missionsToDeal.Count);
 		}
 
 		foreach(var pl in players){
@@ -1279,9 +1279,9 @@ public class GameState : IGameState {
 			if (!AutoResolveAcquireEffect(gc, ref dest, out applicables) && applicables != null)
 			{
 				var choiceDesc = applicables.Select(a => new ChoiceItem(AcquireEffectLogic.GetDescription(a), new MoveCardAbility(gc, a.Destination, a)));
-				var v = new ChoiceAbility(choiceDesc.ToArray());
-				v.AbilityInstanceId = NextAbilityInstanceId();
-				PushEffect(currentPlayer, new AbilityEffect(v, null), true);
+				var choice = new ChoiceAbility(choiceDesc.ToArray());
+				choice.AbilityInstanceId = NextAbilityInstanceId();
+				PushEffect(currentPlayer, new AbilityEffect(choice, null), true);
 			}
 		}
 
@@ -1682,11 +1682,11 @@ public class GameState : IGameState {
 			if (eff.Effect is TargetedCardAbility)
 			{
 				var tc = eff.Effect as TargetedCardAbility;
-				var gts2 = tc.GetSelection(new GameContext(this, eff.Source));
-				var minCount = Math.Min(gts2.ValidTargets.Count, gts2.MinCount);
-				var inputs = gts2.ValidTargets.OrderBy(t => t.CardId).Take(minCount).Select(c => new CardAbilityInput(c));
-				var il2 = CardAbilityInputMap.Empty.AddInput(tc, inputs.ToArray());
-				ResolveEffect(il2);
+				var selection = tc.GetSelection(new GameContext(this, eff.Source));
+				var minCount = Math.Min(selection.ValidTargets.Count, selection.MinCount);
+				var inputs = selection.ValidTargets.OrderBy(t => t.CardId).Take(minCount).Select(c => new CardAbilityInput(c));
+				var inputMap = CardAbilityInputMap.Empty.AddInput(tc, inputs.ToArray());
+				ResolveEffect(inputMap);
 			}
 			else if (eff.Effect is ChoiceAbility)
 			{
@@ -1723,11 +1723,11 @@ public class GameState : IGameState {
 	{
 		TopEffectSafe.MatchAction(eff =>
 		{
-			var v = new GameContext(this, eff.Source);
-			if (!eff.Effect.RequiresInput(v))
+			var ctx = new GameContext(this, eff.Source);
+			if (!eff.Effect.RequiresInput(ctx))
 			{
 				currentPlayer.abilityEffects.RemoveAt(0);
-				eff.Effect.Process(v, new CardAbilityInput[0]);
+				eff.Effect.Process(ctx, new CardAbilityInput[0]);
 				ResolveSimpleEffects();
 			}
 		});
@@ -1863,9 +1863,9 @@ public class GameState : IGameState {
 			var prevloc = gc.loc;
 			var prevowner = gc.owner;
 
-			var r = mCampaignSetting.ScrapCard(this, ref gc);
+			var handled = mCampaignSetting.ScrapCard(this, ref gc);
 			
-			if (!r){
+			if (!handled){
 				mCampaignSetting.ScrapCardOverrideAction(this, gc);
 			}
 			if(gc.owner != prevowner){
