@@ -593,8 +593,7 @@ public class GameState : IGameState {
 		}
 
 		if(node.Attributes["ai"] != null){
-			var val = node.Attributes["ai"].Value;
-			pl.aiType = val;
+			pl.aiType = node.Attributes["ai"].Value;
 		}
 
 		pl.avatar = GetXmlAttr(node, "avatar", null);
@@ -1345,9 +1344,7 @@ public class GameState : IGameState {
 		}
 		else if (gc.loc == CardLoc.Played || gc.loc == CardLoc.Base || gc.loc == CardLoc.Missions)
 		{
-			var v = CardAbilityLogic.GetAbilityActions(this, gc).Select(h=>new GameCardAction{actionType=GameCardActionType.Ability,Description=h.effect.GetDescription(),AbilityHolder=h});
-
-			return v.ToArray();
+			return CardAbilityLogic.GetAbilityActions(this, gc).Select(h=>new GameCardAction{actionType=GameCardActionType.Ability,Description=h.effect.GetDescription(),AbilityHolder=h}).ToArray();
 		}
 		return EMPTY_ACTION;
 	}
