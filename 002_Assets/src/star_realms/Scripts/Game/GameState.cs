@@ -1939,7 +1939,7 @@ public class GameState : IGameState {
 	}
 	public bool AllMissionsUsed(GamePlayer pl)
 	{
-		return MissionsUsed(pl) == 3;
+		return MissionsUsed(pl) == MissionsDealtToEachPlayer;
 	}
 
 	public void AddTradeGainedHook(Closure f)
