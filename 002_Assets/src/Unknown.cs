@@ -15,22 +15,21 @@ public class MissionIntroZoomCardScript : MonoBehaviour
 	{
 		cardImage.rotation = def.IsLandscape ? 90f : 0f;
 		cardImage.aspectWidthRatio = (def.IsLandscape ? 1.408f : 0.71f);
-		Texture2D t2 = BundleManager.Instance.LoadAsset<Texture2D>("hires", def.name);
-		cardImage.texture = t2.ToGuiTexture();
-		((Behaviour)cardImage).enabled = true;
-		((Behaviour)cancelPlane).enabled = true;
+		cardImage.texture = BundleManager.Instance.LoadAsset<Texture2D>("hires", def.name).ToGuiTexture();
+		cardImage.enabled = true;
+		cancelPlane.enabled = true;
 	}
 
 	public void DismissZoom()
 	{
-		((Behaviour)cardImage).enabled = false;
-		((Behaviour)cancelPlane).enabled = false;
+		cardImage.enabled = false;
+		cancelPlane.enabled = false;
 	}
 
 	private void Start()
 	{
-		((Behaviour)cardImage).enabled = false;
-		((Behaviour)cancelPlane).enabled = false;
+		cardImage.enabled = false;
+		cancelPlane.enabled = false;
 	}
 
 	private void Update()
@@ -93,7 +92,7 @@ public class MissionStarIcon : MonoBehaviour
 	{
 		SetMaterialColor(unlitColor);
 		blinkOn = false;
-		if ((bool)blinkParticles)
+		if (blinkParticles)
 		{
 			blinkParticles.Stop();
 		}
@@ -103,7 +102,7 @@ public class MissionStarIcon : MonoBehaviour
 	{
 		SetMaterialColor(litColor);
 		blinkOn = false;
-		if ((bool)blinkParticles)
+		if (blinkParticles)
 		{
 			blinkParticles.Stop();
 		}
@@ -113,7 +112,7 @@ public class MissionStarIcon : MonoBehaviour
 	{
 		SetMaterialColor(blinkColor);
 		blinkOn = true;
-		if ((bool)blinkParticles && blinkParticles.isStopped)
+		if (blinkParticles && blinkParticles.isStopped)
 		{
 			blinkParticles.Play();
 		}
@@ -150,7 +149,7 @@ public class MissionStarIcon : MonoBehaviour
 
 	public void PlayFlashAnim()
 	{
-		if ((bool)flashParticles)
+		if (flashParticles)
 		{
 			flashParticles.Play();
 		}
@@ -184,17 +183,17 @@ public class MissionStarsHandler : MonoBehaviour
 		{
 			if (usedCount > 0)
 			{
-				AppUi.Instance.animController.Add(new Action(() => star.TurnOn()));
+				AppUi.Instance.animController.Add(() => star.TurnOn());
 				usedCount--;
 			}
 			else if (usableCount > 0)
 			{
-				AppUi.Instance.animController.Add(new Action(() => star.Blink()));
+				AppUi.Instance.animController.Add(() => star.Blink());
 				usableCount--;
 			}
 			else
 			{
-				AppUi.Instance.animController.Add(new Action(() => star.TurnOff()));
+				AppUi.Instance.animController.Add(() => star.TurnOff());
 			}
 		}
 	}
