@@ -9,8 +9,8 @@ public class EndGameScreen : MonoBehaviour
 
 	void Ok()
 	{
-		var mainPackaged = GameObject.FindObjectOfType<AppUi>();
-		mainPackaged.BackToMainMenu();
+		var appUi = GameObject.FindObjectOfType<AppUi>();
+		appUi.BackToMainMenu();
 	}
 	
 	public void SetWonCard(string cardName, int count)
