@@ -14,6 +14,6 @@ public static class AchievementBitHelper
     }
     public static int ClearBit(this int v, int pos)
     {
-        return v = v & ~(1 << pos);
+        return v & ~(1 << pos);
     }
 }

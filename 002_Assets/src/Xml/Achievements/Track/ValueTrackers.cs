@@ -65,8 +65,7 @@ public class SumTracker : ValueTracker
 
     public override int GetTrackedValue(GameState game)
     {
-        var sum = conditions.Sum(c => c.GetTrackedValue(game));
-        return sum;
+        return conditions.Sum(c => c.GetTrackedValue(game));
     }
 
     public override void Parse(XmlNode n)
@@ -179,7 +178,7 @@ public class DuplicateTracker : AchievementTracker
     public override void Parse(XmlNode n)
     {
         base.Parse(n);
-        (this).SetAttributesFromXml(n as XmlElement);
+        this.SetAttributesFromXml(n as XmlElement);
     }
 
     public override bool IsAchieved(GameState game)
@@ -216,7 +215,7 @@ public class CardTracker : ValueTracker
     public override void Parse(XmlNode n)
     {
         base.Parse(n);
-        (this).SetAttributesFromXml(n as XmlElement);
+        this.SetAttributesFromXml(n as XmlElement);
     }
 
     private bool FilterCard(GameCard c)
