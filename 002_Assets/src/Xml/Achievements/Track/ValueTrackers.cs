@@ -144,17 +144,17 @@ public class PurchasedShipTracker : ValueTracker
 
 public class PurchasedTypeTracker : ValueTracker
 {
-    string shipType;
+    string cardType;
 
     public override void Parse(XmlNode n)
     {
         base.Parse(n);
-        shipType = n.Attributes["type"].Value;
+        cardType = n.Attributes["type"].Value;
     }
 
     public override int GetTrackedValue(GameState game)
     {
-        switch (shipType)
+        switch (cardType)
         {
             case "base":
                 return game.Tracker.GetCardCount(gc => gc.def.IsBase && gc.owner == game.HumanPlayer);
