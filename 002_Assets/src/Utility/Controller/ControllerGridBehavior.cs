@@ -40,10 +40,10 @@ public class ControllerGridBehavior : ControllerBehavior {
     }
 
     public void SelectCard(int diff) {
-        var gcs = GetSelectedCardScript();
-        var ss = gcs.SelectMany(cs => GetIdx(cs), (cs, idx) => new { cs, idx });
-        var sss = ss.SelectMany(a => GetObj(a.idx + diff), (a, next) => new { a, next });
-        var result = sss.SelectMany(a => Option.Some(CardScript.GetScript(a.next)), (a, nextcs) => nextcs);
+        var selected = GetSelectedCardScript();
+        var selectedIdx = selected.SelectMany(cs => GetIdx(cs), (cs, idx) => new { cs, idx });
+        var nextObj = selectedIdx.SelectMany(a => GetObj(a.idx + diff), (a, next) => new { a, next });
+        var result = nextObj.SelectMany(a => Option.Some(CardScript.GetScript(a.next)), (a, nextcs) => nextcs);
         result.MatchAction(cs => SelectCard(cs));
     }
 
