@@ -7,8 +7,6 @@ public class SrBugReporterBattleboard : BugReporterData {
             data.Add("customdata", new Dictionary<string, object>());
         }
 
-        var css = data["customdata"] as Dictionary<string, object>;
-
         if (!data.ContainsKey("gameid")) {
             if (NetworkBattleBoard.Instance != null && NetworkBattleBoard.Instance.GetGameId() != null) {
                 data.Add("gameid", NetworkBattleBoard.Instance.GetGameId());
