@@ -13,7 +13,7 @@ public class TextureLoader
         
     }
 
-	public void LoadTextureAsyn(string bundleName, string assertName, Action<Texture2D> callBack)
+	public void LoadTextureAsyn(string bundleName, string assetName, Action<Texture2D> callBack)
 	{
 		Texture2D tex = Resources.Load(bundleName) as Texture2D;
 		if (tex == null)
