@@ -83,13 +83,13 @@ public class Achievements
         document.LoadXml(textAsset.text);
         document.Normalize();
 
-        XmlElement achievmentsNode = document.SelectSingleNode("level/achievements") as XmlElement;
-        if (achievmentsNode == null)
+        XmlElement achievementsNode = document.SelectSingleNode("level/achievements") as XmlElement;
+        if (achievementsNode == null)
         {
             QualeniaLogger.LogWarning("No achievements found");
             return 0;
         }
-        ParseAchievements(achievmentsNode);
+        ParseAchievements(achievementsNode);
 
         List<bool> achievements = new List<bool>();
         for (int i = 0; i < achievementDatas.Count; i++)
