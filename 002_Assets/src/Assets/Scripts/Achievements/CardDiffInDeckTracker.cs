@@ -29,9 +29,9 @@ public class CardDiffInDeckTracker : CardInDeckTracker
         }
         if (!string.IsNullOrEmpty(cost))
         {
-            int playerCardCost = game.HumanPlayer.TotalDeck.FindAll(c => c.def.tradeCost == int.Parse(cost)).Count;
-            int aiCardCost = game.AiPlayer.TotalDeck.FindAll(c => c.def.tradeCost == int.Parse(cost)).Count;
-            return playerCardCost - aiCardCost;
+            int playerCardCount = game.HumanPlayer.TotalDeck.FindAll(c => c.def.tradeCost == int.Parse(cost)).Count;
+            int aiCardCount = game.AiPlayer.TotalDeck.FindAll(c => c.def.tradeCost == int.Parse(cost)).Count;
+            return playerCardCount - aiCardCount;
         }
         if (IsBase)
         {
