@@ -7,9 +7,9 @@ public class DiffFactionInDeckTracker : ValueTracker
     override public int GetTrackedValue(GameState game)
     {
         HashSet<StarRealmsFaction> differentFactions = new HashSet<StarRealmsFaction>();
-        game.HumanPlayer.TotalDeck.ForEach(obj =>
+        game.HumanPlayer.TotalDeck.ForEach(card =>
         {
-            foreach (StarRealmsFaction faction in obj.def.factions)
+            foreach (StarRealmsFaction faction in card.def.factions)
             {
                 if (faction != StarRealmsFaction.Unaligned)
                 {

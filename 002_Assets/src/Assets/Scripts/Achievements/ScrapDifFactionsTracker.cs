@@ -7,9 +7,9 @@ public class ScrapDifFactionsTracker : ValueTracker
     override public int GetTrackedValue(GameState game)
     {
         HashSet<StarRealmsFaction> factions = new HashSet<StarRealmsFaction>();
-        game.Tracker.ScrappedCards.ForEach(obj =>
+        game.Tracker.ScrappedCards.ForEach(card =>
         {
-            foreach (StarRealmsFaction faction in obj.def.factions)
+            foreach (StarRealmsFaction faction in card.def.factions)
             {
                 if (faction != StarRealmsFaction.Unaligned)
                 {
