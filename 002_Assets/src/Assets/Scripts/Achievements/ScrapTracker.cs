@@ -40,7 +40,7 @@ public class ScrapTracker : ValueTracker
     {
         if (!hasCardLoc)
         {
-            int count = game.Tracker.ScrappedCards.FindAll(c =>
+            return game.Tracker.ScrappedCards.FindAll(c =>
             {
                 if (!string.IsNullOrEmpty(cardName) && c.def.name != cardName)
                 {
@@ -56,7 +56,6 @@ public class ScrapTracker : ValueTracker
                 }
                 return true;
             }).Count;
-            return count;
         }
         else
         {
