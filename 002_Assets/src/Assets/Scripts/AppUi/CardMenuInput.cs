@@ -44,9 +44,9 @@ public class CardMenuInput : QualeniaInputMode
             target = tgt;
 
             Vector3 pos = cam.WorldToViewportPoint(target.gameObject.transform.position);
-            RectTransform SkillSelectTransform = menu.GetComponent<RectTransform>();
-            SkillSelectTransform.anchorMin = new Vector2 (pos.x, pos.y);
-            SkillSelectTransform.anchorMax = new Vector2 (pos.x, pos.y);
+            RectTransform menuTransform = menu.GetComponent<RectTransform>();
+            menuTransform.anchorMin = new Vector2 (pos.x, pos.y);
+            menuTransform.anchorMax = new Vector2 (pos.x, pos.y);
             
             if (uiImage != null)
             {
