@@ -153,7 +153,7 @@ public class NetworkBattleBoard : MonoBehaviour
 
     public void SetTimer(int playerTimer, int opponentTimer, bool localPlayer)
     {
-        if ((int)_gameItem.TurnTime == 0)
+        if (_gameItem.TurnTime == OnlineGameTurnTime.Realtime)
         {
             Timer.SetTimer(playerTimer, opponentTimer, localPlayer);
             if (localPlayer)
@@ -165,7 +165,7 @@ public class NetworkBattleBoard : MonoBehaviour
     }
     public void AddTimer(int value, bool localPlayer)
     {
-        if ((int)_gameItem.TurnTime == 0)
+        if (_gameItem.TurnTime == OnlineGameTurnTime.Realtime)
             Timer.AddTimer(value, localPlayer);
     }
 
