@@ -166,9 +166,9 @@ public class PlayerVarChangedAction : ViewAction
         if (Context == null || Context.card == null)
             return Player.name + " - " + message;
         var sPrefix = string.Empty;
-        if (Context.source == ("ally"))
+        if (Context.source == "ally")
             sPrefix = "Ally: ";
-        else if (Context.source == ("scrap"))
+        else if (Context.source == "scrap")
             sPrefix = "Scrap: ";
         sPrefix += Player.name + (Player == Context.game.currentPlayer ? "  >  " : "  <  ");
         return string.Format("{2}{0} {1}", GameLogScript.ColorCardString(Context.card.origDef ?? Context.card.def), message, sPrefix);
