@@ -100,7 +100,6 @@ public class CardAbilityInputMap
 
     public static CardAbilityInputMap Deserialize(IEnumerable<CardAbilityInputRec> recs)
     {
-        var m = recs.ToImmutableList();
-        return new CardAbilityInputMap( m );
+        return new CardAbilityInputMap( recs.ToImmutableList() );
     }
 }
