@@ -37,29 +37,29 @@ namespace com.belvaro
 		}
 
 		private readonly PrefBool _mPaused = new PrefBool("sound.musicPaused");
-		private readonly PrefFloat _isMusicOn = new PrefFloat("sound.musicVolume", false, 0.0f);
-		private readonly PrefFloat _isSfxOn = new PrefFloat("sound.sfxVolume", false, 0.0f);
+		private readonly PrefFloat _musicVolume = new PrefFloat("sound.musicVolume", false, 0.0f);
+		private readonly PrefFloat _sfxVolume = new PrefFloat("sound.sfxVolume", false, 0.0f);
 		
 		public float MusicVolume {
-			get { return _isMusicOn.Value; }
+			get { return _musicVolume.Value; }
 			set {
-				_isMusicOn.Value = value;
+				_musicVolume.Value = value;
 				this.mixer.SetFloat("musicVolume", value);
 			}
 		}
 
 		public float SfxVolume {
-			get { return _isSfxOn.Value; }
+			get { return _sfxVolume.Value; }
 			set {
-				_isSfxOn.Value = value;
+				_sfxVolume.Value = value;
 				this.mixer.SetFloat("sfxVolume", value);
 			}
 		}
 
 		public void Start ()
 		{
-			MusicVolume = _isMusicOn.Value;
-			SfxVolume = _isSfxOn.Value;
+			MusicVolume = _musicVolume.Value;
+			SfxVolume = _sfxVolume.Value;
 			
 			if (introMusic != null)
 			{
