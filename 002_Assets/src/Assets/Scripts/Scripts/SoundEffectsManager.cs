@@ -16,7 +16,7 @@ namespace com.belvaro
     public class SoundEffectsController : MonoBehaviour
     {
         private static SoundEffectsController _instance;
-        private Dictionary<SoundEffectName, SoundEffectManager> _effectsList;
+        private Dictionary<SoundEffectName, SoundEffectManager> _effects;
         readonly QualeniaLog mLogger = QualeniaLogger.GetLog("SoundEffectsController");
 
         public static SoundEffectsController Instance
@@ -50,9 +50,9 @@ namespace com.belvaro
         
         private SoundEffectManager GetEffect(SoundEffectName name)
         {
-            if (_effectsList == null) InitEffects();
+            if (_effects == null) InitEffects();
 
-            if (_effectsList.ContainsKey(name)) return _effectsList[name];
+            if (_effects.ContainsKey(name)) return _effects[name];
             
             mLogger.LogWarning("Effect [" + name + "] is not found in SoundEffectsController");
 
@@ -61,13 +61,13 @@ namespace com.belvaro
 
         private void InitEffects()
         {
-            _effectsList = new Dictionary<SoundEffectName, SoundEffectManager>();
+            _effects = new Dictionary<SoundEffectName, SoundEffectManager>();
             
             var effectClips = FindObjectsOfType<SoundEffectManager>();
 
             for (var i = 0; i < effectClips.Length; i++)
             {
-                _effectsList.Add(effectClips[i].effectName, effectClips[i]);
+                _effects.Add(effectClips[i].effectName, effectClips[i]);
             }
         }
     }
