@@ -26,9 +26,9 @@ public class SettingsQualityScroller : MonoBehaviour {
 			GameObject scrollerElementGO = GameObject.Instantiate(scrollerElement);
 			scrollerElementGO.transform.SetParent(elementsHolder);
 
-			var tapHandler = scrollerElementGO.GetComponent<TMPro.TextMeshProUGUI>();
-			tapHandler.color = (i == selectedQuality) ? selectedColor : baseColor;
-			tapHandler.text = names[i];
+			var label = scrollerElementGO.GetComponent<TMPro.TextMeshProUGUI>();
+			label.color = (i == selectedQuality) ? selectedColor : baseColor;
+			label.text = names[i];
 
 			var btn = scrollerElementGO.GetComponent<Button>();
 			AddClickEvent(btn, i);

@@ -17,11 +17,11 @@ public class SettingsResolutionScroller : MonoBehaviour {
 	public Color selectedColor;
 	public Toggle fullScreenCheckbox;
 
-	private Dictionary<int, TextMeshProUGUI> _resolutionsList;
+	private Dictionary<int, TextMeshProUGUI> _resolutionLabels;
 	
 	void Start ()
     {
-        _resolutionsList = new Dictionary<int, TextMeshProUGUI>();
+        _resolutionLabels = new Dictionary<int, TextMeshProUGUI>();
 
         string selection = string.Empty;
 		for (int i = 0; i < Screen.resolutions.Length; i++)
@@ -45,14 +45,14 @@ public class SettingsResolutionScroller : MonoBehaviour {
 			GameObject scrollerElementGO = GameObject.Instantiate(scrollerElement);
 			scrollerElementGO.transform.SetParent(elementsHolder);
 
-			var tapHandler = scrollerElementGO.GetComponent<TMPro.TextMeshProUGUI>();
-			tapHandler.color = color;
-			tapHandler.text = text;
+			var label = scrollerElementGO.GetComponent<TMPro.TextMeshProUGUI>();
+			label.color = color;
+			label.text = text;
 
 			var btn = scrollerElementGO.GetComponent<Button>();
 			AddClickEvent(btn, res);
 
-            _resolutionsList.Add(i, tapHandler);
+            _resolutionLabels.Add(i, label);
 		}
 
 		GameObject.Destroy(scrollerElement);
@@ -121,9 +121,9 @@ public class SettingsResolutionScroller : MonoBehaviour {
                 color = baseColor;
             }
 
-            if (_resolutionsList.ContainsKey(i))
+            if (_resolutionLabels.ContainsKey(i))
             {
-                _resolutionsList[i].color = color;
+                _resolutionLabels[i].color = color;
             }
             else
             {
