@@ -138,11 +138,11 @@ public class ControllerStandardBehavior : ControllerBehavior
             return scroller.elements[scroller.elements.Count - 1];
         }
 
-        var distances = scroller.elements.Where(o => o.activeSelf).ToList();
+        var activeElements = scroller.elements.Where(o => o.activeSelf).ToList();
 
         var closest = 
-            distances.Aggregate(
-                new { distance=float.MaxValue, o=distances.FirstOrDefault() },
+            activeElements.Aggregate(
+                new { distance=float.MaxValue, o=activeElements.FirstOrDefault() },
                 (acc, o) => { 
                                 var distance = (o.transform.position - src.transform.position).magnitude;
 
