@@ -20,13 +20,11 @@ public class TextureAtlas : MonoBehaviour {
 	TextureAtlasFrame[] mFrames;
 	
 	static Rect ParseRect(IDictionary inp) {
-		var r = new Rect(
+		return new Rect(
 			System.Convert.ToSingle(inp["x"]),
 			System.Convert.ToSingle(inp["y"]),
 			System.Convert.ToSingle(inp["w"]),
 			System.Convert.ToSingle(inp["h"]));
-
-		return r;
 	}
 
 	public TextureAtlasFrame GetFrame(string s) {

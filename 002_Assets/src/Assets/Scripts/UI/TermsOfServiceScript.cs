@@ -32,8 +32,7 @@ public class TermsOfServiceScript : StartMenuScreen
 		NewsCheckbox = true;
 		
 		TextAsset mytxtData = (TextAsset)Resources.Load("TermsOfService");
-		string txt = mytxtData.ToString();
-		textScroller.text = txt;
+		textScroller.text = mytxtData.ToString();
 	}
 
 	public void Browser()
