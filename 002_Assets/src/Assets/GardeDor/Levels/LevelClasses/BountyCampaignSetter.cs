@@ -43,14 +43,14 @@ namespace Veltalio.StarRealms.Levels
         {
             if (game.currentPlayer.IsAi)
             {
-                GameCardDef ncname = CalcCreateCard(game);
+                GameCardDef newCardDef = CalcCreateCard(game);
                 game.DiscardPlayerCards(game.currentPlayer, 0, CardMovedReason.Cleanup);
                 game.DrawCards(game.currentPlayer, 4);
-                if (ncname != null)
+                if (newCardDef != null)
                 {
-                    game.ActionTaker.ShowMessage(ncname.name + " joins the Hunters!", null, GameMessageType.Normal);
+                    game.ActionTaker.ShowMessage(newCardDef.name + " joins the Hunters!", null, GameMessageType.Normal);
                     game.CreateCardIntoGame(
-                        ncname.name,
+                        newCardDef.name,
                         game.currentPlayer,
                         game.currentPlayer.hand,
                         CardLoc.Hand);

@@ -10,9 +10,9 @@ namespace Veltalio.StarRealms.Levels
 
         public override bool IsCombatApplicable(GameState gs, int damage)
         {
-            bool isHuman = gs.currentPlayer.IsAi;
+            bool isAi = gs.currentPlayer.IsAi;
 
-            return isHuman || damage >= gs.NextPlayer.authority;
+            return isAi || damage >= gs.NextPlayer.authority;
         }
 
         public override bool IsChangeApplicable(GamePlayer p, PlayerVar pv, ref int newValue)

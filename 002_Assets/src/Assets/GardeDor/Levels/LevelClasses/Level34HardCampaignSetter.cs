@@ -46,19 +46,19 @@ namespace Veltalio.StarRealms.Levels
                 {
                     GamePlayer gp = gs.players[i];
                     gp.hand.ForEach(
-                        delegate(GameCard obj)
+                        delegate(GameCard card)
                         {
-                            if (obj.def.IsBase)
+                            if (card.def.IsBase)
                             {
-                                obj.def.isOutpost = true;
+                                card.def.isOutpost = true;
                             }
                         });
                     gp.deck.ForEach(
-                        delegate(GameCard obj)
+                        delegate(GameCard card)
                         {
-                            if (obj.def.IsBase)
+                            if (card.def.IsBase)
                             {
-                                obj.def.isOutpost = true;
+                                card.def.isOutpost = true;
                             }
                         });
                 }

@@ -52,10 +52,10 @@ namespace Veltalio.StarRealms.Levels
         {
             if (game.currentPlayer.IsAi)
             {
-                string s = CalcAddedCard(game);
-                if (s != null)
+                string addedCards = CalcAddedCard(game);
+                if (addedCards != null)
                 {
-                    string[] newCards = s.Split(new char[]{','});
+                    string[] newCards = addedCards.Split(new char[]{','});
                     foreach (string name in newCards)
                     {
                         game.ActionTaker.ShowMessage("Adding " + name, null, GameMessageType.Normal);
