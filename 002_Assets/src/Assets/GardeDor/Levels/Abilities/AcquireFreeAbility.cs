@@ -16,11 +16,10 @@ using Qualenia.Xml;
 
         public override string GetDescription()
         {
-            string s = string.Format("Acquire any {0}{1}{2}",
+            return string.Format("Acquire any {0}{1}{2}",
                 AcquireEffectLogic.GetDescription(acquireFilter),
                 MaxCost > 0 ? " of cost " + MaxCost + " or less" : " ",
                 forceDestination == CardLoc.Discard ? string.Empty : " to " + forceDestination.ToString().ToLower());
-            return s;
         }
 
         public override TargetedCardSelection GetSelection(GameContext ctx)

@@ -52,11 +52,11 @@ using Qualenia.Xml;
 
         public static ChoiceItem SelectChoice1(ChoiceItem[] choices, Type choicetype)
         {
-            foreach (ChoiceItem ci2 in choices)
+            foreach (ChoiceItem choice in choices)
             {
-                if (ci2.Ability.GetType() == choicetype)
+                if (choice.Ability.GetType() == choicetype)
                 {
-                    return ci2;
+                    return choice;
                 }
             }
             return choices[0];

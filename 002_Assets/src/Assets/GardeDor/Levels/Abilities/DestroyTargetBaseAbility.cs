@@ -6,8 +6,8 @@ using System.Linq;
         public override TargetedCardSelection GetSelection(GameContext ctx)
         {
             GamePlayer opp = ctx.game.NextPlayer;
-            bool protectedByOutpost; // discard var
-            IEnumerable<GameCard> ls = AttackCardLogic.GetAttackables(ctx.game, opp, int.MaxValue, out protectedByOutpost);
+            bool isTargetAttackable; // discard var
+            IEnumerable<GameCard> ls = AttackCardLogic.GetAttackables(ctx.game, opp, int.MaxValue, out isTargetAttackable);
             ls = ls.Where(c => !c.def.damageDestroyOnly);
             return new TargetedCardSelection(this, ctx.card, 0, 1, ls.ToList());
         }
