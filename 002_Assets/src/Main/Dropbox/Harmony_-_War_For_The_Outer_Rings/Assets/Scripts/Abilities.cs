@@ -159,8 +159,7 @@ public class RecycleAbility : TargetedCardAbility {
    }
 
    public override TargetedCardSelection GetSelection(GameContext ctx) {
-      TargetedCardSelection result = new TargetedCardSelection(this, ctx.card, 0, Value, ctx.game.currentPlayer.hand.Where(c => c != ctx.card).ToList());
-      return result;
+      return new TargetedCardSelection(this, ctx.card, 0, Value, ctx.game.currentPlayer.hand.Where(c => c != ctx.card).ToList());
    }
 
    public override void Process(GameContext ctx, CardAbilityInput[] inputs) {
@@ -215,8 +214,7 @@ public class ReturnTargetBaseAbility : TargetedCardAbility {
 
    public override TargetedCardSelection GetSelection(GameContext ctx) {
 
-      TargetedCardSelection result = new TargetedCardSelection(this, ctx.card, 0, 1, ctx.game.currentPlayer.RealBases.Concat(ctx.game.NextPlayer.RealBases).ToList());
-      return result;
+      return new TargetedCardSelection(this, ctx.card, 0, 1, ctx.game.currentPlayer.RealBases.Concat(ctx.game.NextPlayer.RealBases).ToList());
    }
 
    public override void Process(GameContext ctx, CardAbilityInput[] inputs) {
@@ -240,7 +238,7 @@ public class ScrapAndRedrawAbility : TargetedCardAbility {
    }
 
    protected bool IsValidFaction(GameCard gc) {
-      return ValidFactions == null || ValidFactions.Any(x => gc.HasFaction(x)); ;
+      return ValidFactions == null || ValidFactions.Any(x => gc.HasFaction(x));
    }
 
    public override TargetedCardSelection GetSelection(GameContext ctx) {
@@ -403,7 +401,6 @@ public class SelectMissionAbility : TargetedCardAbility {
 
    public override void Process(GameContext ctx, CardAbilityInput[] inputs) {
       if (inputs.Length == 1) {
-         GameState g = ctx.game;
          GameCard mission = inputs[0].SelectedCard;
          new CompleteMissionAbility(mission, false).Process(ctx, inputs);
 
