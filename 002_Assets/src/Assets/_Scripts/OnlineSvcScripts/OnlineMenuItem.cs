@@ -58,7 +58,7 @@ public class GameItem
 			WinReason = "concede";
 		}
 		IsRaidGame = gameData.isleaguegame;
-		TurnTime = (OnlineGameTurnTime)(gameData.timing == SrNetworkConstants.GAME_TIMING_ASYNC ? 1 : 0);
+		TurnTime = gameData.timing == SrNetworkConstants.GAME_TIMING_ASYNC ? OnlineGameTurnTime.Long : OnlineGameTurnTime.Realtime;
 		PlayerTimerValue = Mathf.RoundToInt(p1 == OnlineInfoManager.Instance.PlayerName ? gameData.player1secondsleft : gameData.player2secondsleft);
 		OppTimerValue = Mathf.RoundToInt(p1 == OnlineInfoManager.Instance.PlayerName ? gameData.player2secondsleft : gameData.player1secondsleft);
 		p1avatar = gameData.player1avatar ?? "Scout";
@@ -306,7 +306,7 @@ public class MenuGameItem
 		}
 
 		if (data ["timing"] != null) {
-			TurnTime = (OnlineGameTurnTime)(data ["timing"].Value<string> () == "async" ? 1 : 0);
+			TurnTime = data ["timing"].Value<string> () == "async" ? OnlineGameTurnTime.Long : OnlineGameTurnTime.Realtime;
 			IsAsync = data ["timing"].Value<string> () == "async";
 			IsRealtime = data ["timing"].Value<string> () == "rt";
 		}
@@ -320,15 +320,15 @@ public class MenuGameItem
 
 			if ( data["clientdata"] != null &&
 				!string.IsNullOrEmpty( data["clientdata"].Value<string>() ) ) {
-				var tmp = JsonConvert.DeserializeObject<JObject>( data["clientdata"].Value<string>() );
-				if (tmp.HasValues && tmp ["p1auth"] != null && tmp["p2auth"] != null) {
-					p1auth = tmp["p1auth"].Value<int>();
-					p2auth = tmp["p2auth"].Value<int>();
+				var clientData = JsonConvert.DeserializeObject<JObject>( data["clientdata"].Value<string>() );
+				if (clientData.HasValues && clientData ["p1auth"] != null && clientData["p2auth"] != null) {
+					p1auth = clientData["p1auth"].Value<int>();
+					p2auth = clientData["p2auth"].Value<int>();
 				}
-				if (tmp.HasValues && tmp["p1name"] != null && tmp["p2name"] != null)
+				if (clientData.HasValues && clientData["p1name"] != null && clientData["p2name"] != null)
 				{
-					p1auth = (p1 == tmp["p1name"].Value<string>()) ? tmp["p1auth"].Value<int>() : tmp["p2auth"].Value<int>();
-					p2auth = (p2 == tmp["p2name"].Value<string>()) ? tmp["p2auth"].Value<int>() : tmp["p1auth"].Value<int>();
+					p1auth = (p1 == clientData["p1name"].Value<string>()) ? clientData["p1auth"].Value<int>() : clientData["p2auth"].Value<int>();
+					p2auth = (p2 == clientData["p2name"].Value<string>()) ? clientData["p2auth"].Value<int>() : clientData["p1auth"].Value<int>();
 				}
 			}
 
@@ -484,10 +484,10 @@ public class OnlineGameInfo
 	public string localPlayer;
 	public SelectedExpansions expansions;
 
-	public OnlineGameInfo(int gameid, OnlineGameTurnTime tt, string local, SelectedExpansions exp) {
+	public OnlineGameInfo(int gameid, OnlineGameTurnTime tt, string playerName, SelectedExpansions exp) {
 		gameId = gameid;
 		turnTime = tt;
-		localPlayer = local;
+		localPlayer = playerName;
 		expansions = exp;
 	}
 }
