@@ -129,19 +129,19 @@ public class OnlineMainScriptUI : ScreenHelper
         textParseResult
             .SelectMany(ParseResult, (text, rr) => new { parsed = rr, text = text })
             .MatchAction(m => {
-                var df = m.parsed;
-                if (!df.acceptedterms)
+                var activity = m.parsed;
+                if (!activity.acceptedterms)
                 {
                     PopAndPush("TermsOfServiceScreen");
                     return;
                 }
-                OnlineInfoManager.Instance.PlayerAvatar.Value = df.avatar;
-                OnlineInfoManager.Instance.PlayerProfile.avatar = df.avatar;
-                OnlineInfoManager.Instance.PlayerProfile.level = df.level;
-                OnlineInfoManager.Instance.PlayerProfile.currentStars = df.rankstars;
-                OnlineInfoManager.Instance.PlayerProfile.totalStars = df.ranktotalstars;
-                OnlineInfoManager.Instance.PlayerProfile.arenaTrophyStars = df.arenatrophystars;
-                if (df.hasfreearena)
+                OnlineInfoManager.Instance.PlayerAvatar.Value = activity.avatar;
+                OnlineInfoManager.Instance.PlayerProfile.avatar = activity.avatar;
+                OnlineInfoManager.Instance.PlayerProfile.level = activity.level;
+                OnlineInfoManager.Instance.PlayerProfile.currentStars = activity.rankstars;
+                OnlineInfoManager.Instance.PlayerProfile.totalStars = activity.ranktotalstars;
+                OnlineInfoManager.Instance.PlayerProfile.arenaTrophyStars = activity.arenatrophystars;
+                if (activity.hasfreearena)
                 {
                     FlashRaidRadar();
                 }
@@ -403,11 +403,11 @@ public class OnlineMainScriptUI : ScreenHelper
     public void AddFriend()
     {
         var friend = mEndedGameItem.otherPlayer;
-        WwwCall x = addFriendCall;
+        WwwCall call = addFriendCall;
         WWWForm dt = new WWWForm();
         dt.AddField("friendname", friend);
-        var run = new WwwRun(x.Generate(dt.data));
-        PerformNetworkScript.Init("Add Favorite", "Adding " + friend + " to Favorites", run, x,
+        var run = new WwwRun(call.Generate(dt.data));
+        PerformNetworkScript.Init("Add Favorite", "Adding " + friend + " to Favorites", run, call,
             (script, wtext) =>
             {
                 return "b:1";

@@ -84,17 +84,17 @@ public class OnlineRegisterScript : StartMenuScreen {
         }
         else
         {
-            var x = (ScreenHelper)FindObjectOfType(typeof(ScreenHelper));
-            if (x != null)
+            var screenHelper = (ScreenHelper)FindObjectOfType(typeof(ScreenHelper));
+            if (screenHelper != null)
             {
-                x.LoadMenu("PerformNetworkScreen");
+                screenHelper.LoadMenu("PerformNetworkScreen");
             }
             else
             {
-                var xx = (StartMenuScreen)FindObjectOfType(typeof(StartMenuScreen));
-                if (xx != null)
+                var startMenuScreen = (StartMenuScreen)FindObjectOfType(typeof(StartMenuScreen));
+                if (startMenuScreen != null)
                 {
-                    xx.LoadMenu("PerformNetworkScreen");
+                    startMenuScreen.LoadMenu("PerformNetworkScreen");
                 }
             }
         }

@@ -25,8 +25,6 @@ public class OnlineStartGameMenuScript : StartMenuScreen
                 DataManager.Instance.SaveData();
             }
 
-            var data = DataManager.Instance.GetData<bool>("willNotShowRealTimeInfo");
-
             return DataManager.Instance.GetData<bool>("willNotShowRealTimeInfo");
         }
 
