@@ -44,7 +44,7 @@ public class AchievementPanel : MonoBehaviour {
 		panel.SetActive( true );
 
 		onOk = ok;
-		var s = DOTween.Sequence();
+		var sequence = DOTween.Sequence();
 		if (achievestars == 0)
 			animate = false;
 		
@@ -71,22 +71,22 @@ public class AchievementPanel : MonoBehaviour {
 			text[i].color = c;
 
 			if (animate) {
-				var ss = DOTween.Sequence();
-				ss.Insert (0f, stars [i].GetComponent<RawImage> ().DOColor (Color.white, animTime));
-				ss.Insert (0f, nostars [i].GetComponent<RawImage> ().DOColor (Color.white, animTime));
-				ss.Insert (0f, text [i].DOColor (ison?Color.white:Color.gray, animTime));
-				s.Append (ss);
+				var starSequence = DOTween.Sequence();
+				starSequence.Insert (0f, stars [i].GetComponent<RawImage> ().DOColor (Color.white, animTime));
+				starSequence.Insert (0f, nostars [i].GetComponent<RawImage> ().DOColor (Color.white, animTime));
+				starSequence.Insert (0f, text [i].DOColor (ison?Color.white:Color.gray, animTime));
+				sequence.Append (starSequence);
 
 				if (ison) {
 					int soundidx = i;
-					s.AppendCallback (() => {
+					sequence.AppendCallback (() => {
 						if (sounds[soundidx] != null)
 							sounds[soundidx].Play ();
 					});
 				}
 			}
 		}
-		s.Play ();
+		sequence.Play ();
 	}
 
 	public void Done() {

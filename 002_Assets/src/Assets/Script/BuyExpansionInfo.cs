@@ -77,21 +77,21 @@ public class BuyExpansionInfo
 		parser.XmlResolver = null;
 		parser.LoadXml (xmlText);
 		parser.Normalize ();
-		XmlNode stuff = parser.SelectSingleNode ("BuyExpansionInfo");
-		this.title = XmlUtils.GetXmlAttr (stuff, "title", string.Empty);
-		this.railsPurchase = XmlUtils.GetXmlAttr (stuff, "railsPurchase", string.Empty);
-		this.iosSku = XmlUtils.GetXmlAttr (stuff, "iosSku", string.Empty);
-		this.macSku = XmlUtils.GetXmlAttr (stuff, "macSku", string.Empty);
-		this.androidSku = XmlUtils.GetXmlAttr (stuff, "androidSku", string.Empty);
-		this.paypalUrl = XmlUtils.GetXmlAttr (stuff, "paypalUrl", string.Empty);
-		this.steamAppId = XmlUtils.GetXmlAttr (stuff, "steamAppId", string.Empty);
-		this.steamUrl = XmlUtils.GetXmlAttr (stuff, "steamUrl", string.Empty);
-		this.paypalPrice = XmlUtils.GetXmlAttr (stuff, "paypalPrice", string.Empty);
+		XmlNode infoNode = parser.SelectSingleNode ("BuyExpansionInfo");
+		this.title = XmlUtils.GetXmlAttr (infoNode, "title", string.Empty);
+		this.railsPurchase = XmlUtils.GetXmlAttr (infoNode, "railsPurchase", string.Empty);
+		this.iosSku = XmlUtils.GetXmlAttr (infoNode, "iosSku", string.Empty);
+		this.macSku = XmlUtils.GetXmlAttr (infoNode, "macSku", string.Empty);
+		this.androidSku = XmlUtils.GetXmlAttr (infoNode, "androidSku", string.Empty);
+		this.paypalUrl = XmlUtils.GetXmlAttr (infoNode, "paypalUrl", string.Empty);
+		this.steamAppId = XmlUtils.GetXmlAttr (infoNode, "steamAppId", string.Empty);
+		this.steamUrl = XmlUtils.GetXmlAttr (infoNode, "steamUrl", string.Empty);
+		this.paypalPrice = XmlUtils.GetXmlAttr (infoNode, "paypalPrice", string.Empty);
 
-		List<BuyExpansionInfoAd> v = new List<BuyExpansionInfoAd>();
-		foreach (XmlNode ad in stuff.SelectNodes("ad")) {
-			v.Add (new BuyExpansionInfoAd(ad));
+		List<BuyExpansionInfoAd> adList = new List<BuyExpansionInfoAd>();
+		foreach (XmlNode ad in infoNode.SelectNodes("ad")) {
+			adList.Add (new BuyExpansionInfoAd(ad));
 		}
-		this.ads = v.ToArray ();
+		this.ads = adList.ToArray ();
 	}
 }

@@ -168,17 +168,17 @@ class BattleboardCampaignHandler : BattleBoardEventHandler
         tags.Add("level", state.StartLevel);
         tags.Add("chapter", state.StartChapter);
 
-        var num = new Dictionary<string, double>();
+        var metrics = new Dictionary<string, double>();
         if (won)
         {
-            num.Add("win", 1.0);
+            metrics.Add("win", 1.0);
         }
         else
         {
-            num.Add("loss", 1.0);
+            metrics.Add("loss", 1.0);
         }
 
-        SrTelemetry.Instance.SaveEventOnServer("campaignresult", tags, num);
+        SrTelemetry.Instance.SaveEventOnServer("campaignresult", tags, metrics);
     }
 
     public void RepresentEarnedCard(LevelReward reward)

@@ -107,20 +107,20 @@ namespace starrealms.ai
 
         public float EvaluateChoice(ChoiceEvaluator evaluator, ChoiceItem choice, int choiceIndex, AiRunContext ctx, GameCard gc)
         {
-            ChoiceEvaluatorItem firstOrDefault = evaluator.ChoiceEvaluators.FirstOrDefault(e => e.AppliesTo(choice.Ability, choiceIndex));
-            if (firstOrDefault == null)
+            ChoiceEvaluatorItem evaluatorItem = evaluator.ChoiceEvaluators.FirstOrDefault(e => e.AppliesTo(choice.Ability, choiceIndex));
+            if (evaluatorItem == null)
             {
                 Script.Logger.LogWarning("No evaluator found for " + choice.Ability.GetDescription());
                 return 0f;
             }
-            return firstOrDefault.Evaluator.Evaluate(ctx, gc);
+            return evaluatorItem.Evaluator.Evaluate(ctx, gc);
         }
 
         public int EvaluateChoice(ChoiceEvaluator evaluator, ChoiceItem[] choices, AiRunContext ctx, GameCard gc)
         {
-            var nsr = choices.Select((ch, chidx) => new sr<ChoiceItem, int, float>(ch, chidx, EvaluateChoice(evaluator, ch, chidx, ctx, gc))).ToList();
-            Script.Logger.Log(string.Join(",", nsr.Select(e => e.choice.Title + "=" + e.points).ToArray()));
-            return nsr.OrderByDescending(e => e.points).First().idx;
+            var ratedChoices = choices.Select((ch, chidx) => new sr<ChoiceItem, int, float>(ch, chidx, EvaluateChoice(evaluator, ch, chidx, ctx, gc))).ToList();
+            Script.Logger.Log(string.Join(",", ratedChoices.Select(e => e.choice.Title + "=" + e.points).ToArray()));
+            return ratedChoices.OrderByDescending(e => e.points).First().idx;
         }
 
         private CardAbilityInputMap FillChoiceInputs(ChoiceAbility ab, GameContext gctx, CardAbilityInputMap inputs)
