@@ -85,8 +85,8 @@ public class BattleboardOnlineHandler : BattleBoardEventHandler
 
     static void ReplayActions(GameState game, IAppUi ui)
     {
-        List<ViewAction> voews = game.RetrieveViewActions();
-        foreach (var act in voews)
+        List<ViewAction> viewActions = game.RetrieveViewActions();
+        foreach (var act in viewActions)
         {
             GameLogScript.LogViewAction(act);
             if (ui != null)
