@@ -132,13 +132,13 @@ public class BattleboardVsAiHandler : BattleBoardEventHandler
     {
         mEndGameFunc();
 
-        var winsForAi = winner == ui.LocalPlayer;
+        var localPlayerWon = winner == ui.LocalPlayer;
         var g = ui.game;
         base.EndGame(ui, winner, reason);
 
         var tags = new Dictionary<string, string> { { "aidifficulty", ui.RemotePlayer.aiType }, { "aiexpansions", g.StartExpansions.ToString() } };
         var metrics = new Dictionary<string, double>();
-        if (winsForAi)
+        if (localPlayerWon)
             metrics.Add("win", 1);
         else
             metrics.Add("loss", 1);
