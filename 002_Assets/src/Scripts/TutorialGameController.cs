@@ -139,10 +139,10 @@ public class TutorialGameController : AiGameController
             AppUi.Instance.NullInput();
             if (input.inputType == "DragToPlayOverride")
             {
-                InputTutorialScriptItem item2 = tutorialScript.NextItem() as InputTutorialScriptItem;
-                mOverrideMessage = item2.text;
-                mOverrideTarget = FindCard(item2);
-                mOverridenAudioFileSource = item2.audioFile;
+                InputTutorialScriptItem overrideItem = tutorialScript.NextItem() as InputTutorialScriptItem;
+                mOverrideMessage = overrideItem.text;
+                mOverrideTarget = FindCard(overrideItem);
+                mOverriddenAudioFileSource = overrideItem.audioFile;
             }
             inputMode.PushInputMode();
         }
@@ -183,10 +183,10 @@ public class TutorialGameController : AiGameController
         AbilityEffect currentEffect = game.CurrentPlayer.abilityEffects[0];
         TargetedCardAbility ability = currentEffect.Effect as TargetedCardAbility;
 
-        List<GameCard> mTargets = new List<GameCard>();
-        mTargets.Add(FindCard(effectOverride));
+        List<GameCard> targets = new List<GameCard>();
+        targets.Add(FindCard(effectOverride));
 
-        TargetedCardSelection select = new TargetedCardSelection(effectOverride.text, 1, 1, mTargets, ability, currentEffect.Source);
+        TargetedCardSelection select = new TargetedCardSelection(effectOverride.text, 1, 1, targets, ability, currentEffect.Source);
         
         selectInputMode.PushInput(select, (CardAbilityInput[] inputs) =>
         {
@@ -198,16 +198,16 @@ public class TutorialGameController : AiGameController
 
     private string mOverrideMessage;
     private GameCard mOverrideTarget; 
-    private string mOverridenAudioFileSource;
+    private string mOverriddenAudioFileSource;
 
     public void PlayCardTargetOverride(GameObject gotarget)
     {
-        PlayAudio(mOverridenAudioFileSource);
+        PlayAudio(mOverriddenAudioFileSource);
 
         var cs = gotarget.GetComponent<CardScript>();
         var gc = cs.card;
 
-        var state = AppUi.Instance;
+        var ui = AppUi.Instance;
 
         List<CardMovedRecord> list = new List<CardMovedRecord>();
         CardMovedRecord item = new CardMovedRecord();
@@ -216,14 +216,14 @@ public class TutorialGameController : AiGameController
         item.DestLoc = CardLoc.Played;
         item.PlayerIdx = gc.owner.PlayerId;
         list.Add(item);
-        state.CardsMoved(list, CardMovedReason.PlayShip);
+        ui.CardsMoved(list, CardMovedReason.PlayShip);
 
         var ability = (gc.PlayAbilityHolder.effect as SeqAbility).Abilities.First(ab => ab is TargetedCardAbility);
 
-        List<GameCard> mTargets = new List<GameCard>();
-        mTargets.Add(mOverrideTarget);
+        List<GameCard> targets = new List<GameCard>();
+        targets.Add(mOverrideTarget);
 
-        TargetedCardSelection select = new TargetedCardSelection(mOverrideMessage, 1, 1, mTargets, ability, gc);
+        TargetedCardSelection select = new TargetedCardSelection(mOverrideMessage, 1, 1, targets, ability, gc);
 
         selectInputMode.PushInput(select, (CardAbilityInput[] inputs) =>
         {
