@@ -240,10 +240,10 @@ public class AppUiCardActions : MonoBehaviour
     ChoiceAbility altEffect = effect as ChoiceAbility;
     for (int i = 0; i < altEffect.Choices.Length; i++)
     {
-        var s1 = string.Format("menu/{0}", altEffect.Choices[i].Title);
-        if (Resources.Load<Texture2D>(s1) == null)
+        var texturePath = string.Format("menu/{0}", altEffect.Choices[i].Title);
+        if (Resources.Load<Texture2D>(texturePath) == null)
         {
-            Logger.Log("Defaulting to buttons as unable to find " + s1);
+            Logger.Log("Defaulting to buttons as unable to find " + texturePath);
             return buttonsChoiceInputMode;
         }
     }
@@ -254,12 +254,12 @@ public class AppUiCardActions : MonoBehaviour
     if (holder.effect is ChoiceAbility) {
       ChoiceAbility altEffect = holder.effect as ChoiceAbility;
       for (int i = 0; i < altEffect.Choices.Length; i++) {
-        var s1 = string.Format("menu/{0}-choice{1}", gameCard.def.name, i);
-        if (Resources.Load<Texture2D>(s1) == null) 
+        var texturePath = string.Format("menu/{0}-choice{1}", gameCard.def.name, i);
+        if (Resources.Load<Texture2D>(texturePath) == null) 
         {
-          s1 = string.Format("menu/{0}", altEffect.Choices[i].Title);
-          if (Resources.Load<Texture2D>(s1) == null) {
-              Logger.Log("Defaulting to buttons as unable to find " + s1);
+          texturePath = string.Format("menu/{0}", altEffect.Choices[i].Title);
+          if (Resources.Load<Texture2D>(texturePath) == null) {
+              Logger.Log("Defaulting to buttons as unable to find " + texturePath);
               return buttonsChoiceInputMode;
           }
         }
@@ -459,7 +459,7 @@ public class AppUiCardActions : MonoBehaviour
     CardAbilityInputMap priorInput = CardAbilityInputMap.Empty;
     if (effect.Effect.title != null && effect.Effect.title.StartsWith("mission", StringComparison.Ordinal)) {
 
-      ChoiceHandlerBase cb = GetAbilityChoiceInput(effect.Effect) as ChoiceHandlerBase;
+      ChoiceHandlerBase cb = GetAbilityChoiceInput(effect.Effect);
       cb.selectionDelegate = (sel) => {
         CardAbility ab = (effect.Effect as ChoiceAbility).Choices[sel].Ability;
         CardAbilityInputMap newInputMap = priorInput.AddInput(effect.Effect, new CardAbilityInput(sel, null));
