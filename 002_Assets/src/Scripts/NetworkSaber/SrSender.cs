@@ -36,15 +36,13 @@ public class SrSender : UnityEngine.MonoBehaviour, ISender
 
         Aes128Key key = SrConfig.networkKey.Salt(m.GameId);
 
-        AesString crypt = AesUtils.EncodeAesString(key, sendData.ToString());
+        AesString crypt = AesUtils.EncodeAesString(key, sendData);
 
         UnityEngine.WWWForm formData = new UnityEngine.WWWForm();
         formData.AddField("Data", crypt.ToString());
         formData.AddField("GameId", m.GameId.ToString());
 
-		var request2 = wwwCall.Generate(formData.data, headers);
-
-        WwwRun wwwRun = new WwwRun(request2);
+        WwwRun wwwRun = new WwwRun(wwwCall.Generate(formData.data, headers));
         yield return wwwCall.RunWww(wwwRun);
 
         Exceptional<string> decrypted = NetworkHelpers.GetDecrypted(wwwRun, SrConfig.networkKey.Salt(int.Parse(NetworkBattleBoard.Instance.GetGameId())));
