@@ -54,7 +54,7 @@ public class SrAnimator : MonoBehaviour
             QualeniaLogger.LogError("[SrAnimator] [AnimateNewValue] no GameObject found by PlayerVar '" + valueType + "'");
             return null;
         }
-        GameObject go = Instantiate(prefab) as GameObject;
+        GameObject go = Instantiate(prefab);
         CardTextAnimation cta = go.GetComponent<CardTextAnimation>();
         var tmpText = cta.GetComponentInChildren<TMPro.TextMeshProUGUI>();
         tmpText.text = text;
