@@ -119,7 +119,7 @@ public class OnlineMainScript : StartMenuScreen {
 		if (r.IsCancelled) yield break;
 
 		var result = GetRunText(run)
-			.SelectMany(ParseResult, (text, rr) => new { parsed=rr, text })
+			.SelectMany(ParseResult, (text, parsed) => new { parsed, text })
 			;
 
 		result.MatchAction(m => {
