@@ -32,7 +32,7 @@ public class MissionIntroAnimator : MonoBehaviour
 
         dismissCanvas.SetActive(true);
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < GameState.MissionsDealtToEachPlayer; i++)
         {
             if (starIcons.mMissions[i] != null && cardRenderers[i] != null)
                 cardRenderers[i].materials[0].mainTexture = CardScript.LoadCardTexture(starIcons.mMissions[i].def.name);
