@@ -70,15 +70,15 @@ public class CWChapter1Boss : CampaignSetter {
 
     public override void OnGameCreated(GameState gs) {
         base.OnGameCreated(gs);
-        CreateRandomCard(gs);
+        CreateRandomEffect(gs);
     }
 
     public override void StartTurn(GameState game) {
         base.StartTurn(game);
-        CreateRandomCard(game);
+        CreateRandomEffect(game);
     }
 
-    void CreateRandomCard(GameState gs) {
+    void CreateRandomEffect(GameState gs) {
         int idx = gs.Random.Range(randomEffects.Length);
         randomEffects[idx].Invoke(gs);
     }
@@ -97,8 +97,7 @@ public class CWChapter1Mission1CampaignSetter : CampaignSetter {
 public class CWChapter1Mission3CampaignSetter : CampaignSetter {
     public override void EndTurn(GameState game) {
         base.EndTurn(game);
-        GamePlayer pl = game.currentPlayer;
-        game.DrawCard(pl);
+        game.DrawCard(game.currentPlayer);
     }
 }
 
