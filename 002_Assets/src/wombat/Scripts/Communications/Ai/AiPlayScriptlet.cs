@@ -134,8 +134,8 @@ namespace starrealms.ai
 
         public override List<GameCard> GetEvaluateCards(AiRunContext ctx)
         {
-            var gc = ctx.GameState.ExplorerRow.Concat(ctx.GameState.GetCenterRowCardList);
-            return gc.Where(c=> ctx.GameState.GetAcquireCost(c) <= ctx.Ai.trade).ToList();
+            var cards = ctx.GameState.ExplorerRow.Concat(ctx.GameState.GetCenterRowCardList);
+            return cards.Where(c=> ctx.GameState.GetAcquireCost(c) <= ctx.Ai.trade).ToList();
         }
 
         public override GameMove Execute(AiRunContext ctx)
@@ -144,8 +144,7 @@ namespace starrealms.ai
             if (gc != null)
             {
                 ctx.Script.Logger.Log("Acquring {0}", gc.def.name);
-                var move = new AcquireCardMove(gc);
-                return move;
+                return new AcquireCardMove(gc);
             }
             return null;
         }
