@@ -355,10 +355,10 @@ namespace starrealms.ai
                 {
                     foreach (var faction in card.AllAllyFactions)
                     {
-                        int num;
-                        if (counts.TryGetValue(faction, out num))
+                        int count;
+                        if (counts.TryGetValue(faction, out count))
                         {
-                            counts[faction] = num + 1;
+                            counts[faction] = count + 1;
                         }
                     }
                 }
