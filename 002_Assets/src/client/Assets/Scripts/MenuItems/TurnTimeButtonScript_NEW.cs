@@ -32,7 +32,7 @@ public class TurnTimeButtonScript : MonoBehaviour
     {
         get
         {
-            return (OnlineGameTurnTime)(mVar.Value == 1 ? 1 : 0);
+            return mVar.Value == 1 ? OnlineGameTurnTime.Long : OnlineGameTurnTime.Realtime;
         }
     }
 
