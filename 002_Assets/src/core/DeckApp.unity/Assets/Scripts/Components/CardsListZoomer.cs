@@ -38,18 +38,18 @@ public class CardsListZoomer : MonoBehaviour
         return nobj;
     }
 
-    public void ShowCardList(QualeniaBaseScroller scroller, bool shuffle)
+    public void ShowCardList(QualeniaBaseScroller scroller, bool sort)
     {
         BattleboardUIController.Instance.panels.screenButtons.SetActive(false);
         BattleboardUIController.Instance.panels.TimerCardsListMode(true);
         _listedScroller = scroller;
         gridScroller.elements = new List<GameObject>(this._listedScroller.elements);
-        if (shuffle)
+        if (sort)
             gridScroller.elements = SortCards(gridScroller.elements);
         gameObject.SetActive(true);
         gridScroller.Refresh();
     }
-    public void ShowCardListClones(QualeniaBaseScroller scroller, bool shuffle)
+    public void ShowCardListClones(QualeniaBaseScroller scroller, bool sort)
     {
         BattleboardUIController.Instance.panels.screenButtons.SetActive(false);
         BattleboardUIController.Instance.panels.TimerCardsListMode(true);
@@ -57,7 +57,7 @@ public class CardsListZoomer : MonoBehaviour
             return this.CloneCard(e);
         }).ToList();
         gridScroller.elements = new List<GameObject>(_instantiatedCards);
-        if (shuffle) {
+        if (sort) {
             gridScroller.elements = SortCards(gridScroller.elements);
         }
         this._listedScroller = null;
