@@ -75,13 +75,12 @@ public class StarRealmsFaction
         if (obj == null)
             return false;
 
-        String str = obj.ToString();
-        return str == mFaction;
+        return obj.ToString() == mFaction;
     }
 
     public override int GetHashCode()
     {
-        return mFaction.ToString().GetHashCode();
+        return mFaction.GetHashCode();
     }
 
     public override string ToString()
