@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The ad service, which calls the ad handler beside it (AdScriptHandlerUI's FilterAds, ShowAd,
+// Stand-in for the ad service that calls the ad handler beside it (AdScriptHandlerUI's FilterAds, ShowAd,
 // HideAd): an ad for each package the game offers, made from its buy screen, shown while the handler lets it
 // through; a click on the ad's button goes to the handler's HandleCustomAd.
 public class AdManager : MonoBehaviour
