@@ -118,7 +118,7 @@ namespace starrealms.ai
 
         public int EvaluateChoice(ChoiceEvaluator evaluator, ChoiceItem[] choices, AiRunContext ctx, GameCard gc)
         {
-            var ratedChoices = choices.Select((ch, chidx) => new sr<ChoiceItem, int, float>(ch, chidx, EvaluateChoice(evaluator, ch, chidx, ctx, gc))).ToList();
+            var ratedChoices = choices.Select((ch, chidx) => new ScoredChoice<ChoiceItem, int, float>(ch, chidx, EvaluateChoice(evaluator, ch, chidx, ctx, gc))).ToList();
             Script.Logger.Log(string.Join(",", ratedChoices.Select(e => e.choice.Title + "=" + e.points).ToArray()));
             return ratedChoices.OrderByDescending(e => e.points).First().idx;
         }

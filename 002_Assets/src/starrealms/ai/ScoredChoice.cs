@@ -1,13 +1,13 @@
 namespace starrealms.ai
 {
     // a choice, its index and its score
-    public class sr<A, B, C>
+    public class ScoredChoice<A, B, C>
     {
         public A choice;
         public B idx;
         public C points;
 
-        public sr(A choice, B idx, C points)
+        public ScoredChoice(A choice, B idx, C points)
         {
             this.choice = choice;
             this.idx = idx;
